@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ChatMessageData
+{
+    public string userName;
+    public string message;
+}

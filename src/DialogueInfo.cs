@@ -1,0 +1,8 @@
+using Dialogues;
+
+[System.Serializable]
+public class DialogueInfo
+{
+    public string id;
+    public DataDialogueList dialogue;
+}

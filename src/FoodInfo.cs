@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class FoodInfo {
+	public Sprite sprite;
+	public int expBonus;
+}

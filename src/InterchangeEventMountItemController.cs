@@ -1,0 +1,90 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+public class InterchangeEventMountItemController : MonoBehaviour
+{
+	[Header("[Setup]") ]
+	public MountItemPanel itemPanel;
+
+	public Sprite spriteWater;
+	public Sprite spriteFire;
+	public Sprite spriteLeaf;
+
+	[Header("[Debug]")]
+	public MountDetail mountDetail;
+	public Action<MountDetail> callbackOnClick;
+
+	public void Awake()
+	{
+		itemPanel.callbackOnClickSubimit = OnClick;
+	}
+
+	public void OnClick()
+	{
+		if (callbackOnClick != null) {
+			callbackOnClick(mountDetail);
+		}
+	}
+
+	public void StartInit(){
+		itemPanel.StartInit();
+	}
+
+	public void StartReset(){
+		itemPanel.imageAvatar.enabled = false;
+		itemPanel.imageFrame.enabled = false;
+		itemPanel.starListPanel.StartShow (0);
+		itemPanel.textLevel.text = string.Empty;
+	}
+
+	public void StartRefresh(){
+		if (mountDetail == null) {
+			StartReset ();
+			return;
+		}
+		itemPanel.imageAvatar.enabled = true;
+		itemPanel.imageAvatar.sprite = mountDetail.GetCurrentModelInfo ().icon;
+		itemPanel.starListPanel.StartShow (mountDetail.levelEvolution);
+		itemPanel.textLevel.text = string.Format("{0:00}" , mountDetail.level);
+		itemPanel.imageFrame.enabled = true;
+		switch (mountDetail.element) {
+		case ICharacterController.Element.fire:
+			itemPanel.imageFrame.sprite = spriteFire;
+			break;
+		case ICharacterController.Element.water:
+			itemPanel.imageFrame.sprite = spriteWater;
+			break;
+		case ICharacterController.Element.wood:
+			itemPanel.imageFrame.sprite = spriteLeaf;
+			break;
+		default:
+			itemPanel.imageFrame.enabled = false;
+			break;
+		}
+	}
+
+	public Coroutine StartShow(MountDetail newMountDetail){
+		gameObject.SetActive (true);
+		return StartCoroutine (Show (newMountDetail));
+	}
+
+	public IEnumerator Show(MountDetail newMountDetail){
+		mountDetail = newMountDetail;
+		StartRefresh ();
+		yield return itemPanel.StartShow ();
+	}
+
+	public Coroutine StartChange(MountDetail newMountDetail){
+		gameObject.SetActive (true);
+		return StartCoroutine (Change (newMountDetail));
+	}
+
+	public IEnumerator Change(MountDetail newMountDetail){
+		mountDetail = newMountDetail;
+		yield return itemPanel.StartChange ();
+		StartRefresh ();
+		yield return itemPanel.StartChangeEnd ();
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class InterchangeEventMountSelectionController : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

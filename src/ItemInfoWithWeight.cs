@@ -1,0 +1,7 @@
+using LitJson;
+
+[System.Serializable]
+public class ItemInfoWithWeight : Weightable
+{
+	public ItemInfo reward;
+}

@@ -1,0 +1,76 @@
+using UnityEngine;
+using CodeStage.AntiCheat.ObscuredTypes;
+using System;
+
+public class ItemQuadeviaSpecialSkillController : PowerUpController
+{
+    public override TypePowerUp typePowerUp
+    {
+        get
+        {
+            return TypePowerUp.QuadeviaSpecialSkill;
+        }
+    }
+
+    public override void Install(Vector3 _moveToFirstPoint, System.Collections.Generic.List<MyCollider2D> _colliderNeedToCheck)
+    {
+        base.Install(_moveToFirstPoint, _colliderNeedToCheck);
+
+        GamePlayManager.instance.powerUpContainer.AddItemPowerUp(this);
+    }
+
+    public override void XuLyAnItem(IMountController _mountController, System.Action _onFinished = null)
+    {
+        if (!this.gameObject.activeSelf)
+            return;
+        if (!canBeCollected)
+            return;
+
+        if (_mountController.currentState != IMountController.State.waitToRevive)
+        {
+            AudioManager.PlaySound(DataAudioList.Instance.listAudioInGamePlay.collectPowerUp);
+
+            var _info = GamePlayManager.instance.collectionInfo;
+            _info.gold += goldBonus;
+
+            if (_mountController.isUsingDoubleScore)
+            {
+                if (GameSetting.gameMode == GameSetting.GameMode.test)
+                {
+                    Debug.Log("Has Double Score : " + (scoreBonus * 2) + " -- Original: " + scoreBonus);
+                }
+                _info.score += (scoreBonus * 2);
+            }
+            else
+            {
+                _info.score += scoreBonus;
+            }
+
+            if (notificationController != null)
+            {
+                GamePlayManager.instance.effectManager
+                               .CreateEffect(notificationController.gameObject, myTransform.position);
+            }
+
+            GamePlayManager.instance.effectManager.CreateEffect(effectCollectedPrefab, myTransform.position);
+
+            GamePlayManager.instance.collectionInfo.specialSkillCollectedCount += 1;
+
+            if (GameSetting.gameMode == GameSetting.GameMode.test)
+            {
+                Debug.Log("Collect Quadevia Special Skill PowerUp");
+            }
+            if (GamePlayManager.instance.playerManager.GetMount() != null)
+            {
+                GamePlayManager.instance.playerManager.mountController.GetItemQuadeviaSpecialSkill();
+            }
+        }
+
+        if (_onFinished != null)
+        {
+            _onFinished();
+        }
+
+        this.SelfDestruction();
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+[System.Serializable]
+public class LevelInfo {
+	public int expNeededToNextLevel;
+	public List<MissionRewardInfo> rewards;
+}

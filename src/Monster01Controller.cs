@@ -1,0 +1,66 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Monster01Controller : MonsterWithCustomPathController
+{
+    [Space(10f)]
+    public UnityEventScheduler myEventScheduler;
+    public override IEnemyController.TypeEnemy typeEnemy { get { return IEnemyController.TypeEnemy.Monster_01; } }
+
+    public override void Install(int level, int index, SWS.PathManager movePath, SWS.PathManager retreatPath, SWS.PathManager idlePath)
+    {
+        base.Install(level, index, movePath, retreatPath, idlePath);
+    }
+
+    public override void Run()
+    {
+        base.Run();
+        myEventScheduler.Run();
+    }
+
+    public void Intro()
+    {
+        StartMove();
+    }
+
+	public override void SetUpSlow (float _time, float _percentSpeedSlow)
+	{
+		base.SetUpSlow (_time, _percentSpeedSlow);
+		myEventScheduler.SetSpeedScale((100f - totalPercentSlowSpeed) / 100f);
+	}
+
+	public override void FinishSlow (float _percentSpeedSlow)
+	{
+		base.FinishSlow (_percentSpeedSlow);
+		myEventScheduler.SetSpeedScale((100f - totalPercentSlowSpeed) / 100f);
+	}
+
+	public override void SetUpFreeze (float time)
+	{
+		base.SetUpFreeze (time);
+		myEventScheduler.Pause();
+	}
+
+	public override void FinishFreeze ()
+	{
+		base.FinishFreeze ();
+		myEventScheduler.Resume();
+	}
+
+	public override void DestroyEnemy ()
+	{
+		base.DestroyEnemy ();
+	}
+
+	public override void Reset()
+	{
+		base.Reset();
+		myEventScheduler.Reset();
+	}
+
+	public override void CallEventDie ()
+	{
+		base.CallEventDie ();
+		GamePlayManager.instance.collectionInfo.numMonster01Killed++;
+	}
+}

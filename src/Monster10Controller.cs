@@ -1,0 +1,123 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+public class Monster10Controller : MonsterMoveWithTeleportController
+{
+	#region Const
+
+
+
+	#endregion
+	#region Event
+
+
+
+	#endregion
+
+	#region Get Set
+	public override IEnemyController.TypeEnemy typeEnemy
+	{
+		get
+		{
+			return IEnemyController.TypeEnemy.Monster_10;
+		}
+	}
+
+	#endregion
+
+	#region Monobehaviour
+
+
+
+
+	#endregion
+
+	[Space(10)]
+	public UnityEventScheduler myEventScheduler;
+
+	[Header("Gun Setting")]
+    public GunController gun;
+    public AudioClip sfxShot;
+
+    public override void Install(int level, int index)
+    {
+        base.Install(level, index);
+        gun.Install(gameObject, 1, null);
+        gun.SetSfxShot(sfxShot);
+        ChangeSpeedForGunBaseOnLevel(gun, level);
+        myEventScheduler.speed = GetShotRateSpeedRatioForLevel(level);
+        animatorSpeed *= GetShotRateSpeedRatioForLevel(level);
+        myAnimator.speed = animatorSpeed;
+    }
+
+    public override void SetUpDie()
+    {
+        myAnimator.Play("Idle");
+        myAnimator.Update(0.1f);
+        base.SetUpDie();
+    }
+
+    public override void Run()
+    {
+        base.Run();
+        myEventScheduler.Run();
+    }
+
+    public void Shot()
+    {
+        myAnimator.SetTrigger("Shot");
+    }
+
+    public void OnAnimShotEventFired()
+    {
+        gun.SetUpShot();
+    }
+
+    public override void SetUpSlow(float _time, float _percentSpeedSlow)
+    {
+        base.SetUpSlow(_time, _percentSpeedSlow);
+        myEventScheduler.SetSpeedScale((100f - totalPercentSlowSpeed) / 100f);
+    }
+
+    public override void FinishSlow(float _percentSpeedSlow)
+    {
+        base.FinishSlow(_percentSpeedSlow);
+        myEventScheduler.SetSpeedScale((100f - totalPercentSlowSpeed) / 100f);
+    }
+
+    public override void SetUpFreeze(float time)
+	{
+		base.SetUpFreeze(time);
+		myEventScheduler.Pause();
+	}
+
+	public override void FinishFreeze()
+	{
+		base.FinishFreeze();
+		myEventScheduler.Resume();
+    }
+    
+
+     public override void DestroyEnemy()
+        {
+            base.DestroyEnemy();
+        }
+
+
+
+    public override void Reset()
+    {
+        base.Reset();
+		myEventScheduler.Reset();
+        gun.ResetData();
+    }
+
+    //Call when the monster die
+    public override void CallEventDie()
+    {
+        base.CallEventDie();
+
+        GamePlayManager.instance.collectionInfo.numMonster10Killed++;
+    }
+}

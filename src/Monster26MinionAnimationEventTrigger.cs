@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Monster26MinionAnimationEventTrigger : MonoBehaviour
+{
+    public Monster26MinionController monster;
+
+	public void Explode()
+    {
+        monster.OnAnimExplodeFinised();
+    }
+}

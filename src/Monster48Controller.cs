@@ -1,0 +1,67 @@
+using UnityEngine;
+using SWS;
+using DG.Tweening;
+
+public class Monster48Controller : MonsterWithGenericMovePathController
+{
+    public AudioClip sfxDash;
+
+    public override IEnemyController.TypeEnemy typeEnemy
+    {
+        get
+        {
+            return IEnemyController.TypeEnemy.Monster_48;
+        }
+    }
+
+    public override void Run()
+    {
+        base.Run();
+
+        Intro();
+    }
+
+    public void Intro()
+    {
+        StartMove();
+    }
+
+    public override void WillMoveOnPathAtIndex(int index)
+    {
+        base.WillMoveOnPathAtIndex(index);
+    }
+
+    public override void DidMoveOnPathAtIndex(int index)
+    {
+        base.DidMoveOnPathAtIndex(index);
+
+        if ( index == 0 )
+        {
+            myAnimator.SetTrigger("Dash");
+        }
+    }
+
+    public void PlaySfxDash()
+    {
+        AudioManager.PlaySound(sfxDash, 1f);
+    }
+
+    public override void SetUpDie()
+    {
+        myAnimator.Play("Idle");
+        myAnimator.Update(0.1f);
+
+        base.SetUpDie();
+    }
+
+    public override void Reset()
+    {
+        base.Reset();
+    }
+
+    public override void CallEventDie()
+    {
+        base.CallEventDie();
+        GamePlayManager.instance.collectionInfo.numMonster48Killed += 1;
+    }
+}

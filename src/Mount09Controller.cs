@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class Mount09Controller : IMountController
+{
+}

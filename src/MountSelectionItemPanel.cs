@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class MountSelectionItemPanel : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class MountSelectionListPanel : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

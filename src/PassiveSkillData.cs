@@ -1,0 +1,6 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class PassiveSkillData : DataObject<PassiveSkillData> {
+    public List<StackPassiveSkillInfo> skillsInfo;
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class Pettodex_Panel : MonoBehaviour 
+{
+	void Start()
+	{
+		
+	}
+
+	void Update()
+	{
+
+	}
+}

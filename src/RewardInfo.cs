@@ -1,0 +1,6 @@
+[System.Serializable]
+public class RewardInfo
+{
+	public ItemInfo reward;
+	public int quantity;
+}

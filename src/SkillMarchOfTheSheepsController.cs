@@ -1,0 +1,125 @@
+using System.Collections;
+using System.Collections.Generic;
+using PathologicalGames;
+using UnityEngine;
+using Yield = Yielders;
+
+
+public class SkillMarchOfTheSheepsController : IQuadeviaSkillController {
+    public GameObject effect;
+    public List<BulletPrefab> bulletPrefabs;
+    public float delayAfterShot;
+    public float delayHideEffectAfterEnd;
+    private IMountController host;
+    private int lvBullet, numWavePerShot;
+    private float damagePerhit;
+    public float duration = 1;
+    public Vector2 posRange = new Vector2(1, 1);
+
+    public AudioClip sfx
+    {
+        get
+        {
+            return DataAudioList.Instance.listAudioInGamePlay.usingSkillMarchOfTheSheeps;
+        }
+    }
+
+    public void Install(IMountController _host, int _lvBullet, float _damagePerHit, float _cooldown, int _numWavePerShot) {
+        if (isInstalled) return;
+        host = _host;
+        lvBullet = _lvBullet;
+        damagePerhit = _damagePerHit;
+        numWavePerShot = _numWavePerShot;
+
+        CreatePrefabInPoolFirst();
+        CreatePrefabInPoolLate();
+
+        isInstalled = true;
+
+        // clear effect
+        effect.SetActive(false);
+        effect.transform.parent = null;
+    }
+
+    private Coroutine CreatePrefabInPoolLate() {
+        return StartCoroutine(DoActionCreatePrefabInPoolLate());
+    }
+    private IEnumerator DoActionCreatePrefabInPoolLate() {
+        Transform _bulletPrefab = GetCurrentBulletPrefab();
+
+        PrefabPool _tmpPrefabPoolBearScratch = PoolManager.Pools["BulletsOfPlayer"].GetPrefabPool(_bulletPrefab);
+        if (_tmpPrefabPoolBearScratch == null) {
+            _tmpPrefabPoolBearScratch = new PrefabPool(_bulletPrefab);
+            _tmpPrefabPoolBearScratch.preloadAmount = numWavePerShot;
+            _tmpPrefabPoolBearScratch.preloadTime = true;
+            _tmpPrefabPoolBearScratch.preloadFrames = _tmpPrefabPoolBearScratch.preloadAmount;
+            PoolManager.Pools["BulletsOfPlayer"].CreatePrefabPool(_tmpPrefabPoolBearScratch);
+
+            yield return new WaitForSeconds(_tmpPrefabPoolBearScratch.preloadAmount * 1f / 60f);
+        }
+    }
+
+    public override void SetUpShot() {
+        if (!isInstalled) return;
+
+        StartCoroutine(Shot());
+    }
+
+    public Transform GetCurrentBulletPrefab() {
+        BulletInfo _curPrefab = bulletPrefabs[lvBullet - 1].prefab;
+        return _curPrefab.transform;
+    }
+
+    private IEnumerator Shot () {
+        int numberOfWave = 0;
+
+        // show VFX
+        effect.SetActive(true);
+        effect.transform.position = Vector3.zero;
+
+        // create bullet
+        while (numberOfWave < numWavePerShot) {
+            if (host == null)
+                yield break;
+
+            BulletInfo _curPrefab = bulletPrefabs[lvBullet - 1].prefab;
+
+            // spawn bullet
+            BulletInfo bullet = PoolManager.Pools["BulletsOfPlayer"].Spawn(_curPrefab.transform).GetComponent<BulletInfo>();
+            bullet.valueDetail.damageBasic = damagePerhit;
+            bullet.valueDetail.element = host.element;
+            bullet.whoShot = host.gameObject;
+
+            bullet.whichGun = gameObject;
+
+            bullet.transform.position = new Vector3(Random.Range(-posRange.x, posRange.x), Random.Range(-posRange.y, posRange.y), -numberOfWave);
+            bullet.transform.eulerAngles = new Vector3(0, numberOfWave % 2 * 180, 0);
+
+            // Shake world point
+            GamePlayManager.instance.shakeController.SetUpShakeWorldPoint(.05f, .1f);
+            // Sfx
+            AudioManager.PlaySound(sfx, 1f);
+
+            numberOfWave++;
+            yield return Yield.Get(duration / (float)numWavePerShot);
+        }
+
+        yield return Yield.Get(delayAfterShot);
+
+        SetUpStopShot();
+
+        // clear VFX
+        yield return Yield.Get(delayHideEffectAfterEnd);
+        effect.SetActive(false);
+
+        yield return null;
+    }
+    public override void SetUpStopShot() {
+        if (!isInstalled) return;
+
+        if (onFinished != null) {
+            onFinished();
+            onFinished = null;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+namespace UnityEngine.UI
+{
+    public class ImageTextButton : Button
+    {
+        public Text textValue;
+        public Image imageIcon;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+namespace UnityEngine.UI
+{
+    public class TextButton : Button
+    {
+        public Text textValue;
+    }
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class UpgradePassiveSkillMountResult {
+    public enum Status {
+        Unknown,
+
+        Successful,
+        ErrorFromServer,
+        NotBeSummonedYet,
+        NotEnoughGold,
+        NotEnoughSoulStone,
+        IndexSkillIsWrong,
+        IndexSkillIsMax,
+        IndexSkillIsNotUnlocked,
+        SkillIsNull
+    }
+
+    public Status status;
+    public int newLevel;
+
+    public WSError error;
+
+    public UpgradePassiveSkillMountResult(){
+
+    }
+
+    public void Init ( Status _status, int _newLevel, WSError _error = null ) {
+        status = _status;
+        newLevel = _newLevel;
+        error = _error;
+    }
+}
