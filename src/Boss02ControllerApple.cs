@@ -1,4 +1,3 @@
-using Boss02Spine;
 using UnityEngine;
 using DarkTonic.MasterAudio;
 using System.Collections;

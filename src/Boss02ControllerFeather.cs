@@ -1,4 +1,3 @@
-using Boss02Spine;
 using UnityEngine;
 using System.Collections;
 using System;

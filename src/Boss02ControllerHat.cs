@@ -1,4 +1,3 @@
-using Boss02Spine;
 using System.Collections;
 using UnityEngine;
 using DarkTonic.MasterAudio;

@@ -401,3 +401,11 @@ public class BulletInfo : IBulletInfo
         this.whichGun = _bulletInfoOther.whichGun;
 	}
 }
+
+#region BulletPrefab
+[System.Serializable]
+public class BulletPrefab
+{
+    public BulletInfo prefab;
+}
+#endregion

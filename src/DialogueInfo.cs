@@ -1,4 +1,3 @@
-using Dialogues;
 
 [System.Serializable]
 public class DialogueInfo

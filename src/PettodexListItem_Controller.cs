@@ -1,5 +1,4 @@
 using MonsterTrainer;
-using Stores;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

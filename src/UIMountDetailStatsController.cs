@@ -1,6 +1,5 @@
 using System.Collections;
 using I2.Loc;
-using Stores;
 using UnityEngine;
 using UnityEngine.UI;
 

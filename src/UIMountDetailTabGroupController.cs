@@ -1,7 +1,6 @@
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
-using Stores;
 
 public class UIMountDetailTabGroupController : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using PathologicalGames;
 using UnityEngine;
 using System;
-using Stores;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine.UI;

@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class ActiveSkillData : DataObject<ActiveSkillData>
+{
+    public List<StackActiveSkillInfo> skillsInfo;
+}

@@ -1,0 +1,8 @@
+[System.Serializable]
+public class Bound
+{
+    public float xLeft;
+    public float xRight;
+    public float yBottom;
+    public float yTop;
+}

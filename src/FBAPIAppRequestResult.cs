@@ -1,0 +1,13 @@
+using Facebook.Unity;
+
+public class FBAPIAppRequestResult
+{
+    public bool Cancelled;
+    public string Error;
+
+    public FBAPIAppRequestResult(IResult result)
+    {
+        Cancelled = result.Cancelled;
+        Error = result.Error;
+    }
+}

@@ -1,0 +1,10 @@
+public enum ItemType
+{
+    Other,
+    MountSoulStone,
+    Soulstone,
+    Weapon,
+    Clothes,
+    Jewelry,
+    Letter
+}

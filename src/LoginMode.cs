@@ -1,0 +1,4 @@
+public enum LoginMode
+{
+    Normal = 0
+}

@@ -1,0 +1,7 @@
+namespace MonsterTrainer
+{
+    public class WSBaseDataResponse
+    {
+        public bool isLoadedFromCache;
+    }
+}

@@ -1,0 +1,5 @@
+public enum NoticeBadgeType
+{
+    Red,
+    Green
+}

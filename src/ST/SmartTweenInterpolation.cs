@@ -1,0 +1,6 @@
+namespace ST{
+    public abstract class SmartTweenInterpolation
+    {
+        public abstract float Interpolate(float from, float to, float t);
+    }
+}

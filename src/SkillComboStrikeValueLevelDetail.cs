@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class SkillComboStrikeValueLevelDetail
+{
+    public float percentDamageBonus;
+    public float limitPercentDamageBonus;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class SkillDiagonalIceValueLevelDetail
+{
+    public float percentDamageFromHost;
+    public float atkSpeed;
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class SkillElementalAbuseValueLevelDetail
+{
+    public float percentDamageBonus;
+}

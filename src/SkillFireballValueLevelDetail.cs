@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class SkillFireballValueLevelDetail
+{
+    public float percentDamageFromHost;
+    public float atkSpeed;
+}

@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SkillHastenerInfo : IPassiveSkillInfo
+{
+    public List<SkillHastenerValueLevelDetail> levelInfo;
+
+    public override IPassiveSkillInfo.Type myType
+    {
+        get
+        {
+            return IPassiveSkillInfo.Type.Hastener;
+        }
+    }
+
+    public override int levelMax
+    {
+        get
+        {
+            return this.levelInfo.Count;
+        }
+    }
+
+    public override PassiveSkillValueDetailInfo GetMainValueDetail(int _levelSkill, MountDetail _mountDetail)
+    {
+        return this.GetMainValueDetail(_levelSkill);
+    }
+
+    public override PassiveSkillValueDetailInfo GetMainValueDetail(int _levelSkill, PetDetail _petDetail)
+    {
+        return this.GetMainValueDetail(_levelSkill);
+    }
+
+    public override PassiveSkillValueDetailInfo GetMainValueDetail(int _levelSkill)
+    {
+        if (GameSetting.gameMode == GameSetting.GameMode.test)
+        {
+            Debug.Log("Skill Hastener Lv " + _levelSkill);
+        }
+        float value = 0f;
+        if (this.levelInfo != null && _levelSkill > 0 && _levelSkill <= this.levelInfo.Count)
+        {
+            value = this.levelInfo[_levelSkill - 1].percentCooldownDescrease;
+        }
+        PassiveSkillValueDetailInfo result = new PassiveSkillValueDetailInfo(PassiveSkillValueDetailInfo.TypeNameValue.Cooldown, PassiveSkillValueDetailInfo.TypeValue.Percent, value);
+        return result;
+    }
+}

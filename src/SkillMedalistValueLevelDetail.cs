@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class SkillMedalistValueLevelDetail
+{
+    public float percentScoreCollectedBonus;
+}

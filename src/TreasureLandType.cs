@@ -1,0 +1,6 @@
+public enum TreasureLandType
+{
+    fire,
+    ice,
+    wood
+}

@@ -1,0 +1,209 @@
+// A stand-in for the game's server: home screen, playing a game, stamina, lucky wheel, consumables and missions.
+using System;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using Newtonsoft.Json.Linq;
+
+internal static class GameApi
+{
+    public const int StaminaPerGame = 1;
+    public const int FreeRevivesPerGame = 1;
+    public const int ReviveDiamond = 10;
+    public const int ConsumableGold = 500;
+    public const int WheelGold = 100;
+    public const int SocialPointPerStamina = 1;
+    // The "egg" an ended game brings (when it collected one and a slot is free): the plainest egg, the silver one.
+    public const int GameEgg = Item.SilverEgg;
+
+    public static void Register(Router router)
+    {
+        router.Add("/game/home", Home);
+        router.Add("/game/start", StartGame);
+        router.Add("/game/end", PostScore);
+        router.Add("/game/revive", Revive);
+        router.Add("/game/luckyWheel", RollWheel);
+        router.Add("/announcement", call => new { announcement = new object[0] }, false);
+        router.Add("/sendstamina", SendStamina);
+        router.Add("/refill", Refill);
+        router.Add("/resource/refresh", call => call.player.Resources());
+        router.Add("/consumableItem/buy", BuyConsumable);
+        router.Add("/purchase/mission", ClaimMission);
+    }
+
+    // No events run here and no week has ended yet: only the mailbox counts and the resources are real.
+    static object Home(Call call)
+    {
+        Player player = call.player;
+        return new
+        {
+            mailBoxCount = player.mails.Count,
+            newMailCount = player.mails.Count(m => !m.hasSeen),
+            eventCount = 0,
+            unSeenEventCount = 0,
+            isSpecialPackAvailable = false,
+            date = DateTime.UtcNow.ToString("o"),
+            listEventResult = new object[0],
+            listEventData = new object[0],
+            resourceData = player.Resources()
+        };
+    }
+
+    static object StartGame(Call call)
+    {
+        Player player = call.player;
+        if (player.Stamina < StaminaPerGame) return Errors.Short(Errors.NotEnoughStamina);
+        player.Stamina -= StaminaPerGame;
+        player.gameId = Players.NewToken();
+        player.revives = 0;
+        return new { gameId = player.gameId, staminaInfo = player.StaminaInfo(), gold = player.gold, kosa = false };
+    }
+
+    // Credits the gold the game collected, takes the consumables it used and gives its pets' exp to the pets riding along.
+    // The answer's high score is the one before this game (the client compares against it). The endless mode's
+    // chest (rewardData) is the real server's rule: it answers no progress and no rewards.
+    static object PostScore(Call call)
+    {
+        Player player = call.player;
+        string gameId = call.Str("gameId");
+        if (string.IsNullOrEmpty(gameId) || gameId != player.gameId) return Errors.Unknown();
+        int score = call.Int("score", 0), gold = call.Int("gold", 0), monster = call.Int("monster", 0);
+        int egg = call.Int("egg", 0), petExpGain = call.Int("petExpGain", 0);
+        string sum = Md5(gameId + score + egg + gold + monster + petExpGain + "MonsterTrainer");
+        if (call.Str("checksum") != sum || score < 0 || gold < 0) return Errors.Missing();
+        player.gameId = null;
+        player.gold += gold;
+        JArray used = ParseArray(call.Str("consumableItems"));
+        foreach (JToken item in used)
+        {
+            int type = (int)item["type"];
+            int have;
+            if (player.consumables.TryGetValue(type, out have)) player.consumables[type] = Math.Max(0, have - (int)item["quantity"]);
+        }
+        foreach (string id in new[] { player.petOnLeftId, player.petOnRightId })
+        {
+            PetState pet = player.Pet(id);
+            if (pet != null) pet.exp += petExpGain;
+        }
+        int eggGiven = Item.None;
+        EggSlot slot = player.eggs.FirstOrDefault(s => s.status == EggStatus.Invalid);
+        if (egg > 0 && slot != null)
+        {
+            eggGiven = GameEgg;
+            slot.status = EggStatus.NewEgg;
+            slot.egg = GameEgg;
+            slot.mountType = player.currentMount;
+        }
+        int highScore = player.highScore;
+        player.highScore = Math.Max(player.highScore, score);
+        return new
+        {
+            highScore,
+            egg = eggGiven,
+            rewardData = new { limitPoint = 0, startPoint = 0, endPoint = 0, canGetMoreReward = false, canGetCurrentReward = false, rewardAvailableTimeLeft = 0, rewards = new object[0] }
+        };
+    }
+
+    // The first FreeRevivesPerGame revives of a game are free, the next cost ReviveDiamond each (the real server's
+    // tables by VIP level and revive count are not known here).
+    static object Revive(Call call)
+    {
+        Player player = call.player;
+        if (call.Str("gameId") != player.gameId || player.gameId == null) return Errors.Unknown();
+        if (player.revives >= FreeRevivesPerGame)
+        {
+            Failure short_ = player.Pay(Currency.Diamond, ReviveDiamond);
+            if (short_ != null) return short_;
+        }
+        player.revives++;
+        return new { diamond = player.diamond };
+    }
+
+    // type 0 spends a free roll, 1 a watched video. Where the wheel stops is the real server's roll: here always
+    // the first cell, worth WheelGold gold.
+    static object RollWheel(Call call)
+    {
+        Player player = call.player;
+        int type = call.Int("type");
+        if (type == 0)
+        {
+            if (player.freeRolls <= 0) return Errors.Short(Errors.NotEnoughItem);
+            player.freeRolls--;
+        }
+        else if (type == 1)
+        {
+            if (player.adsWatched >= NewPlayer.MaxAdsPerDay) return Errors.Short(Errors.NotEnoughItem);
+            player.adsWatched++;
+        }
+        else
+        {
+            return Errors.Missing();
+        }
+        Rewards.Give(player, Item.Gold, WheelGold);
+        return new { position = 0, reward = Rewards.Stack(Item.Gold, WheelGold), gold = player.gold, diamond = player.diamond };
+    }
+
+    // The friend (a player whose Facebook id is fbId) gets one stamina, the sender social points.
+    static object SendStamina(Call call)
+    {
+        string fbId = call.Str("fbId");
+        if (string.IsNullOrEmpty(fbId)) return Errors.Missing();
+        Player friend = call.players.Find(p => p.fbId == fbId && p != call.player);
+        if (friend == null) return Errors.Unknown();
+        friend.Stamina += 1;
+        call.player.socialPoint += SocialPointPerStamina;
+        return new { socialPoint = call.player.socialPoint };
+    }
+
+    static object Refill(Call call)
+    {
+        Player player = call.player;
+        if (player.staminaPackCount <= 0) return Errors.Short(Errors.NotEnoughItem);
+        player.staminaPackCount--;
+        player.Stamina = Math.Max(player.Stamina, NewPlayer.MaxStamina);
+        return new { };
+    }
+
+    // Every consumable costs ConsumableGold gold here (the client's own price table is not the server's).
+    static object BuyConsumable(Call call)
+    {
+        Player player = call.player;
+        int type = call.Int("type"), quantity = call.Int("quantity");
+        if (!player.consumables.ContainsKey(type)) return Errors.Unknown();
+        if (quantity <= 0) return Errors.Missing();
+        Failure short_ = player.Pay(Currency.Gold, ConsumableGold * quantity);
+        if (short_ != null) return short_;
+        player.consumables[type] += quantity;
+        return new { gold = player.gold, consumableItem = new { type, quantity = player.consumables[type] } };
+    }
+
+    // Missions are kept by the client; a mission is claimed once. Player level-ups are the real server's rule: none here.
+    static object ClaimMission(Call call)
+    {
+        string missionId = call.Str("missionId");
+        if (string.IsNullOrEmpty(missionId)) return Errors.Missing();
+        if (!call.player.claimedMissions.Add(missionId)) return Errors.State();
+        return new { levelUpRewards = new object[0] };
+    }
+
+    public static JArray ParseArray(string json)
+    {
+        if (string.IsNullOrEmpty(json)) return new JArray();
+        try
+        {
+            return JArray.Parse(json);
+        }
+        catch (Exception)
+        {
+            return new JArray();
+        }
+    }
+
+    public static string Md5(string input)
+    {
+        byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(input));
+        StringBuilder sb = new StringBuilder();
+        foreach (byte b in hash) sb.Append(b.ToString("x2"));
+        return sb.ToString();
+    }
+}
