@@ -11,9 +11,9 @@ public class AuraOfPcPlayer
         public Vector3 positionLocal;
     }
 
-    public AuraInfo shotSlowlyAuraInfo;
-    public AuraInfo superShotAuraInfo;
-    public AuraInfo doubleScoreAuraInfo;
+    public AuraInfo shotSlowlyAuraInfo = new AuraInfo();
+    public AuraInfo superShotAuraInfo = new AuraInfo();
+    public AuraInfo doubleScoreAuraInfo = new AuraInfo();
 
     [NonSerialized] public GameObject shotSlowlyAura;
     [NonSerialized] public GameObject superShotAura;

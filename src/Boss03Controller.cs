@@ -35,7 +35,7 @@ public class Boss03Controller : IBossController
 
         var shuriken = Spawn(prefabShurikenController);
         shuriken.transform.position = position;
-        shuriken.Install(atkLevel);
+        shuriken.Install(atkLevel, 0);
         return shuriken;
     }
 
@@ -45,7 +45,7 @@ public class Boss03Controller : IBossController
         listShadowController.Add(shadow);
         position.z = 2 * listShadowController.Count + 1;
         shadow.transform.position = position;
-        shadow.Install(atkLevel);
+        shadow.Install(atkLevel, 0);
         shadow.callbackOnDestroy = OnDestroyShadow;
         shadow.Run();
         return shadow;
@@ -81,7 +81,7 @@ public class Boss03Controller : IBossController
     {
         var shadow = Spawn(prefabMiniShadowController);
         shadow.transform.position = position;
-        shadow.Install(atkLevel);
+        shadow.Install(atkLevel, 0);
         return shadow;
     }
 

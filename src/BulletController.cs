@@ -110,13 +110,24 @@ public class BulletController : MonoBehaviour
     {
         if (!isInstalled)
         {
+            Install((IGunController)_gun, _des);
+            if (info != null)
+            {
+                info.canPenetrated = _gun.canPenetrated;
+            }
+        }
+    }
+
+    public void Install(IGunController _gun, Vector2 _des)
+    {
+        if (!isInstalled)
+        {
             speed = _gun.currentSpeedOfBullet * _gun.speedOfBulletScale;
             destination = new Vector3(_des.x, _des.y, transform.position.z);
 
             if (info != null)
             {
                 info.Init(_gun);
-                info.canPenetrated = _gun.canPenetrated;
             }
 
             isInstalled = true;

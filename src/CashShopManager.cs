@@ -75,7 +75,7 @@ public class CashShopManager : MonoBehaviour, IStoreListener
         }
     }
 
-    public void Show(TabId tab, bool animated)
+    public void Show(TabId tab, bool animated = true)
     {
         var isOpen = this.gameObject.activeSelf;
         myCanvasGroup.alpha = 1;

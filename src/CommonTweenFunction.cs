@@ -6,8 +6,8 @@ using UnityEngine.UI;
 
 public static class CommonTweenFunction
 {
-    public const float duration = 0.25f;
-    public const float hiddenScale = 0.5f;
+    const float duration = 0.25f;
+    const float hiddenScale = 0.5f;
 
     private static readonly Dictionary<int, float> backgroundAlphas = new Dictionary<int, float>();
 

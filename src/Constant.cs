@@ -16,7 +16,7 @@ public static class Constant
     public static string kUpdate = "Update";
 
     public const string kApplinkUrl = "https://fb.me/monstertrainer.example";
-    public const string kAndroidPackageName = "com.example.monstertrainer";
+    const string kAndroidPackageName = "com.example.monstertrainer";
 
     public static Vector2 sizeOfSceneGamePlay = new Vector2(5.76f, 10.24f);
 

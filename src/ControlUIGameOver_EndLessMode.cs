@@ -40,7 +40,7 @@ public class ControlUIGameOver_EndLessMode : MonoBehaviour
             panelResult.Install(_score, _highScore, _hasNewBest);
             panelGiftBox.Install(_endlessModeRewardData);
             panelCharacter.Install(_lastLvOfPetOnLeft, _lastExpOfPetOnLeft, _lastLvOfPetOnRight, _lastExpOfPetOnRight);
-            panelReward.Install(_eggCollected, _isFullEgg, _goldCollected, _goldCollectedBonus);
+            panelReward.Install(_eggCollected, _isFullEgg, _goldCollected, _goldCollectedBonus, 0, null);
             panelButton.Install(rankChanged, friendRankChanged, eventRankChanged);
             isInstalled = true;
             if (GoogleAnalyticsV4.instance != null)

@@ -175,7 +175,7 @@ public class DialogueManager : MonoBehaviour {
         DialogueController panelDialogue;
         switch (dialogue.dialogPosition)
         {
-            case Dialogue.DialogPosition.Left:
+            case Dialogue.DialogPosition.Top:
                 if (dialogue.isDestroyLastDialogue)
                 {
                     panelDialogueBottomRight.gameObject.SetActive(false);
@@ -200,7 +200,7 @@ public class DialogueManager : MonoBehaviour {
                         break;
                 }
                 break;
-            case Dialogue.DialogPosition.Right:
+            case Dialogue.DialogPosition.Bottom:
             default:
                 if (dialogue.isDestroyLastDialogue)
                 {

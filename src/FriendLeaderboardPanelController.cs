@@ -103,7 +103,7 @@ public class FriendLeaderboardPanelController : MonoBehaviour
                     }, true);
                     
                 } else {
-                    MainMenuScreenController.instance.eggOpener.Hide();
+                    MainMenuScreenController.instance.eggOpener.Hide(null, false);
                     if(error != null)
                     {
                         PopupManager.Instance.CreatePopupMessage(Constant.kWarning, error.message, Constant.kOk);

@@ -336,18 +336,18 @@ public class GamePlayManager : MonoBehaviour
 		{
 			wallCheckShotMiss.gameObject.SetActive(value: false);
 		}
-		btnSkill.Hide(isImmediate: true);
-		btnPause.Hide(isImmediate: true);
-		fightBossProgressBar.Hide(isImmediate: true);
-		collectObject.Hide(isImmediate: true);
-		mountHealthBar.Hide(isImmediate: true);
+		btnSkill.Hide(_setNow: true);
+		btnPause.Hide(_setNow: true);
+		fightBossProgressBar.Hide(_setNow: true);
+		collectObject.Hide(_setNow: true);
+		mountHealthBar.Hide(_setNow: true);
 		if (!currentGamePlayInfo.canBuyConsumableItem)
 		{
-			consumableItemPanel.Hide(isImmediate: true);
+			consumableItemPanel.Hide(_isHideNow: true);
 		}
 		if ((bool)panelListPartnerController && !panelListPartnerController.isInstalled)
 		{
-			panelListPartnerController.Hide(isImmediate: true);
+			panelListPartnerController.Hide(_isHideNow: true);
 		}
 	}
 
@@ -366,12 +366,12 @@ public class GamePlayManager : MonoBehaviour
 			currentState = State.buyConsumableItem;
 			if ((bool)consumableItemPanel)
 			{
-				consumableItemPanel.Show();
+				consumableItemPanel.Show(_isShowNow: false);
 			}
 		}
 		if (panelListPartnerController.isInstalled)
 		{
-			panelListPartnerController.Show();
+			panelListPartnerController.Show(_isShowNow: false);
 		}
 		while (SceneLoader.isLoading)
 		{
@@ -411,7 +411,7 @@ public class GamePlayManager : MonoBehaviour
 			if (currentGamePlayInfo.canBuyConsumableItem)
 			{
 				consumableItemPanel.SetData();
-				consumableItemPanel.Hide(delegate
+				consumableItemPanel.Hide(_isHideNow: false, delegate
 				{
 					currentState = State.play;
 					if ((bool)btnSkill)
@@ -432,7 +432,7 @@ public class GamePlayManager : MonoBehaviour
 			}
 			if (panelListPartnerController.isInstalled)
 			{
-				panelListPartnerController.Hide();
+				panelListPartnerController.Hide(_isHideNow: false);
 			}
 			if (currentGamePlayInfo.canAddScoreBytime)
 			{
@@ -1267,7 +1267,7 @@ public class GamePlayManager : MonoBehaviour
 			}
 			if ((bool)btnPause)
 			{
-				btnPause.Hide(isImmediate: true);
+				btnPause.Hide(_setNow: true);
 			}
 			if (TimeScaleManager.tweenTime != null)
 			{
@@ -1287,7 +1287,7 @@ public class GamePlayManager : MonoBehaviour
 			panelPause.Hide();
 			if ((bool)btnPause)
 			{
-				btnPause.Show(isImmediate: true);
+				btnPause.Show(_setNow: true);
 			}
 			if (playerManager.GetMount() != null)
 			{

@@ -16,9 +16,9 @@ public class ICharacterController : MonoBehaviour
     public Element element;
     public bool hasArmor;
 
-    public ShakeCameraInfo shakeCameraInfo;
+    public ShakeCameraInfo shakeCameraInfo = new ShakeCameraInfo();
 
-    public List<PrefabOfNeedToCreateInPool> listPrefabNeedToCreateInPool;
+    public List<PrefabOfNeedToCreateInPool> listPrefabNeedToCreateInPool = new List<PrefabOfNeedToCreateInPool>();
 
     protected float baseHp;
 

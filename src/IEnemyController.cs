@@ -83,6 +83,7 @@ public class IEnemyController : ICharacterController
         Boss08 = 1008,
         Boss09 = 1009,
         Boss10 = 1010,
+        flying,
 
         //Event Monster
         EventMonster_01 = 2001,

@@ -18,6 +18,7 @@ public class IMountController : ICharacterController
         skill,
         die,
         waitToRevive,
+        win,
     }
     [NonSerialized]
     public State currentState;
@@ -263,9 +264,9 @@ public class IMountController : ICharacterController
 
 
 
-    public void SetCanTouch(bool _flag)
+    public void SetCanTouch(bool _enable)
     {
-        canTouch = _flag;
+        canTouch = _enable;
     }
 
     public void SetImmortal(bool _flag)

@@ -783,7 +783,7 @@ public class MainMenuScreenController : PanelController
     [ContextMenu("FinishMission")]
     public void TestAddMissionValue()
     {
-        long targetValue = DataManager.Instance.missionData.currentMission.GetMissionInfo().valueTarget;
+        int targetValue = DataManager.Instance.missionData.currentMission.GetMissionInfo().valueTarget;
         DataManager.Instance.missionData.currentMission.currentValue = targetValue;
 
         OrderedMissionProgressManager.Instance.CheckAndShow();

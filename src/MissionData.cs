@@ -132,7 +132,7 @@ public class MissionData
     /// </summary>
     /// <param name="_typeMission"> type mission </param>
     /// <param name="_valueBonus"> value  need add to missonDetail.currentValue</param>
-    public void AddValueToOrderedMission(MissionInfomation.MissionValueType _typeMission, int _valueBonus)
+    public void AddValueToOrderedMission(MissionInfomation.MissionValueType _typeMission, int _valueBonus = 1)
     {
         WSOrderedMissionDetail _mission = null;
         if (finishedMainMission)

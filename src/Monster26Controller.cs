@@ -64,7 +64,7 @@ public class Monster26Controller : MonsterWithCustomPathController
     {
         if (state == State.die)
         {
-            if (nextMonster != null && nextMonster.state != State.die && nextMonster.state != State.unactive)
+            if (nextMonster != null && nextMonster.state != State.die && nextMonster.state != State.none)
             {
                 Monster26MinionController _next = nextMonster as Monster26MinionController;
                 if (_next)

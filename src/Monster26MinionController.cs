@@ -46,7 +46,7 @@ public class Monster26MinionController : MonsterWithCustomPathController
     {
         if (state == State.die && hp <= 0)
         {
-            if (nextMonster != null && nextMonster.state != State.die && nextMonster.state != State.unactive && !isExploding)
+            if (nextMonster != null && nextMonster.state != State.die && nextMonster.state != State.none && !isExploding)
             {
                 Monster26MinionController _next = nextMonster as Monster26MinionController;
                 if (_next)
@@ -62,7 +62,7 @@ public class Monster26MinionController : MonsterWithCustomPathController
         isExploding = true;
         PauseMoving();
         anim.SetTrigger("Explode");
-        if (nextMonster != null && nextMonster.state != State.die && nextMonster.state != State.unactive)
+        if (nextMonster != null && nextMonster.state != State.die && nextMonster.state != State.none)
         {
             Monster26MinionController _next = nextMonster as Monster26MinionController;
             if (_next)
@@ -80,7 +80,7 @@ public class Monster26MinionController : MonsterWithCustomPathController
 
     public void DieWithoutShot()
     {
-        if (nextMonster != null && nextMonster.state != State.die && nextMonster.state != State.unactive)
+        if (nextMonster != null && nextMonster.state != State.die && nextMonster.state != State.none)
         {
             Monster26MinionController _next = nextMonster as Monster26MinionController;
             if (_next)

@@ -673,7 +673,7 @@ public class MountDetail
         if (!hasSummoned)
         {
             Debug.LogError("Chưa Summon!");
-            tmpEvolveMountResult.Init(EvolveMountResult.Status.NotBeSummonedYet, 0, 0.0f);
+            tmpEvolveMountResult.Init(EvolveMountResult.Status.NotBeSummonedYet, 0, 0.0f, null);
             if(_result != null)
             {
                 _result(tmpEvolveMountResult);

@@ -343,7 +343,7 @@ public class OrderedMissionDetailController : MonoBehaviour
 			DataManager.Instance.inventoryData.AddStackableItem(rewards[i].infoId, rewards[i].quantity);
 			if(rewards[i].infoId == ItemInfo.ItemID.exp)
 			{
-				MainMenuScreenController.instance.ShowEffectAndGainExp(rewards[i].quantity, rewardCells[i].transform.position);
+				MainMenuScreenController.instance.ShowEffectAndGainExp(rewards[i].quantity, rewardCells[i].transform.position, null);
 				MainMenuScreenController.instance.onShowGainExpEffectFinished = ()=>{
 					onFinished();
 					MainMenuScreenController.instance.onShowGainExpEffectFinished = null;

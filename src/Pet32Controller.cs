@@ -66,7 +66,7 @@ public class Pet32Controller : IPetController
             gunController.Install(this.gameObject, currentLevel);
         }
         gunController.percentShotSpecialBullet = currentShotSpecialBullet;
-        if (gunController.typeGun == GunController.TypeGun.normalBullet && gunController.gunValueDetail.gunsLevelDetail[gunController.currentLevelOfBullet - 1].bulletPrefab != null && gunController.currentAttackSpeed > 0)
+        if (gunController.typeGun == GunController.TypeGun.normal && gunController.gunValueDetail.gunsLevelDetail[gunController.currentLevelOfBullet - 1].bulletPrefab != null && gunController.currentAttackSpeed > 0)
         {
             // check if the pool doesn't contain pool we need, we need to create it.
             PathologicalGames.PrefabPool _prefabPool = PathologicalGames.PoolManager.Pools["BulletsOfPlayer"].GetPrefabPool(gunController.gunValueDetail.gunsLevelDetail[gunController.currentLevelOfBullet - 1].bulletPrefab);

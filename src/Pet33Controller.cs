@@ -63,7 +63,7 @@ public class Pet33Controller : IPetController
             gunController.Install(this.gameObject, currentLevel);
         }
         gunController.maxCountPingPong += (currentLevelEvolution - 1) * 1;           // set theo mo ta 01/06/20
-        if (gunController.typeGun == GunController.TypeGun.normalBullet && gunController.gunValueDetail.gunsLevelDetail[gunController.currentLevelOfBullet - 1].bulletPrefab != null && gunController.currentAttackSpeed > 0)
+        if (gunController.typeGun == GunController.TypeGun.normal && gunController.gunValueDetail.gunsLevelDetail[gunController.currentLevelOfBullet - 1].bulletPrefab != null && gunController.currentAttackSpeed > 0)
         {
             // check if the pool doesn't contain pool we need, we need to create it.
             PathologicalGames.PrefabPool _prefabPool = PathologicalGames.PoolManager.Pools["BulletsOfPlayer"].GetPrefabPool(gunController.gunValueDetail.gunsLevelDetail[gunController.currentLevelOfBullet - 1].bulletPrefab);

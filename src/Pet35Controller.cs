@@ -55,7 +55,7 @@ public class Pet35Controller : IPetController
         else
             gunController.Install(gameObject, currentLevel);
 
-        if (gunController.typeGun == GunSpiralController.TypeGun.Bullet)
+        if (gunController.typeGun == GunSpiralController.TypeGun.normal)
         {
             if (gunController.gunValueDetail.gunsLevelDetail[gunController.currentLevelOfBullet - 1].bulletPrefab != null)
             {

@@ -55,7 +55,7 @@ public class Pet39Controller : IPetController
         else
             gunController.Install(gameObject, currentLevel);
 
-        if (gunController.typeGun == SprayGunController.TypeGun.Bullet)
+        if (gunController.typeGun == SprayGunController.TypeGun.spray)
         {
             if (gunController.gunValueDetail.gunsLevelDetail[gunController.currentLevelOfBullet - 1].bulletPrefab != null)
             {

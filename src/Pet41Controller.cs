@@ -61,7 +61,7 @@ public class Pet41Controller : IPetController {
 			gunController.Install (gameObject, currentLevel);
 		}
 
-		if (gunController.typeGun == GunController.TypeGun.Single) {
+		if (gunController.typeGun == GunController.TypeGun.normal) {
 			if (gunController.gunValueDetail.gunsLevelDetail [gunController.currentLevelOfBullet - 1].bulletPrefab != null) {
 				if (gunController.currentAttackSpeed > 0) {
 					PrefabPool prefablPull = PoolManager.Pools ["BulletsOfPlayer"].GetPrefabPool (gunController.gunValueDetail.gunsLevelDetail [gunController.currentLevelOfBullet - 1].bulletPrefab);

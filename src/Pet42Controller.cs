@@ -78,7 +78,7 @@ public class Pet42Controller : IPetController {
 			gunController.Install (gameObject, currentLevel);
 		}
 		gunController.numBulletPerShot = 3 + (currentLevelEvolution - 1) * 1;
-		if (gunController.typeGun == GunController.TypeGun.Single) {
+		if (gunController.typeGun == GunController.TypeGun.normal) {
 			if (gunController.gunValueDetail.gunsLevelDetail [gunController.currentLevelOfBullet - 1].bulletPrefab != null) {
 				if (gunController.currentAttackSpeed > 0) {
 					PrefabPool prefablPull = PoolManager.Pools ["BulletsOfPlayer"].GetPrefabPool (gunController.gunValueDetail.gunsLevelDetail [gunController.currentLevelOfBullet - 1].bulletPrefab);

@@ -96,7 +96,7 @@ public class Pet48Controller : IPetController
 		
 		gunController.numWavePerShot = 3 + (currentLevelEvolution - 1) * 1;
 
-		if (gunController.typeGun == GunController.TypeGun.bullet)
+		if (gunController.typeGun == GunController.TypeGun.normal)
 		{
 			if (gunController.gunValueDetail.gunsLevelDetail[gunController.currentLevelOfBullet - 1].bulletPrefab != null && 
 			    gunController.currentAttackSpeed > 0)

@@ -76,7 +76,7 @@ public class Pet49Controller : IPetController
 		}
 
 		
-		if (gunController.typeGun == GunController.TypeGun.bullet)
+		if (gunController.typeGun == GunController.TypeGun.normal)
 		{
 			if (gunController.gunValueDetail.gunsLevelDetail[gunController.currentLevelOfBullet - 1].bulletPrefab != null && 
 			    gunController.currentAttackSpeed > 0)

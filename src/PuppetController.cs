@@ -89,11 +89,11 @@ public class PuppetController : MonoBehaviour
                 if (b.style == BulletInfo.BulletStyle.bubble)
                 {
                     BubbleController bubbleController = bulletGameObject.gameObject.GetComponent<BubbleController>();
-                    bubbleController.SetUpJoin(gameObject);
+                    bubbleController.SetUpJoin(gameObject, null);
                 }
                 else
                 {
-                    b.AddEffectHit();
+                    b.AddEffectHit(null);
                     bInfo.SelfDestruction();
                 }
             }

@@ -59,7 +59,7 @@ public class RewardCellController : MonoBehaviour
 	{
 		Type type = Type.iconNormal;
 		string description = string.Empty;
-		if(item.myInfo.ItemType == ItemInfo.Type.consumable)
+		if(item.myInfo.ItemType == ItemType.Other)
 		{
 			type = Type.iconFull;
 		}

@@ -40,7 +40,7 @@ public class StepByStepTutorialController : MonoBehaviour
 	{
         PressBackKeyController.instance.enableCheckBackKey = false;
         isPlaying = true;
-		if (DataManager.Instance.stepByStepTutorialStage == StepByStepTutorialStage.FeedQuadeviaAndPet1)
+		if (DataManager.Instance.stepByStepTutorialStage == StepByStepTutorialStage._01)
 		{
 			yield return UIMountDetailManager.instance.StartGetController();
 			yield return UIPetListManager.instance.StartGetController();
@@ -49,7 +49,7 @@ public class StepByStepTutorialController : MonoBehaviour
 			yield return StartCoroutine(FeedQuadeviaAndPet1());
 			DataManager.Instance.stepByStepTutorialStage = StepByStepTutorialStage.GamePlay;
 		}
-		else if (DataManager.Instance.stepByStepTutorialStage == StepByStepTutorialStage.EggAndPet2AndEquipment)
+		else if (DataManager.Instance.stepByStepTutorialStage == StepByStepTutorialStage._18)
 		{
 			yield return UIMountDetailManager.instance.StartGetController();
 			yield return UIPetListManager.instance.StartGetController();
@@ -462,11 +462,11 @@ public class StepByStepTutorialController : MonoBehaviour
 					pet.isNew = false;
 					DataManager.Instance.petData.listPetDetail.RemoveAt(DataManager.Instance.petData.listPetDetail.Count - 1);
 					DataManager.Instance.petData.AddNewPet(pet);
-					if (DataManager.Instance.stepByStepTutorialStage == StepByStepTutorialStage.FeedQuadeviaAndPet1)
+					if (DataManager.Instance.stepByStepTutorialStage == StepByStepTutorialStage._01)
 					{
 						DataManager.Instance.petData.SetPetOnLeftSlot(pet);
 					}
-					else if (DataManager.Instance.stepByStepTutorialStage == StepByStepTutorialStage.EggAndPet2AndEquipment)
+					else if (DataManager.Instance.stepByStepTutorialStage == StepByStepTutorialStage._18)
 					{
 						DataManager.Instance.petData.SetPetOnRightSlot(pet);
 					}

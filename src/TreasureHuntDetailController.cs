@@ -85,7 +85,7 @@ public class TreasureHuntDetailController : MonoBehaviour {
             c.transform.localScale = Vector3.one;
             ItemInfo itemInfo = GameInformation.instance.GetItemInfo(data.rewards[i]);
             RewardCellController.Type type = RewardCellController.Type.iconNormal;
-            if (itemInfo.ItemType == DataItemType.Equipment) {
+            if (itemInfo.ItemType == ItemType.Weapon || itemInfo.ItemType == ItemType.Clothes || itemInfo.ItemType == ItemType.Jewelry) {
                 type = RewardCellController.Type.iconFull;
             }
             c.SetData(itemInfo.icon, itemInfo.myName, itemInfo.description, 0, type);

@@ -400,7 +400,7 @@ public class TreasureHuntPanelController : PanelController {
                     if (x.status == TreasureLandData.Status.FinishHunting) {
                         ret++;
                     }
-                    else if (x.status == TreasureLandData.Status.CanDigForTreasure) {
+                    else if (x.status == TreasureLandData.Status.New) {
                         List<MountDetail> availableMounts = new List<MountDetail>(DataManager.Instance.mountData.listMountDetail);
                         availableMounts.RemoveAll(y => !y.hasSummoned);
                         availableMounts.RemoveAll(y => DataManager.Instance.treasureHuntData.isQuadeviaHunting(y.mountType));

@@ -66,7 +66,7 @@ public class TreasureHuntPanelRowController : MonoBehaviour
 			PriceInfo priceInfo = GameInformation.instance.treasureHuntInfo.landUnlockPrices[index];
 			txtUnlockPrice.text = priceInfo.price.ToString();
 			imgUnlockCurrency.sprite = (priceInfo.currency == PriceInfo.Currency.diamond)?sprDiamond:sprGold;
-		} else if (data.status == TreasureLandData.Status.NotHunting) {
+		} else if (data.status == TreasureLandData.Status.New) {
 			btnStart.gameObject.SetActive (true);
 		} else if (data.status == TreasureLandData.Status.Hunting) {
 			btnClaimNow.gameObject.SetActive (true);
@@ -166,7 +166,7 @@ public class TreasureHuntPanelRowController : MonoBehaviour
 				if (badgeGreenNumber > 0) {
 					MainMenuScreenController.instance.noticeBadgeManager.ShowBadgeOnPanel (btnClaim.transform as RectTransform, NoticeBadgeType.Green, badgeGreenNumber, new Vector3 (13, 13, 0), NoticeBadgeManager.Size.Normal);
 				}
-			} else if (data.status == TreasureLandData.Status.NotHunting) {
+			} else if (data.status == TreasureLandData.Status.New) {
 				List<MountDetail> listMount = new List<MountDetail> (DataManager.Instance.mountData.listMountDetail);
 				listMount.RemoveAll (delegate (MountDetail x) {
 					return !x.hasSummoned;

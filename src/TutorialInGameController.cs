@@ -161,7 +161,7 @@ public class TutorialInGameController : MonoBehaviour
         else if (currentScene == NameScene.CreateFirstWaveMonster)
         {
             WaveController _wave = PoolManager.Pools["Waves"].Spawn(waveMonster_00.transform, transform).GetComponent<WaveController>();
-            _wave.Install(50);
+            _wave.Install(50, 0);
             _wave.Run();
 
             _wave.OnFinished = (_waveController) =>
@@ -172,7 +172,7 @@ public class TutorialInGameController : MonoBehaviour
         else if (currentScene == NameScene.CreateSecondWaveMonster)
         {
             WaveController _wave = PoolManager.Pools["Waves"].Spawn(waveMonster_01.transform, transform).GetComponent<WaveController>();
-            _wave.Install(50);
+            _wave.Install(50, 0);
             _wave.Run();
 
             PlayNextScene(1.5f);
@@ -206,7 +206,7 @@ public class TutorialInGameController : MonoBehaviour
         else if (currentScene == NameScene.CreateWaveMagicChest)
         {
             WaveController _wave = PoolManager.Pools["Waves"].Spawn(waveMonsterMagicChest.transform, transform).GetComponent<WaveController>();
-            _wave.Install(50);
+            _wave.Install(50, 0);
             _wave.Run();
             _wave.OnFinished = (_waveController) =>
             {

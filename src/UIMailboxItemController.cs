@@ -115,7 +115,7 @@ public class UIMailboxItemController : MonoBehaviour {
             else if (mailDetail.reward.item != null)
             {
                 
-                if (target.mailDetail.reward.item.myInfo.ItemType == Item_Data.Type.Gem)
+                if (target.mailDetail.reward.item.myInfo.ItemType == ItemType.MountSoulStone)
                 {
                     target.messageView.imageItemIconFull.enabled = true;
                     target.messageView.imageItemIcon.enabled = false;

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Collections;
 using System;
-using SmartTween = ST.SmartTween;
 
 public class UIMountDetailController : MonoBehaviour {
 	#region Constructor Object

@@ -1,9 +1,9 @@
 using LitJson;
+using MonsterTrainer;
 
-public class WSRootResponse
+public class WSRootResponse : WSBaseDataResponse
 {
     public int status;
     public WSError error;
     public JsonData data;
-    public bool isLoadedFromCache;
 }

@@ -282,7 +282,7 @@ namespace MonsterTrainer
     }
     public class WSDungeonEventPrizeResponse : WSBaseDataResponse
     {
-        public System.Collections.Generic.List<MonsterTrainer.DungeonEventPrize> prizeBoard;
+        public System.Collections.Generic.List<DungeonEventPrize> prizeBoard;
     }
 
     public class WSBuyConsumableItemResponse : WSBaseDataResponse

@@ -17,7 +17,7 @@ namespace UI
 
     public static string GetMainStatName(this ActiveSkillDetail skillDetail)
     {
-      ActiveSkillValueDetailInfo.TypeNameValue typeNameValue = skillDetail.myInfo.GetMainValueDetail().typeNameValue;
+      ActiveSkillValueDetailInfo.TypeNameValue typeNameValue = skillDetail.myInfo.GetMainValueDetail(skillDetail.level).typeNameValue;
       switch (typeNameValue)
       {
         case ActiveSkillValueDetailInfo.TypeNameValue.ATK:
@@ -29,7 +29,7 @@ namespace UI
 
     public static string GetMainStatUnit(this ActiveSkillDetail skillDetail)
     {
-      ActiveSkillValueDetailInfo.TypeValue typeValue = skillDetail.myInfo.GetMainValueDetail().typeValue;
+      ActiveSkillValueDetailInfo.TypeValue typeValue = skillDetail.myInfo.GetMainValueDetail(skillDetail.level).typeValue;
       switch (typeValue)
       {
         case ActiveSkillValueDetailInfo.TypeValue.Unit:

@@ -16,7 +16,7 @@ namespace UI
 
     public static string GetMainStatName(this PassiveSkillDetail skillDetail)
     {
-      PassiveSkillValueDetailInfo.TypeNameValue typeNameValue = skillDetail.myInfo.GetMainValueDetail().typeNameValue;
+      PassiveSkillValueDetailInfo.TypeNameValue typeNameValue = skillDetail.myInfo.GetMainValueDetail(skillDetail.level).typeNameValue;
       switch (typeNameValue)
       {
         case PassiveSkillValueDetailInfo.TypeNameValue.ATK_Damage:
@@ -57,7 +57,7 @@ namespace UI
     public static string GetMainStatUnit(this PassiveSkillDetail skillDetail)
     {
       IPassiveSkillInfo myInfo = skillDetail.myInfo;
-      PassiveSkillValueDetailInfo.TypeValue typeValue = skillDetail.myInfo.GetMainValueDetail().typeValue;
+      PassiveSkillValueDetailInfo.TypeValue typeValue = skillDetail.myInfo.GetMainValueDetail(skillDetail.level).typeValue;
       switch (typeValue)
       {
         case PassiveSkillValueDetailInfo.TypeValue.Percent:

@@ -132,7 +132,7 @@ internal static class GameApi
         }
         else if (type == 1)
         {
-            if (player.adsWatched >= NewPlayer.MaxAdsPerDay) return Errors.Short(Errors.NotEnoughItem);
+            if (player.adsWatched >= NewPlayer.MaxAds) return Errors.Short(Errors.NotEnoughItem);
             player.adsWatched++;
         }
         else

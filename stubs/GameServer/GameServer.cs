@@ -1,4 +1,5 @@
-// A stand-in for the game's server (a host that is not rebuilt): WebserviceHelper's endpoints over HTTP on loopback, players kept in memory.
+// A stand-in for the game's server (a host that is not rebuilt): WebserviceHelper's endpoints over HTTP on loopback, players kept in memory
+// (and in a file, when the host names one, so that a restarted server knows them).
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -10,7 +11,9 @@ using System.Threading.Tasks;
 public static class GameServer
 {
     public const string PortVariable = "GAME_SERVER_PORT";
+    public const string DataVariable = "GAME_SERVER_DATA";
 
+    static readonly object gate = new object();
     static HttpListener listener;
     static Router router;
 
@@ -20,13 +23,15 @@ public static class GameServer
     public static string ChatSocketUrl = "";
 
     // Starts serving on http://127.0.0.1:<port>/ (0 picks a free port) and returns the base URL, e.g. "http://127.0.0.1:5000/api".
-    public static string Start(int port)
+    // dataFile: where the players are kept between runs (read at the start, written after each request); null keeps them in memory only.
+    public static string Start(int port, string dataFile = null)
     {
-        lock (typeof(GameServer))
+        lock (gate)
         {
             if (listener != null) return BaseUrl;
             if (port == 0) port = FreePort();
             router = new Router();
+            router.players.Load(dataFile);
             UserApi.Register(router);
             GameApi.Register(router);
             PetApi.Register(router);
@@ -48,7 +53,7 @@ public static class GameServer
 
     public static void Stop()
     {
-        lock (typeof(GameServer))
+        lock (gate)
         {
             if (listener == null) return;
             listener.Close();
@@ -63,6 +68,13 @@ public static class GameServer
     {
         int port;
         return int.TryParse(Environment.GetEnvironmentVariable(PortVariable), out port) ? port : 0;
+    }
+
+    // GAME_SERVER_DATA, or null when it is not set.
+    public static string DataFileFromEnvironment()
+    {
+        string path = Environment.GetEnvironmentVariable(DataVariable);
+        return string.IsNullOrEmpty(path) ? null : path;
     }
 
     static int FreePort()
@@ -176,7 +188,7 @@ internal class Router
 
     readonly Dictionary<string, Func<Call, object>> routes = new Dictionary<string, Func<Call, object>>();
     readonly HashSet<string> open = new HashSet<string>();
-    readonly Players players = new Players();
+    public readonly Players players = new Players();
     public string baseUrl;
 
     // needsPlayer: the request must carry a known accessToken header.
@@ -199,7 +211,17 @@ internal class Router
         {
             call.player = players.ByAccessToken(accessToken);
             if (call.player == null && !open.Contains(path)) return Json.Fail(Errors.Unauthorized, Errors.BadToken);
-            object result = handler(call);
+            object result;
+            try
+            {
+                result = handler(call);
+            }
+            catch (Exception)
+            {
+                // A field that does not read as what it should be (a malformed JSON list, a missing number).
+                result = Errors.Missing();
+            }
+            players.Save();
             Failure failure = result as Failure;
             return failure != null ? Json.Fail(failure.status, failure.code) : Json.Ok(result);
         }

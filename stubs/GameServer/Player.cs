@@ -1,7 +1,9 @@
-// A stand-in for the game's server: the players' state, kept in memory, and the shapes the client reads it in.
+// A stand-in for the game's server: the players' state, kept in memory (and in a file when one is named), and the shapes the client reads it in.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
 
 internal static class NewPlayer
 {
@@ -14,8 +16,9 @@ internal static class NewPlayer
     public const int StaminaPacks = 0;
     public const int PetSlots = 30;
     public const int EquipmentSlots = 30;
-    public const int FreeRollsPerDay = 1;
-    public const int MaxAdsPerDay = 5;
+    // Lucky wheel rolls; the stand-in does not start new days, so these last for as long as it runs.
+    public const int FreeRolls = 1;
+    public const int MaxAds = 5;
     public const int WelcomeMailDiamond = 50;
     // The tutorial begins at its first stage (StepByStepTutorialStage._01); None means it is done.
     public const int TutorialStage = 1;
@@ -152,6 +155,7 @@ internal class MailState
     public bool hasSeen;
 }
 
+[JsonObject(MemberSerialization.Fields)]
 internal class Player
 {
     public string userId;
@@ -188,7 +192,7 @@ internal class Player
     public HashSet<string> claimedMissions = new HashSet<string>();
     public HashSet<string> usedGiftCodes = new HashSet<string>();
     public HashSet<string> transactions = new HashSet<string>();
-    public int freeRolls = NewPlayer.FreeRollsPerDay;
+    public int freeRolls = NewPlayer.FreeRolls;
     public int adsWatched;
     public string gameId;
     public int revives;
@@ -356,6 +360,31 @@ internal class Players
     readonly List<Player> all = new List<Player>();
     readonly Dictionary<string, Player> byToken = new Dictionary<string, Player>();
     int count;
+    string file;
+
+    class Kept
+    {
+        public int count;
+        public List<Player> players;
+    }
+
+    static readonly JsonSerializerSettings fileSettings = new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace };
+
+    // Reads the players kept in the file, if it exists; later changes are written back to it.
+    public void Load(string path)
+    {
+        file = path;
+        if (file == null || !File.Exists(file)) return;
+        Kept kept = JsonConvert.DeserializeObject<Kept>(File.ReadAllText(file), fileSettings);
+        count = kept.count;
+        all.AddRange(kept.players);
+        foreach (Player player in all) if (player.accessToken != null) byToken[player.accessToken] = player;
+    }
+
+    public void Save()
+    {
+        if (file != null) File.WriteAllText(file, JsonConvert.SerializeObject(new Kept { count = count, players = all }, fileSettings));
+    }
 
     public IEnumerable<Player> All { get { return all; } }
 

@@ -91,6 +91,7 @@ namespace SWS
             if (tween != null) tween.Play();
         }
 
+        // A speed of zero holds the object where it is.
         public void ChangeSpeed(float value)
         {
             float scale;
@@ -146,7 +147,7 @@ namespace SWS
                     Array.Reverse(waypoints);
                     CreateTween(0, false, null);
                     break;
-                default:
+                default: // loop; random runs the waypoints in order too
                     currentPoint = 0;
                     CreateTween(0, false, null);
                     break;

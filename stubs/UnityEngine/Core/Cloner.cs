@@ -47,9 +47,7 @@ namespace UnityEngine
             go.layer = source.layer;
             go.activeSelfValue = source.activeSelfValue;
             map[source] = go;
-            go.transform.CopyFrom(source.transform);
-            go.transform.parentValue = null;
-            go.transform.children = new List<Transform>();
+            go.transform.CopyValues(source.transform);
             map[source.transform] = go.transform;
             foreach (Component c in source.components)
             {

@@ -79,7 +79,8 @@ namespace UnityEngine
             MethodInfo m = FindMethod(c.GetType(), methodName);
             if (m == null) return;
             int n = m.GetParameters().Length;
-            object result = Call(c, m, n == 0 ? null : (args != null && args.Length >= n ? args.Take(n).ToArray() : null));
+            if (n > 0 && (args == null || args.Length < n)) return;
+            object result = Call(c, m, n == 0 ? null : args.Take(n).ToArray());
             if (result is IEnumerator routine && c is MonoBehaviour mb) StartCoroutine(mb, routine, methodName);
         }
 

@@ -16,11 +16,16 @@ namespace UnityEngine
         internal Vector3 localScaleValue = Vector3.one;
         public bool hasChanged;
 
-        internal virtual void CopyFrom(Transform other)
+        internal virtual void CopyValues(Transform other)
         {
             localPositionValue = other.localPositionValue;
             localRotationValue = other.localRotationValue;
             localScaleValue = other.localScaleValue;
+        }
+        // Takes the place of another Transform on the same object (AddComponent<RectTransform>).
+        internal void CopyFrom(Transform other)
+        {
+            CopyValues(other);
             if (other.parentValue != null)
             {
                 int i = other.parentValue.children.IndexOf(other);
@@ -174,9 +179,9 @@ namespace UnityEngine
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta = new Vector2(100f, 100f);
 
-        internal override void CopyFrom(Transform other)
+        internal override void CopyValues(Transform other)
         {
-            base.CopyFrom(other);
+            base.CopyValues(other);
             if (other is RectTransform r) { anchorMin = r.anchorMin; anchorMax = r.anchorMax; pivot = r.pivot; sizeDelta = r.sizeDelta; }
         }
 

@@ -274,6 +274,7 @@ namespace UnityEngine
             {
                 ContractResolver = new FieldResolver(),
                 ObjectCreationHandling = ObjectCreationHandling.Replace,
+                ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor,
                 MissingMemberHandling = MissingMemberHandling.Ignore,
                 DateParseHandling = DateParseHandling.None,
                 MetadataPropertyHandling = MetadataPropertyHandling.Ignore,
