@@ -554,6 +554,10 @@ public class DataManager
 		{
 			Debug.Log("Already loaded");
 		}
+		else if (!File.Exists(filePath))
+		{
+			ResetToDefault();
+		}
 		else
 		{
 			FileStream file = null;

@@ -4,6 +4,6 @@ public enum EggStatus
     NewEgg = 1,
     Hatching = 2,
     Hatched = 3,
-    Empty = 4,
-    Null = -1
+    Empty = Invalid,
+    Null = Invalid
 }

@@ -1,5 +1,6 @@
 namespace MonsterTrainer
 {
+    [System.Serializable]
     public class WSBaseDataResponse
     {
         public bool isLoadedFromCache;

@@ -1,9 +1,12 @@
 // A stand-in for the game's server: home screen, playing a game, stamina, lucky wheel, consumables and missions.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json.Linq;
+
+namespace GameServerStandIn;
 
 internal static class GameApi
 {
@@ -12,9 +15,12 @@ internal static class GameApi
     public const int ReviveDiamond = 10;
     public const int ConsumableGold = 500;
     public const int WheelGold = 100;
+    public const int WheelDiamond = 10;
     public const int SocialPointPerStamina = 1;
     // The "egg" an ended game brings (when it collected one and a slot is free): the plainest egg, the silver one.
     public const int GameEgg = Item.SilverEgg;
+    // The announcements the game's operators post (the host adds them; lock the list to change it while serving).
+    public static readonly List<Announcement> Announcements = new List<Announcement>();
 
     public static void Register(Router router)
     {
@@ -23,7 +29,7 @@ internal static class GameApi
         router.Add("/game/end", PostScore);
         router.Add("/game/revive", Revive);
         router.Add("/game/luckyWheel", RollWheel);
-        router.Add("/announcement", call => new { announcement = new object[0] }, false);
+        router.Add("/announcement", call => { lock (Announcements) return new { announcement = Announcements.ToArray() }; }, false);
         router.Add("/sendstamina", SendStamina);
         router.Add("/refill", Refill);
         router.Add("/resource/refresh", call => call.player.Resources());
@@ -119,16 +125,23 @@ internal static class GameApi
         return new { diamond = player.diamond };
     }
 
-    // type 0 spends a free roll, 1 a watched video. Where the wheel stops is the real server's roll: here always
-    // the first cell, worth WheelGold gold.
+    // type 0 spends a free roll or, with none left, WheelDiamond diamonds; 1 a watched video. Where the wheel stops is
+    // the real server's roll: here always the first cell, worth WheelGold gold.
     static object RollWheel(Call call)
     {
         Player player = call.player;
         int type = call.Int("type");
         if (type == 0)
         {
-            if (player.freeRolls <= 0) return Errors.Short(Errors.NotEnoughItem);
-            player.freeRolls--;
+            if (player.freeRolls > 0)
+            {
+                player.freeRolls--;
+            }
+            else
+            {
+                Failure short_ = player.Pay(Currency.Diamond, WheelDiamond);
+                if (short_ != null) return short_;
+            }
         }
         else if (type == 1)
         {
@@ -177,6 +190,15 @@ internal static class GameApi
         return new { gold = player.gold, consumableItem = new { type, quantity = player.consumables[type] } };
     }
 
+    // The ordered missions (MissionInfomation.id 1, 2, ...) come one after another: the current one follows the last one
+    // claimed, its progress starting over (progress is kept by the client).
+    public static object MissionData(Player player)
+    {
+        int next = 1;
+        while (player.claimedMissions.Contains(next.ToString())) next++;
+        return new { currentMission = new { missionId = next, currentValue = 0 } };
+    }
+
     // Missions are kept by the client; a mission is claimed once. Player level-ups are the real server's rule: none here.
     static object ClaimMission(Call call)
     {
@@ -206,4 +228,11 @@ internal static class GameApi
         foreach (byte b in hash) sb.Append(b.ToString("x2"));
         return sb.ToString();
     }
+}
+
+internal class Announcement
+{
+    public string _id;
+    public string message;
+    public int repeat;
 }

@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using GameServerStandIn;
 
 public static class GameServer
 {
@@ -18,6 +19,7 @@ public static class GameServer
     static Router router;
 
     public static string BaseUrl { get; private set; }
+    internal static Players Players { get { return router.players; } }
 
     // What check-version answers as the chat server's socket URL (set by the host that runs one).
     public static string ChatSocketUrl = "";
@@ -129,125 +131,128 @@ public static class GameServer
     }
 }
 
-internal class Reply
+namespace GameServerStandIn
 {
-    public int status;
-    public string json;
-}
-
-// A failed answer: {"s":<status>,"code":<code>}.
-internal class Failure
-{
-    public int status;
-    public int code;
-
-    public Failure(int status, int code)
+    internal class Reply
     {
-        this.status = status;
-        this.code = code;
-    }
-}
-
-internal class Call
-{
-    public Player player;
-    public Players players;
-    public string baseUrl;
-    public Dictionary<string, string> fields;
-
-    public string Str(string name)
-    {
-        string value;
-        return fields.TryGetValue(name, out value) ? value : null;
+        public int status;
+        public string json;
     }
 
-    public int Int(string name, int fallback = -1)
+    // A failed answer: {"s":<status>,"code":<code>}.
+    internal class Failure
     {
-        int value;
-        return int.TryParse(Str(name), out value) ? value : fallback;
-    }
+        public int status;
+        public int code;
 
-    public List<string> StrList(string name)
-    {
-        string json = Str(name);
-        if (string.IsNullOrEmpty(json)) return new List<string>();
-        try
+        public Failure(int status, int code)
         {
-            return Newtonsoft.Json.JsonConvert.DeserializeObject<List<string>>(json) ?? new List<string>();
-        }
-        catch (Exception)
-        {
-            return null;
+            this.status = status;
+            this.code = code;
         }
     }
-}
 
-internal class Router
-{
-    public const string Root = "/api";
-
-    readonly Dictionary<string, Func<Call, object>> routes = new Dictionary<string, Func<Call, object>>();
-    readonly HashSet<string> open = new HashSet<string>();
-    public readonly Players players = new Players();
-    public string baseUrl;
-
-    // needsPlayer: the request must carry a known accessToken header.
-    public void Add(string path, Func<Call, object> handler, bool needsPlayer = true)
+    internal class Call
     {
-        routes[Root + path] = handler;
-        if (!needsPlayer) open.Add(Root + path);
-    }
+        public Player player;
+        public Players players;
+        public string baseUrl;
+        public Dictionary<string, string> fields;
 
-    public Reply Handle(string path, string query, string body, string accessToken)
-    {
-        Func<Call, object> handler;
-        if (!routes.TryGetValue(path, out handler)) return Json.Fail(Errors.NotFound, Errors.UnknownId);
-        Call call = new Call();
-        call.players = players;
-        call.baseUrl = baseUrl;
-        call.fields = Form.Parse(query);
-        foreach (KeyValuePair<string, string> field in Form.Parse(body)) call.fields[field.Key] = field.Value;
-        lock (players)
+        public string Str(string name)
         {
-            call.player = players.ByAccessToken(accessToken);
-            if (call.player == null && !open.Contains(path)) return Json.Fail(Errors.Unauthorized, Errors.BadToken);
-            object result;
+            string value;
+            return fields.TryGetValue(name, out value) ? value : null;
+        }
+
+        public int Int(string name, int fallback = -1)
+        {
+            int value;
+            return int.TryParse(Str(name), out value) ? value : fallback;
+        }
+
+        public List<string> StrList(string name)
+        {
+            string json = Str(name);
+            if (string.IsNullOrEmpty(json)) return new List<string>();
             try
             {
-                result = handler(call);
+                return Newtonsoft.Json.JsonConvert.DeserializeObject<List<string>>(json) ?? new List<string>();
             }
             catch (Exception)
             {
-                // A field that does not read as what it should be (a malformed JSON list, a missing number).
-                result = Errors.Missing();
+                return null;
             }
-            players.Save();
-            Failure failure = result as Failure;
-            return failure != null ? Json.Fail(failure.status, failure.code) : Json.Ok(result);
         }
     }
-}
 
-internal static class Form
-{
-    // Reads "a=1&b=2" (a query string with or without '?', or a url-encoded form body).
-    public static Dictionary<string, string> Parse(string text)
+    internal class Router
     {
-        Dictionary<string, string> fields = new Dictionary<string, string>();
-        if (string.IsNullOrEmpty(text)) return fields;
-        foreach (string pair in text.TrimStart('?').Split('&'))
+        public const string Root = "/api";
+
+        readonly Dictionary<string, Func<Call, object>> routes = new Dictionary<string, Func<Call, object>>();
+        readonly HashSet<string> open = new HashSet<string>();
+        public readonly Players players = new Players();
+        public string baseUrl;
+
+        // needsPlayer: the request must carry a known accessToken header.
+        public void Add(string path, Func<Call, object> handler, bool needsPlayer = true)
         {
-            if (pair.Length == 0) continue;
-            int eq = pair.IndexOf('=');
-            string key = eq < 0 ? pair : pair.Substring(0, eq);
-            string value = eq < 0 ? "" : pair.Substring(eq + 1);
-            fields[Decode(key)] = Decode(value);
+            routes[Root + path] = handler;
+            if (!needsPlayer) open.Add(Root + path);
         }
-        return fields;
+
+        public Reply Handle(string path, string query, string body, string accessToken)
+        {
+            Func<Call, object> handler;
+            if (!routes.TryGetValue(path, out handler)) return Json.Fail(Errors.NotFound, Errors.UnknownId);
+            Call call = new Call();
+            call.players = players;
+            call.baseUrl = baseUrl;
+            call.fields = Form.Parse(query);
+            foreach (KeyValuePair<string, string> field in Form.Parse(body)) call.fields[field.Key] = field.Value;
+            lock (players)
+            {
+                call.player = players.ByAccessToken(accessToken);
+                if (call.player == null && !open.Contains(path)) return Json.Fail(Errors.Unauthorized, Errors.BadToken);
+                object result;
+                try
+                {
+                    result = handler(call);
+                }
+                catch (Exception)
+                {
+                    // A field that does not read as what it should be (a malformed JSON list, a missing number).
+                    result = Errors.Missing();
+                }
+                players.Save();
+                Failure failure = result as Failure;
+                return failure != null ? Json.Fail(failure.status, failure.code) : Json.Ok(result);
+            }
+        }
     }
 
-    static string Decode(string s)
+    internal static class Form
     {
-        return Uri.UnescapeDataString(s.Replace('+', ' '));
+        // Reads "a=1&b=2" (a query string with or without '?', or a url-encoded form body).
+        public static Dictionary<string, string> Parse(string text)
+        {
+            Dictionary<string, string> fields = new Dictionary<string, string>();
+            if (string.IsNullOrEmpty(text)) return fields;
+            foreach (string pair in text.TrimStart('?').Split('&'))
+            {
+                if (pair.Length == 0) continue;
+                int eq = pair.IndexOf('=');
+                string key = eq < 0 ? pair : pair.Substring(0, eq);
+                string value = eq < 0 ? "" : pair.Substring(eq + 1);
+                fields[Decode(key)] = Decode(value);
+            }
+            return fields;
+        }
+
+        static string Decode(string s)
+        {
+            return Uri.UnescapeDataString(s.Replace('+', ' '));
+        }
     }
 }

@@ -2,12 +2,15 @@
 using System;
 using System.Linq;
 
+namespace GameServerStandIn;
+
 internal static class InventoryApi
 {
     public static readonly Price ExtendPrice = new Price(Currency.Diamond, 50);
     public const int ExtendSlots = 5;
     public const int SellGold = 100;
-    public const int OpenNowDiamond = 10;
+    // Waiting time is bought by the diamond, as the client prices it (GameInformation.timeFor1Diamond seconds each).
+    public const int SecondsPerDiamond = 600;
 
     public static void Register(Router router)
     {
@@ -80,6 +83,11 @@ internal static class InventoryApi
         return new { basicSlotEquipmentInfo = player.EquipmentSlotInfo(), gold = player.gold, diamond = player.diamond };
     }
 
+    public static int DiamondsFor(double seconds)
+    {
+        return (int)Math.Ceiling(Math.Max(0, seconds) / SecondsPerDiamond);
+    }
+
     static EggSlot Slot(Call call)
     {
         int index = call.Int("slotIndex");
@@ -108,7 +116,8 @@ internal static class InventoryApi
         if (player.PetSlotsFull) return Errors.Full();
         if (!ready)
         {
-            Failure failure = player.Pay(Currency.Diamond, OpenNowDiamond);
+            double wait = slot.status == EggStatus.Hatching ? (slot.end - DateTime.UtcNow).TotalSeconds : UserApi.EggHatchSeconds;
+            Failure failure = player.Pay(Currency.Diamond, DiamondsFor(wait));
             if (failure != null) return failure;
         }
         slot.status = EggStatus.Invalid;

@@ -1,4 +1,6 @@
 // A stand-in for the game's server: mounts (quadevia).
+
+namespace GameServerStandIn;
 internal static class MountApi
 {
     // One feed's worth: the request does not say how much, so each feed gives FeedExp for FeedGold; level L needs ExpPerLevel * L.

@@ -1,17 +1,18 @@
 // A stand-in for the game's server: pets (pettomon).
+using System;
 using System.Collections.Generic;
 using System.Linq;
+
+namespace GameServerStandIn;
 
 internal static class PetApi
 {
     public static readonly Price ExtendPrice = new Price(Currency.Diamond, 50);
     public const int ExtendSlots = 5;
     public const int SellGold = 100;
-    public const int LevelingGoldPerFood = 100;
-    // Exp rules are the real server's: here each food pet gives FoodExp and level L needs ExpPerLevel * L to go up.
-    public const int FoodExp = 100;
-    public const int ExpPerLevel = 200;
-    public const int MaxLevel = 50;
+    // Leveling as the client's own estimate (PetDetail.CheckLeveling): a food pet gives 500 per evolution and half the exp
+    // it has earned; level L needs expToLevel[L], a pet stops at its evolution's cap; the gold is a tenth of the exp.
+    static readonly int[] expToLevel = Enumerable.Range(0, 50).Select(l => l * 200).ToArray();
     // Gold by current evolution / skill level, and pets eaten to evolve, as the client's own tables (PetData).
     static readonly int[] evolveGold = { 0, 1000, 3000, 9000, 27000 };
     static readonly int[] evolveFoods = { 0, 1, 2, 3, 4 };
@@ -59,16 +60,19 @@ internal static class PetApi
         Failure failure = Foods(player, pet, call.StrList("foods"), out foods);
         if (failure != null) return failure;
         if (foods.Count == 0) return Errors.Missing();
-        if (pet.level >= MaxLevel) return Errors.Max();
-        failure = player.Pay(Currency.Gold, LevelingGoldPerFood * foods.Count);
+        int cap = pet.levelEvolution >= evolveGold.Length ? expToLevel.Length : pet.levelEvolution * 10;
+        if (pet.level >= cap) return Errors.Max();
+        int exp = foods.Sum(f => f.levelEvolution * 500 + (Enumerable.Range(1, Math.Max(0, f.level - 1)).Sum(l => expToLevel[l]) + f.exp) / 2);
+        failure = player.Pay(Currency.Gold, exp / 10);
         if (failure != null) return failure;
         foods.ForEach(f => player.pets.Remove(f));
-        pet.exp += FoodExp * foods.Count;
-        while (pet.level < MaxLevel && pet.exp >= ExpPerLevel * pet.level)
+        pet.exp += exp;
+        while (pet.level < cap && pet.exp >= expToLevel[pet.level])
         {
-            pet.exp -= ExpPerLevel * pet.level;
+            pet.exp -= expToLevel[pet.level];
             pet.level++;
         }
+        if (pet.level >= cap) pet.exp = 0;
         return new { level = pet.level, exp = pet.exp, gold = player.gold };
     }
 

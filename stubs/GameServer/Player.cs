@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 
+namespace GameServerStandIn;
+
 internal static class NewPlayer
 {
     public const int Gold = 1000;

@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
+namespace GameServerStandIn;
+
 internal static class ShopApi
 {
     // ItemInfo.ItemID of each shop egg and its price.

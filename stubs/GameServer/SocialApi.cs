@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
+namespace GameServerStandIn;
+
 internal static class SocialApi
 {
     public const int LeaderboardSize = 100;

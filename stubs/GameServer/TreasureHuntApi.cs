@@ -2,6 +2,8 @@
 using System;
 using System.Linq;
 
+namespace GameServerStandIn;
+
 internal static class TreasureHuntApi
 {
     // TreasureLandData.Status
@@ -11,7 +13,6 @@ internal static class TreasureHuntApi
     public const int HuntSeconds = 3600;
     public const int RefreshDiamond = 20;
     public const int UnlockDiamond = 50;
-    public const int FinishNowDiamond = 20;
     // Each reward a land holds (the plainest land holds gold) is worth HuntGold; the real server's amounts are not known here.
     public const int HuntGold = 200;
 
@@ -40,9 +41,15 @@ internal static class TreasureHuntApi
         {
             idCount = player.landCount,
             refreshPrice = new Price(Currency.Diamond, RefreshDiamond),
-            refreshTimeLeft = 0,
+            refreshTimeLeft = SecondsToNextDay(),
             treasureLandDatas = player.lands.Select(Land).ToList()
         };
+    }
+
+    // The lands' free refresh is due with the new day (UTC); when it comes the stand-in keeps the lands as they are.
+    static int SecondsToNextDay()
+    {
+        return (int)Math.Ceiling((DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds);
     }
 
     // New lands in place of every unlocked land nobody hunts on.
@@ -83,7 +90,7 @@ internal static class TreasureHuntApi
         return new { gold = player.gold, diamond = player.diamond };
     }
 
-    // A finished hunt gives its land's rewards and a new land takes its place; "now" pays FinishNowDiamond to end it early.
+    // A finished hunt gives its land's rewards and a new land takes its place; "now" pays for the time left to end it early.
     static object Claim(Call call, bool now)
     {
         Player player = call.player;
@@ -95,7 +102,7 @@ internal static class TreasureHuntApi
         if (!done && !now) return Errors.State();
         if (!done)
         {
-            Failure failure = player.Pay(Currency.Diamond, FinishNowDiamond);
+            Failure failure = player.Pay(Currency.Diamond, InventoryApi.DiamondsFor((land.end - DateTime.UtcNow).TotalSeconds));
             if (failure != null) return failure;
         }
         var rewards = land.rewards.Select(id => Rewards.Stack(id, HuntGold)).ToList();

@@ -1,13 +1,19 @@
 // A stand-in for the game's server: version check, log-in, account and tutorial.
 using System;
+using System.Linq;
+
+namespace GameServerStandIn;
 
 internal static class UserApi
 {
     public const string GiftCode = "WELCOME";
     public const int GiftCodeGold = 500;
     public const int EggHatchSeconds = 3600;
-    // StepByStepTutorialStage.End; the stage after the last one is None (0): the tutorial is over.
-    const int TutorialEnd = 24;
+    // StepByStepTutorialStage: _01, GamePlay (the tutorial's game), _18 and End; None (0) means the tutorial is over.
+    const int TutorialFirst = 1;
+    const int TutorialGamePlay = 17;
+    const int TutorialSecond = 18;
+    const int TutorialEnd = 23;
 
     public static void Register(Router router)
     {
@@ -79,7 +85,7 @@ internal static class UserApi
             mountData = player.MountData(),
             petData = player.PetData(),
             playerData = player.PlayerData(),
-            missionData = new { },
+            missionData = GameApi.MissionData(player),
             shopData = ShopApi.ShopData(player),
             inventoryData = player.InventoryData(),
             consumableItemData = player.ConsumableItemData(),
@@ -112,13 +118,24 @@ internal static class UserApi
         return new { accessToken = player.accessToken };
     }
 
-    // Records the stage as done: the player moves on to the next one. The real server's tutorial gifts (an equipment id,
-    // a pet) are not known here, so the answer carries neither.
+    // Records the stage as done and stores the one the client goes on to: _01 -> GamePlay -> _18 -> None (skipping all
+    // goes one by one, End -> None). The tutorial's game gives a silver egg, as the client adds one. The real server's
+    // tutorial gifts (an equipment id, a pet) are not known here, so the answer carries neither.
     static object FinishTutorial(Call call)
     {
         int stage = call.Int("sbsStage");
-        if (stage < 0 || stage > TutorialEnd) return Errors.Missing();
-        call.player.tutorialStage = stage + 1 > TutorialEnd ? 0 : stage + 1;
+        if (stage < TutorialFirst || stage > TutorialEnd) return Errors.Missing();
+        Player player = call.player;
+        if (stage == TutorialFirst) player.tutorialStage = TutorialGamePlay;
+        else if (stage == TutorialSecond || stage == TutorialEnd) player.tutorialStage = 0;
+        else player.tutorialStage = stage + 1;
+        EggSlot slot = player.eggs.FirstOrDefault(s => s.status == EggStatus.Invalid);
+        if (stage == TutorialGamePlay && slot != null)
+        {
+            slot.status = EggStatus.NewEgg;
+            slot.egg = Item.SilverEgg;
+            slot.mountType = player.currentMount;
+        }
         return new { };
     }
 
