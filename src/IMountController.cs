@@ -457,12 +457,12 @@ public class IMountController : ICharacterController
 
         onBeginUseSuperGun += () =>
         {
-            ((GunParticleController)gunController).SetUpShotWithNumGun(2);
+            (gunController as GunParticleController)?.SetUpShotWithNumGun(2);
         };
 
         onFinishUseSuperGun += () =>
         {
-            ((GunParticleController)gunController).SetUpShotWithNumGun(1);
+            (gunController as GunParticleController)?.SetUpShotWithNumGun(1);
         };
 
         onBeginSilent += () =>
@@ -490,7 +490,7 @@ public class IMountController : ICharacterController
 
         onHideAndWaitToRevive += () =>
         {            
-            ((GunParticleController)gunController).SetUpShotWithNumGun(1);            
+            (gunController as GunParticleController)?.SetUpShotWithNumGun(1);            
             gunController.SetTempoShotNormal();
             gunController.SetSpeedScaleOfBulletNormal();
             gunController.SetUpStopShot();            

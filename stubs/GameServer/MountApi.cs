@@ -3,11 +3,21 @@
 namespace GameServerStandIn;
 internal static class MountApi
 {
-    // One feed's worth: the request does not say how much, so each feed gives FeedExp for FeedGold; level L needs ExpPerLevel * L.
-    public const int FeedExp = 100;
-    public const int FeedGold = 100;
-    public const int ExpPerLevel = 100;
+    // One feed's worth, as the client feeds (UIMountDetailController.Feed, MountDetail.Feed): a quarter of the exp level L
+    // needs, for the gold that exp is worth at level L; the exp and gold by level are the client's own tables (MountData).
     public const int MaxLevel = 50;
+    static readonly int[] expToLevel =
+    {
+        0, 100, 200, 300, 400, 500, 600, 700, 800, 900, 1000, 1200, 1400, 1600, 1800, 2000, 2200, 2400, 2600, 2800,
+        3000, 3400, 3800, 4200, 4600, 5000, 5400, 5800, 6200, 6600, 7000, 7600, 8200, 8800, 9400, 10000, 10600, 11200, 11800, 12400,
+        13000, 14000, 15000, 16000, 17000, 18000, 19000, 20000, 21000, 22000
+    };
+    static readonly int[] goldToLevel =
+    {
+        0, 100, 200, 300, 400, 500, 600, 700, 800, 900, 1000, 1200, 1400, 1600, 1800, 2000, 2200, 2400, 2600, 2800,
+        3000, 3400, 3800, 4200, 4600, 5000, 5400, 5800, 6200, 6600, 7000, 7800, 8600, 9400, 10200, 11000, 11800, 12600, 13400, 14200,
+        15000, 16600, 18200, 19800, 21400, 23000, 24600, 26200, 27800, 29400
+    };
     // Costs by current evolution / skill level, as the client's own tables (MountData).
     static readonly int[] evolveSoulStones = { 10, 30, 90, 270, 810 };
     static readonly int[] evolveGold = { 5000, 10000, 20000, 40000, 80000 };
@@ -70,13 +80,22 @@ internal static class MountApi
         MountState mount = Owned(call);
         if (mount == null) return Errors.Unknown();
         if (mount.level >= MaxLevel) return Errors.Max();
-        Failure failure = call.player.Pay(Currency.Gold, FeedGold);
+        int exp = expToLevel[mount.level] / 4;
+        Failure failure = call.player.Pay(Currency.Gold, (int)(exp / ((float)expToLevel[mount.level] / goldToLevel[mount.level])));
         if (failure != null) return failure;
-        mount.exp += FeedExp;
-        while (mount.level < MaxLevel && mount.exp >= ExpPerLevel * mount.level)
+        while (exp > 0 && mount.level < MaxLevel)
         {
-            mount.exp -= ExpPerLevel * mount.level;
-            mount.level++;
+            if (mount.exp + exp >= expToLevel[mount.level])
+            {
+                exp -= expToLevel[mount.level] - mount.exp;
+                mount.level++;
+                mount.exp = 0;
+            }
+            else
+            {
+                mount.exp += exp;
+                exp = 0;
+            }
         }
         return new { };
     }

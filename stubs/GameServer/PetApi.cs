@@ -76,13 +76,18 @@ internal static class PetApi
         return new { level = pet.level, exp = pet.exp, gold = player.gold };
     }
 
-    // Which passive skill an evolution unlocks is the real server's roll: none here.
+    // Which passive skill an evolution unlocks is the real server's roll: here the first pet skill
+    // (IPassiveSkillInfo.Type from GreatAmmunition on) that the pet does not hold yet, at level 1.
+    // The pet starts again at level 1 of its new evolution, as the client's estimate (PetDetail.CheckEvolve) shows.
+    const int FirstPetSkill = 10;
+
     static object Evolve(Call call)
     {
         Player player = call.player;
         PetState pet = player.Pet(call.Str("petId"));
         if (pet == null) return Errors.Unknown();
         if (pet.levelEvolution >= evolveGold.Length) return Errors.Max();
+        if (pet.level != pet.levelEvolution * 10) return Errors.State();
         List<PetState> foods;
         Failure failure = Foods(player, pet, call.StrList("foods"), out foods);
         if (failure != null) return failure;
@@ -91,7 +96,12 @@ internal static class PetApi
         if (failure != null) return failure;
         foods.ForEach(f => player.pets.Remove(f));
         pet.levelEvolution++;
-        return new { level = pet.level, levelEvolution = pet.levelEvolution, gold = player.gold };
+        pet.level = 1;
+        pet.exp = 0;
+        SkillState skill = new SkillState { type = FirstPetSkill, level = 1 };
+        while (pet.passiveSkills.Exists(s => s.type == skill.type)) skill.type++;
+        pet.passiveSkills.Add(skill);
+        return new { level = pet.level, levelEvolution = pet.levelEvolution, gold = player.gold, newPassiveSkill = skill };
     }
 
     static object UpgradeSkill(Call call)

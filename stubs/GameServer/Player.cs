@@ -194,6 +194,8 @@ internal class Player
     public HashSet<string> claimedMissions = new HashSet<string>();
     public HashSet<string> usedGiftCodes = new HashSet<string>();
     public HashSet<string> transactions = new HashSet<string>();
+    // Starter packs bought (when) and weekly packs running (until when), by package id.
+    public Dictionary<string, DateTime> packEnds = new Dictionary<string, DateTime>();
     public int freeRolls = NewPlayer.FreeRolls;
     public int adsWatched;
     public string gameId;

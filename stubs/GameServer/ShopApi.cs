@@ -24,6 +24,20 @@ internal static class ShopApi
     static readonly string[] diamondPacks = { "co.drasato.quadevia.pack1", "co.drasato.quadevia.pack2", "co.drasato.quadevia.pack3", "co.drasato.quadevia.pack4", "co.drasato.quadevia.pack5", "co.drasato.quadevia.pack6" };
     static readonly int[] packDiamonds = { 60, 300, 650, 1400, 3000, 8000 };
     static readonly int[] packVipPoints = { 1, 5, 10, 20, 50, 100 };
+    // Starter packs (sold once) and weekly packs (sold again once their week is over): ItemInfo.ItemID and quantity of
+    // each reward. The real server's offers are not known here: a starter pack is offered until it is bought, its
+    // diamonds and VIP points come at once and its other rewards by mail; a weekly pack's diamonds come by mail, one
+    // mail a day, of which the stand-in sends the first day's.
+    static readonly Dictionary<string, int[][]> offerPacks = new Dictionary<string, int[][]>
+    {
+        { "co.drasato.quadevia.starterpack1", new[] { new[] { Item.Diamond, 100 }, new[] { Item.Gold, 5000 }, new[] { Item.VipPoint, 2 } } },
+        { "co.drasato.quadevia.starterpack2", new[] { new[] { Item.Diamond, 300 }, new[] { Item.Gold, 20000 }, new[] { Item.VipPoint, 5 } } },
+        { "co.drasato.quadevia.starterpack3", new[] { new[] { Item.Diamond, 800 }, new[] { Item.Gold, 60000 }, new[] { Item.VipPoint, 10 } } },
+        { "co.drasato.quadevia.weeklypack1", new[] { new[] { Item.Diamond, 50 }, new[] { Item.VipPoint, 5 } } },
+        { "co.drasato.quadevia.weeklypack2", new[] { new[] { Item.Diamond, 150 }, new[] { Item.VipPoint, 15 } } },
+    };
+    public const int StarterOfferDays = 7;
+    public const int WeeklyPackDays = 7;
     // Diamonds -> gold and diamonds -> stamina ("wings"), by package index.
     static readonly int[][] goldPacks = { new[] { 10, 1000 }, new[] { 50, 5500 }, new[] { 100, 12000 } };
     static readonly int[][] wingPacks = { new[] { 10, 5 }, new[] { 20, 12 }, new[] { 40, 26 } };
@@ -137,24 +151,69 @@ internal static class ShopApi
                 duration = 0,
                 timeLeft = 0,
                 backgroundUrl = ""
-            }).ToList(),
+            }).Concat(offerPacks.Select(p => new
+            {
+                packageId = p.Key,
+                rewards = p.Value.Select(r => new { infoId = r[0], quantity = r[1] }).ToArray(),
+                duration = IsWeekly(p.Key) ? WeeklyPackDays * 24 * 3600 : 0,
+                timeLeft = OfferTimeLeft(call.player, p.Key),
+                backgroundUrl = ""
+            })).ToList(),
             wingPacks = wingPacks.Select((p, i) => new { packageId = i, diamond = p[0], wing = p[1] }).ToList(),
             goldPacks = goldPacks.Select((p, i) => new { packageId = i, diamond = p[0], gold = p[1] }).ToList()
         };
     }
+
+    static bool IsWeekly(string package)
+    {
+        return package.Contains("weeklypack");
+    }
+
+    // A starter pack's offer (while not bought), or the time left of a weekly pack bought.
+    static int OfferTimeLeft(Player player, string package)
+    {
+        DateTime end;
+        bool bought = player.packEnds.TryGetValue(package, out end);
+        if (IsWeekly(package)) return bought ? (int)Math.Max(0, Math.Ceiling((end - DateTime.UtcNow).TotalSeconds)) : 0;
+        return bought ? 0 : StarterOfferDays * 24 * 3600;
+    }
+
+    static void BuyOffer(Player player, string package, int[][] rewards)
+    {
+        bool weekly = IsWeekly(package);
+        player.packEnds[package] = weekly ? DateTime.UtcNow.AddDays(WeeklyPackDays) : DateTime.UtcNow;
+        foreach (int[] reward in rewards)
+        {
+            if (reward[0] == Item.VipPoint || (reward[0] == Item.Diamond && !weekly)) Rewards.Give(player, reward[0], reward[1]);
+            else player.mails.Add(new MailState { id = Players.NewToken(), name = package, kind = SpecialPackMail, rewardItem = reward[0], rewardQuantity = reward[1] });
+        }
+    }
+
+    // MailDetail.MailType.SpecialPack
+    const int SpecialPackMail = 4;
 
     // No store can be asked to check a receipt here: a receipt with a transaction id the player has not used before is taken as paid.
     // VIP levels come from the real server's table: points are kept, the level stays.
     static object BuyDiamond(Call call)
     {
         Player player = call.player;
-        int pack = Array.IndexOf(diamondPacks, call.Str("package"));
+        string package = call.Str("package") ?? "";
+        int pack = Array.IndexOf(diamondPacks, package);
+        int[][] offer = null;
         string transaction = call.Str("transactionid");
-        if (pack < 0) return Errors.Unknown();
+        if (pack < 0 && !offerPacks.TryGetValue(package, out offer)) return Errors.Unknown();
         if (string.IsNullOrEmpty(call.Str("receiptdata")) || string.IsNullOrEmpty(transaction)) return Errors.Missing();
+        if (offer != null && (IsWeekly(package) ? OfferTimeLeft(player, package) > 0 : OfferTimeLeft(player, package) <= 0)) return Errors.State();
         if (!player.transactions.Add(transaction)) return Errors.State();
-        player.diamond += packDiamonds[pack];
-        player.vipPoint += packVipPoints[pack];
+        if (offer != null)
+        {
+            BuyOffer(player, package, offer);
+        }
+        else
+        {
+            player.diamond += packDiamonds[pack];
+            player.vipPoint += packVipPoints[pack];
+        }
         return new { gold = player.gold, diamond = player.diamond, vipData = player.VipData() };
     }
 

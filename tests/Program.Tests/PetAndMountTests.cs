@@ -1,0 +1,489 @@
+using GameServerStandIn;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PathologicalGames;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class PetAndMountTests
+{
+    static List<string> Popups()
+    {
+        List<string> texts = new List<string>();
+        foreach (PopupToastController toast in UnityEngine.Object.FindObjectsOfType<PopupToastController>()) texts.Add(toast.txtMessage.text);
+        foreach (PopupMessageController message in UnityEngine.Object.FindObjectsOfType<PopupMessageController>()) texts.Add(message.txtMessage.text);
+        return texts;
+    }
+
+    static string Term(string term)
+    {
+        return I2.Loc.LocalizationManager.GetTermTranslation(term);
+    }
+
+    static void ClosePopups()
+    {
+        foreach (PopupMessageController message in UnityEngine.Object.FindObjectsOfType<PopupMessageController>()) UnityEngine.Object.Destroy(message.gameObject);
+        foreach (PopupToastController toast in UnityEngine.Object.FindObjectsOfType<PopupToastController>()) UnityEngine.Object.Destroy(toast.gameObject);
+        GameSession.Step(0.1f);
+    }
+
+    static PetState Pet(Player player, int petType, int level = 1, int levelEvolution = 1)
+    {
+        PetState pet = new PetState { id = Players.NewToken(), petType = petType, level = level, levelEvolution = levelEvolution };
+        player.pets.Add(pet);
+        player.petTypesSeen.Add(petType);
+        return pet;
+    }
+
+    // An account that already holds what give puts on the server: it signs in again, as a player coming back would.
+    static void SignInHolding(Action<Player> give)
+    {
+        Assert.Equal("MainMenu", GameSession.SignInWithAccount("Pet" + Guid.NewGuid().ToString("N").Substring(0, 8)));
+        give(GameSession.Player);
+        Assert.Equal("MainMenu", GameSession.SignIn());
+    }
+
+    class MainMenu
+    {
+        public GameObject root;
+        public MainMenuScreenController screen;
+        public UIPetListManager petList;
+        public UIPetDetail_Manager petDetail;
+        public Pettodex_Manager pettodex;
+    }
+
+    // The MainMenu scene's part that the pet and Quadevia screens use: the screen controller's cash texts and badges,
+    // the UI and badge pools, and the managers that load the screens' views.
+    static MainMenu BuildMainMenu()
+    {
+        MainMenu scene = new MainMenu();
+        scene.root = new GameObject("MainMenuCanvas", typeof(RectTransform), typeof(Canvas));
+        scene.root.SetActive(false);
+        GameObject root = scene.root;
+
+        GameSession.Child<SpawnPool>(root, "UIPool").poolName = "UI";
+        GameSession.Child<SpawnPool>(root, "NoticeBadgePool").poolName = "NoticeBadge";
+        NoticeBadgeController badge = GameSession.Child<NoticeBadgeController>(root, "NoticeBadge");
+        badge.imgBackground = badge.gameObject.AddComponent<Image>();
+        badge.gameObject.SetActive(false);
+
+        MainMenuScreenController screen = GameSession.Child<MainMenuScreenController>(root, "MainMenu");
+        screen.enabled = false;
+        screen.txtGold = GameSession.Child<Text>(screen.gameObject, "TxtGold");
+        screen.txtDiamond = GameSession.Child<Text>(screen.gameObject, "TxtDiamond");
+        screen.imgVip = GameSession.Child<Image>(screen.gameObject, "ImgVip");
+        screen.vipFrame = GameSession.Child<RectTransform>(screen.gameObject, "VipFrame");
+        screen.btnBuyDiamond = GameSession.Child<RectTransform>(screen.gameObject, "BtnBuyDiamond");
+        screen.vipUiInfo = ScriptableObject.CreateInstance<VipUiInfo>();
+        screen.vipUiInfo.vipLevelSprites = new Sprite[16];
+        screen.noticeBadgeManager = GameSession.Child<NoticeBadgeManager>(screen.gameObject, "NoticeBadges");
+        screen.noticeBadgeManager.prefabSmall = badge.transform;
+        screen.noticeBadgeManager.prefabNormal = badge.transform;
+        TabbarPanelController tabs = GameSession.Child<TabbarPanelController>(screen.gameObject, "Tabbar");
+        GameObject tabItems = GameSession.Child<RectTransform>(tabs.gameObject, "TabItems").gameObject;
+        tabItems.SetActive(false);
+        ShopPanelController shop = GameSession.Child<ShopPanelController>(tabItems, "Shop");
+        shop.controllers = new List<ShopTabController>();
+        tabs.tabItems = new PanelController[]
+        {
+            shop, GameSession.Child<HomePanelController>(tabItems, "Home"), GameSession.Child<TreasureHuntPanelController>(tabItems, "TreasureHunt")
+        };
+        tabs.badgeContainers = new RectTransform[]
+        {
+            GameSession.Child<RectTransform>(tabs.gameObject, "BadgeShop"), GameSession.Child<RectTransform>(tabs.gameObject, "BadgeHome"),
+            GameSession.Child<RectTransform>(tabs.gameObject, "BadgeTreasure")
+        };
+        screen.tabBarPanelController = tabs;
+        scene.screen = screen;
+
+        scene.petList = GameSession.Child<UIPetListManager>(root, "PetList");
+        scene.petList.pathController = new DelayedAsset { assetPath = "Prefabs/UI/Pets/UIPetList", assetType = "UIPetListController" };
+        scene.petDetail = GameSession.Child<UIPetDetail_Manager>(root, "PetDetail");
+        scene.petDetail.pathController = new DelayedAsset { assetPath = "Prefabs/UI/Pets/UIPetDetail", assetType = "UIPetDetail_Controller" };
+
+        OrderedMissionProgressManager missionProgress = GameSession.Child<OrderedMissionProgressManager>(root, "MissionProgress");
+        missionProgress.myCanvasGroup = missionProgress.gameObject.AddComponent<CanvasGroup>();
+        missionProgress.anim = missionProgress.gameObject.AddComponent<Animator>();
+        missionProgress.txtName = GameSession.Child<Text>(missionProgress.gameObject, "TxtName");
+        missionProgress.txtProgress = GameSession.Child<Text>(missionProgress.gameObject, "TxtProgress");
+        missionProgress.sliderProgress = GameSession.Child<Slider>(missionProgress.gameObject, "Progress");
+
+        root.SetActive(true);
+        return scene;
+    }
+
+    // ---- Pets ----
+
+    [Fact]
+    public void PetsLevelUpEvolveSkillUpSellLockTeamAndSlots()
+    {
+        PetState main = null, left = null, food1 = null, food2 = null, extra = null;
+        SignInHolding(player =>
+        {
+            main = Pet(player, 1, 3);
+            left = Pet(player, 2);
+            food1 = Pet(player, 3);
+            food2 = Pet(player, 3);
+            extra = Pet(player, 2);
+        });
+        MainMenu scene = BuildMainMenu();
+        Assert.Equal(5, DataManager.Instance.petData.listPetDetail.Count);
+
+        scene.petList.StartShow();
+        Assert.True(GameSession.Run(() => scene.petList.controller != null && scene.petList.controller.scrollviewController != null));
+        GameSession.Step(1f);
+        UIPetListController list = scene.petList.controller;
+        Assert.Equal(1f, list.canvasGroup.alpha);
+        List<UIPetScrollViewItemController> items = list.scrollviewController.GetComponentsInChildren<UIPetScrollViewItemController>()
+            .Where(i => i.petDetail != null).ToList();
+        Assert.Equal(5, items.Count);
+        UIPetExpandButtonController expand = list.scrollviewController.GetComponentInChildren<UIPetExpandButtonController>();
+        Assert.Equal("5 ", expand.textItemAmount.text);
+        Assert.Equal("/ 30", expand.textItemLimit.text);
+
+        // Put a pet in the team's left place: the place's button, then the pet.
+        UIPetUsingController petLeft = list.groupPetUsingController.petLeft;
+        Assert.Equal(Term("MountPetDetail/Select"), petLeft.buttonChange.textValue.text);
+        petLeft.OnClickButonChange();
+        GameSession.Step(0.2f);
+        Assert.True(list.textGuide.gameObject.activeSelf);
+        list.OnClickPet(DataManager.Instance.petData.GetPetDetail(left.id));
+        Assert.True(GameSession.Run(() => GameSession.Player.petOnLeftId == left.id && DataManager.Instance.petData.petOnLeftId == left.id));
+        GameSession.Step(0.5f);
+        Assert.Equal(string.Format(Term("MountPetDetail/LVPet"), 1), petLeft.textLevel.text);
+        Assert.Equal(Term("MountPetDetail/Change"), petLeft.buttonChange.textValue.text);
+        Assert.Equal("4 ", expand.textItemAmount.text);
+
+        // Take it out again.
+        petLeft.OnClickButonChange();
+        GameSession.Step(0.2f);
+        petLeft.OnClickButonChange();
+        Assert.True(GameSession.Run(() => GameSession.Player.petOnLeftId == "-1" && DataManager.Instance.petData.petOnLeftId == "-1"));
+
+        // Extend the slots: 50 diamonds for 5 more.
+        int diamonds = GameSession.Player.diamond;
+        list.OnClickButtonExpand();
+        GameSession.Step(0.2f);
+        PopupMessageController dialog = UnityEngine.Object.FindObjectOfType<PopupMessageController>();
+        Assert.Equal(string.Format(Term("MountPetDetail/DialogueExpandPetList"), 50, "diamond"), dialog.txtMessage.text);
+        GameSession.Tap(dialog.btnOk);
+        Assert.True(GameSession.Run(() => DataManager.Instance.petData.basicSlotPetInfo.currentSlot == 35));
+        GameSession.Step(0.5f);
+        Assert.Equal(35, GameSession.Player.petSlots);
+        Assert.Equal(diamonds - 50, GameSession.Player.diamond);
+        Assert.Equal((diamonds - 50).ToString(), scene.screen.txtDiamond.text);
+        Assert.Equal("/ 35", list.scrollviewController.GetComponentInChildren<UIPetExpandButtonController>().textItemLimit.text);
+        ClosePopups();
+
+        // The pet's detail: lock it.
+        PetDetail mainPet = DataManager.Instance.petData.GetPetDetail(main.id);
+        list.OnClickPet(mainPet);
+        Assert.True(GameSession.Run(() => scene.petDetail.controller != null && scene.petDetail.controller.statusController.statsController != null));
+        GameSession.Step(1f);
+        UIPetDetail_Controller detail = scene.petDetail.controller;
+        UIPetDetailStatusStats_Controller stats = detail.statusController.statsController;
+        Assert.Equal(Term("PetInfo/Pet_00_Info_Name"), detail.mainController.viewObject.textName.text);
+        Assert.Equal("3/10", stats.levelController.textQuantity.text);
+        Assert.Equal(Term("MountPetDetail/Lock"), stats.textLock.text);
+        GameSession.Tap(stats.buttonsController.buttonLock);
+        Assert.True(GameSession.Run(() => mainPet.isLocked));
+        GameSession.Step(0.2f);
+        Assert.True(GameSession.Player.Pet(main.id).isLocked);
+        Assert.Contains(Term("MountPetDetail/PetLocked"), Popups());
+        Assert.Equal(Term("MountPetDetail/UnLock"), stats.textLock.text);
+        Assert.True(detail.mainController.viewObject.imageLock.enabled);
+        ClosePopups();
+
+        // Feed it two pets: first an empty cell (no pet chosen), then the two.
+        GameSession.Tap(stats.buttonFeed);
+        Assert.True(GameSession.Run(() => detail.levelingController != null && detail.levelingController.scrollviewController != null));
+        GameSession.Step(1f);
+        UIPetDetailUpgrade_Controller_Leveling leveling = detail.levelingController;
+        List<UIPetScrollViewItemController> cells = leveling.scrollviewController.GetComponentsInChildren<UIPetScrollViewItemController>().ToList();
+        cells.First(c => c.petDetail == null).OnClick();
+        GameSession.Step(0.2f);
+        Assert.Contains(Term("MountPetDetail/Please select Pettomon to sacrifice"), Popups());
+        Assert.Empty(leveling.selectionController.listPetSelected);
+        Assert.False(leveling.buttonAccept.interactable);
+        ClosePopups();
+        cells.First(c => c.petDetail != null && c.petDetail.id == food1.id).OnClick();
+        GameSession.Step(0.5f);
+        cells = leveling.scrollviewController.GetComponentsInChildren<UIPetScrollViewItemController>().ToList();
+        cells.First(c => c.petDetail != null && c.petDetail.id == food2.id).OnClick();
+        GameSession.Step(0.5f);
+        Assert.Equal(2, leveling.selectionController.listPetSelected.Count);
+        Assert.Equal("3", leveling.estimateController.levelController.textValueCurrent.text);
+        Assert.Equal("4", leveling.estimateController.levelController.textValueEstimate.text);
+        Assert.Equal("100", leveling.estimateController.textCost.text);
+        Assert.True(leveling.buttonAccept.interactable);
+        int gold = GameSession.Player.gold;
+        leveling.OnClickButtonSubmit();
+        Assert.True(GameSession.Run(() => mainPet.level == 4));
+        GameSession.Step(4f);
+        Assert.Equal(4, GameSession.Player.Pet(main.id).level);
+        Assert.Null(GameSession.Player.Pet(food1.id));
+        Assert.Null(GameSession.Player.Pet(food2.id));
+        Assert.Equal(gold - 100, GameSession.Player.gold);
+        Assert.Equal((gold - 100).ToString(), scene.screen.txtGold.text);
+        Assert.Null(DataManager.Instance.petData.GetPetDetail(food1.id));
+        Assert.Equal("4", leveling.estimateController.levelController.textValueCurrent.text);
+        Assert.Empty(leveling.selectionController.listPetSelected);
+
+        // Back to the list, and sell another pet from its detail.
+        detail.OnClickButtonClose();
+        GameSession.Step(1f);
+        detail.OnClickButtonClose();
+        GameSession.Step(1f);
+        Assert.False(detail.gameObject.activeSelf);
+        Assert.Equal(1f, list.canvasGroup.alpha);
+        list.OnClickPet(DataManager.Instance.petData.GetPetDetail(extra.id));
+        GameSession.Step(1f);
+        gold = GameSession.Player.gold;
+        GameSession.Tap(stats.buttonsController.buttonSell);
+        GameSession.Step(0.2f);
+        dialog = UnityEngine.Object.FindObjectOfType<PopupMessageController>();
+        Assert.Equal(string.Format(Term("MountPetDetail/SellPet"), DataManager.Instance.petData.GetPetDetail(extra.id).GetSalePrice()), dialog.txtMessage.text);
+        GameSession.Tap(dialog.btnCancel);
+        Assert.True(GameSession.Run(() => DataManager.Instance.petData.GetPetDetail(extra.id) == null));
+        GameSession.Step(1f);
+        Assert.Null(GameSession.Player.Pet(extra.id));
+        Assert.Equal(gold + 100, GameSession.Player.gold);
+        Assert.Equal((gold + 100).ToString(), scene.screen.txtGold.text);
+        Assert.False(detail.gameObject.activeSelf);
+    }
+
+    // Opens the pet list, then the pet's detail.
+    static UIPetDetail_Controller OpenPetDetail(MainMenu scene, string petId)
+    {
+        scene.petList.StartShow();
+        Assert.True(GameSession.Run(() => scene.petList.controller != null && scene.petList.controller.scrollviewController != null));
+        GameSession.Step(1f);
+        scene.petList.controller.OnClickPet(DataManager.Instance.petData.GetPetDetail(petId));
+        Assert.True(GameSession.Run(() => scene.petDetail.controller != null && scene.petDetail.controller.statusController.statsController != null));
+        GameSession.Step(1f);
+        return scene.petDetail.controller;
+    }
+
+    static void Pick(UIPetDetailUpgrade_Controller upgrade, string petId)
+    {
+        upgrade.scrollviewController.GetComponentsInChildren<UIPetScrollViewItemController>().First(c => c.petDetail != null && c.petDetail.id == petId).OnClick();
+        GameSession.Step(0.5f);
+    }
+
+    [Fact]
+    public void PetsEvolveAndSkillUpBySacrifice()
+    {
+        PetState main = null, evolveFood = null, skillFood1 = null, skillFood2 = null;
+        SignInHolding(player =>
+        {
+            main = Pet(player, 1, 10);
+            evolveFood = Pet(player, 2);
+            skillFood1 = Pet(player, 1);
+            skillFood2 = Pet(player, 1, 1, 2);
+            player.gold = 2000;
+        });
+        MainMenu scene = BuildMainMenu();
+        UIPetDetail_Controller detail = OpenPetDetail(scene, main.id);
+        PetDetail mainPet = detail.petDetail;
+        UIPetDetailStatusStats_Controller stats = detail.statusController.statsController;
+        Assert.True(stats.buttonEvolve.gameObject.activeSelf);
+        Assert.False(stats.buttonFeed.gameObject.activeSelf);
+
+        // Evolve: one pet of the same evolution for 1000 gold; the pet starts again at level 1 of 20 with a passive skill.
+        GameSession.Tap(stats.buttonEvolve);
+        Assert.True(GameSession.Run(() => detail.evolutionController != null && detail.evolutionController.scrollviewController != null));
+        GameSession.Step(1f);
+        UIPetDetailUpgrade_Controller_Evolution evolution = detail.evolutionController;
+        Assert.False(evolution.buttonAccept.interactable);
+        Pick(evolution, evolveFood.id);
+        UIPetDetailUpgradeEstimate_Controller_Evolution estimate = evolution.estimateController;
+        Assert.Equal("10", estimate.maxLevelController.textValueCurrent.text);
+        Assert.Equal("20", estimate.maxLevelController.textValueEstimate.text);
+        Assert.Equal("0", estimate.skillCountController.textValueCurrent.text);
+        Assert.Equal("1", estimate.skillCountController.textValueEstimate.text);
+        Assert.Equal("1000", estimate.textCost.text);
+        Assert.True(evolution.buttonAccept.interactable);
+        evolution.OnClickButtonSubmit();
+        Assert.True(GameSession.Run(() => mainPet.levelEvolution == 2));
+        GameSession.Step(4f);
+        Assert.Equal(2, GameSession.Player.Pet(main.id).levelEvolution);
+        Assert.Equal(1, GameSession.Player.Pet(main.id).level);
+        Assert.Null(GameSession.Player.Pet(evolveFood.id));
+        Assert.Equal(1000, GameSession.Player.gold);
+        Assert.Equal("1000", scene.screen.txtGold.text);
+        Assert.Equal("20", estimate.maxLevelController.textValueCurrent.text);
+        Assert.True(estimate.skillController.gameObject.activeSelf);
+        Assert.Equal(Term("PassiveSkillInfo/PassiveSkill_GreatAmmunition_Name"), estimate.skillController.textLabel.text);
+        Assert.Equal(2, detail.mainController.viewObject.GetComponentsInChildren<UIStarItem>().Length);
+        PassiveSkillDetail skill = Assert.Single(mainPet.passiveSkills);
+        Assert.Equal(IPassiveSkillInfo.Type.GreatAmmunition, skill.myType);
+        Assert.Equal(1, skill.level);
+        detail.OnClickButtonClose();
+        GameSession.Step(1f);
+
+        // The skills tab lists it; upgrading it eats a pet of the same kind for 1000 gold.
+        detail.statusController.tabsController.tabSkills.isOn = true;
+        detail.statusController.tabsController.OnClickTabSkill(true);
+        GameSession.Step(1f);
+        UIPetDetailStatusSkillItem_Controller skillItem = detail.statusController.skillListController.listItem.Single();
+        Assert.Equal(Term("PassiveSkillInfo/PassiveSkill_GreatAmmunition_Name"), skillItem.textName.text);
+        Assert.Equal(string.Format(Term("MountPetDetail/LevelSkill"), 1), skillItem.textLevel.text);
+        skillItem.OnClickButtonUpgrade();
+        Assert.True(GameSession.Run(() => detail.skillupController != null && detail.skillupController.scrollviewController != null));
+        GameSession.Step(1f);
+        UIPetDetailUpgrade_Controller_Skillup skillup = detail.skillupController;
+        List<string> offered = skillup.listPetDetailAll.Where(p => p != null).Select(p => p.id).ToList();
+        Assert.Equal(new[] { skillFood2.id, skillFood1.id }, offered);
+        Pick(skillup, skillFood1.id);
+        Assert.Equal("1", skillup.estimateController.levelController.textValueCurrent.text);
+        Assert.Equal("2", skillup.estimateController.levelController.textValueEstimate.text);
+        Assert.Equal("5%", skillup.estimateController.statController.textValueCurrent.text);
+        Assert.Equal("10%", skillup.estimateController.statController.textValueEstimate.text);
+        Assert.Equal("1000", skillup.estimateController.textCost.text);
+        skillup.OnClickButtonSubmit();
+        Assert.True(GameSession.Run(() => skill.level == 2));
+        GameSession.Step(4f);
+        Assert.Equal(2, GameSession.Player.Pet(main.id).passiveSkills[0].level);
+        Assert.Null(GameSession.Player.Pet(skillFood1.id));
+        Assert.Equal(0, GameSession.Player.gold);
+        Assert.Equal("0", scene.screen.txtGold.text);
+        Assert.Equal("2", skillup.estimateController.levelController.textValueCurrent.text);
+        Assert.Equal("3000", skillup.estimateController.textCost.text);
+
+        // Too little gold for the next level: the game says so and asks to buy gold; nothing is spent.
+        Pick(skillup, skillFood2.id);
+        Assert.True(skillup.buttonAccept.interactable);
+        skillup.OnClickButtonSubmit();
+        GameSession.Step(0.5f);
+        Assert.Contains(Term("Error/NotEnoughGold"), Popups());
+        Assert.Equal(2, GameSession.Player.Pet(main.id).passiveSkills[0].level);
+        Assert.NotNull(GameSession.Player.Pet(skillFood2.id));
+        Assert.Equal(2, skill.level);
+    }
+
+    // A pet in the team or locked can't be sold, and no pet leaves the team while every free slot is taken.
+    [Fact]
+    public void PetsInTheTeamOrLockedStayAndAFullListKeepsTheTeam()
+    {
+        PetState inTeam = null, locked = null;
+        SignInHolding(player =>
+        {
+            inTeam = Pet(player, 1);
+            locked = Pet(player, 2);
+            locked.isLocked = true;
+            Pet(player, 3);
+            player.petOnLeftId = inTeam.id;
+            player.petSlots = 2;
+        });
+        MainMenu scene = BuildMainMenu();
+        scene.petList.StartShow();
+        Assert.True(GameSession.Run(() => scene.petList.controller != null && scene.petList.controller.scrollviewController != null));
+        GameSession.Step(1f);
+        UIPetListController list = scene.petList.controller;
+        Assert.Equal("2 ", list.scrollviewController.GetComponentInChildren<UIPetExpandButtonController>().textItemAmount.text);
+
+        list.OnClickPet(DataManager.Instance.petData.GetPetDetail(locked.id));
+        Assert.True(GameSession.Run(() => scene.petDetail.controller != null && scene.petDetail.controller.statusController.statsController != null));
+        GameSession.Step(1f);
+        UIPetDetailStatusStats_Controller stats = scene.petDetail.controller.statusController.statsController;
+        Assert.False(stats.buttonsController.buttonSell.interactable);
+        Assert.Equal(Term("MountPetDetail/UnLock"), stats.textLock.text);
+        scene.petDetail.controller.OnClickButtonClose();
+        GameSession.Step(1f);
+
+        list.OnClickPetUsing(list.groupPetUsingController.petLeft);
+        GameSession.Step(1f);
+        Assert.False(stats.buttonsController.buttonSell.interactable);
+        Assert.True(stats.buttonsController.buttonRemove.gameObject.activeSelf);
+        Assert.False(stats.buttonsController.buttonUseLeft.gameObject.activeSelf);
+        GameSession.Tap(stats.buttonsController.buttonRemove);
+        GameSession.Step(0.5f);
+        Assert.Contains(Term("Error/FullPetSlot"), Popups());
+        Assert.Equal(inTeam.id, GameSession.Player.petOnLeftId);
+        Assert.Equal(inTeam.id, DataManager.Instance.petData.petOnLeftId);
+        Assert.Equal(3, GameSession.Player.pets.Count);
+    }
+
+    // ---- Pettodex ----
+
+    // The pettodex's part of the MainMenu scene: its controller with the list, detail and background panels.
+    static Pettodex_Manager BuildPettodex(GameObject parent)
+    {
+        GameObject root = GameSession.Child<RectTransform>(parent, "Pettodex").gameObject;
+        root.SetActive(false);
+        Pettodex_Manager manager = root.AddComponent<Pettodex_Manager>();
+        Pettodex_Controller controller = GameSession.Child<Pettodex_Controller>(root, "Controller");
+        controller.gameObject.SetActive(false);
+
+        PettodexList_Controller list = GameSession.Child<PettodexList_Controller>(controller.gameObject, "List");
+        list.viewObject = list.gameObject.AddComponent<PettodexList_Panel>();
+        list.viewObject.scrollrectPetList = GameSession.Child<OptimizedScrollRect>(list.gameObject, "ScrollView");
+        list.viewObject.scrollrectPetList.content = GameSession.Child<RectTransform>(list.viewObject.scrollrectPetList.gameObject, "Content");
+        list.prefabRow_Controller = Resources.Load<PettodexListRow_Controller>("Prefabs/UI/Pettodex/PettodexRow");
+        controller.pettodexListController = list;
+
+        PettodexDetail_Controller detail = GameSession.Child<PettodexDetail_Controller>(controller.gameObject, "Detail");
+        PettodexDetail_Panel detailPanel = detail.gameObject.AddComponent<PettodexDetail_Panel>();
+        detailPanel.canvasGroup = detail.gameObject.AddComponent<CanvasGroup>();
+        detailPanel.imagePetCard = GameSession.Child<Image>(detail.gameObject, "Card");
+        detailPanel.imagePetAvatar = GameSession.Child<Image>(detail.gameObject, "Avatar");
+        detailPanel.imagePetElemental = GameSession.Child<Image>(detail.gameObject, "Element");
+        detailPanel.imageSkillIcon = GameSession.Child<Image>(detail.gameObject, "SkillIcon");
+        detailPanel.textPetName = GameSession.Child<Text>(detail.gameObject, "TxtName");
+        detailPanel.textPetDescription = GameSession.Child<Text>(detail.gameObject, "TxtDescription");
+        detailPanel.textSkillName = GameSession.Child<Text>(detail.gameObject, "TxtSkillName");
+        detailPanel.textSkillDescription = GameSession.Child<Text>(detail.gameObject, "TxtSkillDescription");
+        detail.viewObject = detailPanel;
+        controller.pettodexDetailController = detail;
+
+        PettodexBackground_Controller background = GameSession.Child<PettodexBackground_Controller>(controller.gameObject, "Background");
+        background.viewObject = background.gameObject.AddComponent<PettodexBackground_Panel>();
+        background.viewObject.imageSky = GameSession.Child<Image>(background.gameObject, "Sky");
+        background.viewObject.imageCloud = GameSession.Child<Image>(background.gameObject, "Cloud");
+        controller.pettodexBackgroundController = background;
+
+        manager.controller = controller;
+        root.SetActive(true);
+        return manager;
+    }
+
+    [Fact]
+    public void PettodexShowsThePetsMetAndTheirDetails()
+    {
+        SignInHolding(player => Pet(player, 2));
+        MainMenu scene = BuildMainMenu();
+        Pettodex_Manager pettodex = BuildPettodex(scene.root);
+        Assert.Equal(3, pettodex.listPetCanShow.Count);
+
+        // Nothing chosen yet: the detail shows no pet.
+        bool closed = false;
+        pettodex.controller.StartShow(() => closed = true);
+        Assert.True(GameSession.Run(() => GameInformation.instance.GetPettoDex() != null));
+        GameSession.Step(1f);
+        List<PettodexListItem_Controller> items = pettodex.controller.pettodexListController.GetComponentsInChildren<PettodexListItem_Controller>().Take(5).ToList();
+        Assert.Equal(new[] { IPetInfo.PetType.Pet_00, IPetInfo.PetType.Pet_01, IPetInfo.PetType.Pet_02, IPetInfo.PetType.None, IPetInfo.PetType.None },
+            items.Select(i => i.petType).ToArray());
+        Assert.Equal(string.Empty, pettodex.controller.pettodexDetailController.viewObject.textPetName.text ?? string.Empty);
+        Assert.Equal(new List<IPetInfo.PetType> { IPetInfo.PetType.Pet_01 }, GameInformation.instance.GetPettoDex());
+        Assert.Equal(Color.black, items[0].viewObject.imagePetAvatar.color);
+        Assert.Equal(Color.white, items[1].viewObject.imagePetAvatar.color);
+        Assert.False(items[3].viewObject.imagePetAvatar.enabled);
+
+        // Choosing a pet met shows it.
+        items[1].OnClickItem();
+        GameSession.Step(1f);
+        PettodexDetail_Panel detail = pettodex.controller.pettodexDetailController.viewObject;
+        Assert.Equal(Term("PetInfo/Pet_01_Info_Name"), detail.textPetName.text);
+        Assert.Equal(Term("PetInfo/Pet_01_Info_BasicAtk_Name"), detail.textSkillName.text);
+        Assert.Equal(Color.white, detail.imagePetAvatar.color);
+        Assert.True(items[1].viewObject.imageItemSelect.enabled);
+        Assert.False(items[0].viewObject.imageItemSelect.enabled);
+
+        pettodex.controller.OnClickButtonBack();
+        GameSession.Step(1f);
+        Assert.True(closed);
+        Assert.False(pettodex.controller.gameObject.activeSelf);
+    }
+}

@@ -1,0 +1,582 @@
+// Eggs, the shop, the treasure hunt, missions and the mailbox, played through the game's own controllers on the
+// MainMenu scene's part that MainMenuScene builds.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using GameServerStandIn;
+using PathologicalGames;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ShopAndRewardsTests
+{
+    // The cash shop from the home screen's gold button: diamonds for gold and for wings, too few diamonds for the biggest
+    // gold pack (the game offers the diamond tab), then a store purchase of diamonds that the store first refuses, then pays.
+    [Fact]
+    public void Shop_CashShopExchangesDiamondsAndBuysDiamondsFromTheStore()
+    {
+        GameSession.SignInWithAccount("Shopper");
+        Menu.Build(0);
+        GameSession.Step(1f);
+        Menu.menu.OnButtonBuyGoldClicked();
+        BuyCoinController buyCoin = Menu.cashShop.buyCoinPanel;
+        Assert.True(GameSession.Run(() => buyCoin.txtCoin[0].text == "1,000"), "the gold packs did not load");
+        Assert.True(buyCoin.gameObject.activeSelf);
+        Assert.Equal("10", buyCoin.txtDiamondCosts[0].text);
+
+        buyCoin.OnButtonBuyClickedAtIndex(0);
+        GameSession.Tap(Popup().btnOk);
+        Assert.True(GameSession.Run(() => DataManager.Instance.playerData.gold == 2000));
+        Assert.Equal(40, DataManager.Instance.playerData.diamond);
+        Assert.Equal("2000", Menu.menu.txtGold.text);
+        Assert.Equal("40", Menu.menu.txtDiamond.text);
+        Assert.Equal(2000, GameSession.Player.gold);
+        Assert.Equal(40, GameSession.Player.diamond);
+
+        Menu.cashShop.SwitchToTab((int)CashShopManager.TabId.Wing);
+        BuyWingController buyWing = Menu.cashShop.buyWingPanel;
+        Assert.True(buyWing.gameObject.activeSelf);
+        Assert.Equal("5", buyWing.txtWings[0].text);
+        buyWing.OnButtonBuyClickedAtIndex(0);
+        GameSession.Tap(Popup().btnOk);
+        Assert.True(GameSession.Run(() => DataManager.Instance.playerData.diamond == 30), "the wings were not bought");
+        Assert.Equal(25, DataManager.Instance.playerData.staminaInfo.stamina);
+        Assert.Equal("25/20", Menu.menu.txtEnergy.text);
+        Assert.Equal(25, GameSession.Player.Stamina);
+        Assert.Equal(30, GameSession.Player.diamond);
+        Menu.cashShop.SwitchToTab((int)CashShopManager.TabId.Gold);
+
+        buyCoin.OnButtonBuyClickedAtIndex(2);
+        PopupMessageController tooFew = Popup();
+        Assert.Equal("Not enough diamonds.", tooFew.txtMessage.text);
+        GameSession.Tap(tooFew.btnOk);
+        BuyDiamondController buyDiamond = Menu.cashShop.buyDiamondPanel;
+        Assert.True(GameSession.Run(() => buyDiamond.gameObject.activeSelf && !buyCoin.gameObject.activeSelf));
+        Assert.Equal(30, GameSession.Player.diamond);
+
+        buyDiamond.OnButtonBuyClickedAtIndex(0);
+        GameSession.Tap(Popup().btnOk);
+        Assert.True(GameSession.Run(() => Popup() != null && Popup().txtMessage.text == "The purchase failed."), "the unpaid purchase did not fail");
+        GameSession.Tap(Popup().btnOk);
+        Assert.Equal(30, GameSession.Player.diamond);
+
+        UnityEngine.Purchasing.UnityPurchasing.ApproveNextPurchase("co.drasato.quadevia.pack1");
+        buyDiamond.OnButtonBuyClickedAtIndex(0);
+        GameSession.Tap(Popup().btnOk);
+        Assert.True(GameSession.Run(() => DataManager.Instance.playerData.diamond == 90));
+        Assert.Equal(90, GameSession.Player.diamond);
+        Assert.Equal("90", Menu.menu.txtDiamond.text);
+    }
+
+    // The special packs on the cash shop's diamond tab: the starter pack is bought once (its diamonds at once, its gold
+    // by mail) and then no longer offered; the weekly pack's diamonds come by mail and it can't be bought again that week.
+    [Fact]
+    public void Shop_StarterAndWeeklyPacksAreBoughtFromTheStore()
+    {
+        GameSession.SignInWithAccount("Collector");
+        Menu.Build(0);
+        GameSession.Step(1f);
+        Menu.menu.OnButtonBuyDiamondClicked();
+        SpecialPackController packs = Menu.cashShop.specialPackController;
+        Assert.True(GameSession.Run(() => packs.specialPacks != null && packs.specialPacks.Count == 6), "the special packs did not show");
+        StarterPackController starter = packs.specialPacks.OfType<StarterPackController>().First();
+        WeeklyPackController weekly = packs.specialPacks.OfType<WeeklyPackController>().First();
+        Assert.Equal(3, packs.specialPacks.OfType<StarterPackController>().Count());
+        Assert.StartsWith("Starter Pack ", starter.txtName.text);
+        Assert.Equal("$0.01", starter.txtPrice.text);
+        Assert.Equal("50 diamonds a day for 7 days.", weekly.txtDescription.text);
+        Assert.True(weekly.btnBuy.interactable);
+
+        UnityEngine.Purchasing.UnityPurchasing.ApproveNextPurchase("co.drasato.quadevia.starterpack1");
+        starter.OnClickBuy();
+        Assert.Equal("Buy Starter Pack?", Popup().txtMessage.text);
+        GameSession.Tap(Popup().btnOk);
+        Assert.True(GameSession.Run(() => DataManager.Instance.playerData.diamond == 150), "the starter pack's diamonds did not arrive");
+        Assert.True(GameSession.Run(() => Popup() != null && Popup().txtMessage.text == "Please check your mailbox."));
+        GameSession.Tap(Popup().btnOk);
+        Assert.Equal(150, GameSession.Player.diamond);
+        Assert.Equal(2, GameSession.Player.vipPoint);
+        Assert.Contains(GameSession.Player.mails, m => m.rewardItem == (int)ItemInfo.ItemID.gold && m.rewardQuantity == 5000);
+        Assert.True(GameSession.Run(() => packs.specialPacks != null && packs.specialPacks.OfType<StarterPackController>().Count() == 2), "the starter pack is still offered");
+
+        weekly = packs.specialPacks.OfType<WeeklyPackController>().First();
+        UnityEngine.Purchasing.UnityPurchasing.ApproveNextPurchase("co.drasato.quadevia.weeklypack1");
+        weekly.OnClickBuy();
+        GameSession.Tap(Popup().btnOk);
+        Assert.True(GameSession.Run(() => Popup() != null && Popup().txtMessage.text == "Please check your mailbox."), "the weekly pack was not bought");
+        Assert.Equal(150, GameSession.Player.diamond);
+        Assert.Contains(GameSession.Player.mails, m => m.rewardItem == (int)ItemInfo.ItemID.diamond && m.rewardQuantity == 50);
+        Assert.True(GameSession.Run(() => packs.specialPacks != null && packs.specialPacks.Count == 5 && !packs.specialPacks.OfType<WeeklyPackController>().First().btnBuy.interactable), "the weekly pack can still be bought");
+    }
+
+    // The shop tab with 1500 gold: a pet egg from the pet tab for 1000 gold hatches a pet, a soul stone from the soul
+    // stone tab costs 500, and the next one is too dear.
+    [Fact]
+    public void Shop_EggAndSoulstoneTabsSellForGold()
+    {
+        GameSession.SignInWithAccount("Merchant");
+        GameSession.Player.gold = DataManager.Instance.playerData.gold = 1500;
+        int pets = DataManager.Instance.petData.listPetDetail.Count;
+        Menu.Build(0);
+        GameSession.Step(1f);
+        ShopSoulstoneTabController soulstones = (ShopSoulstoneTabController)Menu.shop.controllers[0];
+        ShopEggTabController petEggs = (ShopEggTabController)Menu.shop.controllers[1];
+        Assert.True(soulstones.gameObject.activeSelf);
+        Assert.Equal(3, soulstones.rows.Count);
+        Assert.Equal("500", soulstones.rows[0].txtPrice.text);
+
+        Menu.shop.SwitchToTab(1);
+        Assert.True(petEggs.gameObject.activeSelf);
+        Assert.False(soulstones.gameObject.activeSelf);
+        Assert.Equal(2, petEggs.rows.Count);
+        Assert.Equal("1000", petEggs.rows[0].txt1WhiteEggPrice.text);
+        petEggs.rows[0].OnButtonBuy1WhiteEggClick();
+        PanelEggOpener opener = Menu.menu.eggOpener;
+        Assert.True(GameSession.Run(() => DataManager.Instance.playerData.gold == 500), "the egg was not bought");
+        Assert.Equal(500, GameSession.Player.gold);
+        PlayOpening(opener);
+        CloseReward();
+        Assert.True(GameSession.Run(() => Menu.menu.txtGold.text == "500"), "the gold shown did not change");
+        Assert.Equal(pets + 1, DataManager.Instance.petData.listPetDetail.Count);
+        Assert.Equal(pets + 1, GameSession.Player.pets.Count);
+
+        Menu.shop.SwitchToTab(0);
+        ShopSoulstoneRowController row = soulstones.rows[0];
+        int stones = DataManager.Instance.mountData.GetMountDetail(IMountInfo.MountType.Quadevia_00).soulStone;
+        row.OnButtonBuyClick();
+        Assert.Equal(stones + 1, DataManager.Instance.mountData.GetMountDetail(IMountInfo.MountType.Quadevia_00).soulStone);
+        Assert.Equal("0", Menu.menu.txtGold.text);
+        Assert.True(GameSession.Run(() => GameSession.Player.Mount((int)IMountInfo.MountType.Quadevia_00).soulStone == stones + 1), "the server did not sell the soul stone");
+        Assert.Equal(0, GameSession.Player.gold);
+        Assert.Equal(ShopApi.SoulStonesPerOffer - 1, GameSession.Player.soulStoneShop[0].quantity);
+
+        row.OnButtonBuyClick();
+        Assert.Equal("Not enough gold.", Popup().txtMessage.text);
+        Assert.Equal(ShopApi.SoulStonesPerOffer - 1, row.itemData.quantity);
+    }
+
+    // The mailbox from the home screen: the welcome mail and a friend's gift are listed and marked seen; a double tap on
+    // the first one claims it once (the second tap is told the mail is gone), then the second one is claimed too.
+    [Fact]
+    public void Mailbox_ListsMailsMarksThemSeenAndClaimsEachOnce()
+    {
+        GameSession.SignInWithAccount("Postie");
+        GameSession.Player.mails.Add(new MailState { id = "gift", name = "Friend", kind = (int)MailDetail.MailType.Person, rewardItem = (int)ItemInfo.ItemID.gold, rewardQuantity = 300 });
+        DataManager.Instance.luckyWheelData.dontShowAgainToday = true;
+        Menu.Build(1);
+        GameSession.Step(1f);
+        Menu.home.OnButtonMailsClicked();
+        UIMailboxItemController[] items = null;
+        Assert.True(GameSession.Run(() => (items = MailItems()).Length == 2), "the mails were not listed");
+        UIMailBoxController box = Menu.mailBox.controller;
+        Assert.False(box.panelEmpty.gameObject.activeSelf);
+        Assert.Equal(new[] { "Welcome", "Friend" }, items.Select(i => i.messageView.textUserName.text));
+        Assert.Equal("50", items[0].messageView.textQuantity.text);
+        Assert.Equal("Friend", items[1].messageView.textMessage.text);
+        Assert.All(GameSession.Player.mails, m => Assert.True(m.hasSeen));
+
+        items[0].OnClickButtonAccept();
+        items[0].OnClickButtonAccept();
+        Assert.True(GameSession.Run(() => Toast() != null), "the second tap was not answered");
+        Assert.Equal("This mail is no longer available.", Toast().txtMessage.text);
+        Assert.Equal(100, DataManager.Instance.playerData.diamond);
+        Assert.Equal(100, GameSession.Player.diamond);
+        Assert.True(GameSession.Run(() => MailItems().Length == 1));
+
+        MailItems()[0].OnClickButtonAccept();
+        Assert.True(GameSession.Run(() => box.panelEmpty.gameObject.activeSelf), "the empty mailbox did not show");
+        Assert.Equal(1300, DataManager.Instance.playerData.gold);
+        Assert.Equal(1300, GameSession.Player.gold);
+        Assert.Empty(GameSession.Player.mails);
+        Assert.Empty(DataManager.Instance.mailBoxData.listMails);
+        Assert.Equal("1300", Menu.menu.txtGold.text);
+    }
+
+    // Three silver eggs that earlier games brought, and 8 diamonds: the first egg hatches, the second opens now for
+    // 6 diamonds, the third is too dear to open now, and an hour later the first one opens by itself.
+    [Fact]
+    public void Eggs_HatchOpenNowAndOpenOnceHatched()
+    {
+        GameSession.SignInWithAccount("Hatcher");
+        for (int i = 0; i < 3; i++)
+        {
+            GameSession.Player.eggs[i].status = Egg.NewEgg;
+            GameSession.Player.eggs[i].egg = (int)ItemInfo.ItemID.silverEgg;
+            DataManager.Instance.inventoryData.eggStoreData.AddEgg(ItemInfo.ItemID.silverEgg);
+        }
+        GameSession.Player.diamond = DataManager.Instance.playerData.diamond = 8;
+        DataManager.Instance.luckyWheelData.dontShowAgainToday = true;
+        int pets = DataManager.Instance.petData.listPetDetail.Count;
+        Menu.Build(1);
+        GameSession.Step(1f);
+        List<EggController> eggs = Menu.home.eggs;
+        Assert.Equal("1h", eggs[0].txtDuration.text);
+
+        eggs[0].OnClick();
+        EggDetailController detail = Menu.home.eggDetail;
+        Assert.True(detail.newEggContainer.activeSelf);
+        Assert.Equal("Silver Egg", detail.txtName.text);
+        detail.OnButtonHatchClick();
+        Assert.True(GameSession.Run(() => !detail.gameObject.activeSelf), "the egg did not start hatching");
+        Assert.Equal(Egg.Hatching, (int)eggs[0].data.status);
+        Assert.Equal(Egg.Hatching, GameSession.Player.eggs[0].status);
+        Assert.True(eggs[0].txtCountdown.gameObject.activeSelf);
+        Assert.StartsWith("00:59:", eggs[0].txtCountdown.text);
+
+        eggs[1].OnClick();
+        Assert.True(detail.anotherEggIsBeingHatchedContainer.activeSelf);
+        Assert.Equal("6", detail.txtOpenNowDiamond.text);
+        detail.OnButtonOpenNowClick();
+        PanelEggOpener opener = Menu.menu.eggOpener;
+        Assert.True(opener.isShowing());
+        Assert.True(GameSession.Run(() => GameSession.Player.eggs[1].status == Egg.Empty && (int)eggs[1].data.status == Egg.Empty));
+        PlayOpening(opener);
+        CloseReward();
+        Assert.True(GameSession.Run(() => DataManager.Instance.petData.listPetDetail.Count == pets + 1));
+        Assert.Equal(2, DataManager.Instance.playerData.diamond);
+        Assert.Equal(2, GameSession.Player.diamond);
+        Assert.True(GameSession.Run(() => Menu.menu.txtDiamond.text == "2"), "the diamonds shown did not change");
+        Assert.False(eggs[1].content.activeSelf);
+
+        eggs[2].OnClick();
+        detail.OnButtonOpenNowClick();
+        PopupMessageController tooFew = Popup();
+        Assert.Equal("Not enough diamonds.", tooFew.txtMessage.text);
+        GameSession.Tap(tooFew.btnCancel);
+        Assert.Equal(Egg.NewEgg, GameSession.Player.eggs[2].status);
+        Assert.Equal(2, GameSession.Player.diamond);
+        detail.OnButtonBackClicked();
+
+        // An hour goes by (on the player's clock and the server's).
+        GameSession.Player.eggs[0].end = DateTime.UtcNow;
+        eggs[0].data.endTime = DateTime.Now;
+        Assert.True(GameSession.Run(() => (int)eggs[0].data.status == Egg.Hatched && eggs[0].btnOpen.gameObject.activeSelf), "the egg did not hatch");
+        eggs[0].OnClick();
+        Assert.True(GameSession.Run(() => (int)eggs[0].data.status == Egg.Empty), "the egg did not open");
+        Assert.Equal(Egg.Empty, GameSession.Player.eggs[0].status);
+        PlayOpening(opener);
+        CloseReward();
+        Assert.True(GameSession.Run(() => DataManager.Instance.petData.listPetDetail.Count == pets + 2));
+        Assert.Equal(pets + 2, GameSession.Player.pets.Count);
+        Assert.Equal(2, GameSession.Player.diamond);
+        Assert.True(GameSession.Run(() => !eggs[0].content.activeSelf), "the opened egg still shows");
+    }
+
+    // The treasure hunt tab with 60 diamonds: the locked third land is unlocked for 50, a hunt starts (once a Quadevia is
+    // chosen) and is finished now for 6, the next hunt is too dear to finish now, and an hour later it is claimed.
+    [Fact]
+    public void TreasureHunt_UnlockStartFinishNowAndClaim()
+    {
+        GameSession.SignInWithAccount("Hunter");
+        GameSession.Player.diamond = DataManager.Instance.playerData.diamond = 60;
+        Menu.Build(2);
+        GameSession.Step(1f);
+        TreasureHuntPanelController hunt = Menu.hunt;
+        Assert.Equal(3, hunt.rows.Count);
+        Assert.Equal("Fire Land", hunt.rows[0].txtName.text);
+        Assert.True(hunt.rows[0].btnStart.gameObject.activeSelf);
+        Assert.True(hunt.rows[2].btnUnlockThisLand.gameObject.activeSelf);
+        Assert.Equal("50", hunt.rows[2].txtUnlockPrice.text);
+
+        hunt.rows[2].OnUnlockClicked();
+        GameSession.Tap(Popup().btnOk);
+        Assert.True(GameSession.Run(() => hunt.rows[2].btnStart.gameObject.activeSelf), "the land was not unlocked");
+        Assert.True(GameSession.Player.lands[2].isUnlocked);
+        Assert.Equal(10, GameSession.Player.diamond);
+        Assert.Equal("10", Menu.menu.txtDiamond.text);
+
+        TreasureLandData first = hunt.rows[0].data;
+        hunt.rows[0].OnStartClicked();
+        TreasureHuntDetailController detail = hunt.treasureHuntDetail;
+        Assert.True(detail.gameObject.activeSelf);
+        detail.OnStartClicked();
+        Assert.Equal("Please select a Quadevia.", Popup().txtMessage.text);
+        GameSession.Tap(Popup().btnOk);
+        detail.idleQuadeviaCells[0].OnClick();
+        Assert.Equal("01:00:00", detail.txtTimeMining.text);
+        detail.OnStartClicked();
+        Assert.True(GameSession.Run(() => hunt.rows[0].btnClaimNow.gameObject.activeSelf), "the hunt did not start");
+        Assert.Equal(1, GameSession.Player.lands[0].status);
+        Assert.Equal((int)IMountInfo.MountType.Quadevia_00, GameSession.Player.lands[0].mountType);
+
+        hunt.rows[0].OnClaimNowClicked();
+        Assert.Equal("Finish now for 6 diamonds?", Popup().txtMessage.text);
+        GameSession.Tap(Popup().btnOk);
+        CloseReward();
+        Assert.True(GameSession.Run(() => Menu.menu.txtGold.text == "1200"), "the hunt's gold did not arrive: " + Menu.menu.txtGold.text + " " + DataManager.Instance.playerData.gold + " " + GameSession.Player.gold);
+        Assert.Equal(4, DataManager.Instance.playerData.diamond);
+        Assert.Equal(4, GameSession.Player.diamond);
+        Assert.Equal(1200, GameSession.Player.gold);
+        Assert.NotEqual(first.id, hunt.rows[0].data.id);
+        Assert.True(hunt.rows[0].btnStart.gameObject.activeSelf);
+
+        hunt.rows[1].OnStartClicked();
+        detail.idleQuadeviaCells[0].OnClick();
+        detail.OnStartClicked();
+        Assert.True(GameSession.Run(() => hunt.rows[1].btnClaimNow.gameObject.activeSelf), "the second hunt did not start");
+        hunt.rows[1].OnClaimNowClicked();
+        Assert.Equal("Not enough diamonds.", Popup().txtMessage.text);
+        GameSession.Tap(Popup().btnCancel);
+        Assert.Equal(1, GameSession.Player.lands[1].status);
+
+        // An hour goes by (on the player's clock and the server's).
+        GameSession.Player.lands[1].end = DateTime.UtcNow;
+        hunt.rows[1].data.endTime = DateTime.Now;
+        Assert.True(GameSession.Run(() => hunt.rows[1].btnClaim.gameObject.activeSelf), "the hunt did not end");
+        hunt.rows[1].OnClaimClicked();
+        CloseReward();
+        Assert.True(GameSession.Run(() => Menu.menu.txtGold.text == "1400"), "the claimed gold did not arrive");
+        Assert.Equal(1400, GameSession.Player.gold);
+        Assert.Equal(4, GameSession.Player.diamond);
+        Assert.Equal(0, GameSession.Player.lands[1].status);
+    }
+
+    // The first mission (hatch an egg): hatching shows its progress bar filling, the missions panel offers the reward, a
+    // double tap on Collect claims it once (the server refuses the second), and the next mission follows.
+    [Fact]
+    public void Missions_ProgressShowsAndTheRewardIsClaimedOnce()
+    {
+        GameSession.SignInWithAccount("Quester");
+        GameSession.Player.eggs[0].status = Egg.NewEgg;
+        GameSession.Player.eggs[0].egg = (int)ItemInfo.ItemID.silverEgg;
+        DataManager.Instance.inventoryData.eggStoreData.AddEgg(ItemInfo.ItemID.silverEgg);
+        DataManager.Instance.luckyWheelData.dontShowAgainToday = true;
+        Menu.Build(1);
+        GameSession.Step(1f);
+        Assert.Equal(1, DataManager.Instance.missionData.currentMission.missionId);
+
+        Menu.home.eggs[0].OnClick();
+        Menu.home.eggDetail.OnButtonHatchClick();
+        OrderedMissionProgressManager progress = Menu.missionProgress;
+        Assert.True(GameSession.Run(() => progress.gameObject.activeSelf && progress.txtProgress.text == "1/1"), "the mission's progress did not show");
+        Assert.Equal("Hatch an egg", progress.txtName.text);
+        Assert.Equal(1f, progress.sliderProgress.value);
+
+        Menu.home.OnButtonMissionsClicked();
+        OrderedMissionDetailController missions = Menu.home.missionDetailController;
+        Assert.Equal("Hatch an egg", missions.txtName.text);
+        Assert.Equal("Hatch 1 egg.", missions.txtDescription.text);
+        Assert.Equal("1/1", missions.txtProgress.text);
+        Assert.True(missions.btnCollect.gameObject.activeSelf);
+        Assert.False(missions.btnGo.gameObject.activeSelf);
+        Assert.Equal(2, missions.rewardCells.Count);
+
+        missions.OnButtonCollectClick();
+        missions.OnButtonCollectClick();
+        Assert.True(GameSession.Run(() => Popup() != null), "the second claim was not answered");
+        Assert.Equal("This cannot be done now.", Popup().txtMessage.text);
+        Assert.Equal(1100, DataManager.Instance.playerData.gold);
+        Assert.Equal(55, DataManager.Instance.playerData.diamond);
+        Assert.Equal("1100", Menu.menu.txtGold.text);
+        Assert.Equal(new[] { "1" }, GameSession.Player.claimedMissions);
+        Assert.Equal(2, DataManager.Instance.missionData.currentMission.missionId);
+        Assert.True(GameSession.Run(() => missions.txtName.text == "Open an egg" && missions.panelContents.localScale.x == 1f), "the next mission did not show");
+        Assert.Equal("0/1", missions.txtProgress.text);
+        Assert.True(missions.btnGo.gameObject.activeSelf);
+    }
+
+    // The egg slots' states (EggStatus), as both the game and the server stand-in number them.
+    static class Egg
+    {
+        public const int Empty = 0, NewEgg = 1, Hatching = 2, Hatched = 3;
+    }
+
+    // The egg opener's animation: its events end the start animation, then (after "Open") the whole opening.
+    static void PlayOpening(PanelEggOpener opener)
+    {
+        EngineLoop.SendMessage(opener, "OnFinishStartAnim");
+        GameSession.Step(0.1f);
+        EngineLoop.SendMessage(opener, "OnFinish");
+    }
+
+    // Waits for the reward panel, lets its show animation end and taps OK.
+    static void CloseReward()
+    {
+        Assert.True(GameSession.Run(() => Reward() != null), "no reward showed");
+        GameSession.Step(1f);
+        GameSession.Tap(Reward().GetComponentInChildren<Button>());
+        Assert.True(GameSession.Run(() => Reward() == null), "the reward did not close");
+    }
+
+    static RewardDetailPanelController Reward()
+    {
+        return PopupManager.Instance.GetComponentsInChildren<RewardDetailPanelController>().LastOrDefault();
+    }
+
+    static UIMailboxItemController[] MailItems()
+    {
+        UIMailBoxController box = Menu.mailBox.controller;
+        return box == null ? new UIMailboxItemController[0] : box.listController.listItemController.Where(i => i != null && i.gameObject.activeInHierarchy).ToArray();
+    }
+
+    static PopupToastController Toast()
+    {
+        return PopupManager.Instance.GetComponentsInChildren<PopupToastController>().LastOrDefault();
+    }
+
+    // The message box on top (the last one the game opened that is still showing).
+    static PopupMessageController Popup()
+    {
+        return PopupManager.Instance.GetComponentsInChildren<PopupMessageController>().LastOrDefault();
+    }
+
+    // The MainMenu scene's part (the host's): the menu with its shop, home and treasure hunt tabs, the cash shop, the
+    // mission progress bar, the mailbox and the notice badges' pool. Fields that the scene sets and a test does not name
+    // get plain objects, as an editor-made scene holds them: a child with the field's component, an inactive template for
+    // a prefab, an empty list.
+    static class Menu
+    {
+        public static MainMenuScreenController menu;
+        public static ShopPanelController shop;
+        public static HomePanelController home;
+        public static TreasureHuntPanelController hunt;
+        public static CashShopManager cashShop;
+        public static UIMailBoxManager mailBox;
+        public static OrderedMissionProgressManager missionProgress;
+        static GameObject assets;
+
+        public static void Build(int firstTab)
+        {
+            assets = new GameObject("Assets");
+            assets.SetActive(false);
+
+            GameObject pool = new GameObject("NoticeBadgePool");
+            pool.AddComponent<SpawnPool>().poolName = "NoticeBadge";
+
+            GameObject root = new GameObject("MainMenu", typeof(RectTransform));
+            root.SetActive(false);
+            root.AddComponent<Canvas>();
+            menu = root.AddComponent<MainMenuScreenController>();
+            VipUiInfo vipUi = ScriptableObject.CreateInstance<VipUiInfo>();
+            vipUi.vipLevelSprites = new Sprite[GameInformation.instance.vipInfo.levels.Count];
+            menu.vipUiInfo = vipUi;
+
+            TabbarPanelController tabBar = GameSession.Child<TabbarPanelController>(root, "TabBar");
+            shop = GameSession.Child<ShopPanelController>(tabBar.gameObject, "Shop");
+            home = GameSession.Child<HomePanelController>(tabBar.gameObject, "Home");
+            hunt = GameSession.Child<TreasureHuntPanelController>(tabBar.gameObject, "TreasureHunt");
+            tabBar.tabItems = new PanelController[] { shop, home, hunt };
+            tabBar.tabButtons = new[] { "BtnShop", "BtnHome", "BtnTreasureHunt" }.Select(n => (RectTransform)GameSession.Child<Button>(tabBar.gameObject, n).transform).ToArray();
+            tabBar.badgeContainers = tabBar.tabButtons;
+            tabBar.defaultTabIndex = firstTab;
+            menu.tabBarPanelController = tabBar;
+
+            home.eggs = Enumerable.Range(0, 4).Select(i => Fill(GameSession.Child<EggController>(home.gameObject, "Egg" + i))).ToList();
+            Fill(home);
+            ToggleGroup shopTabs = shop.gameObject.AddComponent<ToggleGroup>();
+            shop.toggles = new[] { "ToggleSoulstone", "TogglePet", "ToggleEquipment" }.Select(n => Tab(shop.gameObject, n, shopTabs, shop.OnToggleValueChanged)).ToArray();
+            shop.bgs = new[] { "BgSoulstone", "BgPet", "BgEquipment" }.Select(n => GameSession.Child<RectTransform>(shop.gameObject, n).gameObject).ToArray();
+            ShopEggTabController petTab = GameSession.Child<ShopEggTabController>(shop.gameObject, "PetShop");
+            ShopEggTabController equipmentTab = GameSession.Child<ShopEggTabController>(shop.gameObject, "EquipmentShop");
+            equipmentTab.eggShopType = ShopEggTabController.EggShopType.EquipmentShop;
+            shop.controllers = new List<ShopTabController> { Fill(GameSession.Child<ShopSoulstoneTabController>(shop.gameObject, "SoulstoneShop")), Fill(petTab), Fill(equipmentTab) };
+            Fill(shop);
+            Fill(hunt);
+            hunt.backgrounds = Enum.GetValues(typeof(TreasureLandType)).Cast<TreasureLandType>().Select(t => new BackGroundTreasureLand { type = t }).ToList();
+            Fill(menu);
+            Fill(menu.noticeBadgeManager.prefabNormal.gameObject.AddComponent<NoticeBadgeController>());
+            Fill(menu.noticeBadgeManager.prefabSmall.gameObject.AddComponent<NoticeBadgeController>());
+
+            GameObject cash = new GameObject("CashShop", typeof(RectTransform));
+            cash.SetActive(false);
+            cashShop = cash.AddComponent<CashShopManager>();
+            cashShop.buyCoinPanel = GameSession.Child<BuyCoinController>(cash, "BuyCoin");
+            cashShop.buyDiamondPanel = GameSession.Child<BuyDiamondController>(cash, "BuyDiamond");
+            cashShop.buyWingPanel = GameSession.Child<BuyWingController>(cash, "BuyWing");
+            cashShop.buyCoinPanel.txtCoin = Texts(cash, "Coin", 3);
+            cashShop.buyCoinPanel.txtDiamondCosts = Texts(cash, "CoinCost", 3);
+            cashShop.buyWingPanel.txtWings = Texts(cash, "Wing", 3);
+            cashShop.buyWingPanel.txtDiamondCosts = Texts(cash, "WingCost", 3);
+            cashShop.buyDiamondPanel.prices = Texts(cash, "Price", 6);
+            cashShop.buyDiamondPanel.vipPoints = Texts(cash, "VipPoint", 6);
+            cashShop.buyDiamondPanel.diamondCosts = Texts(cash, "DiamondCost", 6);
+            ToggleGroup group = cash.AddComponent<ToggleGroup>();
+            cashShop.buyCoinToggle = Tab(cash, "ToggleCoin", group, cashShop.OnBuyCoinToggleValueChanged);
+            cashShop.buyDiamondToggle = Tab(cash, "ToggleDiamond", group, cashShop.OnBuyDiamondToggleValueChanged);
+            cashShop.buyWingToggle = Tab(cash, "ToggleWing", group, cashShop.OnBuyWingToggleValueChanged);
+            cashShop.buyCoinPanel.cashShop = cashShop;
+            cashShop.buyDiamondPanel.cashShop = cashShop;
+            cashShop.buyWingPanel.cashShop = cashShop;
+            Fill(cashShop);
+            SpecialPackController specialPacks = cashShop.specialPackController;
+            specialPacks.cashShop = cashShop;
+            specialPacks.specialPackUIInfo = Resources.Load<SpecialPackUIInfo>("Data/SpecialPackUIInfo");
+            specialPacks.horizontalScrollSnap.gameObject.AddComponent<ScrollRect>().content = (RectTransform)specialPacks.specialPackContainer;
+
+            GameObject progress = new GameObject("MissionProgress", typeof(RectTransform));
+            progress.SetActive(false);
+            missionProgress = Fill(progress.AddComponent<OrderedMissionProgressManager>());
+
+            GameObject mail = new GameObject("MailBox", typeof(RectTransform));
+            mail.SetActive(false);
+            mailBox = mail.AddComponent<UIMailBoxManager>();
+            mailBox.pathController = new DelayedAsset { assetPath = "Prefabs/UI/MailBox/UIMailBox", assetType = "UIMailBoxController" };
+
+            pool.SetActive(true);
+            cash.SetActive(true);
+            progress.SetActive(true);
+            mail.SetActive(true);
+            root.SetActive(true);
+        }
+
+        static Text[] Texts(GameObject parent, string name, int count)
+        {
+            return Enumerable.Range(0, count).Select(i => GameSession.Child<Text>(parent, name + i)).ToArray();
+        }
+
+        static Toggle Tab(GameObject parent, string name, ToggleGroup group, UnityEngine.Events.UnityAction<bool> onChanged)
+        {
+            Toggle toggle = GameSession.Child<Toggle>(parent, name);
+            toggle.group = group;
+            toggle.onValueChanged.AddListener(onChanged);
+            return toggle;
+        }
+
+        // A template (prefab) of T: it stays out of the scene until instantiated.
+        public static T Prefab<T>(string name, int depth = 3) where T : Component
+        {
+            T c = GameSession.Child<T>(assets, name);
+            return depth > 0 ? Fill(c, depth) : c;
+        }
+
+        public static T Fill<T>(T c, int depth = 3) where T : Component
+        {
+            Assembly game = typeof(MainMenuScreenController).Assembly;
+            for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (f.IsNotSerialized || f.IsInitOnly) continue;
+                    object value = f.GetValue(c);
+                    Type ft = f.FieldType;
+                    if (value is UnityEngine.Object o ? o != null : value != null) continue;
+                    if (ft == typeof(GameObject))
+                    {
+                        f.SetValue(c, f.Name.ToLower().Contains("prefab") ? Prefab<RectTransform>(f.Name, 0).gameObject : GameSession.Child<RectTransform>(c.gameObject, f.Name).gameObject);
+                    }
+                    else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && (ft.Assembly != game || depth > 0))
+                    {
+                        GameObject go = f.Name.ToLower().Contains("prefab") ? Prefab<RectTransform>(f.Name, 0).gameObject : GameSession.Child<RectTransform>(c.gameObject, f.Name).gameObject;
+                        Component child = typeof(Transform).IsAssignableFrom(ft) ? go.transform : go.AddComponent(ft);
+                        if (child is ScrollRect scroll) scroll.content = GameSession.Child<RectTransform>(scroll.gameObject, "Content");
+                        if (ft.Assembly == game) Fill(child, depth - 1);
+                        f.SetValue(c, child);
+                    }
+                    else if ((ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) && !typeof(UnityEngine.Object).IsAssignableFrom(ft))
+                    {
+                        f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+                    }
+                    else if (ft.Assembly == game && ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        f.SetValue(c, Activator.CreateInstance(ft));
+                    }
+                }
+            }
+            return c;
+        }
+    }
+}

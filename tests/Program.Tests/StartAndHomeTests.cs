@@ -1,0 +1,548 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using GameServerStandIn;
+
+public class StartAndHomeTests
+{
+    static string Term(string term)
+    {
+        return I2.Loc.LocalizationManager.GetTermTranslation(term);
+    }
+
+    static List<string> Popups()
+    {
+        List<string> texts = new List<string>();
+        foreach (PopupToastController toast in UnityEngine.Object.FindObjectsOfType<PopupToastController>()) texts.Add(toast.txtMessage.text);
+        foreach (PopupMessageController message in UnityEngine.Object.FindObjectsOfType<PopupMessageController>()) texts.Add(message.txtMessage.text);
+        return texts;
+    }
+
+    static void ClosePopups()
+    {
+        foreach (PopupMessageController message in UnityEngine.Object.FindObjectsOfType<PopupMessageController>()) UnityEngine.Object.Destroy(message.gameObject);
+        foreach (PopupToastController toast in UnityEngine.Object.FindObjectsOfType<PopupToastController>()) UnityEngine.Object.Destroy(toast.gameObject);
+        GameSession.Step(0.1f);
+    }
+
+    // Starts the game again (the Login scene) once the last scene has finished loading.
+    static string SignInAgain()
+    {
+        Assert.True(GameSession.Run(() => !SceneLoader.isLoading));
+        EngineLoop.Reset();
+        return LoginScene.SignIn(GameSession.ServerUrl, GameSession.Run);
+    }
+
+    static string nextScene;
+
+    static void WatchScenes()
+    {
+        nextScene = null;
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+        SceneManager.sceneLoaded += OnSceneLoaded;
+    }
+
+    static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        nextScene = scene.name;
+    }
+
+    // ---- 1. Start and sign in as a guest ----
+
+    [Fact]
+    public void StartAndSignInAsGuest()
+    {
+        Assert.Equal("Intro", GameSession.SignInAsNewGuest());
+        Player player = GameSession.Player;
+        Assert.NotNull(player);
+        Assert.Equal(player.guestToken, GuestManager.accessToken);
+        Assert.Equal(player.gold, DataManager.Instance.playerData.gold);
+        Assert.Equal(player.diamond, DataManager.Instance.playerData.diamond);
+        Assert.Equal(player.tutorialStage, (int)DataManager.Instance.stepByStepTutorialStage);
+        Assert.False(DataManager.Instance.playerData.hasCreatedAccount);
+
+        // The next start signs the same guest in by itself; a guest token the server does not know shows the login
+        // error and forgets the token: "Play as guest" then finds the guest made on this device.
+        Assert.Equal("Intro", SignInAgain());
+        Assert.Same(player, GameSession.Player);
+        GuestManager.accessToken = "unknown-guest";
+        Assert.Equal("Intro", SignInAgain());
+        Assert.Contains(new WSError(1101).message, Popups());
+        Assert.Same(player, GameSession.Player);
+        Assert.Equal(player.guestToken, GuestManager.accessToken);
+    }
+
+    // ---- 2. Create the account ----
+
+    [Fact]
+    public void CreateTheAccount()
+    {
+        Assert.Equal("Intro", GameSession.SignInAsNewGuest());
+        StartAndHomeIntro intro = StartAndHomeIntro.Build();
+        WatchScenes();
+        PanelChooseQuadevia choosePanel = intro.chooseQuadevia.chooseQuadeviaPanel;
+        Assert.True(GameSession.Run(() => choosePanel.gameObject.activeSelf));
+        Assert.False(choosePanel.buttonSubmit.interactable);
+
+        // Choose the first Quadevia: its name shows, and submitting goes on to the nickname.
+        GameSession.Tap(intro.quadevias[0]);
+        GameSession.Step(0.5f);
+        Assert.Equal(Term("MountInfo/Quadevia_00_Info_Name"), intro.chooseQuadevia.chooseQuadeviaInformationController.chooseQuadeviaInformationPanel.textName.text);
+        GameSession.Tap(choosePanel.buttonSubmit);
+        PanelInputNickName namePanel = intro.inputNickName.inputNickNamePanel;
+        Assert.True(GameSession.Run(() => namePanel.gameObject.activeSelf));
+        GameSession.Step(0.5f);
+
+        // An empty nickname and a filtered word are turned down with the code's own messages; nothing is sent.
+        namePanel.inputFieldName.text = "   ";
+        GameSession.Tap(namePanel.buttonSubmit);
+        GameSession.Step(0.1f);
+        Assert.Contains(Term("LoginIntroRegister/Input your name"), Popups());
+        ClosePopups();
+        namePanel.inputFieldName.text = "shit happens";
+        GameSession.Tap(namePanel.buttonSubmit);
+        GameSession.Step(0.1f);
+        Assert.Contains(Term("LoginIntroRegister/InvalidName"), Popups());
+        ClosePopups();
+        Assert.Null(GameSession.Player.name);
+
+        namePanel.inputFieldName.text = " Tamer ";
+        GameSession.Tap(namePanel.buttonSubmit);
+        Assert.True(GameSession.Run(() => nextScene != null));
+        Assert.Equal("MainMenu", nextScene);
+        Player player = GameSession.Player;
+        Assert.Equal("Tamer", player.name);
+        Assert.Equal((int)IMountInfo.MountType.Quadevia_00, player.originalMount);
+        Assert.Equal((int)IMountInfo.MountType.Quadevia_00, player.currentMount);
+        Assert.Equal("Tamer", DataManager.Instance.playerData.name);
+        Assert.True(DataManager.Instance.showedRegister);
+        Assert.Equal(IMountInfo.MountType.Quadevia_00, DataManager.Instance.mountData.currentMountDetail.mountType);
+        Assert.True(DataManager.Instance.mountData.currentMountDetail.hasSummoned);
+    }
+
+    [Fact]
+    public void TakenNicknameIsRefusedAndAnotherIsAccepted()
+    {
+        Assert.Equal("MainMenu", GameSession.SignInWithAccount("Taken"));
+        Player first = GameSession.Player;
+        Assert.True(GameSession.Run(() => !SceneLoader.isLoading));
+        // Another player, on another device.
+        Assert.Equal("Intro", GameSession.SignInAsNewGuest());
+        Assert.NotSame(first, GameSession.Player);
+        StartAndHomeIntro intro = StartAndHomeIntro.Build();
+        WatchScenes();
+        Assert.True(GameSession.Run(() => intro.chooseQuadevia.chooseQuadeviaPanel.gameObject.activeSelf));
+        GameSession.Tap(intro.quadevias[1]);
+        GameSession.Step(0.5f);
+        GameSession.Tap(intro.chooseQuadevia.chooseQuadeviaPanel.buttonSubmit);
+        PanelInputNickName namePanel = intro.inputNickName.inputNickNamePanel;
+        Assert.True(GameSession.Run(() => namePanel.gameObject.activeSelf));
+
+        // The server turns a taken name down: its message shows, the player stays on the nickname with no mount chosen.
+        namePanel.inputFieldName.text = "Taken";
+        GameSession.Tap(namePanel.buttonSubmit);
+        Assert.True(GameSession.Run(() => Popups().Count > 0));
+        Assert.Contains(new WSError(3006).message, Popups());
+        Assert.Null(nextScene);
+        Assert.Null(GameSession.Player.name);
+        Assert.Equal(0, GameSession.Player.originalMount);
+        ClosePopups();
+
+        namePanel.inputFieldName.text = "Untaken";
+        GameSession.Tap(namePanel.buttonSubmit);
+        Assert.True(GameSession.Run(() => nextScene != null));
+        Assert.Equal("MainMenu", nextScene);
+        Assert.Equal("Untaken", GameSession.Player.name);
+        Assert.Equal((int)IMountInfo.MountType.Quadevia_01, GameSession.Player.originalMount);
+        Assert.Equal("Taken", first.name);
+    }
+
+    // ---- 3. Tutorials ----
+
+    static WSError FinishTutorial(StepByStepTutorialStage stage)
+    {
+        bool done = false;
+        WSError failure = null;
+        WebserviceHelper.Instance.FinishTutorial(stage, (success, error, response) => { done = true; failure = success ? null : error; });
+        Assert.True(GameSession.Run(() => done));
+        return failure;
+    }
+
+    [Fact]
+    public void TutorialsFinish()
+    {
+        // A new account begins the home tutorial (_01) on the MainMenu.
+        Assert.Equal("MainMenu", GameSession.SignInWithAccount("Tutee", false));
+        Assert.Equal(StepByStepTutorialStage._01, DataManager.Instance.stepByStepTutorialStage);
+
+        // The home tutorial's FinishTutorial sends _01: the client goes on to the tutorial's game (GamePlay), and so does
+        // the server, so that signing in again resumes that game: the game starts (a stamina point) in GamePlay_Tutorial.
+        Assert.Null(FinishTutorial(StepByStepTutorialStage._01));
+        Player player = GameSession.Player;
+        Assert.Equal((int)StepByStepTutorialStage.GamePlay, player.tutorialStage);
+        Assert.Equal("GamePlay_Tutorial", SignInAgain());
+        Assert.Equal(StepByStepTutorialStage.GamePlay, DataManager.Instance.stepByStepTutorialStage);
+        Assert.Equal(GameSetting.GamePlayMode.Tutorial, GameSetting.gamePlayMode);
+        Assert.Equal(player.gameId, DataManager.Instance.gameId);
+        Assert.Equal(NewPlayer.Stamina - GameApi.StaminaPerGame, player.Stamina);
+
+        // TutorialInGameManager's FinishTutorial sends GamePlay: the client goes on to _18 and adds a silver egg; the
+        // server holds the same, so the next sign-in brings both back.
+        Assert.Null(FinishTutorial(StepByStepTutorialStage.GamePlay));
+        Assert.Equal("MainMenu", SignInAgain());
+        Assert.Equal(StepByStepTutorialStage._18, DataManager.Instance.stepByStepTutorialStage);
+        Assert.Equal(ItemInfo.ItemID.silverEgg, DataManager.Instance.inventoryData.eggStoreData.slot1.egg);
+        Assert.Equal(EggStatus.NewEgg, DataManager.Instance.inventoryData.eggStoreData.slot1.status);
+
+        // The second home tutorial's FinishTutorial sends _18: the tutorials are over.
+        Assert.Null(FinishTutorial(StepByStepTutorialStage._18));
+        Assert.Equal((int)StepByStepTutorialStage.None, player.tutorialStage);
+        Assert.Equal("MainMenu", SignInAgain());
+        Assert.Equal(StepByStepTutorialStage.None, DataManager.Instance.stepByStepTutorialStage);
+
+        // Once they are over there is nothing left to finish.
+        Assert.NotNull(FinishTutorial(StepByStepTutorialStage.None));
+        Assert.Equal((int)StepByStepTutorialStage.None, player.tutorialStage);
+    }
+
+    // ---- 4. Home screen ----
+
+    [Fact]
+    public void HomeScreen()
+    {
+        Assert.Equal("MainMenu", GameSession.SignInWithAccount("Homer"));
+        Player player = GameSession.Player;
+        player.gold = 1234;
+        player.diamond = 56;
+        player.vipLevel = 1;
+        player.vipPoint = 30;
+        player.Stamina = 15;
+        player.freeRolls = 0;
+        // A hatched egg waits to be opened, but every pet slot is taken.
+        player.eggs[0].status = (int)EggStatus.Hatched;
+        player.eggs[0].egg = (int)ItemInfo.ItemID.silverEgg;
+        for (int i = 0; i < player.petSlots; i++) player.pets.Add(new PetState { id = Players.NewToken(), petType = 1 });
+        lock (GameApi.Announcements) GameApi.Announcements.Add(new Announcement { _id = Guid.NewGuid().ToString("N"), message = "Double gold this weekend", repeat = 1 });
+        Assert.Equal("MainMenu", SignInAgain());
+        StartAndHomeMainMenu scene = StartAndHomeMainMenu.Build();
+        MainMenuScreenController screen = scene.screen;
+        Assert.True(GameSession.Run(() => screen.txtName.text == "Homer"));
+        GameSession.Step(1f);
+
+        Assert.Equal("1234", screen.txtGold.text);
+        Assert.Equal("56", screen.txtDiamond.text);
+        Assert.Equal("15/20", screen.txtEnergy.text);
+        Assert.True(screen.txtEnergyCountdown.gameObject.activeSelf);
+        Assert.Matches("^4:5[0-9]$", screen.txtEnergyCountdown.text);
+        Assert.Same(screen.vipUiInfo.vipLevelSprites[1], screen.imgVip.sprite);
+        Assert.Equal("1", screen.levelBar.txtLevel.text);
+        Assert.True(scene.home.gameObject.activeSelf);
+        Assert.Equal(new[] { "Double gold this weekend" }, scene.announcements.listAnnouncementController.Select(a => a.textMessage.text));
+
+        // The stamina's server clock is a second from the next point: the countdown reaches it and the point comes back.
+        typeof(Player).GetField("staminaSince", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .SetValue(player, DateTime.UtcNow.AddSeconds(1 - NewPlayer.SecondsPerStamina));
+        Assert.Equal("MainMenu", SignInAgain());
+        scene = StartAndHomeMainMenu.Build();
+        screen = scene.screen;
+        Assert.True(GameSession.Run(() => screen.txtName.text == "Homer"));
+        Assert.Equal("15/20", screen.txtEnergy.text);
+        Assert.Matches("^0:0[01]$", screen.txtEnergyCountdown.text);
+        Assert.True(GameSession.Run(() => screen.txtEnergy.text == "16/20", 300f));
+        Assert.Matches("^(4:5[0-9]|5:00)$", screen.txtEnergyCountdown.text);
+        Assert.Equal(16, player.Stamina);
+
+        // The welcome mail is new: a red badge on the mail button and on the home tab.
+        Assert.True(screen.noticeBadgeManager.IsShowingBadgeForPanel(scene.home.btnMails.transform as RectTransform));
+        NoticeBadgeController mailBadge = scene.home.btnMails.GetComponentInChildren<NoticeBadgeController>();
+        Assert.Equal(mailBadge.sprRedNotice, mailBadge.imgBackground.sprite);
+        Assert.True(screen.noticeBadgeManager.IsShowingBadgeForPanel(screen.tabBarPanelController.badgeContainers[1]));
+
+        // The VIP panel shows the level and the points towards the next one.
+        GameSession.Tap(scene.btnVip);
+        GameSession.Step(1f);
+        VipPanelController vip = screen._vipPanel;
+        Assert.True(vip.gameObject.activeSelf);
+        Assert.Equal("1", vip.txtVipLevel.text);
+        Assert.Equal(string.Format("30/{0}", GameInformation.instance.vipInfo.GetVipInfoForLevel(2).vipPoint), vip.txtVipPoint.text);
+        // The view's back button calls OnButtonCloseClicked (a prefab's listener, which a clone here does not carry).
+        vip.buttonBack.onClick.AddListener(vip.OnButtonCloseClicked);
+        GameSession.Tap(vip.buttonBack);
+        GameSession.Step(1f);
+        Assert.False(vip.gameObject.activeSelf);
+
+        // Opening the hatched egg with every pet slot taken is turned down with the code's own message.
+        GameSession.Tap(scene.home.eggs[0].btnOpen);
+        GameSession.Step(0.2f);
+        Assert.Contains(Term("Error/FullPetSlot"), Popups());
+        Assert.Equal((int)EggStatus.Hatched, player.eggs[0].status);
+        ClosePopups();
+
+        // The pets button opens the pet list.
+        GameSession.Tap(scene.home.btnPet);
+        Assert.True(GameSession.Run(() => scene.petList.controller != null && scene.petList.controller.gameObject.activeInHierarchy));
+    }
+
+    [Fact]
+    public void HomeScreenTakesTheServersResourcesAndVipLevelUp()
+    {
+        Assert.Equal("MainMenu", GameSession.SignInWithAccount("Vip"));
+        Player player = GameSession.Player;
+        player.freeRolls = 0;
+        Assert.Equal("MainMenu", SignInAgain());
+        Assert.Equal(0, DataManager.Instance.playerData.vipData.vipLevel);
+
+        // Between the sign-in and the home screen's data the server's resources changed (a purchase elsewhere): the
+        // home data brings the new diamonds, gold and VIP level, and the level-up marks the VIP frame.
+        player.diamond = 999;
+        player.gold = 4321;
+        player.vipLevel = 2;
+        player.vipPoint = 150;
+        player.mails.ForEach(m => m.hasSeen = true);
+        StartAndHomeMainMenu scene = StartAndHomeMainMenu.Build();
+        MainMenuScreenController screen = scene.screen;
+        Assert.True(GameSession.Run(() => screen.txtDiamond.text == "999"));
+        Assert.Equal("4321", screen.txtGold.text);
+        Assert.Equal(2, DataManager.Instance.playerData.vipData.vipLevel);
+        Assert.Same(screen.vipUiInfo.vipLevelSprites[2], screen.imgVip.sprite);
+        Assert.True(screen.noticeBadgeManager.IsShowingBadgeForPanel(screen.vipFrame));
+        // The level-up's gift comes by mail: the mail button shows a new mail though the box was read.
+        Assert.True(screen.noticeBadgeManager.IsShowingBadgeForPanel(scene.home.btnMails.transform as RectTransform));
+        Assert.Equal(1, scene.home.homeScreenResponse.newMailCount);
+
+        // Seeing the VIP panel clears the mark.
+        GameSession.Tap(scene.btnVip);
+        GameSession.Step(1f);
+        Assert.Equal("2", screen._vipPanel.txtVipLevel.text);
+        Assert.Equal(string.Format("150/{0}", GameInformation.instance.vipInfo.GetVipInfoForLevel(3).vipPoint), screen._vipPanel.txtVipPoint.text);
+        screen._vipPanel.OnButtonCloseClicked();
+        GameSession.Step(1f);
+        Assert.False(screen.noticeBadgeManager.IsShowingBadgeForPanel(screen.vipFrame));
+    }
+}
+
+public class StartAndHomeIntro
+{
+    public RegisterController register;
+    public ChooseQuadeviaController chooseQuadevia;
+    public List<Button> quadevias = new List<Button>();
+    public InputNickNameController inputNickName;
+
+    // The Intro scene's part: the register scenario (choose the Quadevia, input the nickname, go on) with its panels.
+    public static StartAndHomeIntro Build()
+    {
+        StartAndHomeIntro scene = new StartAndHomeIntro();
+        GameObject root = new GameObject("IntroCanvas", typeof(RectTransform), typeof(Canvas));
+        root.SetActive(false);
+
+        ChooseQuadeviaController choose = GameSession.Child<ChooseQuadeviaController>(root, "ChooseQuadevia");
+        choose.chooseQuadeviaPanel = GameSession.Child<PanelChooseQuadevia>(choose.gameObject, "Panel");
+        choose.chooseQuadeviaPanel.myCanvasGroup = choose.chooseQuadeviaPanel.gameObject.AddComponent<CanvasGroup>();
+        choose.chooseQuadeviaPanel.buttonSubmit = GameSession.Child<Button>(choose.chooseQuadeviaPanel.gameObject, "BtnSubmit");
+        choose.chooseQuadeviaPanel.buttonSubmit.onClick.AddListener(choose.OnClickButtonSubmit);
+        choose.chooseQuadeviaSelectionController = GameSession.Child<ChooseQuadeviaSelectionController>(choose.chooseQuadeviaPanel.gameObject, "Selection");
+        choose.chooseQuadeviaSelectionController.listItemController = new List<ChooseQuadeviaSelectionItemController>();
+        foreach (IMountInfo.MountType type in new[] { IMountInfo.MountType.Quadevia_00, IMountInfo.MountType.Quadevia_01, IMountInfo.MountType.Quadevia_02 })
+        {
+            ChooseQuadeviaSelectionItemController item = GameSession.Child<ChooseQuadeviaSelectionItemController>(choose.chooseQuadeviaSelectionController.gameObject, type.ToString());
+            item.mountType = type;
+            item.chooseQuadeviaSelectionItemPanel = item.gameObject.AddComponent<PanelChooseQuadeviaSelectionItem>();
+            item.chooseQuadeviaSelectionItemPanel.imageAvatar = GameSession.Child<Image>(item.gameObject, "Avatar");
+            item.chooseQuadeviaSelectionItemPanel.imageShadow = GameSession.Child<Image>(item.gameObject, "Shadow");
+            Button button = item.gameObject.AddComponent<Button>();
+            button.onClick.AddListener(item.chooseQuadeviaSelectionItemPanel.OnClickSelect);
+            choose.chooseQuadeviaSelectionController.listItemController.Add(item);
+            scene.quadevias.Add(button);
+        }
+        choose.chooseQuadeviaInformationController = GameSession.Child<ChooseQuadeviaInformationController>(choose.chooseQuadeviaPanel.gameObject, "Information");
+        choose.chooseQuadeviaInformationController.chooseQuadeviaInformationPanel = choose.chooseQuadeviaInformationController.gameObject.AddComponent<PanelChooseQuadeviaInformation>();
+        choose.chooseQuadeviaInformationController.chooseQuadeviaInformationPanel.textName = GameSession.Child<Text>(choose.chooseQuadeviaInformationController.gameObject, "Name");
+        choose.chooseQuadeviaInformationController.chooseQuadeviaInformationPanel.textInformation = GameSession.Child<Text>(choose.chooseQuadeviaInformationController.gameObject, "Information");
+
+        InputNickNameController input = GameSession.Child<InputNickNameController>(root, "InputNickName");
+        PanelInputNickName panel = GameSession.Child<PanelInputNickName>(input.gameObject, "Panel");
+        panel.canvasGroup = panel.gameObject.AddComponent<CanvasGroup>();
+        panel.imageBackground = GameSession.Child<Image>(panel.gameObject, "Background");
+        panel.panelContent = GameSession.Child<RectTransform>(panel.gameObject, "Content");
+        panel.inputFieldName = GameSession.Child<InputField>(panel.panelContent.gameObject, "InputName");
+        panel.buttonSubmit = GameSession.Child<Button>(panel.panelContent.gameObject, "BtnSubmit");
+        panel.buttonSubmit.onClick.AddListener(panel.OnClickButtonSubmit);
+        panel.buttonCancel = GameSession.Child<Button>(panel.panelContent.gameObject, "BtnCancel");
+        panel.buttonCancel.onClick.AddListener(panel.OnClickButtonCancel);
+        input.inputNickNamePanel = panel;
+
+        RegisterController register = root.AddComponent<RegisterController>();
+        register.scenarioInfo = new List<RegisterController.NameScene>
+        {
+            RegisterController.NameScene.ChooseQuadevia, RegisterController.NameScene.InputNickName, RegisterController.NameScene.GotoTutorial
+        };
+        register.panelChooseQuadevia = choose;
+        register.panelInputNickName = input;
+
+        scene.register = register;
+        scene.chooseQuadevia = choose;
+        scene.inputNickName = input;
+        root.SetActive(true);
+        return scene;
+    }
+}
+
+public class StartAndHomeMainMenu
+{
+    public MainMenuScreenController screen;
+    public HomePanelController home;
+    public Button btnVip;
+    public UIPetListManager petList;
+    public AnnouncementListController announcements;
+
+    static T Template<T>(string name) where T : Component
+    {
+        GameObject go = new GameObject(name, typeof(RectTransform));
+        go.SetActive(false);
+        return go.AddComponent<T>();
+    }
+
+    static Button HomeButton(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)
+    {
+        Button button = GameSession.Child<Button>(parent, name);
+        if (onClick != null) button.onClick.AddListener(onClick);
+        return button;
+    }
+
+    // The MainMenu scene's part: the top bar (cash, stamina, VIP, level), the tab bar with the shop, home and treasure
+    // hunt tabs, the home tab's buttons, farm and eggs, the badge pools, and the views that the buttons open.
+    public static StartAndHomeMainMenu Build()
+    {
+        StartAndHomeMainMenu scene = new StartAndHomeMainMenu();
+        GameObject root = new GameObject("MainMenuCanvas", typeof(RectTransform), typeof(Canvas));
+        root.SetActive(false);
+
+        GameSession.Child<PathologicalGames.SpawnPool>(root, "UIPool").poolName = "UI";
+        GameSession.Child<PathologicalGames.SpawnPool>(root, "NoticeBadgePool").poolName = "NoticeBadge";
+        NoticeBadgeController badge = Resources.Load<NoticeBadgeController>("Prefabs/UI/NoticeBadge");
+
+        MainMenuScreenController screen = GameSession.Child<MainMenuScreenController>(root, "MainMenu");
+        screen.imgAvatar = GameSession.Child<RawImage>(screen.gameObject, "Avatar");
+        screen.txtName = GameSession.Child<Text>(screen.gameObject, "TxtName");
+        screen.txtGold = GameSession.Child<Text>(screen.gameObject, "TxtGold");
+        screen.txtDiamond = GameSession.Child<Text>(screen.gameObject, "TxtDiamond");
+        screen.txtEnergy = GameSession.Child<Text>(screen.gameObject, "TxtEnergy");
+        screen.txtEnergyCountdown = GameSession.Child<Text>(screen.gameObject, "TxtEnergyCountdown");
+        screen.imgVip = GameSession.Child<Image>(screen.gameObject, "ImgVip");
+        screen.vipFrame = GameSession.Child<RectTransform>(screen.gameObject, "VipFrame");
+        scene.btnVip = HomeButton(screen.vipFrame.gameObject, "BtnVip", screen.OnButtonVipClicked);
+        screen.btnBuyDiamond = GameSession.Child<RectTransform>(screen.gameObject, "BtnBuyDiamond");
+        screen.vipUiInfo = ScriptableObject.CreateInstance<VipUiInfo>();
+        screen.vipUiInfo.vipLevelSprites = Enumerable.Range(0, 16).Select(i => Resources.Load<Sprite>("UI/Vip" + i)).ToArray();
+        screen.levelBar = GameSession.Child<LevelBarController>(screen.gameObject, "LevelBar");
+        screen.levelBar.txtLevel = GameSession.Child<Text>(screen.levelBar.gameObject, "TxtLevel");
+        screen.levelBar.imgExpBar = GameSession.Child<Image>(screen.levelBar.gameObject, "ImgExp");
+        screen.btnStoryAnim = GameSession.Child<Animator>(screen.gameObject, "BtnStory");
+        screen.noticeBadgeManager = GameSession.Child<NoticeBadgeManager>(screen.gameObject, "NoticeBadges");
+        screen.noticeBadgeManager.prefabSmall = badge.transform;
+        screen.noticeBadgeManager.prefabNormal = badge.transform;
+
+        AnnouncementListController announcements = GameSession.Child<AnnouncementListController>(screen.gameObject, "Announcements");
+        announcements.layoutGroup = GameSession.Child<HorizontalLayoutGroup>(announcements.gameObject, "Content");
+        announcements.listAnnouncementController = new List<AnnouncementController>();
+        announcements.prefabController = Template<AnnouncementController>("Announcement");
+        announcements.prefabController.textMessage = announcements.prefabController.gameObject.AddComponent<Text_Extend>();
+        scene.announcements = announcements;
+
+        VipPanelController vip = Template<VipPanelController>("VipPanel");
+        vip.imageBackground = GameSession.Child<Image>(vip.gameObject, "Background");
+        vip.panelContents = GameSession.Child<RectTransform>(vip.gameObject, "Contents");
+        vip.buttonBack = GameSession.Child<Button>(vip.panelContents.gameObject, "BtnBack");
+        vip.txtVipLevel = GameSession.Child<Text>(vip.panelContents.gameObject, "TxtVipLevel");
+        vip.txtVipPoint = GameSession.Child<Text>(vip.panelContents.gameObject, "TxtVipPoint");
+        vip.imgVipProgress = GameSession.Child<Image>(vip.panelContents.gameObject, "ImgVipProgress");
+        screen.vipPanelPrefab = vip;
+
+        TabbarPanelController tabs = GameSession.Child<TabbarPanelController>(screen.gameObject, "Tabbar");
+        GameObject tabItems = GameSession.Child<RectTransform>(tabs.gameObject, "TabItems").gameObject;
+        ShopPanelController shop = GameSession.Child<ShopPanelController>(tabItems, "Shop");
+        shop.gameObject.SetActive(false);
+        shop.controllers = new List<ShopTabController>();
+        TreasureHuntPanelController treasureHunt = GameSession.Child<TreasureHuntPanelController>(tabItems, "TreasureHunt");
+        treasureHunt.gameObject.SetActive(false);
+        HomePanelController home = GameSession.Child<HomePanelController>(tabItems, "Home");
+        home.endlessModeDetailControllerPrefab = Template<EndlessModeDetailController>("EndlessModeDetail");
+        home.btnMount = HomeButton(home.gameObject, "BtnMount", home.OnButtonOkimonsClicked);
+        home.btnPet = HomeButton(home.gameObject, "BtnPet", home.OnButtonPetsClicked);
+        home.btnEquipment = HomeButton(home.gameObject, "BtnEquipment", home.OnButtonEquipmentsClicked);
+        home.btnMissions = HomeButton(home.gameObject, "BtnMissions", home.OnButtonMissionsClicked);
+        home.btnMails = HomeButton(home.gameObject, "BtnMails", home.OnButtonMailsClicked);
+        home.btnSetting = HomeButton(home.gameObject, "BtnSetting", home.OnButtonSettingsClicked);
+        home.btnBattle = HomeButton(home.gameObject, "BtnBattle", home.OnButtonBattleClicked);
+        home.btnEvent = HomeButton(home.gameObject, "BtnEvent", home.OnButtonEventClicked);
+        home.txtEndlessEnergyCost = GameSession.Child<Text>(home.gameObject, "TxtEndlessEnergyCost");
+
+        MonsterFarmController farm = GameSession.Child<MonsterFarmController>(home.gameObject, "MonsterFarm");
+        MonsterFarmControllerMonster monster = Template<MonsterFarmControllerMonster>("FarmMonster");
+        monster.imageMonster = GameSession.Child<Image>(monster.gameObject, "Monster");
+        monster.imageShadow = GameSession.Child<Image>(monster.gameObject, "Shadow");
+        farm.prefabMonster = monster;
+        farm.data = new MonsterFarmController.Data();
+        MonsterFarmControllerHolder[] holders = new MonsterFarmControllerHolder[3];
+        for (int i = 0; i < holders.Length; i++)
+        {
+            holders[i] = GameSession.Child<MonsterFarmControllerHolder>(farm.gameObject, "Holder" + i);
+            holders[i].panelHolder = GameSession.Child<RectTransform>(holders[i].gameObject, "Holder");
+            holders[i].panelStone = GameSession.Child<RectTransform>(holders[i].gameObject, "Stone");
+            holders[i].callbacks = new MonsterFarmControllerHolder.Callbacks();
+        }
+        farm.panelMountHolder = holders[0];
+        farm.panelPet1Holder = holders[1];
+        farm.panelPet2Holder = holders[2];
+        home.monsterFarmController = farm;
+
+        home.eggs = new List<EggController>();
+        for (int i = 0; i < 4; i++)
+        {
+            EggController egg = GameSession.Child<EggController>(home.gameObject, "Egg" + i);
+            egg.anim = egg.gameObject.AddComponent<Animator>();
+            egg.content = GameSession.Child<RectTransform>(egg.gameObject, "Content").gameObject;
+            egg.imgEgg = GameSession.Child<Image>(egg.content, "ImgEgg");
+            egg.chestPiece01 = GameSession.Child<Image>(egg.content, "ChestPiece").gameObject;
+            egg.btnOpen = GameSession.Child<Button>(egg.content, "BtnOpen");
+            egg.btnOpen.onClick.AddListener(egg.OnButtonOpenClick);
+            egg.btnOpenBody = egg.btnOpen.gameObject.AddComponent<Image>();
+            egg.txtCountdown = GameSession.Child<Text>(egg.content, "TxtCountdown");
+            egg.txtDuration = GameSession.Child<Text>(egg.content, "TxtDuration");
+            home.eggs.Add(egg);
+        }
+
+        tabs.tabItems = new PanelController[] { shop, home, treasureHunt };
+        tabs.tabButtons = new RectTransform[]
+        {
+            GameSession.Child<Button>(tabs.gameObject, "TabShop").transform as RectTransform, GameSession.Child<Button>(tabs.gameObject, "TabHome").transform as RectTransform,
+            GameSession.Child<Button>(tabs.gameObject, "TabTreasure").transform as RectTransform
+        };
+        tabs.badgeContainers = new RectTransform[]
+        {
+            GameSession.Child<RectTransform>(tabs.gameObject, "BadgeShop"), GameSession.Child<RectTransform>(tabs.gameObject, "BadgeHome"),
+            GameSession.Child<RectTransform>(tabs.gameObject, "BadgeTreasure")
+        };
+        screen.tabBarPanelController = tabs;
+
+        GameSession.Child<CashShopManager>(root, "CashShop");
+        scene.petList = GameSession.Child<UIPetListManager>(root, "PetList");
+        scene.petList.pathController = new DelayedAsset { assetPath = "Prefabs/UI/Pets/UIPetList", assetType = "UIPetListController" };
+
+        OrderedMissionProgressManager missionProgress = GameSession.Child<OrderedMissionProgressManager>(root, "MissionProgress");
+        missionProgress.myCanvasGroup = missionProgress.gameObject.AddComponent<CanvasGroup>();
+        missionProgress.anim = missionProgress.gameObject.AddComponent<Animator>();
+        missionProgress.txtName = GameSession.Child<Text>(missionProgress.gameObject, "TxtName");
+        missionProgress.txtProgress = GameSession.Child<Text>(missionProgress.gameObject, "TxtProgress");
+        missionProgress.sliderProgress = GameSession.Child<Slider>(missionProgress.gameObject, "Progress");
+
+        scene.screen = screen;
+        scene.home = home;
+        root.SetActive(true);
+        return scene;
+    }
+}
