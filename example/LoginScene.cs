@@ -19,6 +19,7 @@ public static class LoginScene
     public static string SignIn(string serverUrl, Func<Func<bool>, float, bool> run)
     {
         WebserviceHelper.Instance.serviceCheckVersionURL = serverUrl;
+        WebserviceHelper.Instance.serviceLogErrorURL = serverUrl + "/log/error";
         LoginPanel panel = null;
         Button buttonPlayAsGuest = null;
         string nextScene = null;

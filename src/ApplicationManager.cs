@@ -275,6 +275,8 @@ public class ApplicationManager : MonoBehaviour
 
 			if (((DateTime.Now - lastPausedTime).TotalMinutes > 30)) {
 				Invoke("BackToSceneLogin", 1f);
+			} else if (paused && WebserviceHelper.Instance.accessToken != null) {
+				RefreshResource(false);
 			}
 
 			if (Facebook.Unity.FB.IsInitialized) {

@@ -18,6 +18,7 @@ public class WebserviceHelper {
 	public string server;
     public string serviceCheckVersionURL;
     public string serviceBaseURL;
+    public string serviceLogErrorURL = "http://logs-01.loggly.com/inputs/YOUR_LOGGLY_TOKEN/tag/http/";
     public string chatSocketUrl;
     public string accessToken;
 
@@ -411,7 +412,7 @@ public class WebserviceHelper {
     public void LogError(string accessToken, string requestUrl, WWWForm fields, string response, string exception = null)
 
     {
-        string uri = "http://logs-01.loggly.com/inputs/YOUR_LOGGLY_TOKEN/tag/http/";
+        string uri = serviceLogErrorURL;
         WWWForm formEx = new WWWForm();
         if (requestUrl != null)
         {

@@ -31,6 +31,7 @@ internal static class GameApi
         router.Add("/game/luckyWheel", RollWheel);
         router.Add("/announcement", call => { lock (Announcements) return new { announcement = Announcements.ToArray() }; }, false);
         router.Add("/sendstamina", SendStamina);
+        router.Add("/log/error", LogError, false);
         router.Add("/refill", Refill);
         router.Add("/resource/refresh", call => call.player.Resources());
         router.Add("/consumableItem/buy", BuyConsumable);
@@ -166,6 +167,13 @@ internal static class GameApi
         friend.Stamina += 1;
         call.player.socialPoint += SocialPointPerStamina;
         return new { socialPoint = call.player.socialPoint };
+    }
+
+    // The client's error log (loggly in the real game): written to the console.
+    static object LogError(Call call)
+    {
+        Console.WriteLine("Error log: " + call.Str("requestUrl") + " " + call.Str("exception") + " " + call.Str("response"));
+        return new { };
     }
 
     static object Refill(Call call)

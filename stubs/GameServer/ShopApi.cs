@@ -26,13 +26,13 @@ internal static class ShopApi
     static readonly int[] packVipPoints = { 1, 5, 10, 20, 50, 100 };
     // Starter packs (sold once) and weekly packs (sold again once their week is over): ItemInfo.ItemID and quantity of
     // each reward. The real server's offers are not known here: a starter pack is offered until it is bought, its
-    // diamonds and VIP points come at once and its other rewards by mail; a weekly pack's diamonds come by mail, one
+    // currencies and VIP points come at once and its other rewards by mail; a weekly pack's diamonds come by mail, one
     // mail a day, of which the stand-in sends the first day's.
     static readonly Dictionary<string, int[][]> offerPacks = new Dictionary<string, int[][]>
     {
-        { "co.drasato.quadevia.starterpack1", new[] { new[] { Item.Diamond, 100 }, new[] { Item.Gold, 5000 }, new[] { Item.VipPoint, 2 } } },
-        { "co.drasato.quadevia.starterpack2", new[] { new[] { Item.Diamond, 300 }, new[] { Item.Gold, 20000 }, new[] { Item.VipPoint, 5 } } },
-        { "co.drasato.quadevia.starterpack3", new[] { new[] { Item.Diamond, 800 }, new[] { Item.Gold, 60000 }, new[] { Item.VipPoint, 10 } } },
+        { "co.drasato.quadevia.starterpack1", new[] { new[] { Item.Diamond, 100 }, new[] { Item.Gold, 5000 }, new[] { Item.FirstSoulStone, 10 }, new[] { Item.VipPoint, 2 } } },
+        { "co.drasato.quadevia.starterpack2", new[] { new[] { Item.Diamond, 300 }, new[] { Item.Gold, 20000 }, new[] { Item.FirstSoulStone, 20 }, new[] { Item.VipPoint, 5 } } },
+        { "co.drasato.quadevia.starterpack3", new[] { new[] { Item.Diamond, 800 }, new[] { Item.Gold, 60000 }, new[] { Item.FirstSoulStone, 40 }, new[] { Item.VipPoint, 10 } } },
         { "co.drasato.quadevia.weeklypack1", new[] { new[] { Item.Diamond, 50 }, new[] { Item.VipPoint, 5 } } },
         { "co.drasato.quadevia.weeklypack2", new[] { new[] { Item.Diamond, 150 }, new[] { Item.VipPoint, 15 } } },
     };
@@ -184,7 +184,7 @@ internal static class ShopApi
         player.packEnds[package] = weekly ? DateTime.UtcNow.AddDays(WeeklyPackDays) : DateTime.UtcNow;
         foreach (int[] reward in rewards)
         {
-            if (reward[0] == Item.VipPoint || (reward[0] == Item.Diamond && !weekly)) Rewards.Give(player, reward[0], reward[1]);
+            if (reward[0] == Item.VipPoint || (!weekly && (reward[0] == Item.Diamond || reward[0] == Item.Gold))) Rewards.Give(player, reward[0], reward[1]);
             else player.mails.Add(new MailState { id = Players.NewToken(), name = package, kind = SpecialPackMail, rewardItem = reward[0], rewardQuantity = reward[1] });
         }
     }

@@ -105,8 +105,11 @@ public class AppServicesTests
         data.playerData.ResetStaminaInfo();
         EngineLoop.ApplicationPause(true);
         Assert.Equal(new[] { "New week" }, ScheduledNotificationTitles());
+        GameSession.Player.diamond += 7;
         EngineLoop.ApplicationPause(false);
         Assert.Empty(data.androidLocalNotificationIds);
+        // Coming back refreshes the player's resources from the server.
+        Assert.True(GameSession.Run(() => data.playerData.diamond == GameSession.Player.diamond));
 
         // With few wings left, the player is also told when they are full again; coming back cancels them all.
         int maxStamina = data.playerData.maxStamina;

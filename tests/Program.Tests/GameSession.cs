@@ -13,6 +13,7 @@ using Xunit;
 static class GameSession
 {
     public static string ServerUrl { get; private set; }
+    static int accounts;
 
     // The server stand-in's record of the signed-in player.
     public static GameServerStandIn.Player Player { get { return GameServer.Players.ByAccessToken(WebserviceHelper.Instance.accessToken); } }
@@ -26,10 +27,11 @@ static class GameSession
         return SignIn();
     }
 
-    // A new guest who has created the account (the nickname and the first Quadevia, as RegisterController sends them)
+    // A new guest who has created the account (the nickname, unique by default, and the first Quadevia, as RegisterController sends them)
     // and signs in again with it; tutorialDone stands for an account that has finished the tutorials.
-    public static string SignInWithAccount(string nickname = "Tester", bool tutorialDone = true)
+    public static string SignInWithAccount(string nickname = null, bool tutorialDone = true)
     {
+        nickname = nickname ?? "Tester" + ++accounts;
         Assert.Equal("Intro", SignInAsNewGuest());
         bool named = false;
         WebserviceHelper.Instance.ChooseName(nickname, IMountInfo.MountType.Quadevia_00, (success, error, response) => named = success);

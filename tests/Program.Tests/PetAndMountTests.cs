@@ -117,7 +117,7 @@ public class PetAndMountTests
     // ---- Pets ----
 
     [Fact]
-    public void PetsLevelUpEvolveSkillUpSellLockTeamAndSlots()
+    public void PetsLevelUpSellLockTeamAndSlots()
     {
         PetState main = null, left = null, food1 = null, food2 = null, extra = null;
         SignInHolding(player =>
@@ -363,6 +363,58 @@ public class PetAndMountTests
         Assert.Equal(2, skill.level);
     }
 
+    // Evolving takes exactly as many pets as the stars, all of the same evolution and free; each evolution adds a
+    // passive skill the pet does not have yet.
+    [Fact]
+    public void PetsEvolveOnlyWithEnoughFreePetsOfTheSameStarsAndGainANewSkill()
+    {
+        PetState main = null, food1 = null, food2 = null, locked = null, inTeam = null, lower = null;
+        SignInHolding(player =>
+        {
+            main = Pet(player, 1, 20, 2);
+            main.passiveSkills.Add(new SkillState { type = (int)IPassiveSkillInfo.Type.GreatAmmunition, level = 1 });
+            food1 = Pet(player, 2, 1, 2);
+            food2 = Pet(player, 3, 5, 2);
+            locked = Pet(player, 2, 1, 2);
+            locked.isLocked = true;
+            inTeam = Pet(player, 2, 1, 2);
+            player.petOnRightId = inTeam.id;
+            lower = Pet(player, 2);
+            player.gold = 5000;
+        });
+        MainMenu scene = BuildMainMenu();
+        UIPetDetail_Controller detail = OpenPetDetail(scene, main.id);
+        PetDetail mainPet = detail.petDetail;
+        GameSession.Tap(detail.statusController.statsController.buttonEvolve);
+        Assert.True(GameSession.Run(() => detail.evolutionController != null && detail.evolutionController.scrollviewController != null));
+        GameSession.Step(1f);
+        UIPetDetailUpgrade_Controller_Evolution evolution = detail.evolutionController;
+        Assert.Equal(new[] { food2.id, food1.id }, evolution.listPetDetailAll.Where(p => p != null).Select(p => p.id).ToArray());
+        Assert.Equal(2, evolution.selectionController.maxAmount);
+
+        Pick(evolution, food1.id);
+        Assert.Equal(EvolvePetResult.Status.NotEnoughPetSacrifice, evolution.result.status);
+        Assert.False(evolution.buttonAccept.interactable);
+        Pick(evolution, food2.id);
+        Assert.Equal("3000", evolution.estimateController.textCost.text);
+        Assert.Equal("30", evolution.estimateController.maxLevelController.textValueEstimate.text);
+        Assert.True(evolution.buttonAccept.interactable);
+        evolution.OnClickButtonSubmit();
+        Assert.True(GameSession.Run(() => mainPet.levelEvolution == 3));
+        GameSession.Step(4f);
+
+        PetState after = GameSession.Player.Pet(main.id);
+        Assert.Equal(new[] { (int)IPassiveSkillInfo.Type.GreatAmmunition, (int)IPassiveSkillInfo.Type.ElementalAbuse }, after.passiveSkills.Select(k => k.type).ToArray());
+        Assert.Equal(new[] { IPassiveSkillInfo.Type.GreatAmmunition, IPassiveSkillInfo.Type.ElementalAbuse }, mainPet.passiveSkills.Select(k => k.myType).ToArray());
+        Assert.Equal(Term("PassiveSkillInfo/PassiveSkill_ElementalAbuse_Name"), evolution.estimateController.skillController.textLabel.text);
+        Assert.Equal(1, mainPet.level);
+        Assert.Equal(2000, GameSession.Player.gold);
+        Assert.NotNull(GameSession.Player.Pet(locked.id));
+        Assert.NotNull(GameSession.Player.Pet(inTeam.id));
+        Assert.NotNull(GameSession.Player.Pet(lower.id));
+        Assert.Equal(4, GameSession.Player.pets.Count);
+    }
+
     // A pet in the team or locked can't be sold, and no pet leaves the team while every free slot is taken.
     [Fact]
     public void PetsInTheTeamOrLockedStayAndAFullListKeepsTheTeam()
@@ -485,5 +537,289 @@ public class PetAndMountTests
         GameSession.Step(1f);
         Assert.True(closed);
         Assert.False(pettodex.controller.gameObject.activeSelf);
+    }
+
+    // ---- Quadevia care ----
+
+    const int Quadevia01 = (int)IMountInfo.MountType.Quadevia_01;
+
+    static UIMountDetailController OpenMountDetail(MainMenu scene, IMountInfo.MountType type)
+    {
+        UIMountDetailManager manager = GameSession.Child<UIMountDetailManager>(scene.root, "MountDetail");
+        manager.pathController = new DelayedAsset { assetPath = "Prefabs/UI/UIMountDetail", assetType = "UIMountDetailController" };
+        manager.StartShow(DataManager.Instance.mountData.GetMountDetail(type));
+        Assert.True(GameSession.Run(() => manager.controller != null && manager.controller.detailsController.statsController != null));
+        GameSession.Step(1f);
+        return manager.controller;
+    }
+
+    [Fact]
+    public void QuadeviaSummonSelectFeedEvolveAndSkillUp()
+    {
+        SignInHolding(player =>
+        {
+            player.Mount(Quadevia01).soulStone = 100;
+            player.gold = 20000;
+        });
+        MainMenu scene = BuildMainMenu();
+        UIMountDetailController detail = OpenMountDetail(scene, IMountInfo.MountType.Quadevia_01);
+        MountDetail mount = detail.mountDetail;
+        UIMountDetailStatsController stats = detail.detailsController.statsController;
+        Assert.Equal(Term("MountInfo/Quadevia_01_Info_Name"), detail.mainController.textName.text);
+        Assert.True(stats.buttonSummon.gameObject.activeSelf);
+        Assert.Equal("5000", stats.buttonSummon.textValue.text);
+        Assert.Equal(" 100/10", stats.progressEvolution.textQuantity.text);
+
+        // Summon for 10 soul stones and 5000 gold, then ride it.
+        stats.OnClickButtonSummon();
+        Assert.True(GameSession.Run(() => mount.hasSummoned));
+        GameSession.Step(3f);
+        Assert.True(GameSession.Player.Mount(Quadevia01).hasSummoned);
+        Assert.Equal(90, GameSession.Player.Mount(Quadevia01).soulStone);
+        Assert.Equal(15000, GameSession.Player.gold);
+        Assert.Equal("15000", scene.screen.txtGold.text);
+        Assert.True(stats.buttonSelect.gameObject.activeSelf);
+        Assert.Equal(Term("MountPetDetail/Select"), stats.buttonSelect.textValue.text);
+        stats.OnClickButtonSelect();
+        Assert.True(GameSession.Run(() => DataManager.Instance.mountData.currentMountDetail == mount));
+        GameSession.Step(0.5f);
+        Assert.Equal(Quadevia01, GameSession.Player.currentMount);
+        Assert.Contains(string.Format(Term("MountPetDetail/Is Main Quadevia now"), mount.myInfo.mountName), Popups());
+        Assert.Equal(Term("MountPetDetail/Selected"), stats.buttonSelect.textValue.text);
+        ClosePopups();
+
+        // Four feeds of a quarter level each (25 gold) make level 2.
+        Assert.Equal("25", stats.buttonFeed.textValue.text);
+        for (int i = 0; i < 4; i++)
+        {
+            stats.OnClickButtonFeed();
+            GameSession.Step(0.5f);
+        }
+        Assert.True(GameSession.Run(() => GameSession.Player.Mount(Quadevia01).level == 2));
+        GameSession.Step(2f);
+        Assert.Equal(2, mount.level);
+        Assert.Equal(0, GameSession.Player.Mount(Quadevia01).exp);
+        Assert.Equal(14900, GameSession.Player.gold);
+        Assert.Equal("14900", scene.screen.txtGold.text);
+        Assert.Equal(" 2/50", stats.progressLeveling.textQuantity.text);
+
+        // Evolve: 30 soul stones and 10000 gold; the second star unlocks the first passive skill.
+        stats.OnClickButtonEvolve();
+        Assert.True(GameSession.Run(() => detail.evolutionController != null));
+        GameSession.Step(1f);
+        UIMountDetailEvolutionController evolution = detail.evolutionController;
+        Assert.Equal("10000", evolution.textCost.text);
+        Assert.Equal(Term("PassiveSkillInfo/PassiveSkill_Leadership_Name"), evolution.skillsController.textLabel.text);
+        Assert.True(evolution.buttonEvolve.interactable);
+        evolution.OnClickButtonSubmit();
+        Assert.True(GameSession.Run(() => mount.levelEvolution == 2));
+        GameSession.Step(3f);
+        Assert.Equal(2, GameSession.Player.Mount(Quadevia01).levelEvolution);
+        Assert.Equal(60, GameSession.Player.Mount(Quadevia01).soulStone);
+        Assert.Equal(4900, GameSession.Player.gold);
+        Assert.Equal("4900", scene.screen.txtGold.text);
+        Assert.Equal(2, detail.mainController.starsController.listStarPanel.Count(s => s.gameObject.activeSelf));
+        Assert.True(mount.passiveSkills[0].unLocked);
+        Assert.False(mount.passiveSkills[1].unLocked);
+
+        // The skills tab: upgrade the active skill, then the passive one, 30 soul stones and 1000 gold each.
+        detail.tabsController.tabSkills.isOn = true;
+        detail.tabsController.OnChangeTabSkill(true);
+        GameSession.Step(1f);
+        List<UIMountDetailStatusSkillItemController> skills = detail.detailsController.skillsController.listItem;
+        Assert.Equal(5, skills.Count);
+        Assert.Equal(Term("ActiveSkillInfo/ActiveSkill_WindSlashs_Name"), skills[0].textName.text);
+        Assert.Equal(Term("PassiveSkillInfo/PassiveSkill_Leadership_Name"), skills[1].textName.text);
+        Assert.True(skills[1].buttonUpgrage.gameObject.activeSelf);
+        Assert.False(skills[2].buttonUpgrage.gameObject.activeSelf);
+        skills[0].OnClickButtonUpgrade();
+        Assert.True(GameSession.Run(() => detail.skillupController != null && detail.skillupController.activeSkillResult != null));
+        GameSession.Step(1f);
+        UIMountDetailSkillupController skillup = detail.skillupController;
+        Assert.Equal("1", skillup.levelController.textValueCurrent.text);
+        Assert.Equal("2", skillup.levelController.textValueEstimate.text);
+        Assert.Equal("60/30", skillup.soulStoneController.textQuantity.text);
+        Assert.Equal("1000", skillup.textCost.text);
+        skillup.OnClickButtonSubmit();
+        Assert.True(GameSession.Run(() => mount.activeSkills[0].level == 2));
+        GameSession.Step(2f);
+        skills[1].OnClickButtonUpgrade();
+        GameSession.Step(1f);
+        Assert.Equal(Term("PassiveSkillInfo/PassiveSkill_Leadership_Name"), skillup.skillController.textLabel.text);
+        Assert.Equal("30/30", skillup.soulStoneController.textQuantity.text);
+        skillup.OnClickButtonSubmit();
+        Assert.True(GameSession.Run(() => mount.passiveSkills[0].level == 2));
+        GameSession.Step(2f);
+        Assert.Equal(new List<int> { 2, 2, 1, 1, 1 }, GameSession.Player.Mount(Quadevia01).levelSkills);
+        Assert.Equal(0, GameSession.Player.Mount(Quadevia01).soulStone);
+        Assert.Equal(2900, GameSession.Player.gold);
+        Assert.Equal("2900", scene.screen.txtGold.text);
+
+        // Too few soul stones for the third star: the evolve button is off and offers to buy some.
+        detail.OnClickButtonClose();
+        GameSession.Step(1f);
+        detail.tabsController.tabStat.isOn = true;
+        detail.tabsController.OnChangeTabStat(true);
+        GameSession.Step(1f);
+        Assert.Equal(" 0/90", stats.progressEvolution.textQuantity.text);
+        Assert.False(stats.buttonEvolve.interactable);
+        stats.OnClickButtonEvolveDisabled();
+        GameSession.Step(0.5f);
+        Assert.Contains(Term("Error/NotEnoughSoulStone"), Popups());
+        Assert.Equal(2, GameSession.Player.Mount(Quadevia01).levelEvolution);
+    }
+
+    // A feed the server refuses (the gold it holds is short of what the client shows) takes back the client's feed:
+    // the Quadevia's level, exp and gold are fetched again from the server.
+    [Fact]
+    public void QuadeviaFeedRefusedByTheServerIsRefreshed()
+    {
+        SignInHolding(player => { });
+        MainMenu scene = BuildMainMenu();
+        UIMountDetailController detail = OpenMountDetail(scene, IMountInfo.MountType.Quadevia_00);
+        MountDetail mount = detail.mountDetail;
+        UIMountDetailStatsController stats = detail.detailsController.statsController;
+        GameSession.Player.gold = 10;
+
+        stats.OnClickButtonFeed();
+        GameSession.Step(0.5f);
+        Assert.Equal(25, mount.exp);
+        Assert.Equal(975, DataManager.Instance.playerData.gold);
+        Assert.True(GameSession.Run(() => mount.exp == 0 && DataManager.Instance.playerData.gold == 10));
+        GameSession.Step(1f);
+        Assert.Equal(1, mount.level);
+        Assert.Equal(0, GameSession.Player.Mount((int)IMountInfo.MountType.Quadevia_00).exp);
+        Assert.Equal(10, GameSession.Player.gold);
+        Assert.Equal("10", scene.screen.txtGold.text);
+        Assert.Equal(" 1/50", stats.progressLeveling.textQuantity.text);
+
+        // Now the client knows the gold is short: a feed asks to buy gold and sends nothing.
+        stats.OnClickButtonFeed();
+        GameSession.Step(0.5f);
+        Assert.Contains(Term("Error/NotEnoughGold"), Popups());
+        Assert.Equal(0, mount.exp);
+    }
+
+    // ---- Equipment ----
+
+    static EquipmentScrollviewItemController EquipmentCell(UIMountDetailController detail, string id)
+    {
+        return detail.detailsController.equipsController.GetComponentsInChildren<EquipmentScrollviewItemController>()
+            .FirstOrDefault(c => c.equipmentData != null && c.equipmentData.id == id);
+    }
+
+    [Fact]
+    public void EquipmentEquipUnequipSellAndExtendSlots()
+    {
+        EquipmentState sword = null, spare = null;
+        SignInHolding(player =>
+        {
+            sword = Rewards.NewEquipment(player);
+            spare = Rewards.NewEquipment(player);
+        });
+        MainMenu scene = BuildMainMenu();
+        UIMountDetailController detail = OpenMountDetail(scene, IMountInfo.MountType.Quadevia_00);
+        MountDetail mount = detail.mountDetail;
+        detail.tabsController.tabEquip.isOn = true;
+        detail.tabsController.OnChangeTabEquipment(true);
+        GameSession.Step(1.5f);
+        EquipmentScrollviewExpandController expand = detail.detailsController.equipsController.GetComponentInChildren<EquipmentScrollviewExpandController>();
+        Assert.Equal("2 ", expand.textItemAmount.text);
+        Assert.Equal("/ 30", expand.textItemLimit.text);
+        Assert.False(detail.equipmentController.weapon.imageIcon.enabled);
+
+        // Equip the sword from the list.
+        EquipmentCell(detail, sword.id).OnClick();
+        Assert.True(GameSession.Run(() => detail.equipmentDetailController != null && detail.equipmentDetailController.gameObject.activeSelf));
+        GameSession.Step(1f);
+        EquipmentDetailController equipment = detail.equipmentDetailController;
+        Assert.Equal(Term("Item/Equipment_Weapon_00_Name"), equipment.txtName.text);
+        Assert.Equal(string.Format(Term("EquipmentStat/IncreaseMountAttack"), 5), equipment.txtPrimaryStat.text);
+        Assert.Equal("100", equipment.txtSellPrice.text);
+        Assert.True(equipment.btnEquip.gameObject.activeSelf);
+        equipment.OnButtonEquipClick();
+        Assert.True(GameSession.Run(() => mount.weaponId == sword.id));
+        GameSession.Step(1.5f);
+        Assert.Equal(sword.id, GameSession.Player.Mount((int)IMountInfo.MountType.Quadevia_00).weaponId);
+        Assert.False(equipment.gameObject.activeSelf);
+        Assert.True(detail.equipmentController.weapon.imageIcon.enabled);
+        Assert.Null(EquipmentCell(detail, sword.id));
+        Assert.Equal("1 ", expand.textItemAmount.text);
+
+        // Take it off again from the Quadevia's weapon place.
+        detail.equipmentController.weapon.OnClick();
+        GameSession.Step(1f);
+        Assert.True(equipment.btnUnEquip.gameObject.activeSelf);
+        equipment.OnButtonUnEquipClick();
+        Assert.True(GameSession.Run(() => !mount.IsEquipEquipment(sword.id)));
+        GameSession.Step(1.5f);
+        Assert.Null(GameSession.Player.Mount((int)IMountInfo.MountType.Quadevia_00).weaponId);
+        Assert.False(detail.equipmentController.weapon.imageIcon.enabled);
+        Assert.NotNull(EquipmentCell(detail, sword.id));
+
+        // Sell the spare for 100 gold.
+        int gold = GameSession.Player.gold;
+        EquipmentCell(detail, spare.id).OnClick();
+        GameSession.Step(1f);
+        equipment.OnButtonSellClick();
+        GameSession.Step(0.2f);
+        PopupMessageController dialog = UnityEngine.Object.FindObjectOfType<PopupMessageController>();
+        Assert.Equal(string.Format(Term("Error/SellEquipment"), 100), dialog.txtMessage.text);
+        GameSession.Tap(dialog.btnOk);
+        Assert.True(GameSession.Run(() => GameSession.Player.Equipment(spare.id) == null));
+        GameSession.Step(1.5f);
+        Assert.Equal(gold + 100, GameSession.Player.gold);
+        Assert.Equal((gold + 100).ToString(), scene.screen.txtGold.text);
+        Assert.Null(DataManager.Instance.inventoryData.equipments.Find(e => e.id == spare.id));
+        Assert.Null(EquipmentCell(detail, spare.id));
+        ClosePopups();
+
+        // Five more slots for 50 diamonds; a second time the diamonds are short.
+        int diamonds = GameSession.Player.diamond;
+        expand.OnClickButton();
+        GameSession.Step(0.2f);
+        dialog = UnityEngine.Object.FindObjectOfType<PopupMessageController>();
+        Assert.Equal(string.Format(Term("MountPetDetail/DialogueExpandEquipmentList"), 50, "diamond"), dialog.txtMessage.text);
+        GameSession.Tap(dialog.btnOk);
+        Assert.True(GameSession.Run(() => GameSession.Player.equipmentSlots == 35));
+        GameSession.Step(1.5f);
+        Assert.Equal(diamonds - 50, GameSession.Player.diamond);
+        Assert.Equal((diamonds - 50).ToString(), scene.screen.txtDiamond.text);
+        Assert.Equal("/ 35", detail.detailsController.equipsController.GetComponentInChildren<EquipmentScrollviewExpandController>().textItemLimit.text);
+        ClosePopups();
+        expand = detail.detailsController.equipsController.GetComponentInChildren<EquipmentScrollviewExpandController>();
+        expand.OnClickButton();
+        GameSession.Step(0.2f);
+        GameSession.Tap(UnityEngine.Object.FindObjectOfType<PopupMessageController>().btnOk);
+        GameSession.Step(1f);
+        Assert.Contains(Term("Error/NotEnoughDiamond"), Popups());
+        Assert.Equal(35, GameSession.Player.equipmentSlots);
+        Assert.Equal(diamonds - 50, GameSession.Player.diamond);
+    }
+
+    // Taking equipment off needs a free slot in the bag; a full bag keeps it on the Quadevia.
+    [Fact]
+    public void EquipmentStaysOnWhenTheBagIsFull()
+    {
+        EquipmentState worn = null, carried = null;
+        SignInHolding(player =>
+        {
+            worn = Rewards.NewEquipment(player);
+            carried = Rewards.NewEquipment(player);
+            player.Mount((int)IMountInfo.MountType.Quadevia_00).weaponId = worn.id;
+            player.equipmentSlots = 1;
+        });
+        MainMenu scene = BuildMainMenu();
+        UIMountDetailController detail = OpenMountDetail(scene, IMountInfo.MountType.Quadevia_00);
+        Assert.True(detail.equipmentController.weapon.imageIcon.enabled);
+        detail.equipmentController.weapon.OnClick();
+        Assert.True(GameSession.Run(() => detail.equipmentDetailController != null && detail.equipmentDetailController.gameObject.activeSelf));
+        GameSession.Step(1f);
+        detail.equipmentDetailController.OnButtonUnEquipClick();
+        GameSession.Step(0.5f);
+        Assert.Contains(Term("Error/FullEquipmentSlot"), Popups());
+        Assert.Equal(worn.id, GameSession.Player.Mount((int)IMountInfo.MountType.Quadevia_00).weaponId);
+        Assert.True(detail.mountDetail.IsEquipEquipment(worn.id));
+        Assert.True(detail.equipmentDetailController.gameObject.activeSelf);
     }
 }

@@ -1,7 +1,6 @@
 // Eggs, the shop, the treasure hunt, missions and the mailbox, played through the game's own controllers on the
-// MainMenu scene's part that MainMenuScene builds.
+// MainMenu scene's part that Menu (below) builds.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -71,8 +70,8 @@ public class ShopAndRewardsTests
         Assert.Equal("90", Menu.menu.txtDiamond.text);
     }
 
-    // The special packs on the cash shop's diamond tab: the starter pack is bought once (its diamonds at once, its gold
-    // by mail) and then no longer offered; the weekly pack's diamonds come by mail and it can't be bought again that week.
+    // The special packs on the cash shop's diamond tab: the starter pack is bought once (its diamonds and gold at once,
+    // its soul stones by mail) and then no longer offered; the weekly pack's diamonds come by mail and it can't be bought again that week.
     [Fact]
     public void Shop_StarterAndWeeklyPacksAreBoughtFromTheStore()
     {
@@ -81,7 +80,7 @@ public class ShopAndRewardsTests
         GameSession.Step(1f);
         Menu.menu.OnButtonBuyDiamondClicked();
         SpecialPackController packs = Menu.cashShop.specialPackController;
-        Assert.True(GameSession.Run(() => packs.specialPacks != null && packs.specialPacks.Count == 6), "the special packs did not show");
+        Assert.True(GameSession.Run(() => PacksShown(packs) == 6), "the special packs did not show");
         StarterPackController starter = packs.specialPacks.OfType<StarterPackController>().First();
         WeeklyPackController weekly = packs.specialPacks.OfType<WeeklyPackController>().First();
         Assert.Equal(3, packs.specialPacks.OfType<StarterPackController>().Count());
@@ -97,10 +96,13 @@ public class ShopAndRewardsTests
         Assert.True(GameSession.Run(() => DataManager.Instance.playerData.diamond == 150), "the starter pack's diamonds did not arrive");
         Assert.True(GameSession.Run(() => Popup() != null && Popup().txtMessage.text == "Please check your mailbox."));
         GameSession.Tap(Popup().btnOk);
+        Assert.Equal(6000, DataManager.Instance.playerData.gold);
+        Assert.Equal("6000", Menu.menu.txtGold.text);
         Assert.Equal(150, GameSession.Player.diamond);
+        Assert.Equal(6000, GameSession.Player.gold);
         Assert.Equal(2, GameSession.Player.vipPoint);
-        Assert.Contains(GameSession.Player.mails, m => m.rewardItem == (int)ItemInfo.ItemID.gold && m.rewardQuantity == 5000);
-        Assert.True(GameSession.Run(() => packs.specialPacks != null && packs.specialPacks.OfType<StarterPackController>().Count() == 2), "the starter pack is still offered");
+        Assert.Contains(GameSession.Player.mails, m => m.rewardItem == (int)ItemInfo.ItemID.SoulStone_Quadevia_00 && m.rewardQuantity == 10);
+        Assert.True(GameSession.Run(() => PacksShown(packs) == 5 && packs.specialPacks.OfType<StarterPackController>().Count() == 2), "the starter pack is still offered");
 
         weekly = packs.specialPacks.OfType<WeeklyPackController>().First();
         UnityEngine.Purchasing.UnityPurchasing.ApproveNextPurchase("co.drasato.quadevia.weeklypack1");
@@ -109,7 +111,13 @@ public class ShopAndRewardsTests
         Assert.True(GameSession.Run(() => Popup() != null && Popup().txtMessage.text == "Please check your mailbox."), "the weekly pack was not bought");
         Assert.Equal(150, GameSession.Player.diamond);
         Assert.Contains(GameSession.Player.mails, m => m.rewardItem == (int)ItemInfo.ItemID.diamond && m.rewardQuantity == 50);
-        Assert.True(GameSession.Run(() => packs.specialPacks != null && packs.specialPacks.Count == 5 && !packs.specialPacks.OfType<WeeklyPackController>().First().btnBuy.interactable), "the weekly pack can still be bought");
+        Assert.True(GameSession.Run(() => PacksShown(packs) == 5 && !packs.specialPacks.OfType<WeeklyPackController>().First().btnBuy.interactable), "the weekly pack can still be bought");
+    }
+
+    // The special pack pages once they show (each page refreshed and active).
+    static int PacksShown(SpecialPackController packs)
+    {
+        return packs.specialPacks == null || packs.specialPacks.Any(p => p == null || !p.gameObject.activeSelf) ? 0 : packs.specialPacks.Count;
     }
 
     // The shop tab with 1500 gold: a pet egg from the pet tab for 1000 gold hatches a pet, a soul stone from the soul
@@ -378,6 +386,174 @@ public class ShopAndRewardsTests
         Assert.True(missions.btnGo.gameObject.activeSelf);
     }
 
+    // A player who finished the ordered missions yesterday gets the daily missions with the new day: a row not yet done
+    // only says so, hatching an egg completes its row, and claiming it pays and leaves the other row.
+    [Fact]
+    public void Missions_DailyMissionsProgressAndClaim()
+    {
+        GameSession.SignInWithAccount("Daily");
+        GameSession.Player.eggs[0].status = Egg.NewEgg;
+        GameSession.Player.eggs[0].egg = (int)ItemInfo.ItemID.silverEgg;
+        DataManager.Instance.inventoryData.eggStoreData.AddEgg(ItemInfo.ItemID.silverEgg);
+        DataManager.Instance.luckyWheelData.dontShowAgainToday = true;
+        MissionData missionData = DataManager.Instance.missionData;
+        missionData.currentMission = null;
+        missionData.finishedMainMissionDate = DataManager.Instance.lastLogedInDate.AddDays(-1);
+        missionData.CheckForResetDailyMission();
+        Menu.Build(1);
+        GameSession.Step(1f);
+        Assert.Equal(new[] { 101, 102 }, missionData.dailyMissions.Select(m => m.missionId));
+
+        Menu.home.OnButtonMissionsClicked();
+        OrderedMissionDetailController missions = Menu.home.missionDetailController;
+        Assert.True(missions.dailyMissionContainer.activeSelf);
+        Assert.False(missions.mainMissionContainer.activeSelf);
+        List<DailyMissionListRowController> rows = missions.dailyMissionList.listItem;
+        Assert.Equal(2, rows.Count);
+        DailyMissionListRowController hatchRow = rows.Single(r => r.missionDetail.missionId == 101);
+        Assert.Equal("Hatch an egg", hatchRow.textName.text);
+        Assert.Equal("0/1", hatchRow.txtProgress.text);
+        Assert.True(hatchRow.buttonGo.gameObject.activeSelf);
+        Assert.False(hatchRow.buttonClaim.gameObject.activeSelf);
+        hatchRow.OnClickItem();
+        Assert.Equal("Mission not completed", Toast().txtMessage.text);
+        missions.OnButtonOKClick();
+        Assert.True(GameSession.Run(() => !missions.gameObject.activeSelf));
+
+        Menu.home.eggs[0].OnClick();
+        Menu.home.eggDetail.OnButtonHatchClick();
+        Assert.True(GameSession.Run(() => missionData.dailyMissions[0].IsCompleted()), "hatching did not count");
+        Assert.True(GameSession.Run(() => Menu.missionProgress.txtProgress.text == "1/1"), "the mission's progress did not show");
+
+        Menu.home.OnButtonMissionsClicked();
+        hatchRow = rows.Single(r => r.missionDetail.missionId == 101);
+        Assert.Equal("1/1", hatchRow.txtProgress.text);
+        Assert.True(hatchRow.buttonClaim.gameObject.activeSelf);
+        hatchRow.OnClickButtonClaim();
+        Assert.True(GameSession.Run(() => missionData.dailyMissions.Count == 1), "the daily mission was not claimed");
+        Assert.Equal(1050, DataManager.Instance.playerData.gold);
+        Assert.Equal("1050", Menu.menu.txtGold.text);
+        Assert.Contains("101", GameSession.Player.claimedMissions);
+        Assert.True(GameSession.Run(() => rows.Count == 1 && rows[0].missionDetail.missionId == 102), "the claimed row still shows");
+        Assert.Equal("Open an egg", rows[0].textName.text);
+    }
+
+    // The egg slots' rules: four slots at most, one egg hatching at a time, an egg is hatched once its time is up, and a
+    // slot whose egg was opened takes the next egg (before any later slot).
+    [Fact]
+    public void Eggs_SlotRules()
+    {
+        GameSession.SignInWithAccount("Keeper");
+        EggStoreData store = DataManager.Instance.inventoryData.eggStoreData;
+        for (int i = 0; i < 5; i++) store.AddEgg(ItemInfo.ItemID.silverEgg);
+        Assert.Equal(4, store.numberOfEgg);
+        Assert.False(store.canAddEgg);
+        Assert.All(store.slots, s => Assert.Equal(Egg.NewEgg, (int)s.status));
+
+        Assert.True(store.canHatchEgg);
+        store.HatchEgg(1);
+        Assert.Equal(Egg.Hatching, (int)store.slot2.status);
+        Assert.False(store.canHatchEgg);
+        store.ReCalculateHatchTime();
+        Assert.Equal(Egg.Hatching, (int)store.slot2.status);
+        store.slot2.timeLeft = -1;
+        store.ReCalculateHatchTime();
+        Assert.Equal(Egg.Hatched, (int)store.slot2.status);
+        Assert.Equal(1, store.numberOfHatchedEgg);
+        Assert.True(store.canHatchEgg);
+
+        store.slot2.status = EggStatus.Empty;
+        Assert.True(store.canAddEgg);
+        store.AddEgg(ItemInfo.ItemID.silverEgg);
+        Assert.Equal(Egg.NewEgg, (int)store.slot2.status);
+        Assert.Equal(4, store.numberOfEgg);
+    }
+
+    // Only a mission's own kind of deed counts for it, its progress stops at the target, and each step shows once.
+    [Fact]
+    public void Missions_ProgressCountsOnlyItsKindUpToTheTarget()
+    {
+        GameSession.SignInWithAccount("Counter");
+        DataManager.Instance.luckyWheelData.dontShowAgainToday = true;
+        Menu.Build(1);
+        GameSession.Step(1f);
+        MissionData missionData = DataManager.Instance.missionData;
+        missionData.AddValueToOrderedMission(MissionInfomation.MissionValueType.OpenEgg, 1);
+        Assert.Equal(0, missionData.currentMission.currentValue);
+        Assert.False(Menu.missionProgress.gameObject.activeSelf);
+
+        missionData.AddValueToOrderedMission(MissionInfomation.MissionValueType.HatchEgg, 3);
+        Assert.Equal(1, missionData.currentMission.currentValue);
+        Assert.True(missionData.currentMission.IsCompleted());
+        Assert.True(Menu.missionProgress.gameObject.activeSelf);
+        Assert.True(GameSession.Run(() => Menu.missionProgress.txtProgress.text == "1/1"));
+        Assert.True(GameSession.Run(() => !Menu.missionProgress.gameObject.activeSelf, 10f), "the progress bar did not go");
+
+        missionData.AddValueToOrderedMission(MissionInfomation.MissionValueType.HatchEgg, 1);
+        Assert.Equal(1, missionData.currentMission.currentValue);
+        Assert.Empty(missionData.missionProgresses);
+        Assert.False(Menu.missionProgress.gameObject.activeSelf);
+    }
+
+    // A Quadevia hunts on one land at a time: while it hunts, another land offers no Quadevia to send, and the server
+    // refuses the same Quadevia twice.
+    [Fact]
+    public void TreasureHunt_AQuadeviaHuntsOneLandAtATime()
+    {
+        GameSession.SignInWithAccount("Tracker");
+        Menu.Build(2);
+        GameSession.Step(1f);
+        TreasureHuntPanelController hunt = Menu.hunt;
+        hunt.rows[0].OnStartClicked();
+        TreasureHuntDetailController detail = hunt.treasureHuntDetail;
+        detail.idleQuadeviaCells[0].OnClick();
+        detail.OnStartClicked();
+        Assert.True(GameSession.Run(() => hunt.rows[0].btnClaimNow.gameObject.activeSelf), "the hunt did not start");
+        Assert.True(GameSession.Run(() => !detail.gameObject.activeSelf));
+
+        hunt.rows[1].OnStartClicked();
+        Assert.All(detail.idleQuadeviaCells, c => Assert.Null(c.data));
+        detail.OnStartClicked();
+        Assert.Equal("Please select a Quadevia.", Popup().txtMessage.text);
+        GameSession.Tap(Popup().btnOk);
+
+        bool? started = null;
+        WebserviceHelper.Instance.StartHunting(hunt.rows[1].data.id, IMountInfo.MountType.Quadevia_00, (success, error, response) => started = success);
+        Assert.True(GameSession.Run(() => started != null));
+        Assert.False(started);
+        Assert.Equal(0, GameSession.Player.lands[1].status);
+    }
+
+    // A store receipt pays once: the same transaction sent again is refused, and so is a weekly pack while its week runs.
+    [Fact]
+    public void Shop_AReceiptAndAWeeklyPackPayOnce()
+    {
+        GameSession.SignInWithAccount("Replayer");
+        Menu.Build(0);
+        GameSession.Step(1f);
+        Menu.menu.OnButtonBuyDiamondClicked();
+        Assert.True(GameSession.Run(() => Menu.cashShop.buyDiamondPanel.diamondCosts[0].text == "60"), "the cash shop did not load");
+
+        Menu.cashShop.BuyProductIdTest("co.drasato.quadevia.pack1");
+        Assert.True(GameSession.Run(() => DataManager.Instance.playerData.diamond == 110));
+        Menu.cashShop.BuyProductIdTest("co.drasato.quadevia.pack1");
+        Assert.True(GameSession.Run(() => Popup() != null), "the replayed receipt was not answered");
+        Assert.Equal("This cannot be done now.", Popup().txtMessage.text);
+        GameSession.Tap(Popup().btnOk);
+        Assert.Equal(110, GameSession.Player.diamond);
+        Assert.Equal(110, DataManager.Instance.playerData.diamond);
+
+        bool? bought = null;
+        WebserviceHelper.Instance.BuyDiamondFromGoogle("co.drasato.quadevia.weeklypack1", "receipt", "", "weekly-1", (success, error, response) => bought = success);
+        Assert.True(GameSession.Run(() => bought != null));
+        Assert.True(bought);
+        bought = null;
+        WebserviceHelper.Instance.BuyDiamondFromGoogle("co.drasato.quadevia.weeklypack1", "receipt", "", "weekly-2", (success, error, response) => bought = success);
+        Assert.True(GameSession.Run(() => bought != null));
+        Assert.False(bought);
+        Assert.Single(GameSession.Player.mails, m => m.kind == (int)MailDetail.MailType.SpecialPack);
+    }
+
     // The egg slots' states (EggStatus), as both the game and the server stand-in number them.
     static class Egg
     {
@@ -480,6 +656,11 @@ public class ShopAndRewardsTests
             Fill(menu.noticeBadgeManager.prefabNormal.gameObject.AddComponent<NoticeBadgeController>());
             Fill(menu.noticeBadgeManager.prefabSmall.gameObject.AddComponent<NoticeBadgeController>());
 
+            // Each test is a new start of the app: the store connection that an earlier test's cash shop made is gone.
+            foreach (string name in new[] { "m_StoreController", "m_StoreExtensionProvider" })
+            {
+                typeof(CashShopManager).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            }
             GameObject cash = new GameObject("CashShop", typeof(RectTransform));
             cash.SetActive(false);
             cashShop = cash.AddComponent<CashShopManager>();
@@ -535,13 +716,17 @@ public class ShopAndRewardsTests
             return toggle;
         }
 
-        // A template (prefab) of T: it stays out of the scene until instantiated.
-        public static T Prefab<T>(string name, int depth = 3) where T : Component
+        // An object for a field: a child of the owner's object, or for a prefab a template that stays out of the scene
+        // (under an inactive holder) until the game instantiates it.
+        static GameObject ObjectFor(Component owner, FieldInfo field)
         {
-            T c = GameSession.Child<T>(assets, name);
-            return depth > 0 ? Fill(c, depth) : c;
+            bool prefab = field.Name.ToLower().Contains("prefab");
+            return GameSession.Child<RectTransform>(prefab ? assets : owner.gameObject, field.Name).gameObject;
         }
 
+        // Sets the component's serialized fields that are still empty, as an editor-made scene or prefab holds them:
+        // objects and components get a new object each (the game's own components filled in turn, depth levels down),
+        // lists and arrays are empty, [Serializable] classes new.
         public static T Fill<T>(T c, int depth = 3) where T : Component
         {
             Assembly game = typeof(MainMenuScreenController).Assembly;
@@ -556,17 +741,17 @@ public class ShopAndRewardsTests
                     if (value is UnityEngine.Object o ? o != null : value != null) continue;
                     if (ft == typeof(GameObject))
                     {
-                        f.SetValue(c, f.Name.ToLower().Contains("prefab") ? Prefab<RectTransform>(f.Name, 0).gameObject : GameSession.Child<RectTransform>(c.gameObject, f.Name).gameObject);
+                        f.SetValue(c, ObjectFor(c, f));
                     }
-                    else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && (ft.Assembly != game || depth > 0))
+                    else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
                     {
-                        GameObject go = f.Name.ToLower().Contains("prefab") ? Prefab<RectTransform>(f.Name, 0).gameObject : GameSession.Child<RectTransform>(c.gameObject, f.Name).gameObject;
+                        GameObject go = ObjectFor(c, f);
                         Component child = typeof(Transform).IsAssignableFrom(ft) ? go.transform : go.AddComponent(ft);
                         if (child is ScrollRect scroll) scroll.content = GameSession.Child<RectTransform>(scroll.gameObject, "Content");
-                        if (ft.Assembly == game) Fill(child, depth - 1);
+                        if (ft.Assembly == game && depth > 0) Fill(child, depth - 1);
                         f.SetValue(c, child);
                     }
-                    else if ((ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) && !typeof(UnityEngine.Object).IsAssignableFrom(ft))
+                    else if (ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)))
                     {
                         f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
                     }
