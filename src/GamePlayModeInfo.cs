@@ -95,6 +95,11 @@ public class GamePlayModeInfo : DataObject<GamePlayModeInfo>
 			{
 				if (isOverlapped)
 				{
+					tempIndexStageFromWaveManager++;
+					if (tempIndexStageFromWaveManager >= pathsOfEndlessStagesInfo.Count)
+					{
+						tempIndexStageFromWaveManager = 0;
+					}
 					while (!pathsOfEndlessStagesInfo[tempIndexStageFromWaveManager].canLoop)
 					{
 						tempIndexStageFromWaveManager++;

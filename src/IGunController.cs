@@ -85,7 +85,7 @@ public class IGunController : MonoBehaviour
                 return 100000;
             }
 
-            if (_basicDamage == -1)
+            if (_basicDamage == 999)
             {
                 _basicDamage = gunValueDetail.gunsLevelDetail[currentLevelOfBullet - 1].damage;
             }
@@ -127,7 +127,7 @@ public class IGunController : MonoBehaviour
                 return 0;
             }
 
-            if (_basicArmorPierceDamage == -1)
+            if (_basicArmorPierceDamage == 999)
             {
                 _basicArmorPierceDamage = gunValueDetail.gunsLevelDetail[currentLevelOfBullet - 1].armorPierceDamage;
             }
@@ -163,7 +163,7 @@ public class IGunController : MonoBehaviour
                 return 100000;
             }
 
-            if (_basicCriticalChance == -1)
+            if (_basicCriticalChance == 999)
             {
                 _basicCriticalChance = gunValueDetail.criticalChance;
             }
@@ -205,7 +205,7 @@ public class IGunController : MonoBehaviour
                 return 0;
             }
 
-            if (_basicFreezingChance == -1)
+            if (_basicFreezingChance == 999)
             {
                 _basicFreezingChance = gunValueDetail.freezeStatusEffect.currentFreezingChance;
             }
@@ -241,7 +241,7 @@ public class IGunController : MonoBehaviour
                 return 0;
             }
 
-            if (_basicTimeFreezing == -1)
+            if (_basicTimeFreezing == 999)
             {
                 _basicTimeFreezing = gunValueDetail.freezeStatusEffect.currentTimeFreezing;
             }
@@ -283,7 +283,7 @@ public class IGunController : MonoBehaviour
                 return 0;
             }
 
-            if (_basicSlowChance == -1)
+            if (_basicSlowChance == 999)
             {
                 _basicSlowChance = gunValueDetail.freezeStatusEffect.currentSlowChance;
             }
@@ -326,7 +326,7 @@ public class IGunController : MonoBehaviour
                 return 0;
             }
 
-            if (_basicTimeSlow == -1)
+            if (_basicTimeSlow == 999)
             {
                 _basicTimeSlow = gunValueDetail.freezeStatusEffect.currentTimeSlow;
             }
@@ -367,7 +367,7 @@ public class IGunController : MonoBehaviour
                 return 0;
             }
 
-            if (_basicPercentSpeedSlow == -1)
+            if (_basicPercentSpeedSlow == 999)
             {
                 _basicPercentSpeedSlow = gunValueDetail.freezeStatusEffect.currentPercentSpeedSlow;
             }
@@ -404,7 +404,7 @@ public class IGunController : MonoBehaviour
                 return 0;
             }
 
-            if (_basicPoisonChance == -1)
+            if (_basicPoisonChance == 999)
             {
                 _basicPoisonChance = gunValueDetail.poisonStatusEffect.currentPoisonChance;
             }
@@ -446,7 +446,7 @@ public class IGunController : MonoBehaviour
                 return 0;
             }
 
-            if (_basicTimePoison == -1)
+            if (_basicTimePoison == 999)
             {
                 _basicTimePoison = gunValueDetail.poisonStatusEffect.currentTimePoison;
             }
@@ -487,7 +487,7 @@ public class IGunController : MonoBehaviour
                 return 0;
             }
 
-            if (_basicDamagePoison == -1)
+            if (_basicDamagePoison == 999)
             {
                 _basicDamagePoison = gunValueDetail.poisonStatusEffect.currentDamagePoison;
             }
@@ -528,7 +528,7 @@ public class IGunController : MonoBehaviour
                 return 0;
             }
 
-            if (_basicBurnChance == -1)
+            if (_basicBurnChance == 999)
             {
                 _basicBurnChance = gunValueDetail.burnStatusEffect.currentBurnChance;
             }
@@ -570,7 +570,7 @@ public class IGunController : MonoBehaviour
                 return 0;
             }
 
-            if (_basicTimeBurn == -1)
+            if (_basicTimeBurn == 999)
             {
                 _basicTimeBurn = gunValueDetail.burnStatusEffect.currentTimeBurn;
             }
@@ -611,7 +611,7 @@ public class IGunController : MonoBehaviour
                 return 0;
             }
 
-            if (_basicPercentDamageBonusWhenBurn == -1)
+            if (_basicPercentDamageBonusWhenBurn == 999)
             {
                 _basicPercentDamageBonusWhenBurn = gunValueDetail.burnStatusEffect.currentPercentDamageBonusWhenBurn;
             }
@@ -662,7 +662,7 @@ public class IGunController : MonoBehaviour
                 return 1000;
             }
 
-            if (_basicAttackSpeed == -1)
+            if (_basicAttackSpeed == 999)
             {
                 _basicAttackSpeed = gunValueDetail.atkSpeed;
             }

@@ -38,7 +38,7 @@ internal static class GameApi
         router.Add("/purchase/mission", ClaimMission);
     }
 
-    // No events run here and no week has ended yet: only the mailbox counts and the resources are real.
+    // No week has ended yet; the events are those the host started (EventApi).
     static object Home(Call call)
     {
         Player player = call.player;
@@ -46,12 +46,12 @@ internal static class GameApi
         {
             mailBoxCount = player.mails.Count,
             newMailCount = player.mails.Count(m => !m.hasSeen),
-            eventCount = 0,
+            eventCount = EventApi.List(player).Count,
             unSeenEventCount = 0,
             isSpecialPackAvailable = false,
             date = DateTime.UtcNow.ToString("o"),
             listEventResult = new object[0],
-            listEventData = new object[0],
+            listEventData = EventApi.List(player),
             resourceData = player.Resources()
         };
     }
@@ -198,21 +198,25 @@ internal static class GameApi
         return new { gold = player.gold, consumableItem = new { type, quantity = player.consumables[type] } };
     }
 
-    // The ordered missions (MissionInfomation.id 1, 2, ...) come one after another: the current one follows the last one
-    // claimed, its progress starting over (progress is kept by the client).
+    // The ordered missions come one after another: the current one is the first not claimed, its progress starting over
+    // (progress is kept by the client); when none is left there is no current one.
     public static object MissionData(Player player)
     {
-        int next = 1;
-        while (player.claimedMissions.Contains(next.ToString())) next++;
-        return new { currentMission = new { missionId = next, currentValue = 0 } };
+        Mission next = Missions.Ordered.Find(m => !player.claimedMissions.Contains(m.id.ToString()));
+        if (next == null) return new { };
+        return new { currentMission = new { missionId = next.id, currentValue = 0 } };
     }
 
-    // Missions are kept by the client; a mission is claimed once. Player level-ups are the real server's rule: none here.
+    // Missions are kept by the client; a mission is claimed once and gives its rewards. Player level-ups are the real
+    // server's rule: none here.
     static object ClaimMission(Call call)
     {
         string missionId = call.Str("missionId");
         if (string.IsNullOrEmpty(missionId)) return Errors.Missing();
+        Mission mission = Missions.Find(missionId);
+        if (mission == null) return Errors.Unknown();
         if (!call.player.claimedMissions.Add(missionId)) return Errors.State();
+        foreach (int[] reward in mission.rewards) Rewards.Give(call.player, reward[0], reward[1]);
         return new { levelUpRewards = new object[0] };
     }
 

@@ -44,6 +44,7 @@ internal static class Item
     public const int None = -1;
     public const int Gold = 0;
     public const int Diamond = 1;
+    public const int Exp = 3;
     public const int SocialPoint = 4;
     public const int Stamina = 5;
     public const int VipPoint = 6;
@@ -58,6 +59,13 @@ internal static class Item
     public const int FirstWeapon = 100;
     public const int FirstHat = 200;
     public const int FirstJewel = 300;
+    // ItemInfo.ItemID's names for these, as the client's data assets name their items.
+    public static readonly Dictionary<string, int> Names = new Dictionary<string, int>
+    {
+        { "gold", Gold }, { "diamond", Diamond }, { "exp", Exp }, { "socialPoint", SocialPoint }, { "stamina", Stamina },
+        { "vipPoint", VipPoint }, { "originalMountSoulStone", OriginalMountSoulStone }, { "petEgg1", PetEgg1 }, { "petEgg2", PetEgg2 },
+        { "equipmentEgg1", EquipmentEgg1 }, { "equipmentEgg2", EquipmentEgg2 }, { "silverEgg", SilverEgg }
+    };
 }
 
 // EggStatus is not in src: an empty slot must be its first member (a new EggSlotData is empty); the rest follow the order the client checks them in.
@@ -446,11 +454,12 @@ internal static class Rewards
         return new { item = new { infoId, quantity } };
     }
 
-    // Gives a stackable reward: currencies, stamina and soul stones go where the client keeps them, anything else to the item bag.
+    // Gives a stackable reward: currencies, exp, stamina and soul stones go where the client keeps them, anything else to the item bag.
     public static void Give(Player player, int infoId, int quantity)
     {
         if (infoId == Item.Gold) player.gold += quantity;
         else if (infoId == Item.Diamond) player.diamond += quantity;
+        else if (infoId == Item.Exp) player.exp += quantity;
         else if (infoId == Item.SocialPoint) player.socialPoint += quantity;
         else if (infoId == Item.Stamina) player.Stamina += quantity;
         else if (infoId == Item.VipPoint) player.vipPoint += quantity;

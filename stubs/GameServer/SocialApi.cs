@@ -16,13 +16,9 @@ internal static class SocialApi
         router.Add("/mail/claim", ClaimMail);
         router.Add("/leaderboard/global", call => new { leaderboard = Board(call.players.All.Where(p => p.name != null)), timeLeft = SecondsToWeekEnd() });
         router.Add("/leaderboard/friend", call => new { leaderboard = Board(new[] { call.player }) });
-        // No events run here: their boards are empty and playing one answers that it is over.
-        router.Add("/leaderboard/event", call => new { leaderboard = new object[0] });
+        // Only the events that the host starts run here (EventApi); none has prizes.
         router.Add("/event/dungeonprizeboard", call => new { prizeBoard = new object[0] });
-        router.Add("/event/startGame", NoEvent);
-        router.Add("/event/endGame", NoEvent);
-        router.Add("/event/revive", NoEvent);
-        router.Add("/event/restore", NoEvent);
+        EventApi.Register(router);
     }
 
     static object Reward(MailState mail)
@@ -75,11 +71,5 @@ internal static class SocialApi
         int days = ((int)DayOfWeek.Monday - (int)now.DayOfWeek + 7) % 7;
         if (days == 0) days = 7;
         return (int)(now.Date.AddDays(days) - now).TotalSeconds;
-    }
-
-    static object NoEvent(Call call)
-    {
-        if (string.IsNullOrEmpty(call.Str("eventId"))) return Errors.Missing();
-        return new Failure(Errors.NotFound, Errors.EventClosed);
     }
 }

@@ -146,10 +146,10 @@ public class PetAndMountTests
         // Put a pet in the team's left place: the place's button, then the pet.
         UIPetUsingController petLeft = list.groupPetUsingController.petLeft;
         Assert.Equal(Term("MountPetDetail/Select"), petLeft.buttonChange.textValue.text);
-        petLeft.OnClickButonChange();
+        GameSession.Tap(petLeft.buttonChange);
         GameSession.Step(0.2f);
         Assert.True(list.textGuide.gameObject.activeSelf);
-        list.OnClickPet(DataManager.Instance.petData.GetPetDetail(left.id));
+        TapPet(list, left.id);
         Assert.True(GameSession.Run(() => GameSession.Player.petOnLeftId == left.id && DataManager.Instance.petData.petOnLeftId == left.id));
         GameSession.Step(0.5f);
         Assert.Equal(string.Format(Term("MountPetDetail/LVPet"), 1), petLeft.textLevel.text);
@@ -157,14 +157,14 @@ public class PetAndMountTests
         Assert.Equal("4 ", expand.textItemAmount.text);
 
         // Take it out again.
-        petLeft.OnClickButonChange();
+        GameSession.Tap(petLeft.buttonChange);
         GameSession.Step(0.2f);
-        petLeft.OnClickButonChange();
+        GameSession.Tap(petLeft.buttonChange);
         Assert.True(GameSession.Run(() => GameSession.Player.petOnLeftId == "-1" && DataManager.Instance.petData.petOnLeftId == "-1"));
 
         // Extend the slots: 50 diamonds for 5 more.
         int diamonds = GameSession.Player.diamond;
-        list.OnClickButtonExpand();
+        GameSession.Tap(expand.GetComponent<Button>());
         GameSession.Step(0.2f);
         PopupMessageController dialog = UnityEngine.Object.FindObjectOfType<PopupMessageController>();
         Assert.Equal(string.Format(Term("MountPetDetail/DialogueExpandPetList"), 50, "diamond"), dialog.txtMessage.text);
@@ -179,7 +179,7 @@ public class PetAndMountTests
 
         // The pet's detail: lock it.
         PetDetail mainPet = DataManager.Instance.petData.GetPetDetail(main.id);
-        list.OnClickPet(mainPet);
+        TapPet(list, main.id);
         Assert.True(GameSession.Run(() => scene.petDetail.controller != null && scene.petDetail.controller.statusController.statsController != null));
         GameSession.Step(1f);
         UIPetDetail_Controller detail = scene.petDetail.controller;
@@ -202,16 +202,16 @@ public class PetAndMountTests
         GameSession.Step(1f);
         UIPetDetailUpgrade_Controller_Leveling leveling = detail.levelingController;
         List<UIPetScrollViewItemController> cells = leveling.scrollviewController.GetComponentsInChildren<UIPetScrollViewItemController>().ToList();
-        cells.First(c => c.petDetail == null).OnClick();
+        GameSession.Tap(cells.First(c => c.petDetail == null).button);
         GameSession.Step(0.2f);
         Assert.Contains(Term("MountPetDetail/Please select Pettomon to sacrifice"), Popups());
         Assert.Empty(leveling.selectionController.listPetSelected);
         Assert.False(leveling.buttonAccept.interactable);
         ClosePopups();
-        cells.First(c => c.petDetail != null && c.petDetail.id == food1.id).OnClick();
+        GameSession.Tap(cells.First(c => c.petDetail != null && c.petDetail.id == food1.id).button);
         GameSession.Step(0.5f);
         cells = leveling.scrollviewController.GetComponentsInChildren<UIPetScrollViewItemController>().ToList();
-        cells.First(c => c.petDetail != null && c.petDetail.id == food2.id).OnClick();
+        GameSession.Tap(cells.First(c => c.petDetail != null && c.petDetail.id == food2.id).button);
         GameSession.Step(0.5f);
         Assert.Equal(2, leveling.selectionController.listPetSelected.Count);
         Assert.Equal("3", leveling.estimateController.levelController.textValueCurrent.text);
@@ -219,7 +219,7 @@ public class PetAndMountTests
         Assert.Equal("100", leveling.estimateController.textCost.text);
         Assert.True(leveling.buttonAccept.interactable);
         int gold = GameSession.Player.gold;
-        leveling.OnClickButtonSubmit();
+        GameSession.Tap(leveling.buttonAccept);
         Assert.True(GameSession.Run(() => mainPet.level == 4));
         GameSession.Step(4f);
         Assert.Equal(4, GameSession.Player.Pet(main.id).level);
@@ -232,13 +232,13 @@ public class PetAndMountTests
         Assert.Empty(leveling.selectionController.listPetSelected);
 
         // Back to the list, and sell another pet from its detail.
-        detail.OnClickButtonClose();
+        GameSession.Tap(CloseButton(detail));
         GameSession.Step(1f);
-        detail.OnClickButtonClose();
+        GameSession.Tap(CloseButton(detail));
         GameSession.Step(1f);
         Assert.False(detail.gameObject.activeSelf);
         Assert.Equal(1f, list.canvasGroup.alpha);
-        list.OnClickPet(DataManager.Instance.petData.GetPetDetail(extra.id));
+        TapPet(list, extra.id);
         GameSession.Step(1f);
         gold = GameSession.Player.gold;
         GameSession.Tap(stats.buttonsController.buttonSell);
@@ -260,15 +260,27 @@ public class PetAndMountTests
         scene.petList.StartShow();
         Assert.True(GameSession.Run(() => scene.petList.controller != null && scene.petList.controller.scrollviewController != null));
         GameSession.Step(1f);
-        scene.petList.controller.OnClickPet(DataManager.Instance.petData.GetPetDetail(petId));
+        TapPet(scene.petList.controller, petId);
         Assert.True(GameSession.Run(() => scene.petDetail.controller != null && scene.petDetail.controller.statusController.statsController != null));
         GameSession.Step(1f);
         return scene.petDetail.controller;
     }
 
+    // Taps the pet's cell in the pet list.
+    static void TapPet(UIPetListController list, string petId)
+    {
+        GameSession.Tap(list.scrollviewController.GetComponentsInChildren<UIPetScrollViewItemController>().First(c => c.petDetail != null && c.petDetail.id == petId).button);
+    }
+
+    // The pet detail's back button.
+    static Button CloseButton(UIPetDetail_Controller detail)
+    {
+        return detail.transform.Find("Background/Back").GetComponent<Button>();
+    }
+
     static void Pick(UIPetDetailUpgrade_Controller upgrade, string petId)
     {
-        upgrade.scrollviewController.GetComponentsInChildren<UIPetScrollViewItemController>().First(c => c.petDetail != null && c.petDetail.id == petId).OnClick();
+        GameSession.Tap(upgrade.scrollviewController.GetComponentsInChildren<UIPetScrollViewItemController>().First(c => c.petDetail != null && c.petDetail.id == petId).button);
         GameSession.Step(0.5f);
     }
 
@@ -305,7 +317,7 @@ public class PetAndMountTests
         Assert.Equal("1", estimate.skillCountController.textValueEstimate.text);
         Assert.Equal("1000", estimate.textCost.text);
         Assert.True(evolution.buttonAccept.interactable);
-        evolution.OnClickButtonSubmit();
+        GameSession.Tap(evolution.buttonAccept);
         Assert.True(GameSession.Run(() => mainPet.levelEvolution == 2));
         GameSession.Step(4f);
         Assert.Equal(2, GameSession.Player.Pet(main.id).levelEvolution);
@@ -320,17 +332,16 @@ public class PetAndMountTests
         PassiveSkillDetail skill = Assert.Single(mainPet.passiveSkills);
         Assert.Equal(IPassiveSkillInfo.Type.GreatAmmunition, skill.myType);
         Assert.Equal(1, skill.level);
-        detail.OnClickButtonClose();
+        GameSession.Tap(CloseButton(detail));
         GameSession.Step(1f);
 
         // The skills tab lists it; upgrading it eats a pet of the same kind for 1000 gold.
         detail.statusController.tabsController.tabSkills.isOn = true;
-        detail.statusController.tabsController.OnClickTabSkill(true);
         GameSession.Step(1f);
         UIPetDetailStatusSkillItem_Controller skillItem = detail.statusController.skillListController.listItem.Single();
         Assert.Equal(Term("PassiveSkillInfo/PassiveSkill_GreatAmmunition_Name"), skillItem.textName.text);
         Assert.Equal(string.Format(Term("MountPetDetail/LevelSkill"), 1), skillItem.textLevel.text);
-        skillItem.OnClickButtonUpgrade();
+        GameSession.Tap(skillItem.buttonUpgrage);
         Assert.True(GameSession.Run(() => detail.skillupController != null && detail.skillupController.scrollviewController != null));
         GameSession.Step(1f);
         UIPetDetailUpgrade_Controller_Skillup skillup = detail.skillupController;
@@ -342,7 +353,7 @@ public class PetAndMountTests
         Assert.Equal("5%", skillup.estimateController.statController.textValueCurrent.text);
         Assert.Equal("10%", skillup.estimateController.statController.textValueEstimate.text);
         Assert.Equal("1000", skillup.estimateController.textCost.text);
-        skillup.OnClickButtonSubmit();
+        GameSession.Tap(skillup.buttonAccept);
         Assert.True(GameSession.Run(() => skill.level == 2));
         GameSession.Step(4f);
         Assert.Equal(2, GameSession.Player.Pet(main.id).passiveSkills[0].level);
@@ -355,7 +366,7 @@ public class PetAndMountTests
         // Too little gold for the next level: the game says so and asks to buy gold; nothing is spent.
         Pick(skillup, skillFood2.id);
         Assert.True(skillup.buttonAccept.interactable);
-        skillup.OnClickButtonSubmit();
+        GameSession.Tap(skillup.buttonAccept);
         GameSession.Step(0.5f);
         Assert.Contains(Term("Error/NotEnoughGold"), Popups());
         Assert.Equal(2, GameSession.Player.Pet(main.id).passiveSkills[0].level);
@@ -399,7 +410,7 @@ public class PetAndMountTests
         Assert.Equal("3000", evolution.estimateController.textCost.text);
         Assert.Equal("30", evolution.estimateController.maxLevelController.textValueEstimate.text);
         Assert.True(evolution.buttonAccept.interactable);
-        evolution.OnClickButtonSubmit();
+        GameSession.Tap(evolution.buttonAccept);
         Assert.True(GameSession.Run(() => mainPet.levelEvolution == 3));
         GameSession.Step(4f);
 
@@ -436,16 +447,16 @@ public class PetAndMountTests
         UIPetListController list = scene.petList.controller;
         Assert.Equal("2 ", list.scrollviewController.GetComponentInChildren<UIPetExpandButtonController>().textItemAmount.text);
 
-        list.OnClickPet(DataManager.Instance.petData.GetPetDetail(locked.id));
+        TapPet(list, locked.id);
         Assert.True(GameSession.Run(() => scene.petDetail.controller != null && scene.petDetail.controller.statusController.statsController != null));
         GameSession.Step(1f);
         UIPetDetailStatusStats_Controller stats = scene.petDetail.controller.statusController.statsController;
         Assert.False(stats.buttonsController.buttonSell.interactable);
         Assert.Equal(Term("MountPetDetail/UnLock"), stats.textLock.text);
-        scene.petDetail.controller.OnClickButtonClose();
+        GameSession.Tap(CloseButton(scene.petDetail.controller));
         GameSession.Step(1f);
 
-        list.OnClickPetUsing(list.groupPetUsingController.petLeft);
+        GameSession.Tap(list.groupPetUsingController.petLeft.imageView.GetComponent<Button>());
         GameSession.Step(1f);
         Assert.False(stats.buttonsController.buttonSell.interactable);
         Assert.True(stats.buttonsController.buttonRemove.gameObject.activeSelf);
@@ -524,7 +535,7 @@ public class PetAndMountTests
         Assert.False(items[3].viewObject.imagePetAvatar.enabled);
 
         // Choosing a pet met shows it.
-        items[1].OnClickItem();
+        GameSession.Tap(items[1].GetComponent<Button>());
         GameSession.Step(1f);
         PettodexDetail_Panel detail = pettodex.controller.pettodexDetailController.viewObject;
         Assert.Equal(Term("PetInfo/Pet_01_Info_Name"), detail.textPetName.text);
@@ -571,7 +582,7 @@ public class PetAndMountTests
         Assert.Equal(" 100/10", stats.progressEvolution.textQuantity.text);
 
         // Summon for 10 soul stones and 5000 gold, then ride it.
-        stats.OnClickButtonSummon();
+        GameSession.Tap(stats.buttonSummon);
         Assert.True(GameSession.Run(() => mount.hasSummoned));
         GameSession.Step(3f);
         Assert.True(GameSession.Player.Mount(Quadevia01).hasSummoned);
@@ -580,7 +591,7 @@ public class PetAndMountTests
         Assert.Equal("15000", scene.screen.txtGold.text);
         Assert.True(stats.buttonSelect.gameObject.activeSelf);
         Assert.Equal(Term("MountPetDetail/Select"), stats.buttonSelect.textValue.text);
-        stats.OnClickButtonSelect();
+        GameSession.Tap(stats.buttonSelect);
         Assert.True(GameSession.Run(() => DataManager.Instance.mountData.currentMountDetail == mount));
         GameSession.Step(0.5f);
         Assert.Equal(Quadevia01, GameSession.Player.currentMount);
@@ -592,7 +603,7 @@ public class PetAndMountTests
         Assert.Equal("25", stats.buttonFeed.textValue.text);
         for (int i = 0; i < 4; i++)
         {
-            stats.OnClickButtonFeed();
+            GameSession.Tap(stats.buttonFeed);
             GameSession.Step(0.5f);
         }
         Assert.True(GameSession.Run(() => GameSession.Player.Mount(Quadevia01).level == 2));
@@ -604,14 +615,14 @@ public class PetAndMountTests
         Assert.Equal(" 2/50", stats.progressLeveling.textQuantity.text);
 
         // Evolve: 30 soul stones and 10000 gold; the second star unlocks the first passive skill.
-        stats.OnClickButtonEvolve();
+        GameSession.Tap(stats.buttonEvolve);
         Assert.True(GameSession.Run(() => detail.evolutionController != null));
         GameSession.Step(1f);
         UIMountDetailEvolutionController evolution = detail.evolutionController;
         Assert.Equal("10000", evolution.textCost.text);
         Assert.Equal(Term("PassiveSkillInfo/PassiveSkill_Leadership_Name"), evolution.skillsController.textLabel.text);
         Assert.True(evolution.buttonEvolve.interactable);
-        evolution.OnClickButtonSubmit();
+        GameSession.Tap(evolution.buttonEvolve);
         Assert.True(GameSession.Run(() => mount.levelEvolution == 2));
         GameSession.Step(3f);
         Assert.Equal(2, GameSession.Player.Mount(Quadevia01).levelEvolution);
@@ -632,7 +643,7 @@ public class PetAndMountTests
         Assert.Equal(Term("PassiveSkillInfo/PassiveSkill_Leadership_Name"), skills[1].textName.text);
         Assert.True(skills[1].buttonUpgrage.gameObject.activeSelf);
         Assert.False(skills[2].buttonUpgrage.gameObject.activeSelf);
-        skills[0].OnClickButtonUpgrade();
+        GameSession.Tap(skills[0].buttonUpgrage);
         Assert.True(GameSession.Run(() => detail.skillupController != null && detail.skillupController.activeSkillResult != null));
         GameSession.Step(1f);
         UIMountDetailSkillupController skillup = detail.skillupController;
@@ -640,14 +651,14 @@ public class PetAndMountTests
         Assert.Equal("2", skillup.levelController.textValueEstimate.text);
         Assert.Equal("60/30", skillup.soulStoneController.textQuantity.text);
         Assert.Equal("1000", skillup.textCost.text);
-        skillup.OnClickButtonSubmit();
+        GameSession.Tap(skillup.buttonSubmit);
         Assert.True(GameSession.Run(() => mount.activeSkills[0].level == 2));
         GameSession.Step(2f);
-        skills[1].OnClickButtonUpgrade();
+        GameSession.Tap(skills[1].buttonUpgrage);
         GameSession.Step(1f);
         Assert.Equal(Term("PassiveSkillInfo/PassiveSkill_Leadership_Name"), skillup.skillController.textLabel.text);
         Assert.Equal("30/30", skillup.soulStoneController.textQuantity.text);
-        skillup.OnClickButtonSubmit();
+        GameSession.Tap(skillup.buttonSubmit);
         Assert.True(GameSession.Run(() => mount.passiveSkills[0].level == 2));
         GameSession.Step(2f);
         Assert.Equal(new List<int> { 2, 2, 1, 1, 1 }, GameSession.Player.Mount(Quadevia01).levelSkills);
@@ -656,7 +667,7 @@ public class PetAndMountTests
         Assert.Equal("2900", scene.screen.txtGold.text);
 
         // Too few soul stones for the third star: the evolve button is off and offers to buy some.
-        detail.OnClickButtonClose();
+        GameSession.Tap(detail.mountDetaiPanel.buttonClose.GetComponent<Button>());
         GameSession.Step(1f);
         detail.tabsController.tabStat.isOn = true;
         detail.tabsController.OnChangeTabStat(true);
@@ -681,7 +692,7 @@ public class PetAndMountTests
         UIMountDetailStatsController stats = detail.detailsController.statsController;
         GameSession.Player.gold = 10;
 
-        stats.OnClickButtonFeed();
+        GameSession.Tap(stats.buttonFeed);
         GameSession.Step(0.5f);
         Assert.Equal(25, mount.exp);
         Assert.Equal(975, DataManager.Instance.playerData.gold);
@@ -694,7 +705,7 @@ public class PetAndMountTests
         Assert.Equal(" 1/50", stats.progressLeveling.textQuantity.text);
 
         // Now the client knows the gold is short: a feed asks to buy gold and sends nothing.
-        stats.OnClickButtonFeed();
+        GameSession.Tap(stats.buttonFeed);
         GameSession.Step(0.5f);
         Assert.Contains(Term("Error/NotEnoughGold"), Popups());
         Assert.Equal(0, mount.exp);
@@ -729,7 +740,7 @@ public class PetAndMountTests
         Assert.False(detail.equipmentController.weapon.imageIcon.enabled);
 
         // Equip the sword from the list.
-        EquipmentCell(detail, sword.id).OnClick();
+        GameSession.Tap(EquipmentCell(detail, sword.id).button);
         Assert.True(GameSession.Run(() => detail.equipmentDetailController != null && detail.equipmentDetailController.gameObject.activeSelf));
         GameSession.Step(1f);
         EquipmentDetailController equipment = detail.equipmentDetailController;
@@ -737,7 +748,7 @@ public class PetAndMountTests
         Assert.Equal(string.Format(Term("EquipmentStat/IncreaseMountAttack"), 5), equipment.txtPrimaryStat.text);
         Assert.Equal("100", equipment.txtSellPrice.text);
         Assert.True(equipment.btnEquip.gameObject.activeSelf);
-        equipment.OnButtonEquipClick();
+        GameSession.Tap(equipment.btnEquip);
         Assert.True(GameSession.Run(() => mount.weaponId == sword.id));
         GameSession.Step(1.5f);
         Assert.Equal(sword.id, GameSession.Player.Mount((int)IMountInfo.MountType.Quadevia_00).weaponId);
@@ -747,10 +758,10 @@ public class PetAndMountTests
         Assert.Equal("1 ", expand.textItemAmount.text);
 
         // Take it off again from the Quadevia's weapon place.
-        detail.equipmentController.weapon.OnClick();
+        GameSession.Tap(detail.equipmentController.weapon.GetComponent<Button>());
         GameSession.Step(1f);
         Assert.True(equipment.btnUnEquip.gameObject.activeSelf);
-        equipment.OnButtonUnEquipClick();
+        GameSession.Tap(equipment.btnUnEquip);
         Assert.True(GameSession.Run(() => !mount.IsEquipEquipment(sword.id)));
         GameSession.Step(1.5f);
         Assert.Null(GameSession.Player.Mount((int)IMountInfo.MountType.Quadevia_00).weaponId);
@@ -759,9 +770,9 @@ public class PetAndMountTests
 
         // Sell the spare for 100 gold.
         int gold = GameSession.Player.gold;
-        EquipmentCell(detail, spare.id).OnClick();
+        GameSession.Tap(EquipmentCell(detail, spare.id).button);
         GameSession.Step(1f);
-        equipment.OnButtonSellClick();
+        GameSession.Tap(equipment.txtSellPrice.GetComponent<Button>());
         GameSession.Step(0.2f);
         PopupMessageController dialog = UnityEngine.Object.FindObjectOfType<PopupMessageController>();
         Assert.Equal(string.Format(Term("Error/SellEquipment"), 100), dialog.txtMessage.text);
@@ -776,7 +787,7 @@ public class PetAndMountTests
 
         // Five more slots for 50 diamonds; a second time the diamonds are short.
         int diamonds = GameSession.Player.diamond;
-        expand.OnClickButton();
+        GameSession.Tap(expand.GetComponent<Button>());
         GameSession.Step(0.2f);
         dialog = UnityEngine.Object.FindObjectOfType<PopupMessageController>();
         Assert.Equal(string.Format(Term("MountPetDetail/DialogueExpandEquipmentList"), 50, "diamond"), dialog.txtMessage.text);
@@ -788,7 +799,7 @@ public class PetAndMountTests
         Assert.Equal("/ 35", detail.detailsController.equipsController.GetComponentInChildren<EquipmentScrollviewExpandController>().textItemLimit.text);
         ClosePopups();
         expand = detail.detailsController.equipsController.GetComponentInChildren<EquipmentScrollviewExpandController>();
-        expand.OnClickButton();
+        GameSession.Tap(expand.GetComponent<Button>());
         GameSession.Step(0.2f);
         GameSession.Tap(UnityEngine.Object.FindObjectOfType<PopupMessageController>().btnOk);
         GameSession.Step(1f);
@@ -812,10 +823,10 @@ public class PetAndMountTests
         MainMenu scene = BuildMainMenu();
         UIMountDetailController detail = OpenMountDetail(scene, IMountInfo.MountType.Quadevia_00);
         Assert.True(detail.equipmentController.weapon.imageIcon.enabled);
-        detail.equipmentController.weapon.OnClick();
+        GameSession.Tap(detail.equipmentController.weapon.GetComponent<Button>());
         Assert.True(GameSession.Run(() => detail.equipmentDetailController != null && detail.equipmentDetailController.gameObject.activeSelf));
         GameSession.Step(1f);
-        detail.equipmentDetailController.OnButtonUnEquipClick();
+        GameSession.Tap(detail.equipmentDetailController.btnUnEquip);
         GameSession.Step(0.5f);
         Assert.Contains(Term("Error/FullEquipmentSlot"), Popups());
         Assert.Equal(worn.id, GameSession.Player.Mount((int)IMountInfo.MountType.Quadevia_00).weaponId);

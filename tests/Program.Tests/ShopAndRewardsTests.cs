@@ -186,15 +186,15 @@ public class ShopAndRewardsTests
         Assert.Equal("Friend", items[1].messageView.textMessage.text);
         Assert.All(GameSession.Player.mails, m => Assert.True(m.hasSeen));
 
-        items[0].OnClickButtonAccept();
-        items[0].OnClickButtonAccept();
+        GameSession.Tap(AcceptButton(items[0]));
+        GameSession.Tap(AcceptButton(items[0]));
         Assert.True(GameSession.Run(() => Toast() != null), "the second tap was not answered");
         Assert.Equal("This mail is no longer available.", Toast().txtMessage.text);
         Assert.Equal(100, DataManager.Instance.playerData.diamond);
         Assert.Equal(100, GameSession.Player.diamond);
         Assert.True(GameSession.Run(() => MailItems().Length == 1));
 
-        MailItems()[0].OnClickButtonAccept();
+        GameSession.Tap(AcceptButton(MailItems()[0]));
         Assert.True(GameSession.Run(() => box.panelEmpty.gameObject.activeSelf), "the empty mailbox did not show");
         Assert.Equal(1300, DataManager.Instance.playerData.gold);
         Assert.Equal(1300, GameSession.Player.gold);
@@ -348,6 +348,7 @@ public class ShopAndRewardsTests
     public void Missions_ProgressShowsAndTheRewardIsClaimedOnce()
     {
         GameSession.SignInWithAccount("Quester");
+        SignInWithMissionsClaimed("11", "12", "13");
         GameSession.Player.eggs[0].status = Egg.NewEgg;
         GameSession.Player.eggs[0].egg = (int)ItemInfo.ItemID.silverEgg;
         DataManager.Instance.inventoryData.eggStoreData.AddEgg(ItemInfo.ItemID.silverEgg);
@@ -379,11 +380,18 @@ public class ShopAndRewardsTests
         Assert.Equal(1100, DataManager.Instance.playerData.gold);
         Assert.Equal(55, DataManager.Instance.playerData.diamond);
         Assert.Equal("1100", Menu.menu.txtGold.text);
-        Assert.Equal(new[] { "1" }, GameSession.Player.claimedMissions);
+        Assert.Equal(new[] { "11", "12", "13", "1" }, GameSession.Player.claimedMissions);
+        Assert.Equal(1100, GameSession.Player.gold);
+        Assert.Equal(55, GameSession.Player.diamond);
         Assert.Equal(2, DataManager.Instance.missionData.currentMission.missionId);
         Assert.True(GameSession.Run(() => missions.txtName.text == "Open an egg" && missions.panelContents.localScale.x == 1f), "the next mission did not show");
         Assert.Equal("0/1", missions.txtProgress.text);
         Assert.True(missions.btnGo.gameObject.activeSelf);
+
+        GameSession.SignIn();
+        Assert.Equal(1100, DataManager.Instance.playerData.gold);
+        Assert.Equal(55, DataManager.Instance.playerData.diamond);
+        Assert.Equal(2, DataManager.Instance.missionData.currentMission.missionId);
     }
 
     // A player who finished the ordered missions yesterday gets the daily missions with the new day: a row not yet done
@@ -392,12 +400,13 @@ public class ShopAndRewardsTests
     public void Missions_DailyMissionsProgressAndClaim()
     {
         GameSession.SignInWithAccount("Daily");
+        SignInWithMissionsClaimed("11", "12", "13", "1", "2");
         GameSession.Player.eggs[0].status = Egg.NewEgg;
         GameSession.Player.eggs[0].egg = (int)ItemInfo.ItemID.silverEgg;
         DataManager.Instance.inventoryData.eggStoreData.AddEgg(ItemInfo.ItemID.silverEgg);
         DataManager.Instance.luckyWheelData.dontShowAgainToday = true;
         MissionData missionData = DataManager.Instance.missionData;
-        missionData.currentMission = null;
+        Assert.Null(missionData.currentMission);
         missionData.finishedMainMissionDate = DataManager.Instance.lastLogedInDate.AddDays(-1);
         missionData.CheckForResetDailyMission();
         Menu.Build(1);
@@ -434,8 +443,12 @@ public class ShopAndRewardsTests
         Assert.Equal(1050, DataManager.Instance.playerData.gold);
         Assert.Equal("1050", Menu.menu.txtGold.text);
         Assert.Contains("101", GameSession.Player.claimedMissions);
+        Assert.Equal(1050, GameSession.Player.gold);
         Assert.True(GameSession.Run(() => rows.Count == 1 && rows[0].missionDetail.missionId == 102), "the claimed row still shows");
         Assert.Equal("Open an egg", rows[0].textName.text);
+
+        GameSession.SignIn();
+        Assert.Equal(1050, DataManager.Instance.playerData.gold);
     }
 
     // The egg slots' rules: four slots at most, one egg hatching at a time, an egg is hatched once its time is up, and a
@@ -474,6 +487,7 @@ public class ShopAndRewardsTests
     public void Missions_ProgressCountsOnlyItsKindUpToTheTarget()
     {
         GameSession.SignInWithAccount("Counter");
+        SignInWithMissionsClaimed("11", "12", "13");
         DataManager.Instance.luckyWheelData.dontShowAgainToday = true;
         Menu.Build(1);
         GameSession.Step(1f);
@@ -568,6 +582,13 @@ public class ShopAndRewardsTests
         EngineLoop.SendMessage(opener, "OnFinish");
     }
 
+    // The server keeps these missions claimed (the tutorial's are the first three); the player signs in again.
+    static void SignInWithMissionsClaimed(params string[] ids)
+    {
+        GameSession.Player.claimedMissions.UnionWith(ids);
+        GameSession.SignIn();
+    }
+
     // Waits for the reward panel, lets its show animation end and taps OK.
     static void CloseReward()
     {
@@ -580,6 +601,11 @@ public class ShopAndRewardsTests
     static RewardDetailPanelController Reward()
     {
         return PopupManager.Instance.GetComponentsInChildren<RewardDetailPanelController>().LastOrDefault();
+    }
+
+    static Button AcceptButton(UIMailboxItemController item)
+    {
+        return item.transform.Find("BtnAccept").GetComponent<Button>();
     }
 
     static UIMailboxItemController[] MailItems()

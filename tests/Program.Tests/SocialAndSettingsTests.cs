@@ -6,6 +6,7 @@ using GameServerStandIn;
 using PathologicalGames;
 using SocketIO;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using Xunit;
@@ -296,7 +297,7 @@ public class SocialAndSettingsTests
 
     static void TapOk()
     {
-        foreach (PopupMessageController popup in Object.FindObjectsOfType<PopupMessageController>()) popup.OnButtonOkClicked();
+        foreach (PopupMessageController popup in Object.FindObjectsOfType<PopupMessageController>()) GameSession.Tap(popup.btnOk);
     }
 
     // The MainMenu scene's cash shop and dialogue manager, which going back to the Login scene puts away.
@@ -318,6 +319,11 @@ public class SocialAndSettingsTests
         manager.prefabDialogue.gameObject.SetActive(false);
         manager.prefabDialogueRight = manager.prefabDialogue;
         dialogues.SetActive(true);
+    }
+
+    static Button SettingsButton(UISettingControllerHome settings, string name)
+    {
+        return settings.panelContents.Find(name).GetComponent<Button>();
     }
 
     // The MainMenu scene's settings manager, loading the home settings view.
@@ -358,14 +364,13 @@ public class SocialAndSettingsTests
         Assert.Equal(DataManager.PositionOfButtonSkillInGame.BottomRight, DataManager.Instance.positionOfButtonSkillInGame);
         Assert.False(view.toggleGroupSkillButtonPosition.toggles[0].isOn);
         UISettingSkillActivationController activation = settings.GetComponentInChildren<UISettingSkillActivationController>();
-        activation.OnClickButtonSecondFinger(true);
-        activation.StartRefresh();
+        activation.toggleSecondFingger.OnPointerClick(new PointerEventData(EventSystem.current));
         Assert.True(DataManager.Instance.canUseDoubleFinger);
         Assert.True(activation.toggleSecondFingger.isOn);
 
-        settings.OnClickButtonCredits();
+        GameSession.Tap(SettingsButton(settings, "BtnCredits"));
         Assert.True(settings.creditsController.gameObject.activeSelf);
-        settings.OnClickButtonBack();
+        GameSession.Tap(settings.buttonBack);
         Assert.False(settings.creditsController.gameObject.activeSelf);
 
         // Linking Facebook: the log-in answers cancelled, nothing changes.
@@ -375,18 +380,18 @@ public class SocialAndSettingsTests
         Assert.Null(player.fbId);
         Assert.Equal(Term("Setting/Setting_Link"), settings.buttonFacebook.textValue.text);
 
-        settings.OnClickButtonDeleteAccount();
+        GameSession.Tap(SettingsButton(settings, "BtnDeleteAccount"));
         UIDeleteAccountController delete = settings.deleteAccountController;
         Assert.True(GameSession.Run(() => delete.gameObject.activeSelf && !settings.panelContents.gameObject.activeSelf));
         // The account is only deleted when "Delete" is typed.
         delete.deleteAccountView.inputCommand.text = "Remove";
-        delete.OnClickButtonSubmit();
+        GameSession.Tap(delete.transform.Find("PanelContents/BtnSubmit").GetComponent<Button>());
         Assert.Contains(Term("Setting/TypeDeleteWarning"), Popups());
         TapOk();
         GameSession.Step(0.5f);
 
         delete.deleteAccountView.inputCommand.text = "delete";
-        delete.OnClickButtonSubmit();
+        GameSession.Tap(delete.transform.Find("PanelContents/BtnSubmit").GetComponent<Button>());
         Assert.Contains(Term("Setting/DeleteAccountCantRecover"), Popups());
         TapOk();
         Assert.True(GameSession.Run(() => Popups().Contains(Term("Setting/YouWillMove"))));
@@ -404,22 +409,22 @@ public class SocialAndSettingsTests
         UISettingControllerHome settings = ShowHomeSettings();
         try
         {
-            settings.OnClickButtonLanguages();
+            GameSession.Tap(SettingsButton(settings, "BtnLanguages"));
             UILanguageController language = settings.languageController;
             Assert.True(GameSession.Run(() => language.gameObject.activeSelf && !settings.panelContents.gameObject.activeSelf));
             Assert.True(language.toggleEnglish.isOn);
 
             // Submitting the language in use only goes back.
-            language.OnSubmitClicked();
+            GameSession.Tap(language.transform.Find("PanelContents/BtnSubmit").GetComponent<Button>());
             Assert.True(GameSession.Run(() => !language.gameObject.activeSelf && settings.panelContents.gameObject.activeSelf));
             Assert.Empty(Popups());
             Assert.Equal("en-US", I2.Loc.LocalizationManager.CurrentLanguageCode);
 
-            settings.OnClickButtonLanguages();
+            GameSession.Tap(SettingsButton(settings, "BtnLanguages"));
             Assert.True(GameSession.Run(() => language.gameObject.activeSelf));
             language.toggleJapanese.isOn = true;
             Assert.False(language.toggleEnglish.isOn);
-            language.OnSubmitClicked();
+            GameSession.Tap(language.transform.Find("PanelContents/BtnSubmit").GetComponent<Button>());
             Assert.Contains(Term("Setting/RestartNotice"), Popups());
             Assert.Equal("en-US", I2.Loc.LocalizationManager.CurrentLanguageCode);
             TapOk();

@@ -172,6 +172,49 @@ public class StartAndHomeTests
         return failure;
     }
 
+    static void TouchScreen()
+    {
+        Input.SetTouches(new UnityEngine.Touch { fingerId = 0, phase = TouchPhase.Began, position = new Vector2(200, 300) });
+        GameSession.Step(0.1f);
+        Input.SetTouches();
+        GameSession.Step(0.1f);
+    }
+
+    // Taps through a tutorial as a player does: each dialogue line once it shows, each focused button, each reward once
+    // shown; until done. Returns the dialogue lines shown.
+    static List<string> PlayTutorial(ForcedTutorialController forced, Func<bool> done)
+    {
+        List<string> seen = new List<string>();
+        bool pressed = false;
+        Assert.True(GameSession.Run(() =>
+        {
+            if (done()) return true;
+            if (pressed)
+            {
+                Input.SetMouseButton(0, false);
+                pressed = false;
+                return false;
+            }
+            DialogueManager dialogues = DialogueManager.Instance;
+            DialogueController line = new[] { dialogues.panelDialogueTopLeft, dialogues.panelDialogueTopRight, dialogues.panelDialogueBottomLeft, dialogues.panelDialogueBottomRight }
+                .FirstOrDefault(l => l.gameObject.activeSelf && l.objectCursor.activeSelf);
+            if (line != null)
+            {
+                string text = line.textName.text + ": " + line.textMessage.text;
+                if (seen.LastOrDefault() != text) seen.Add(text);
+                Input.SetMouseButton(0, true);
+                pressed = true;
+            }
+            else if (forced != null && forced.gameObject.activeSelf && forced.focusRect.gameObject.activeSelf)
+            {
+                GameSession.Tap(forced.focusButton);
+            }
+            foreach (RewardDetailPanelController reward in UnityEngine.Object.FindObjectsOfType<RewardDetailPanelController>()) reward.OnButtonOKClicked();
+            return false;
+        }, 600f), "the tutorial stopped");
+        return seen;
+    }
+
     [Fact]
     public void TutorialsFinish()
     {
@@ -179,20 +222,72 @@ public class StartAndHomeTests
         Assert.Equal("MainMenu", GameSession.SignInWithAccount("Tutee", false));
         Assert.Equal(StepByStepTutorialStage._01, DataManager.Instance.stepByStepTutorialStage);
 
-        // The home tutorial's FinishTutorial sends _01: the client goes on to the tutorial's game (GamePlay), and so does
-        // the server, so that signing in again resumes that game: the game starts (a stamina point) in GamePlay_Tutorial.
-        Assert.Null(FinishTutorial(StepByStepTutorialStage._01));
+        // The home tutorial (_01) runs on the MainMenu: the player taps through its dialogues and each focused button
+        // until the battle's play button, where it sends FinishTutorial(_01) and the game moves on to the tutorial's game.
+        StartAndHomeTutorial scene = StartAndHomeTutorial.Build();
+        StartAndHomeTutorialGame game = null;
+        UnityEngine.Events.UnityAction<Scene, LoadSceneMode> build = (s, mode) =>
+        {
+            if (s.name == "GamePlay_Tutorial") game = StartAndHomeTutorialGame.Build(TutorialInGameController.NameScene.TurnOnTheLight,
+                TutorialInGameController.NameScene.PlayerAppear, TutorialInGameController.NameScene.Dialogue_1,
+                TutorialInGameController.NameScene.ShowHandGuideAndStartMove, TutorialInGameController.NameScene.Dialogue_3,
+                TutorialInGameController.NameScene.ShowColliderOfMount, TutorialInGameController.NameScene.PlayNormal);
+        };
+        SceneManager.sceneLoaded += build;
+        WatchScenes();
+        List<string> lines;
+        try
+        {
+            lines = PlayTutorial(scene.forced, () => nextScene != null);
+        }
+        finally
+        {
+            SceneManager.sceneLoaded -= build;
+        }
+        Assert.Equal("GamePlay_Tutorial", nextScene);
+        // Four dialogues of three lines, the player's name in them; the Quadevia fed to level 2, the shop's pet on the
+        // left, the two missions' exp collected and the battle mission current, done by the game's start.
+        Assert.Equal(12, lines.Count);
+        Assert.Equal("Professor: Welcome, Tutee! Your Quadevia is waiting.", lines[0]);
+        Assert.Equal(2, DataManager.Instance.mountData.currentMountDetail.level);
+        Assert.Equal(IPetInfo.PetType.Pet_01, DataManager.Instance.petData.currentPetOnLeftDetail.petType);
+        Assert.Equal(20, DataManager.Instance.playerData.exp);
+        Assert.Equal(13, DataManager.Instance.missionData.currentMission.missionId);
         Player player = GameSession.Player;
         Assert.Equal((int)StepByStepTutorialStage.GamePlay, player.tutorialStage);
-        Assert.Equal("GamePlay_Tutorial", SignInAgain());
         Assert.Equal(StepByStepTutorialStage.GamePlay, DataManager.Instance.stepByStepTutorialStage);
         Assert.Equal(GameSetting.GamePlayMode.Tutorial, GameSetting.gamePlayMode);
         Assert.Equal(player.gameId, DataManager.Instance.gameId);
         Assert.Equal(NewPlayer.Stamina - GameApi.StaminaPerGame, player.Stamina);
 
-        // TutorialInGameManager's FinishTutorial sends GamePlay: the client goes on to _18 and adds a silver egg; the
-        // server holds the same, so the next sign-in brings both back.
-        Assert.Null(FinishTutorial(StepByStepTutorialStage.GamePlay));
+        // The tutorial's game: the light comes on, the Quadevia appears, a dialogue, the hand guide until the player
+        // touches, a dialogue, the time stopped on the Quadevia's focus until the player touches again, then normal play;
+        // the player pauses and quits, and TutorialInGameManager's FinishTutorial sends GamePlay: the client and the
+        // server go on to _18 and the tutorial's silver egg is added.
+        Assert.NotNull(game);
+        Assert.True(GameSession.Run(() => game.manager.canShowScene));
+        Assert.Equal(3, PlayTutorial(null, () => game.manager.playerManager.mountController.canTouch).Count);
+        Assert.Equal(GamePlayManager.State.none, game.manager.currentState);
+        TouchScreen();
+        Assert.Equal(3, PlayTutorial(null, () => game.tutorial.focusColliderOfMount.activeSelf).Count);
+        Assert.Equal(0f, TimeScaleManager.timeScale);
+        TouchScreen();
+        Assert.False(game.tutorial.focusColliderOfMount.activeSelf);
+        Assert.True(GameSession.Run(() => game.btnPause.gameObject.activeInHierarchy && game.manager.btnPause.myCanvasGroup.alpha == 1f, 10f), "normal play did not begin");
+        Assert.Equal(GamePlayManager.State.play, game.manager.currentState);
+        Assert.Equal(IMountController.State.fly, game.manager.playerManager.mountController.currentState);
+        Assert.True(DataManager.Instance.missionData.currentMission.IsCompleted());
+        Assert.False(game.manager.keepCharactorAlive);
+        GameSession.Tap(game.btnPause);
+        GameSession.Tap(game.btnQuit);
+        Assert.True(GameSession.Run(() => player.tutorialStage == (int)StepByStepTutorialStage._18, 10f), "the tutorial's game did not finish");
+        Assert.True(GameSession.Run(() => DataManager.Instance.stepByStepTutorialStage == StepByStepTutorialStage._18));
+        Assert.Equal(ItemInfo.ItemID.silverEgg, DataManager.Instance.inventoryData.eggStoreData.slot1.egg);
+        Assert.True(GameSession.Run(() => game.gameOver.gameObject.activeSelf, 10f), "no game over screen");
+        Assert.False(LoadingCanvas.Instance.IsShowing());
+        Assert.False(game.manager.collectObject.gameObject.activeSelf);
+
+        // The next sign-in brings both back.
         Assert.Equal("MainMenu", SignInAgain());
         Assert.Equal(StepByStepTutorialStage._18, DataManager.Instance.stepByStepTutorialStage);
         Assert.Equal(ItemInfo.ItemID.silverEgg, DataManager.Instance.inventoryData.eggStoreData.slot1.egg);
@@ -207,6 +302,52 @@ public class StartAndHomeTests
         // Once they are over there is nothing left to finish.
         Assert.NotNull(FinishTutorial(StepByStepTutorialStage.None));
         Assert.Equal((int)StepByStepTutorialStage.None, player.tutorialStage);
+    }
+
+    // A player who left during the tutorial's game signs in straight into it again (a new game: a stamina point); when the
+    // session has ended meanwhile (signed in elsewhere) finishing it is refused with the server's message, and the stage
+    // and the egg stay as they were on both sides.
+    [Fact]
+    public void TutorialGameResumesOnSignInAndAnEndedSessionIsRefused()
+    {
+        Assert.Equal("MainMenu", GameSession.SignInWithAccount("Resumer", false));
+        Player player = GameSession.Player;
+        player.tutorialStage = (int)StepByStepTutorialStage.GamePlay;
+        Assert.True(GameSession.Run(() => !SceneLoader.isLoading));
+        StartAndHomeTutorialGame game = null;
+        UnityEngine.Events.UnityAction<Scene, LoadSceneMode> build = (s, mode) =>
+        {
+            if (s.name == "GamePlay_Tutorial") game = StartAndHomeTutorialGame.Build(TutorialInGameController.NameScene.TurnOnTheLight,
+                TutorialInGameController.NameScene.PlayerAppear, TutorialInGameController.NameScene.Dialogue_1, TutorialInGameController.NameScene.PlayNormal);
+        };
+        SceneManager.sceneLoaded += build;
+        try
+        {
+            EngineLoop.Reset();
+            Assert.Equal("GamePlay_Tutorial", LoginScene.SignIn(GameSession.ServerUrl, GameSession.Run));
+        }
+        finally
+        {
+            SceneManager.sceneLoaded -= build;
+        }
+        Assert.Equal(StepByStepTutorialStage.GamePlay, DataManager.Instance.stepByStepTutorialStage);
+        Assert.Equal(GameSetting.GamePlayMode.Tutorial, GameSetting.gamePlayMode);
+        Assert.Equal(player.gameId, DataManager.Instance.gameId);
+        Assert.Equal(NewPlayer.Stamina - GameApi.StaminaPerGame, player.Stamina);
+        Assert.True(GameSession.Run(() => game != null && game.manager.canShowScene));
+        List<string> lines = PlayTutorial(null, () => game.btnPause.gameObject.activeInHierarchy && game.manager.btnPause.myCanvasGroup.alpha == 1f);
+        Assert.Equal("Professor: Welcome, Resumer! Your Quadevia is waiting.", lines[0]);
+
+        GameServer.Players.EndSession(player);
+        GameSession.Tap(game.btnPause);
+        GameSession.Tap(game.btnQuit);
+        Assert.True(GameSession.Run(() => Popups().Count > 0, 10f), "no message");
+        Assert.Contains(new WSError(1001).message, Popups());
+        Assert.Equal((int)StepByStepTutorialStage.GamePlay, player.tutorialStage);
+        Assert.Equal(GameServerStandIn.EggStatus.Invalid, player.eggs[0].status);
+        Assert.Equal(StepByStepTutorialStage.GamePlay, DataManager.Instance.stepByStepTutorialStage);
+        Assert.False(game.gameOver.gameObject.activeSelf);
+        Assert.False(LoadingCanvas.Instance.IsShowing());
     }
 
     // ---- 4. Home screen ----
@@ -415,7 +556,7 @@ public class StartAndHomeMainMenu
 
     // The MainMenu scene's part: the top bar (cash, stamina, VIP, level), the tab bar with the shop, home and treasure
     // hunt tabs, the home tab's buttons, farm and eggs, the badge pools, and the views that the buttons open.
-    public static StartAndHomeMainMenu Build()
+    public static StartAndHomeMainMenu Build(Action<StartAndHomeMainMenu> addParts = null)
     {
         StartAndHomeMainMenu scene = new StartAndHomeMainMenu();
         GameObject root = new GameObject("MainMenuCanvas", typeof(RectTransform), typeof(Canvas));
@@ -542,6 +683,319 @@ public class StartAndHomeMainMenu
 
         scene.screen = screen;
         scene.home = home;
+        if (addParts != null) addParts(scene);
+        root.SetActive(true);
+        return scene;
+    }
+}
+
+// The MainMenu scene's part for the home tutorial: the home scene above with the shop's tabs, the mission, battle and
+// Quadevia views, the dialogues, the forced-click focus and the tutorial controller itself.
+public class StartAndHomeTutorial
+{
+    public StartAndHomeMainMenu menu;
+    public StepByStepTutorialController tutorial;
+    public ForcedTutorialController forced;
+    public DialogueManager dialogues;
+    static GameObject holder;
+
+    // Templates (prefabs) stay out of the scene under an inactive holder until the game instantiates them.
+    static GameObject assets
+    {
+        get
+        {
+            if (holder == null)
+            {
+                holder = new GameObject("Assets");
+                holder.SetActive(false);
+            }
+            return holder;
+        }
+    }
+
+    public static DialogueController DialoguePanel(string name)
+    {
+        DialogueController panel = GameSession.Child<DialogueController>(assets, name);
+        panel.imageAvatar = GameSession.Child<Image>(panel.gameObject, "Avatar");
+        panel.textName = GameSession.Child<Text>(panel.gameObject, "TextName");
+        panel.textMessage = GameSession.Child<Text>(panel.gameObject, "TextMessage");
+        panel.objectCursor = GameSession.Child<Image>(panel.gameObject, "Cursor").gameObject;
+        panel.imageCover = GameSession.Child<Image>(panel.gameObject, "Cover");
+        return panel;
+    }
+
+    static Toggle Tab(GameObject parent, string name, ToggleGroup group, UnityEngine.Events.UnityAction<bool> onChanged)
+    {
+        Toggle toggle = GameSession.Child<Toggle>(parent, name);
+        toggle.group = group;
+        toggle.onValueChanged.AddListener(onChanged);
+        return toggle;
+    }
+
+    public static StartAndHomeTutorial Build()
+    {
+        StartAndHomeTutorial scene = new StartAndHomeTutorial();
+        GameObject root = new GameObject("TutorialCanvas", typeof(RectTransform), typeof(Canvas));
+        root.SetActive(false);
+
+        scene.menu = StartAndHomeMainMenu.Build(menu =>
+        {
+            ShopPanelController shop = (ShopPanelController)menu.screen.tabBarPanelController.tabItems[0];
+            ToggleGroup shopTabs = shop.gameObject.AddComponent<ToggleGroup>();
+            shop.toggles = new[] { "ToggleSoulstone", "TogglePet", "ToggleEquipment" }.Select(n => Tab(shop.gameObject, n, shopTabs, shop.OnToggleValueChanged)).ToArray();
+            shop.bgs = new[] { "BgSoulstone", "BgPet", "BgEquipment" }.Select(n => GameSession.Child<RectTransform>(shop.gameObject, n).gameObject).ToArray();
+            ShopEggTabController petTab = GameSession.Child<ShopEggTabController>(shop.gameObject, "PetShop");
+            ShopEggTabController equipmentTab = GameSession.Child<ShopEggTabController>(shop.gameObject, "EquipmentShop");
+            equipmentTab.eggShopType = ShopEggTabController.EggShopType.EquipmentShop;
+            shop.controllers.AddRange(new ShopTabController[] { Fill(GameSession.Child<ShopSoulstoneTabController>(shop.gameObject, "SoulstoneShop")), Fill(petTab), Fill(equipmentTab) });
+            Fill(shop);
+            menu.home.endlessModeDetailControllerPrefab = Fill(GameSession.Child<EndlessModeDetailController>(assets, "EndlessModeDetail"));
+            menu.home.endlessModeDetailControllerPrefab.consumeEnergySound = Resources.Load<AudioClip>("Sounds/ConsumeEnergy");
+            Fill(menu.home);
+        });
+        HomePanelController home = scene.menu.home;
+        ShopPanelController shopPanel = (ShopPanelController)scene.menu.screen.tabBarPanelController.tabItems[0];
+
+        UIMountDetailManager mountDetail = GameSession.Child<UIMountDetailManager>(root, "MountDetail");
+        mountDetail.pathController = new DelayedAsset { assetPath = "Prefabs/UI/UIMountDetail", assetType = "UIMountDetailController" };
+
+        GameObject dialogueCanvas = GameSession.Child<Canvas>(root, "DialogueCanvas").gameObject;
+        scene.dialogues = dialogueCanvas.AddComponent<DialogueManager>();
+        scene.dialogues.prefabDialogue = DialoguePanel("DialogueLeft");
+        scene.dialogues.prefabDialogueRight = DialoguePanel("DialogueRight");
+        scene.dialogues.image = GameSession.Child<Image>(dialogueCanvas, "Overlay");
+
+        ForcedTutorialController forced = GameSession.Child<ForcedTutorialController>(root, "ForcedClick");
+        forced.maskLayer = GameSession.Child<Image>(forced.gameObject, "Mask").gameObject;
+        forced.focusRect = GameSession.Child<RectTransform>(forced.gameObject, "Focus");
+        forced.focusButton = forced.focusRect.gameObject.AddComponent<Button>();
+        forced.handGuide = GameSession.Child<Image>(forced.gameObject, "Hand").gameObject;
+        forced.gameObject.SetActive(false);
+        scene.forced = forced;
+
+        StepByStepTutorialController tutorial = GameSession.Child<StepByStepTutorialController>(root, "StepByStepTutorial");
+        tutorial.blockInteractionMask = GameSession.Child<Image>(root, "BlockInteraction").gameObject;
+        tutorial.forcedClickController = forced;
+        tutorial.homePanel = home;
+        tutorial.shopPanel = shopPanel;
+        tutorial.tabPanel = scene.menu.screen.tabBarPanelController;
+        tutorial.btnSkip = GameSession.Child<Button>(root, "BtnSkip").gameObject;
+        tutorial.Dialogs = Enumerable.Range(0, 7).Select(i => Resources.Load<DataDialogueList>("Data/Dialogues/StoryDialogue01")).ToArray();
+        scene.tutorial = tutorial;
+
+        root.SetActive(true);
+        return scene;
+    }
+
+    // Sets the component's serialized fields that are still empty, as an editor-made scene or prefab holds them:
+    // objects and components get a new object each (the game's own components filled in turn, depth levels down),
+    // lists and arrays are empty, [Serializable] classes new.
+    public static T Fill<T>(T c, int depth = 3) where T : Component
+    {
+        System.Reflection.Assembly game = typeof(MainMenuScreenController).Assembly;
+        for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
+        {
+            foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+            {
+                if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+                if (f.IsNotSerialized || f.IsInitOnly) continue;
+                object value = f.GetValue(c);
+                Type ft = f.FieldType;
+                if (value is UnityEngine.Object o ? o != null : value != null) continue;
+                GameObject owner = f.Name.ToLower().Contains("prefab") ? assets : c.gameObject;
+                if (ft == typeof(GameObject))
+                {
+                    f.SetValue(c, GameSession.Child<RectTransform>(owner, f.Name).gameObject);
+                }
+                else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
+                {
+                    GameObject go = GameSession.Child<RectTransform>(owner, f.Name).gameObject;
+                    Component child = typeof(Transform).IsAssignableFrom(ft) ? go.transform : go.AddComponent(ft);
+                    if (child is ScrollRect scroll) scroll.content = GameSession.Child<RectTransform>(scroll.gameObject, "Content");
+                    if (ft.Assembly == game && depth > 0) Fill(child, depth - 1);
+                    f.SetValue(c, child);
+                }
+                else if (ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)))
+                {
+                    f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+                }
+                else if (ft.Assembly == game && ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    f.SetValue(c, Activator.CreateInstance(ft));
+                }
+            }
+        }
+        return c;
+    }
+}
+
+// The GamePlay_Tutorial scene's part: the play scene's objects that TutorialInGameManager and its tutorial controller
+// reference, their fields set, with the scenario the host gives the controller.
+public class StartAndHomeTutorialGame
+{
+    public TutorialInGameManager manager;
+    public TutorialInGameController tutorial;
+    public Button btnPause, btnQuit;
+    public ControlUIGameOver_EndLessMode gameOver;
+
+    static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        return GameSession.Child<T>(parent, name);
+    }
+
+    static T Panel<T>(GameObject parent, string name) where T : Component
+    {
+        T panel = Child<T>(parent, name);
+        panel.gameObject.AddComponent<CanvasGroup>();
+        return panel;
+    }
+
+    static PathologicalGames.SpawnPool Pool(GameObject parent, string name)
+    {
+        PathologicalGames.SpawnPool pool = Child<PathologicalGames.SpawnPool>(parent, name);
+        pool.poolName = name;
+        return pool;
+    }
+
+    // A template the game over panel instantiates: an object with its controller and a first child that it shows.
+    static GameObject Template<T>(GameObject parent, string name) where T : Component
+    {
+        T item = StartAndHomeTutorial.Fill(Child<T>(parent, name), 0);
+        item.transform.SetAsFirstSibling();
+        Child<RectTransform>(item.gameObject, "Content").SetAsFirstSibling();
+        item.gameObject.SetActive(false);
+        return item.gameObject;
+    }
+
+    public static StartAndHomeTutorialGame Build(params TutorialInGameController.NameScene[] scenario)
+    {
+        StartAndHomeTutorialGame scene = new StartAndHomeTutorialGame();
+        GameObject root = new GameObject("GamePlay_Tutorial");
+        root.SetActive(false);
+
+        Camera camera = Child<Camera>(root, "Main Camera");
+        camera.tag = "MainCamera";
+        camera.orthographic = true;
+        camera.orthographicSize = 5.12f;
+        camera.transform.position = new Vector3(0, 0, -10);
+        Child<Lean.LeanTouch>(root, "LeanTouch");
+
+        TutorialInGameManager gm = Child<TutorialInGameManager>(root, "TutorialInGameManager");
+        scene.manager = gm;
+        gm.tutorialModeInfo = Resources.Load<GamePlayModeInfo>("Data/GamePlay/TutorialModeInfo");
+        gm.collectionInfo = new CollectionInfo { listConsumableItemUseInGame = new List<ConsumableItemDetail>(), rewards = new List<ItemData>() };
+        gm.waveManager = Child<WaveManager>(root, "WaveManager");
+        gm.waveManager.myUtility = gm.waveManager.gameObject.AddComponent<UtilityForWaveManager>();
+        gm.waveManager.myUtility.waveManager = gm.waveManager;
+        gm.playerManager = Child<PlayerManager>(root, "PlayerManager");
+        gm.playerManager.startPos = new Vector3(0, -6, 0);
+
+        gm.backgroundManager = Child<BackgroundManager>(root, "BackgroundManager");
+        gm.backgroundManager.backgroundController = Child<BackgroundController>(gm.backgroundManager.gameObject, "Background");
+        gm.backgroundManager.bannerController = Child<BannerController>(gm.backgroundManager.gameObject, "Banner");
+        gm.backgroundManager.styleBackgroundBegin = new List<StyleBackGround> { new StyleBackGround { bgPath = "Textures/Backgrounds/Bg_Begin_01" } };
+        GameObject bg = new GameObject("Bg");
+        bg.transform.SetParent(gm.backgroundManager.backgroundController.transform);
+        gm.backgroundManager.backgroundController.bgDetails = new List<BackgroundDetail>
+        {
+            new BackgroundDetail { myObject = bg, bg = Child<SpriteRenderer>(bg, "Sprite"), bannerLeft = Child<SpriteRenderer>(bg, "BannerLeft"), bannerRight = Child<SpriteRenderer>(bg, "BannerRight") }
+        };
+        gm.backgroundManager.backgroundController.sizeOfBg = new Vector2(7.68f, 10.24f);
+
+        gm.effectManager = Child<EffectManager>(root, "EffectManager");
+        gm.itemManager = Child<ItemManager>(root, "ItemManager");
+        gm.floatingTextManager = Child<FloatingTextManager>(root, "FloatingTextManager");
+        MyFloatingText floating = Child<MyFloatingText>(gm.floatingTextManager.gameObject, "FloatingText");
+        floating.tmPro = floating.gameObject.AddComponent<TMPro.TextMeshPro>();
+        floating.gameObject.SetActive(false);
+        gm.floatingTextManager.floatingText = floating;
+
+        GameObject pools = new GameObject("Pools");
+        pools.transform.SetParent(root.transform);
+        gm.poolManager = pools;
+        gm.poolWaves = Pool(pools, "Waves");
+        gm.poolWavesLeader = Pool(pools, "WavesLeader");
+        gm.poolBulletsOfPlayer = Pool(pools, "BulletsOfPlayer");
+        gm.poolBulletsOfEnemy = Pool(pools, "BulletsOfEnemy");
+        gm.poolMonsters = Pool(pools, "Monsters");
+        gm.poolBosses = Pool(pools, "Bosses");
+        gm.poolEffectsOfEnemy = Pool(pools, "EffectsOfEnemy");
+        foreach (string name in new[] { "Items", "Effects", "Explosions", "FloatingText" }) Pool(pools, name);
+        gm.enemyContainer = Child<EnemyContainerController>(root, "Enemies");
+        gm.itemGoldContainer = Child<ItemGoldContainerController>(root, "Golds");
+        gm.shakeController = Child<ShakeController>(root, "Shake");
+
+        GameObject canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+        canvas.transform.SetParent(root.transform);
+        gm.collectObject = StartAndHomeTutorial.Fill(Panel<CollectInfoController>(canvas, "CollectInfo"));
+        gm.fightBossProgressBar = StartAndHomeTutorial.Fill(Panel<FightBossProgressBarController>(canvas, "FightBossProgress"));
+        ButtonSkillController skill = Panel<ButtonSkillController>(canvas, "BtnSkill");
+        skill.myButton = skill.gameObject.AddComponent<Button>();
+        skill.myCollider = skill.gameObject.AddComponent<MyCollider2D>();
+        skill.timeDelay = 10;
+        gm.btnSkill = StartAndHomeTutorial.Fill(skill);
+        gm.mountHealthBar = StartAndHomeTutorial.Fill(Panel<HealthBarOfPlayerController>(canvas, "MountHealthBar"));
+        gm.mountHealthBar.hpPrefab = Template<Image>(canvas, "HpTemplate");
+
+        gm.btnPause = Panel<ButtonPauseController>(canvas, "BtnPause");
+        scene.btnPause = gm.btnPause.myButton = gm.btnPause.gameObject.AddComponent<Button>();
+        scene.btnPause.onClick.AddListener(gm.btnPause.OnButtonPauseClicked);
+        gm.btnPause.myCollider = gm.btnPause.gameObject.AddComponent<MyCollider2D>();
+        StartAndHomeTutorial.Fill(gm.btnPause);
+        PanelPauseManager pause = Panel<PanelPauseManager>(canvas, "PanelPause");
+        pause.panelPause = Panel<PanelPauseController>(pause.gameObject, "Pause");
+        pause.panelPause.manager = pause;
+        scene.btnQuit = pause.panelPause.btnQuit = Child<Button>(pause.panelPause.gameObject, "BtnQuit");
+        scene.btnQuit.onClick.AddListener(pause.OnButtonQuitClicked);
+        StartAndHomeTutorial.Fill(pause.panelPause);
+        pause.panelSetting = Panel<PanelSettingInGameController>(pause.gameObject, "Setting");
+        pause.panelSetting.manager = pause;
+        StartAndHomeTutorial.Fill(pause.panelSetting);
+        StartAndHomeTutorial.Fill(pause);
+        gm.panelPause = pause;
+
+        ConsumableItemPanelInGameController consumable = Panel<ConsumableItemPanelInGameController>(canvas, "ConsumableItems");
+        consumable.myShadow = Child<SpriteRenderer>(root, "ConsumableShadow");
+        consumable.myCollider = consumable.gameObject.AddComponent<MyCollider2D>();
+        gm.consumableItemPanel = StartAndHomeTutorial.Fill(consumable, 0);
+        gm.panelListPartnerController = Panel<PanelListPartnerController>(canvas, "ListPartner");
+        gm.panelListPartnerController.myCollider = gm.panelListPartnerController.gameObject.AddComponent<MyCollider2D>();
+        StartAndHomeTutorial.Fill(gm.panelListPartnerController, 0);
+        gm.panelAskForRevive = StartAndHomeTutorial.Fill(Child<PanelAskForReviveController>(canvas, "PanelAskForRevive"), 0);
+
+        ControlUIGameOver_EndLessMode gameOver = Child<ControlUIGameOver_EndLessMode>(canvas, "GameOver");
+        GameObject over = gameOver.gameObject;
+        gameOver.panelResult = StartAndHomeTutorial.Fill(Child<PanelResultInfo_EndlessMode>(over, "PanelResult"), 0);
+        gameOver.panelGiftBox = StartAndHomeTutorial.Fill(Child<PanelGiftBox>(over, "PanelGiftBox"), 0);
+        gameOver.panelGiftBox.timeLeftController = StartAndHomeTutorial.Fill(Child<PanelGiftBox_TimeLeft_Controller>(gameOver.panelGiftBox.gameObject, "TimeLeft"), 0);
+        gameOver.panelCharacter = StartAndHomeTutorial.Fill(Child<PanelCharacterController>(over, "PanelCharacter"), 0);
+        gameOver.panelReward = StartAndHomeTutorial.Fill(Child<PanelItemCollectedController>(over, "PanelReward"), 0);
+        gameOver.panelReward.goldCollectedPrefab = Template<GoldCollectedController>(over, "GoldCollected");
+        gameOver.panelReward.eggCollectedPrefab = Template<EggCollectedController>(over, "EggCollected");
+        gameOver.panelButton = StartAndHomeTutorial.Fill(Child<PanelButtonGameOver_EndlessMode>(over, "PanelButton"), 0);
+        StartAndHomeTutorial.Fill(gameOver, 1);
+        gm.gameOverScreen_EndlessMode = scene.gameOver = gameOver;
+
+        // The scene's dialogue manager: a game resumed from the Login scene uses it; one kept from the MainMenu replaces it.
+        GameObject dialogueCanvas = Child<Canvas>(root, "DialogueCanvas").gameObject;
+        DialogueManager dialogues = dialogueCanvas.AddComponent<DialogueManager>();
+        dialogues.prefabDialogue = StartAndHomeTutorial.DialoguePanel("DialogueLeft");
+        dialogues.prefabDialogueRight = StartAndHomeTutorial.DialoguePanel("DialogueRight");
+        dialogues.image = Child<Image>(dialogueCanvas, "Overlay");
+
+        TutorialInGameController tutorial = Child<TutorialInGameController>(root, "TutorialController");
+        tutorial.manager = gm;
+        tutorial.scenarioInfo = new List<TutorialInGameController.NameScene>(scenario);
+        tutorial.imgShadowCanvas = Child<Image>(canvas, "ShadowCanvas");
+        tutorial.imgShadowBackground = Child<SpriteRenderer>(root, "ShadowBackground");
+        tutorial.focusColliderOfMount = Child<RectTransform>(root, "FocusMount").gameObject;
+        tutorial.focusTouchBuyConsumableItem = Child<RectTransform>(canvas, "FocusBuy").gameObject;
+        tutorial.focusTouchUseSpecialSkill = Child<RectTransform>(canvas, "FocusSkill").gameObject;
+        foreach (GameObject hidden in new[] { tutorial.imgShadowBackground.gameObject, tutorial.focusColliderOfMount, tutorial.focusTouchBuyConsumableItem, tutorial.focusTouchUseSpecialSkill }) hidden.SetActive(false);
+        tutorial.dialogue_1 = tutorial.dialogue_2 = tutorial.dialogue_3 = tutorial.dialogue_4 = tutorial.dialogue_5 = tutorial.dialogue_6 = tutorial.dialogueReviveMount =
+            Resources.Load<DataDialogueList>("Data/Dialogues/StoryDialogue01");
+        gm.tutorialController = scene.tutorial = tutorial;
+
         root.SetActive(true);
         return scene;
     }

@@ -13,6 +13,8 @@ namespace UnityEngine
         public Vector2 offset;
         public bool usedByEffector;
 
+        void OnDisable() { Physics2D.Forget(this); }
+
         public Rigidbody2D attachedRigidbody { get { return gameObject != null ? GetComponentInParent<Rigidbody2D>() : null; } }
 
         public Bounds bounds

@@ -147,6 +147,13 @@ namespace UnityEngine
             }
         }
 
+        // A collider that is disabled or deactivated leaves its contacts at once, so that it meets them anew when it is back.
+        internal static void Forget(Collider2D c)
+        {
+            foreach (var e in new List<KeyValuePair<(int, int), Contact>>(contacts))
+                if (e.Value.a == c || e.Value.b == c) { contacts.Remove(e.Key); Send(e.Value, "Exit"); }
+        }
+
         // Colliders on one object, or on an object and its descendant, belong to one body and never meet.
         static bool SameBranch(Transform a, Transform b)
         {

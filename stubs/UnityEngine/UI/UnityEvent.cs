@@ -2,6 +2,8 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Serialization;
 
 namespace UnityEngine.Events
 {
@@ -16,7 +18,7 @@ namespace UnityEngine.Events
     {
         // Listeners are runtime state: a clone starts with none.
         [NonSerialized] List<Delegate> m_Calls = new List<Delegate>();
-        // Listeners that a view sets: {"target": {"$ref": ".."}, "methodName": ".."}, called before the added ones.
+        // Listeners saved with a view, called before the added ones.
         [SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
         List<Delegate> calls { get { return m_Calls ?? (m_Calls = new List<Delegate>()); } }
@@ -33,28 +35,36 @@ namespace UnityEngine.Events
         }
     }
 
-    // A listener set in a view: the method of that name on the target (a component, or the first component of a
-    // GameObject that has it) taking the event's arguments.
+    // A listener saved with a view, as Unity saves it: the target object (a component; in a view's JSON {"$ref":".."}
+    // with m_TargetAssemblyTypeName naming the component's type on that object) and the name of its method, called
+    // with the event's arguments.
     [Serializable]
     public class PersistentCall
     {
-        public Object target;
-        public string methodName;
+        [SerializeField] Object m_Target;
+        [SerializeField] string m_TargetAssemblyTypeName;
+        [SerializeField] string m_MethodName;
+
+        [OnDeserialized]
+        void OnDeserialized(StreamingContext context)
+        {
+            if (!(m_Target is GameObject go) || string.IsNullOrEmpty(m_TargetAssemblyTypeName)) return;
+            Type type = Resources.FindType(m_TargetAssemblyTypeName.Split(',')[0].Trim(), typeof(Component));
+            if (type != null) m_Target = go.GetComponent(type);
+        }
 
         internal void Invoke(object[] args)
         {
-            if (target == null || string.IsNullOrEmpty(methodName)) return;
-            Component[] candidates = target is GameObject go ? go.GetComponents<Component>() : new[] { (Component)target };
-            foreach (Component c in candidates)
-            {
-                if (c == null) continue;
-                foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (m.Name == methodName && m.GetParameters().Length == args.Length)
+            if (m_Target == null || string.IsNullOrEmpty(m_MethodName)) return;
+            for (Type t = m_Target.GetType(); t != null; t = t.BaseType)
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (m.Name == m_MethodName && m.GetParameters().Length == args.Length)
                     {
-                        m.Invoke(c, args);
+                        try { m.Invoke(m_Target, args); }
+                        catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
                         return;
                     }
-            }
+            Debug.LogError("No method " + m_MethodName + " on " + m_Target.GetType().Name + " for a persistent call");
         }
     }
 

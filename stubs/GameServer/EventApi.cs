@@ -1,0 +1,177 @@
+// A stand-in for the game's server: the dungeon events. None runs by itself; the host starts one with Start.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServerStandIn;
+
+internal class EventState
+{
+    public string id;
+    public int type;
+    public string name, description, slogan;
+    public int maxKeys, secondsPerKey, restoreDiamond;
+    public List<int> reviveDiamonds;
+    public DateTime start, expire;
+    // By player id: keys left and when the last one was counted, best score, the game being played, its revives.
+    public readonly Dictionary<string, int> keys = new Dictionary<string, int>();
+    public readonly Dictionary<string, DateTime> keysSince = new Dictionary<string, DateTime>();
+    public readonly Dictionary<string, int> scores = new Dictionary<string, int>();
+    public readonly Dictionary<string, string> games = new Dictionary<string, string>();
+    public readonly Dictionary<string, int> revives = new Dictionary<string, int>();
+
+    // A key comes back every secondsPerKey up to maxKeys.
+    public int Keys(Player player)
+    {
+        int have;
+        if (!keys.TryGetValue(player.userId, out have)) have = maxKeys;
+        DateTime since;
+        if (have < maxKeys && keysSince.TryGetValue(player.userId, out since))
+        {
+            int gained = (int)((DateTime.UtcNow - since).TotalSeconds / secondsPerKey);
+            if (gained > 0)
+            {
+                have = Math.Min(maxKeys, have + gained);
+                keysSince[player.userId] = since.AddSeconds(gained * secondsPerKey);
+            }
+        }
+        keys[player.userId] = have;
+        return have;
+    }
+
+    public void SetKeys(Player player, int value)
+    {
+        if (Keys(player) >= maxKeys && value < maxKeys) keysSince[player.userId] = DateTime.UtcNow;
+        keys[player.userId] = value;
+    }
+
+    public int SecondsToNextKey(Player player)
+    {
+        DateTime since;
+        if (Keys(player) >= maxKeys || !keysSince.TryGetValue(player.userId, out since)) return 0;
+        return Math.Max(0, secondsPerKey - (int)(DateTime.UtcNow - since).TotalSeconds);
+    }
+}
+
+internal static class EventApi
+{
+    public static readonly List<EventState> Running = new List<EventState>();
+
+    // Starts a survival dodging event (DungeonEvent_00) lasting the given days; returns its id.
+    public static EventState Start(string name, int keys = 3, int secondsPerKey = 1800, int restoreDiamond = 20, int days = 7)
+    {
+        var ev = new EventState
+        {
+            id = "event" + (Running.Count + 1) + Players.NewToken().Substring(0, 6), type = 201, name = name, description = name, slogan = name,
+            maxKeys = keys, secondsPerKey = secondsPerKey, restoreDiamond = restoreDiamond, reviveDiamonds = new List<int> { 10, 20, 40 },
+            start = DateTime.UtcNow.AddMinutes(-1), expire = DateTime.UtcNow.AddDays(days)
+        };
+        lock (Running) Running.Add(ev);
+        return ev;
+    }
+
+    public static void Register(Router router)
+    {
+        router.Add("/leaderboard/event", Leaderboard);
+        router.Add("/event/startGame", StartGame);
+        router.Add("/event/endGame", EndGame);
+        router.Add("/event/revive", Revive);
+        router.Add("/event/restore", Restore);
+    }
+
+    static EventState Find(string id)
+    {
+        lock (Running) return Running.FirstOrDefault(e => e.id == id && e.expire > DateTime.UtcNow);
+    }
+
+    // The home screen's list: each running event with this player's keys.
+    public static List<object> List(Player player)
+    {
+        lock (Running)
+            return Running.Where(e => e.expire > DateTime.UtcNow).Select(e => (object)new
+            {
+                eventType = e.type, eventId = e.id, timeStart = e.start.ToString("o"), timeExpire = e.expire.ToString("o"),
+                data = Newtonsoft.Json.JsonConvert.SerializeObject(new
+                {
+                    myName = e.name, myDescription = e.description, mySlogan = e.slogan, currentKey = e.Keys(player), maxCurrentKey = e.maxKeys,
+                    timeFor1Key = e.secondsPerKey, timeForNextKey = e.SecondsToNextKey(player), diamondNeedToRestoreFullKey = e.restoreDiamond,
+                    diamondForRevive = e.reviveDiamonds
+                })
+            }).ToList();
+    }
+
+    static object Closed(Call call)
+    {
+        if (string.IsNullOrEmpty(call.Str("eventId"))) return Errors.Missing();
+        return new Failure(Errors.NotFound, Errors.EventClosed);
+    }
+
+    static object StartGame(Call call)
+    {
+        EventState ev = Find(call.Str("eventId"));
+        if (ev == null) return Closed(call);
+        int keys = ev.Keys(call.player);
+        if (keys <= 0) return Errors.Short(Errors.NotEnoughItem);
+        ev.SetKeys(call.player, keys - 1);
+        string gameId = Players.NewToken();
+        ev.games[call.player.userId] = gameId;
+        ev.revives[call.player.userId] = 0;
+        return new { gameId };
+    }
+
+    // Credits the gold; the answer's high score is the one before this game.
+    static object EndGame(Call call)
+    {
+        EventState ev = Find(call.Str("eventId"));
+        if (ev == null) return Closed(call);
+        string gameId = call.Str("gameId"), playing;
+        if (!ev.games.TryGetValue(call.player.userId, out playing) || playing != gameId) return Errors.Unknown();
+        int score = call.Int("score", 0), gold = call.Int("gold", 0);
+        if (call.Str("checksum") != GameApi.Md5(gameId + ev.id + score + gold + "MonsterTrainer") || score < 0 || gold < 0) return Errors.Missing();
+        ev.games.Remove(call.player.userId);
+        call.player.gold += gold;
+        int highScore;
+        ev.scores.TryGetValue(call.player.userId, out highScore);
+        ev.scores[call.player.userId] = Math.Max(highScore, score);
+        return new { highScore };
+    }
+
+    static object Revive(Call call)
+    {
+        EventState ev = Find(call.Str("eventId"));
+        if (ev == null) return Closed(call);
+        string playing;
+        if (!ev.games.TryGetValue(call.player.userId, out playing) || playing != call.Str("gameId")) return Errors.Unknown();
+        int n = ev.revives[call.player.userId];
+        Failure short_ = call.player.Pay(Currency.Diamond, ev.reviveDiamonds[Math.Min(n, ev.reviveDiamonds.Count - 1)]);
+        if (short_ != null) return short_;
+        ev.revives[call.player.userId] = n + 1;
+        return new { diamond = call.player.diamond };
+    }
+
+    // Fills the keys for diamonds.
+    static object Restore(Call call)
+    {
+        EventState ev = Find(call.Str("eventId"));
+        if (ev == null) return Closed(call);
+        Failure short_ = call.player.Pay(Currency.Diamond, ev.restoreDiamond);
+        if (short_ != null) return short_;
+        ev.SetKeys(call.player, ev.maxKeys);
+        return new { diamond = call.player.diamond };
+    }
+
+    static object Leaderboard(Call call)
+    {
+        EventState ev = Find(call.Str("eventId"));
+        if (ev == null) return new { leaderboard = new object[0] };
+        List<Player> players = call.players.All.Where(p => ev.scores.ContainsKey(p.userId)).OrderByDescending(p => ev.scores[p.userId]).Take(SocialApi.LeaderboardSize).ToList();
+        return new
+        {
+            leaderboard = players.Select((p, i) => (object)new
+            {
+                playerId = p.userId, name = p.name ?? "", avatar = "", score = ev.scores[p.userId], level = p.level, vipLevel = p.vipLevel,
+                fbId = p.fbId, rank = i + 1, canReceiveStamina = false, canRequestHelp = false
+            }).ToList()
+        };
+    }
+}

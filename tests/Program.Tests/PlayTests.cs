@@ -1,0 +1,829 @@
+using System.Collections.Generic;
+using System.Linq;
+using GameServerStandIn;
+using Lean;
+using PathologicalGames;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class PlayTests
+{
+    // The GamePlay scene's objects: what GamePlayManager, WaveManager and PlayerManager reference, their fields set.
+    class PlayScene
+    {
+        public GamePlayManager manager;
+        public Camera camera;
+        public Text txtScore, txtGold;
+        public Button btnPause, btnResume, btnQuit, btnReviveCancel;
+        public PanelAskForReviveController panelRevive;
+        public ControlUIGameOver_EndLessMode gameOver;
+        public ControlUIGameOver_DungeonEventMode eventGameOver;
+
+        public IMountController Mount { get { return manager.playerManager.mountController; } }
+        public CollectionInfo Collected { get { return manager.collectionInfo; } }
+
+        public List<IMonsterController> Monsters()
+        {
+            return Object.FindObjectsOfType<IMonsterController>().Where(m => m.gameObject.activeInHierarchy).ToList();
+        }
+    }
+
+    static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        return GameSession.Child<T>(parent, name);
+    }
+
+    static T Panel<T>(GameObject parent, string name, out CanvasGroup group) where T : Component
+    {
+        T panel = Child<T>(parent, name);
+        group = panel.gameObject.AddComponent<CanvasGroup>();
+        return panel;
+    }
+
+    // The objects a panel's own fields reference (texts, images, buttons, groups, plain objects): one child each.
+    static T Filled<T>(GameObject parent, string name) where T : Component
+    {
+        T panel = Child<T>(parent, name);
+        Fill(panel);
+        return panel;
+    }
+
+    static void Fill(Component c)
+    {
+        foreach (System.Reflection.FieldInfo f in c.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+        {
+            if (f.GetValue(c) as Object != null) continue;
+            System.Type t = f.FieldType;
+            if (t == typeof(GameObject)) f.SetValue(c, Child<RectTransform>(c.gameObject, f.Name).gameObject);
+            else if (t == typeof(Transform) || t == typeof(RectTransform)) f.SetValue(c, Child<RectTransform>(c.gameObject, f.Name));
+            else if (t == typeof(CanvasGroup)) f.SetValue(c, c.GetComponent<CanvasGroup>() ?? c.gameObject.AddComponent<CanvasGroup>());
+            else if (t == typeof(Animator)) f.SetValue(c, c.GetComponent<Animator>() ?? c.gameObject.AddComponent<Animator>());
+            else if (t == typeof(Text) || t == typeof(Image) || t == typeof(RawImage) || t == typeof(Button) || t == typeof(Slider) || t == typeof(Toggle)) f.SetValue(c, Child(c.gameObject, f.Name, t));
+        }
+    }
+
+    static Component Child(GameObject parent, string name, System.Type type)
+    {
+        GameObject go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent.transform, false);
+        return go.AddComponent(type);
+    }
+
+    // A template the panel instantiates: an object with its controller and a first child that the panel shows.
+    static GameObject Template<T>(GameObject parent, string name) where T : Component
+    {
+        T item = Filled<T>(parent, name);
+        item.transform.SetAsFirstSibling();
+        Child<RectTransform>(item.gameObject, "Content").SetAsFirstSibling();
+        item.gameObject.SetActive(false);
+        return item.gameObject;
+    }
+
+    static ControlUIGameOver_EndLessMode BuildGameOver(GameObject canvas)
+    {
+        ControlUIGameOver_EndLessMode gameOver = Filled<ControlUIGameOver_EndLessMode>(canvas, "GameOver");
+        GameObject root = gameOver.gameObject;
+        gameOver.panelResult = Filled<PanelResultInfo_EndlessMode>(root, "PanelResult");
+        gameOver.panelGiftBox = Filled<PanelGiftBox>(root, "PanelGiftBox");
+        gameOver.panelGiftBox.timeLeftController = Filled<PanelGiftBox_TimeLeft_Controller>(gameOver.panelGiftBox.gameObject, "TimeLeft");
+        gameOver.panelCharacter = Filled<PanelCharacterController>(root, "PanelCharacter");
+        gameOver.panelReward = Filled<PanelItemCollectedController>(root, "PanelReward");
+        gameOver.panelReward.goldCollectedPrefab = Template<GoldCollectedController>(root, "GoldCollected");
+        gameOver.panelReward.eggCollectedPrefab = Template<EggCollectedController>(root, "EggCollected");
+        gameOver.panelButton = Filled<PanelButtonGameOver_EndlessMode>(root, "PanelButton");
+        return gameOver;
+    }
+
+    static SpawnPool Pool(GameObject parent, string name)
+    {
+        SpawnPool pool = Child<SpawnPool>(parent, name);
+        pool.poolName = name;
+        return pool;
+    }
+
+    static PlayScene BuildPlayScene()
+    {
+        PlayScene scene = new PlayScene();
+        GameObject root = new GameObject("GamePlay");
+        root.SetActive(false);
+
+        scene.camera = Child<Camera>(root, "Main Camera");
+        scene.camera.tag = "MainCamera";
+        scene.camera.orthographic = true;
+        scene.camera.orthographicSize = 5.12f;
+        scene.camera.transform.position = new Vector3(0, 0, -10);
+        Child<LeanTouch>(root, "LeanTouch");
+
+        GamePlayManager gm = Child<GamePlayManager>(root, "GamePlayManager");
+        scene.manager = gm;
+        gm.endlessModeInfo = Resources.Load<GamePlayModeInfo>("Data/GamePlay/EndlessModeInfo");
+        gm.survivalDodgingModeInfo = Resources.Load<GamePlayModeInfo>("Data/GamePlay/SurvivalDodgingModeInfo");
+        gm.collectionInfo = new CollectionInfo { listConsumableItemUseInGame = new List<ConsumableItemDetail>(), rewards = new List<ItemData>() };
+
+        gm.waveManager = Child<WaveManager>(root, "WaveManager");
+        gm.waveManager.myUtility = gm.waveManager.gameObject.AddComponent<UtilityForWaveManager>();
+        gm.waveManager.myUtility.waveManager = gm.waveManager;
+        gm.playerManager = Child<PlayerManager>(root, "PlayerManager");
+        gm.playerManager.startPos = new Vector3(0, -6, 0);
+
+        gm.backgroundManager = Child<BackgroundManager>(root, "BackgroundManager");
+        gm.backgroundManager.backgroundController = Child<BackgroundController>(gm.backgroundManager.gameObject, "Background");
+        gm.backgroundManager.bannerController = Child<BannerController>(gm.backgroundManager.gameObject, "Banner");
+        gm.backgroundManager.styleBackgroundBegin = new List<StyleBackGround> { new StyleBackGround { bgPath = "Textures/Backgrounds/Bg_Begin_01" } };
+        gm.backgroundManager.styleBackgroundForDodgingMode = gm.backgroundManager.styleBackgroundBegin;
+        GameObject bg = new GameObject("Bg");
+        bg.transform.SetParent(gm.backgroundManager.backgroundController.transform);
+        gm.backgroundManager.backgroundController.bgDetails = new List<BackgroundDetail>
+        {
+            new BackgroundDetail { myObject = bg, bg = Child<SpriteRenderer>(bg, "Sprite"), bannerLeft = Child<SpriteRenderer>(bg, "BannerLeft"), bannerRight = Child<SpriteRenderer>(bg, "BannerRight") }
+        };
+        gm.backgroundManager.backgroundController.sizeOfBg = new Vector2(7.68f, 10.24f);
+
+        gm.effectManager = Child<EffectManager>(root, "EffectManager");
+        gm.itemManager = Child<ItemManager>(root, "ItemManager");
+        gm.floatingTextManager = Child<FloatingTextManager>(root, "FloatingTextManager");
+        MyFloatingText floating = Child<MyFloatingText>(gm.floatingTextManager.gameObject, "FloatingText");
+        floating.tmPro = floating.gameObject.AddComponent<TMPro.TextMeshPro>();
+        floating.gameObject.SetActive(false);
+        gm.floatingTextManager.floatingText = floating;
+
+        GameObject pools = new GameObject("Pools");
+        pools.transform.SetParent(root.transform);
+        gm.poolManager = pools;
+        gm.poolWaves = Pool(pools, "Waves");
+        gm.poolWavesLeader = Pool(pools, "WavesLeader");
+        gm.poolBulletsOfPlayer = Pool(pools, "BulletsOfPlayer");
+        gm.poolBulletsOfEnemy = Pool(pools, "BulletsOfEnemy");
+        gm.poolMonsters = Pool(pools, "Monsters");
+        gm.poolBosses = Pool(pools, "Bosses");
+        gm.poolEffectsOfEnemy = Pool(pools, "EffectsOfEnemy");
+        Pool(pools, "Items");
+        Pool(pools, "Effects");
+        Pool(pools, "Explosions");
+        Pool(pools, "FloatingText");
+
+        gm.enemyContainer = Child<EnemyContainerController>(root, "Enemies");
+        gm.itemGoldContainer = Child<ItemGoldContainerController>(root, "Golds");
+        gm.shakeController = Child<ShakeController>(root, "Shake");
+
+        GameObject canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+        canvas.transform.SetParent(root.transform);
+        CanvasGroup group;
+
+        gm.collectObject = Panel<CollectInfoController>(canvas, "CollectInfo", out group);
+        gm.collectObject.myCanvasGroup = group;
+        scene.txtScore = gm.collectObject.scoreInfo = Child<Text>(gm.collectObject.gameObject, "TxtScore");
+        scene.txtGold = gm.collectObject.goldInfo = Child<Text>(gm.collectObject.gameObject, "TxtGold");
+        PassUserController passUser = Child<PassUserController>(gm.collectObject.gameObject, "PassUser");
+        passUser.anim = passUser.gameObject.AddComponent<Animator>();
+        Fill(passUser);
+        passUser.defaultAvatar = new Texture2D(2, 2);
+        gm.collectObject.passUserController = passUser;
+
+        gm.fightBossProgressBar = Panel<FightBossProgressBarController>(canvas, "FightBossProgress", out group);
+        gm.fightBossProgressBar.myCanVasGroup = group;
+        gm.fightBossProgressBar.aura = new GameObject("Aura");
+        gm.fightBossProgressBar.aura.transform.SetParent(gm.fightBossProgressBar.transform);
+        gm.fightBossProgressBar.imgProgress = Child<Image>(gm.fightBossProgressBar.gameObject, "Progress");
+
+        ButtonSkillController skill = Panel<ButtonSkillController>(canvas, "BtnSkill", out group);
+        skill.myCanvasGroup = group;
+        skill.holderBottomLeft = Child<RectTransform>(canvas, "HolderBottomLeft");
+        skill.holderBottomRight = Child<RectTransform>(canvas, "HolderBottomRight");
+        skill.holderMiddleLeft = Child<RectTransform>(canvas, "HolderMiddleLeft");
+        skill.holderMiddleRight = Child<RectTransform>(canvas, "HolderMiddleRight");
+        skill.myButton = skill.gameObject.AddComponent<Button>();
+        skill.delayBar = Child<Image>(skill.gameObject, "DelayBar");
+        skill.imgProgress = Child<Image>(skill.gameObject, "Progress");
+        skill.txtQuantity = Child<Text>(skill.gameObject, "TxtQuantity");
+        skill.myCollider = skill.gameObject.AddComponent<MyCollider2D>();
+        skill.fullManaParticle = Child<RectTransform>(skill.gameObject, "FullMana").gameObject;
+        skill.timeDelay = 10;
+        gm.btnSkill = skill;
+
+        gm.mountHealthBar = Panel<HealthBarOfPlayerController>(canvas, "MountHealthBar", out group);
+        gm.mountHealthBar.myCanvasGroup = group;
+        GameObject hpTemplate = Child<Image>(canvas, "HpTemplate").gameObject;
+        hpTemplate.SetActive(false);
+        gm.mountHealthBar.hpPrefab = hpTemplate;
+
+        gm.btnPause = Panel<ButtonPauseController>(canvas, "BtnPause", out group);
+        gm.btnPause.myCanvasGroup = group;
+        scene.btnPause = gm.btnPause.myButton = gm.btnPause.gameObject.AddComponent<Button>();
+        scene.btnPause.onClick.AddListener(gm.btnPause.OnButtonPauseClicked);
+        gm.btnPause.myCollider = gm.btnPause.gameObject.AddComponent<MyCollider2D>();
+
+        PanelPauseManager pause = Panel<PanelPauseManager>(canvas, "PanelPause", out group);
+        pause.myCanvasGroup = group;
+        pause.panelPause = Panel<PanelPauseController>(pause.gameObject, "Pause", out group);
+        pause.panelPause.myCanvasGroup = group;
+        pause.panelPause.manager = pause;
+        scene.btnResume = pause.panelPause.btnResume = Child<Button>(pause.panelPause.gameObject, "BtnResume");
+        scene.btnResume.onClick.AddListener(pause.OnButtonResumeClicked);
+        scene.btnQuit = pause.panelPause.btnQuit = Child<Button>(pause.panelPause.gameObject, "BtnQuit");
+        scene.btnQuit.onClick.AddListener(pause.OnButtonQuitClicked);
+        PanelSettingInGameController setting = Panel<PanelSettingInGameController>(pause.gameObject, "Setting", out group);
+        setting.myCanvasGroup = group;
+        setting.manager = pause;
+        setting.sliderMusicVolume = Slider(setting.gameObject, "Music");
+        setting.sliderSfxVolume = Slider(setting.gameObject, "Sound");
+        setting.sliderTouchSensitivity = Slider(setting.gameObject, "Sensitivity");
+        pause.panelSetting = setting;
+        gm.panelPause = pause;
+
+        ConsumableItemPanelInGameController consumable = Panel<ConsumableItemPanelInGameController>(canvas, "ConsumableItems", out group);
+        consumable.myCanvasGroup = group;
+        consumable.myShadow = Child<SpriteRenderer>(root, "ConsumableShadow");
+        consumable.myCollider = consumable.gameObject.AddComponent<MyCollider2D>();
+        consumable.items = new List<ConsumableItemInGameController>();
+        foreach (ConsumableItemInfo.Type type in new[] { ConsumableItemInfo.Type.SpecialSkillPotion, ConsumableItemInfo.Type.SwiftAttack })
+        {
+            ConsumableItemInGameController item = Child<ConsumableItemInGameController>(consumable.gameObject, type.ToString());
+            item.myType = type;
+            Fill(item);
+            item.myPanelManager = consumable;
+            item.btnBuy.onClick.AddListener(item.onButtonBuyClicked);
+            consumable.items.Add(item);
+        }
+        consumable.txtGoldInfo = Child<Text>(consumable.gameObject, "TxtGold");
+        consumable.txtDiamondInfo = Child<Text>(consumable.gameObject, "TxtDiamond");
+        gm.consumableItemPanel = consumable;
+
+        gm.panelListPartnerController = Panel<PanelListPartnerController>(canvas, "ListPartner", out group);
+        gm.panelListPartnerController.myCanvasGroup = group;
+        gm.panelListPartnerController.myCollider = gm.panelListPartnerController.gameObject.AddComponent<MyCollider2D>();
+        OptimizedScrollRect partners = Child<OptimizedScrollRect>(gm.panelListPartnerController.gameObject, "Partners");
+        partners.content = Child<RectTransform>(partners.gameObject, "Content");
+        PanelPartnerInfoController partner = Filled<PanelPartnerInfoController>(canvas, "PartnerTemplate");
+        partner.stars = Enumerable.Range(0, 5).Select(i => Child<Image>(partner.gameObject, "Star" + i)).ToList();
+        partner.myButton.onClick.AddListener(partner.OnSelected);
+        partners.prefabItem = partner.gameObject.AddComponent<LayoutElement>();
+        partner.gameObject.SetActive(false);
+        gm.panelListPartnerController.myOptimizedScrollRect = partners;
+
+        PanelAskForReviveController revive = Filled<PanelAskForReviveController>(canvas, "PanelAskForRevive");
+        revive.totalTimeLeft = 5;
+        revive.btn_ReviveByDiamond.onClick.AddListener(revive.OnButtonReviveByDiamondClicked);
+        revive.btn_ReviveByVideoAds.onClick.AddListener(revive.OnButtonReviveByShowVideoAdsClicked);
+        scene.btnReviveCancel = Child<Button>(revive.gameObject, "BtnCancel");
+        scene.btnReviveCancel.onClick.AddListener(revive.OnButtonCanelClicked);
+        scene.panelRevive = gm.panelAskForRevive = revive;
+
+        scene.gameOver = BuildGameOver(canvas);
+        gm.gameOverScreen_EndlessMode = scene.gameOver;
+        ControlUIGameOver_DungeonEventMode eventGameOver = Filled<ControlUIGameOver_DungeonEventMode>(canvas, "EventGameOver");
+        eventGameOver.panelResult = Filled<PanelResultInfo_EndlessMode>(eventGameOver.gameObject, "PanelResult");
+        eventGameOver.panelCharacter = Filled<PanelCharacterController>(eventGameOver.gameObject, "PanelCharacter");
+        eventGameOver.panelReward = Filled<PanelItemCollectedController>(eventGameOver.gameObject, "PanelReward");
+        eventGameOver.panelReward.goldCollectedPrefab = Template<GoldCollectedController>(eventGameOver.gameObject, "GoldCollected");
+        eventGameOver.panelReward.itemEventCollectedPrefab = Template<ItemEventCollectedController>(eventGameOver.gameObject, "ItemEventCollected");
+        eventGameOver.panelButton = Filled<PanelButtonGameOver_EndlessMode>(eventGameOver.gameObject, "PanelButton");
+        scene.eventGameOver = gm.gameOverScreen_DungeonEventMode = eventGameOver;
+
+        root.SetActive(true);
+        return scene;
+    }
+
+    static UILabelSlider Slider(GameObject parent, string name)
+    {
+        UILabelSlider s = Child<UILabelSlider>(parent, name);
+        s.slider = Child<Slider>(s.gameObject, "Slider");
+        s.textValue = Child<Text>(s.gameObject, "Text");
+        return s;
+    }
+
+    // Signs in with an account and opens the GamePlay scene as the game loads it, the host building its objects.
+    static PlayScene StartPlay()
+    {
+        Input.SetTouches();
+        GameSession.SignInWithAccount();
+        return LoadPlay(() =>
+        {
+            bool started = false;
+            WebserviceHelper.Instance.StartGame((success, error, response) =>
+            {
+                DataManager.Instance.gameId = response.gameId;
+                started = success;
+            });
+            Assert.True(GameSession.Run(() => started));
+            GameSetting.gamePlayMode = GameSetting.GamePlayMode.Endless;
+            SceneLoader.LoadLevel("GamePlay", true);
+        });
+    }
+
+    // Does what opens the GamePlay scene; the host builds the scene's objects when it loads.
+    static PlayScene LoadPlay(System.Action open)
+    {
+        PlayScene scene = null;
+        UnityEngine.Events.UnityAction<Scene, LoadSceneMode> build = (s, mode) =>
+        {
+            if (s.name == "GamePlay") scene = BuildPlayScene();
+        };
+        SceneManager.sceneLoaded += build;
+        try
+        {
+            open();
+            Assert.True(GameSession.Run(() => scene != null && scene.manager.canShowScene), "the GamePlay scene did not start");
+        }
+        finally
+        {
+            SceneManager.sceneLoaded -= build;
+        }
+        return scene;
+    }
+
+    static void Touch(TouchPhase phase, Vector2 position)
+    {
+        Input.SetTouches(new UnityEngine.Touch { fingerId = 0, phase = phase, position = position });
+    }
+
+    // Drags the finger up and down through where the monsters come, until the mount has died.
+    static bool FlyIntoMonsters(PlayScene scene)
+    {
+        Vector2 finger = new Vector2(200, 300);
+        Touch(TouchPhase.Began, finger);
+        GameSession.Step(0.05f);
+        float step = 25;
+        return GameSession.Run(() =>
+        {
+            if (scene.Mount.currentState == IMountController.State.waitToRevive || scene.Mount.currentState == IMountController.State.die) return true;
+            float y = scene.Mount.transform.position.y;
+            if (y >= 2.2f) step = -25;
+            else if (y <= 0f) step = 25;
+            finger.y += step;
+            Touch(TouchPhase.Moved, finger);
+            return false;
+        }, 30f);
+    }
+
+    static List<string> Toasts()
+    {
+        return Object.FindObjectsOfType<PopupToastController>().Select(t => t.txtMessage.text).ToList();
+    }
+
+    [Fact]
+    public void StoryStage_MountShootsMonsterDropCollectedAndScorePosted()
+    {
+        PlayScene scene = StartPlay();
+        GameSession.Player.diamond = 5;
+        Assert.True(GameSession.Run(() => scene.Mount.canTouch));
+        Touch(TouchPhase.Began, new Vector2(200, 300));
+        GameSession.Step(0.1f);
+        Assert.Equal(IMountController.State.fly, scene.Mount.currentState);
+
+        Assert.True(GameSession.Run(() => scene.Monsters().Count > 0, 10f), "no monster came");
+        IMonsterController monster = scene.Monsters()[0];
+        float maxHp = monster.maxHp;
+        Assert.True(GameSession.Run(() => monster.hp < maxHp, 5f), "the monster was not hit");
+        // One bullet of the fire gun against the wood monster: the gun's damage, 30% more by element, 70%-130% roll.
+        float damage = DataManager.Instance.mountData.currentMountDetail.currentAtkPower * 1.3f;
+        Assert.InRange(maxHp - monster.hp, Mathf.Floor(damage * 0.7f), Mathf.Ceil(damage * 1.3f));
+        Assert.True(GameSession.Run(() => scene.Collected.numEnemiesKilled == 1, 10f), "the monster did not die");
+        Assert.True(GameSession.Run(() => scene.Collected.gold > 0, 10f), "the gold was not collected");
+        Assert.Equal("10", scene.txtGold.text);
+        Assert.True(scene.Collected.score > 0);
+        Assert.Equal(scene.Collected.score.ToString(), scene.txtScore.text);
+
+        // Pause, resume, then pause and quit: the game is over and the score earned is posted.
+        GameSession.Tap(scene.btnPause);
+        Assert.Equal(GamePlayManager.SubState.pause, scene.manager.currentSubState);
+        Assert.Equal(1f, scene.manager.panelPause.myCanvasGroup.alpha);
+        Assert.Equal(0f, TimeScaleManager.timeScale);
+        GameSession.Tap(scene.btnResume);
+        Assert.Equal(0f, scene.manager.panelPause.myCanvasGroup.alpha);
+        Assert.True(GameSession.Run(() => TimeScaleManager.timeScale >= 1f, 3f));
+        int goldBefore = GameSession.Player.gold;
+
+        // Flown into the monsters the mount loses its hp and dies: the first revive is free.
+        Assert.True(FlyIntoMonsters(scene), "the mount did not die " + scene.Mount.hp);
+        Assert.True(GameSession.Run(() => scene.panelRevive.gameObject.activeSelf, 2f), "no revive panel");
+        Assert.Equal(IMountController.State.waitToRevive, scene.Mount.currentState);
+        Assert.Equal(I2.Loc.LocalizationManager.GetTermTranslation("UI/Free"), scene.panelRevive.text_DiamondsNeedToRevive.text);
+        Assert.True(GameSession.Run(() => scene.panelRevive.myCanvasGroup.blocksRaycasts, 2f));
+        GameSession.Tap(scene.panelRevive.btn_ReviveByDiamond);
+        Assert.True(GameSession.Run(() => !scene.panelRevive.gameObject.activeSelf, 5f));
+        Assert.Equal(1, GameSession.Player.revives);
+        Assert.True(GameSession.Run(() => scene.Mount.currentState == IMountController.State.fly, 5f));
+        Assert.Equal(1f, scene.Mount.hp);
+
+        // The next revive costs diamonds: with too few (5 left on the server) the game says so and the mount stays down.
+        Assert.True(FlyIntoMonsters(scene), "the mount did not die again");
+        Assert.True(GameSession.Run(() => scene.panelRevive.gameObject.activeSelf, 2f));
+        Assert.True(GameSession.Run(() => scene.panelRevive.myCanvasGroup.blocksRaycasts, 2f));
+        Assert.Equal("10", scene.panelRevive.text_DiamondsNeedToRevive.text);
+        Assert.Equal("5", scene.panelRevive.text_MyDiamonds.text);
+        GameSession.Tap(scene.panelRevive.btn_ReviveByDiamond);
+        Assert.Contains(I2.Loc.LocalizationManager.GetTermTranslation("GamePlay/ConsumableItem_NotEnoughDiamond"), Toasts());
+        Assert.Equal(1, GameSession.Player.revives);
+        GameSession.Tap(scene.btnReviveCancel);
+        Assert.Equal(GamePlayManager.State.endgame, scene.manager.currentState);
+        Assert.True(GameSession.Run(() => scene.gameOver.gameObject.activeSelf, 10f), "no game over screen");
+        int score = scene.Collected.score;
+        Assert.Equal(score, GameSession.Player.highScore);
+        Assert.Equal(goldBefore + scene.Collected.gold, GameSession.Player.gold);
+        Assert.True(GameSession.Run(() => scene.gameOver.panelResult.textNewBest.text == score.ToString(), 10f));
+        Assert.Null(GameSession.Player.gameId);
+    }
+
+    [Fact]
+    public void ConsumableItems_BoughtBeforeTheFlightAreUsedInPlay()
+    {
+        PlayScene scene = StartPlay();
+        ConsumableItemPanelInGameController panel = scene.manager.consumableItemPanel;
+        ConsumableItemInGameController potion = panel.items[0];
+        int gold = DataManager.Instance.playerData.gold;
+        Assert.Equal(GamePlayManager.State.buyConsumableItem, scene.manager.currentState);
+        Assert.True(panel.gameObject.activeSelf);
+        Assert.Equal(gold.ToString(), panel.txtGoldInfo.text);
+        Assert.Equal("0", potion.txtQuantity.text);
+
+        // 500 gold each: the player's 1000 buy two; the third is the mistake the panel names.
+        GameSession.Tap(potion.btnBuy);
+        GameSession.Tap(potion.btnBuy);
+        Assert.Equal("2", potion.txtQuantity.text);
+        Assert.Equal(gold - 1000, DataManager.Instance.playerData.gold);
+        Assert.Equal((gold - 1000).ToString(), panel.txtGoldInfo.text);
+        GameSession.Tap(potion.btnBuy);
+        Assert.Contains(I2.Loc.LocalizationManager.GetTermTranslation("GamePlay/ConsumableItem_NotEnoughGold"), Toasts());
+        Assert.Equal("2", potion.txtQuantity.text);
+
+        // The first touch closes the panel: the potions fill the skill button, and the game counts them as used.
+        Assert.True(GameSession.Run(() => scene.Mount.canTouch));
+        Touch(TouchPhase.Began, new Vector2(200, 300));
+        Assert.True(GameSession.Run(() => scene.manager.currentState == GamePlayManager.State.play, 3f));
+        Assert.False(panel.gameObject.activeSelf);
+        Assert.Equal("2", scene.manager.btnSkill.txtQuantity.text);
+        ConsumableItemDetail used = scene.Collected.listConsumableItemUseInGame.Find(c => c.type == ConsumableItemInfo.Type.SpecialSkillPotion);
+        Assert.Equal(2, used.quantity);
+    }
+
+    // A monster of the stage's wave, summoned as a wave leader does it, standing still in view.
+    static IMonsterController SummonMonster(PlayScene scene)
+    {
+        WaveController wave = Resources.Load<WaveController>("Prefabs/Gameplay/Waves/Wave_Monster01");
+        WaveController spawned = PoolManager.Pools["Waves"].Spawn(wave.transform).GetComponent<WaveController>();
+        bool installed = false;
+        scene.manager.StartCoroutine(Install(spawned, () => installed = true));
+        Assert.True(GameSession.Run(() => installed, 2f));
+        spawned.Run();
+        IMonsterController monster = null;
+        Assert.True(GameSession.Run(() => (monster = scene.Monsters().FirstOrDefault(m => m.canBeDamaged)) != null, 2f));
+        return monster;
+    }
+
+    static System.Collections.IEnumerator Install(WaveController wave, System.Action done)
+    {
+        yield return wave.InstallMe(1, 0);
+        done();
+    }
+
+    // One bullet of the mount's kind, its values set, flying into the monster.
+    static void Shoot(IMonsterController monster, System.Action<BulletValueDetail> set)
+    {
+        GameObject prefab = Resources.Load<GameObject>("Prefabs/Gameplay/Bullets/Bullet_Quadevia_00");
+        Transform bullet = PoolManager.Pools["BulletsOfPlayer"].Spawn(prefab.transform, monster.transform.position, Quaternion.identity);
+        BulletInfo info = bullet.GetComponent<BulletInfo>();
+        info.valueDetail = new BulletValueDetail { knockBackInfo = new KnockBackInfo() };
+        set(info.valueDetail);
+        GameSession.Step(0.1f);
+    }
+
+    [Fact]
+    public void DamageRules_ElementsCriticalHitsAndTheGunsOwnValues()
+    {
+        PlayScene scene = StartPlay();
+        // The mount's gun shoots by its gun info: its rate, its critical chance and no status effect it does not have.
+        IGunController gun = scene.Mount.gunController;
+        GunInfo info = DataManager.Instance.mountData.currentMountDetail.myInfo.gunInfo;
+        Assert.Equal(info.atkSpeed, gun.currentAttackSpeed);
+        Assert.Equal(info.criticalChance, gun.currentCriticalChance);
+        Assert.Equal(0f, gun.currentTimeFreezing);
+        Assert.Equal(0f, gun.currentTimeSlow);
+        Assert.Equal(0f, gun.currentTimePoison);
+        Assert.Equal(0f, gun.currentTimeBurn);
+        Assert.Equal(DataManager.Instance.mountData.currentMountDetail.currentAtkPower, gun.currentDamageOfBullet);
+
+        // Armour-piercing damage has no random roll: fire beats wood by 30%, water loses to wood by 30%, the same element is even.
+        IMonsterController monster = SummonMonster(scene);
+        Assert.Equal(ICharacterController.Element.wood, monster.element);
+        monster.hasArmor = true;
+        float hp = monster.hp;
+        Shoot(monster, v => { v.element = ICharacterController.Element.fire; v.armorPierceDamage = 100; });
+        Assert.Equal(hp - 130, monster.hp);
+        Shoot(monster, v => { v.element = ICharacterController.Element.water; v.armorPierceDamage = 100; });
+        Assert.Equal(hp - 200, monster.hp);
+        monster.element = ICharacterController.Element.water;
+        Shoot(monster, v => { v.element = ICharacterController.Element.water; v.armorPierceDamage = 10; v.criticalChance = 100; });
+        Assert.Equal(hp - 220, monster.hp);
+        // A critical chance of 200% hits three times as hard; the hit that takes the last hp kills.
+        Shoot(monster, v => { v.element = ICharacterController.Element.unknown; v.armorPierceDamage = 30; v.criticalChance = 200; });
+        Assert.Equal(0f, monster.hp);
+        Assert.True(GameSession.Run(() => scene.Collected.numEnemiesKilled == 1, 2f));
+    }
+
+    [Fact]
+    public void StatusEffects_FreezeSlowPoisonBurnAndKnockBack()
+    {
+        PlayScene scene = StartPlay();
+        IMonsterController monster = SummonMonster(scene);
+        monster.hasArmor = true;
+        monster.element = ICharacterController.Element.unknown;
+        SWS.splineMove move = monster.GetComponent<SWS.splineMove>();
+        float speed = move.speed;
+
+        // Slowed by half for a second, then back to its speed.
+        Shoot(monster, v => { v.armorPierceDamage = 1; v.slowChance = 100; v.timeSlow = 1; v.percentSpeedSlow = 50; });
+        Assert.Equal(speed / 2, move.speed, 3);
+        GameSession.Step(1.2f);
+        Assert.Equal(speed, move.speed, 3);
+
+        // Frozen still (the freezing chance counts as a share of the slow chance), then moving again.
+        Shoot(monster, v => { v.armorPierceDamage = 1; v.slowChance = 100; v.timeSlow = 0.5f; v.percentSpeedSlow = 50; v.freezingChance = 100; v.timeFreezing = 0.5f; });
+        Assert.Equal(0f, move.speed);
+        GameSession.Step(1f);
+        Assert.Equal(speed, move.speed, 3);
+
+        // Poisoned: 10 hp each tenth of a second for half a second, then no more.
+        float hp = monster.hp;
+        Shoot(monster, v => { v.armorPierceDamage = 0; v.poisonChance = 100; v.timePoison = 0.5f; v.damagePoison = 10; });
+        GameSession.Step(1f);
+        Assert.InRange(hp - monster.hp, 40f, 60f);
+        hp = monster.hp;
+        GameSession.Step(0.5f);
+        Assert.Equal(hp, monster.hp);
+
+        // Burned monsters take 15% more from each hit, never more than 20% however many burns.
+        Shoot(monster, v => { v.armorPierceDamage = 100; v.burnChance = 100; v.timeBurn = 2; v.percentDamageBonusWhenBurn = 15; });
+        Assert.Equal(hp - 115, monster.hp);
+        Shoot(monster, v => { v.armorPierceDamage = 100; v.burnChance = 100; v.timeBurn = 2; v.percentDamageBonusWhenBurn = 15; });
+        Assert.Equal(hp - 235, monster.hp);
+
+        // Knocked back along the bullet's way.
+        Vector3 at = monster.transform.position;
+        Shoot(monster, v => { v.armorPierceDamage = 0; v.knockBackInfo = new KnockBackInfo { knockBackChance = 100, timeKnockBack = 0.2f, knockBackRange = 1 }; });
+        GameSession.Step(0.5f);
+        Assert.Equal(at.y + 1, monster.transform.position.y, 2);
+    }
+
+    // ---- Endless mode ----
+
+    class EndlessScreen
+    {
+        public EndlessModeDetailController controller;
+        public LeaderboardPanelController league;
+        public FriendLeaderboardPanelController friends;
+    }
+
+    static LeaderboardRowController BuildRowTemplate(GameObject parent)
+    {
+        LeaderboardRowController row = Filled<LeaderboardRowController>(parent, "RowTemplate");
+        row.defaultAvatar = new Texture2D(2, 2);
+        row.rightArrow = Child<Image>(row.btnSendEnergy.gameObject, "RightArrow").gameObject;
+        row.gameObject.SetActive(false);
+        return row;
+    }
+
+    static ScrollViewOptimizer BuildBoardScroll(GameObject parent, LeaderboardRowController row, UnityEngine.Events.UnityAction<RectTransform, int> onItemChange)
+    {
+        ScrollRect scroll = Child<ScrollRect>(parent, "ScrollView");
+        ((RectTransform)scroll.transform).sizeDelta = new Vector2(600f, 3000f);
+        scroll.content = Child<RectTransform>(scroll.gameObject, "Content");
+        ScrollViewOptimizer optimizer = scroll.gameObject.AddComponent<ScrollViewOptimizer>();
+        optimizer.scrollRect = scroll;
+        optimizer.itemPrefab = (RectTransform)row.transform;
+        optimizer.onItemChange.AddListener(onItemChange);
+        return optimizer;
+    }
+
+    // The main menu's endless mode screen (the scene's part): its league and friend boards and the Play button.
+    static EndlessScreen BuildEndlessScreen()
+    {
+        EndlessScreen screen = new EndlessScreen();
+        GameObject root = new GameObject("MainMenuCanvas", typeof(RectTransform), typeof(Canvas));
+        root.SetActive(false);
+        EndlessModeDetailController c = Child<EndlessModeDetailController>(root, "EndlessModeDetail");
+        screen.controller = c;
+        GameObject go = c.gameObject;
+        c.imageBackground = go.AddComponent<Image>();
+        Fill(c);
+        c.effectConsumeEnergy = Child<Animator>(go, "EffectConsumeEnergy");
+        c.effectConsumeEnergy.gameObject.SetActive(false);
+        c.consumeEnergySound = Resources.Load<AudioClip>("Sounds/UI/ConsumeEnergy");
+        c.buttonPlay.onClick.AddListener(c.OnButtonPlayClick);
+        c.toggleLeague.onValueChanged.AddListener(c.OnLeagueToggleValueChanged);
+        c.toggleFriend.onValueChanged.AddListener(c.OnFriendToggleValueChanged);
+
+        LeaderboardPanelController league = Child<LeaderboardPanelController>(c.panelContents.gameObject, "League");
+        league.rowPrefab = BuildRowTemplate(root);
+        league.scrollViewOptimizer = BuildBoardScroll(league.gameObject, league.rowPrefab, league.OnScrollRectItemChange);
+        league.rowContainer = league.scrollViewOptimizer.scrollRect.content;
+        league.clock = Child<ClockController>(league.gameObject, "Clock");
+        league.clock.needle = Child<RectTransform>(league.clock.gameObject, "Needle");
+        league.txtTimeLeft = Child<Text>(league.gameObject, "TxtTimeLeft");
+        league.txtNoInternet = Child<Text>(league.gameObject, "TxtNoInternet");
+        league.myLoadingView = Child<RectTransform>(league.gameObject, "LoadingView").gameObject;
+        league.myLoadingIndicator = Child<RectTransform>(league.myLoadingView, "Indicator").gameObject;
+        screen.league = c.leaderboardPanel = league;
+
+        FriendLeaderboardPanelController friends = Child<FriendLeaderboardPanelController>(c.panelContents.gameObject, "Friends");
+        GameObject f = friends.gameObject;
+        friends.rowPrefab = BuildRowTemplate(root);
+        friends.panelLeaderboard = Child<RectTransform>(f, "PanelLeaderboard").gameObject;
+        friends.scrollViewOptimizer = BuildBoardScroll(friends.panelLeaderboard, friends.rowPrefab, friends.OnScrollRectItemChange);
+        friends.rowContainer = friends.scrollViewOptimizer.scrollRect.content;
+        friends.panelLoginWithFB = Child<RectTransform>(f, "PanelLoginWithFB").gameObject;
+        friends.panelLoginWithFBXCT = Child<RectTransform>(f, "PanelLoginWithFBXCT").gameObject;
+        friends.txtNoInternet = Child<Text>(f, "TxtNoInternet");
+        friends.myLoadingView = Child<RectTransform>(f, "LoadingView").gameObject;
+        friends.progressBar = Child<ProgressBarController>(f, "SocialEggBar");
+        friends.progressBar.slider = Child<Slider>(friends.progressBar.gameObject, "Slider");
+        friends.progressBar.txtProgress = Child<Text>(friends.progressBar.gameObject, "TxtProgress");
+        friends.progressBarReachFullEffect = Child<RectTransform>(f, "FullEffect").gameObject;
+        friends.socialEggContainer = Child<RectTransform>(f, "SocialEgg").gameObject;
+        friends.socialEgg = Child<Image>(friends.socialEggContainer, "Egg");
+        friends.socialEggReadyEffect = Child<Animator>(friends.socialEggContainer, "ReadyEffect");
+        friends.expPiece = Child<Image>(root, "ExpPiece").gameObject;
+        friends.expPiece.SetActive(false);
+        screen.friends = c.friendLeaderboardPanel = friends;
+        go.SetActive(false);
+        root.SetActive(true);
+        return screen;
+    }
+
+    static LeaderboardRowController BoardRow(Component board, string name)
+    {
+        return board.GetComponentsInChildren<LeaderboardRowController>().FirstOrDefault(r => r.normalRow.activeSelf && r.txtName.text == name);
+    }
+
+    static List<string> Messages()
+    {
+        return Object.FindObjectsOfType<PopupMessageController>().Select(m => m.txtMessage.text).ToList();
+    }
+
+    [Fact]
+    public void EndlessMode_BoardsPlayAndRankUp()
+    {
+        Input.SetTouches();
+        GameSession.SignInWithAccount();
+        Player rival = GameServer.Players.Create();
+        rival.name = "Rival" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+        rival.highScore = 5;
+        EndlessScreen screen = BuildEndlessScreen();
+        screen.controller.Show();
+        Assert.True(GameSession.Run(() => screen.league.didLoadLeaderboard));
+        screen.league.canDisplayLeaderboard = true;
+        Assert.True(GameSession.Run(() => BoardRow(screen.league, rival.name) != null && BoardRow(screen.league, GameSession.Player.name) != null, 5f));
+        Assert.Equal("1", screen.controller.textEnergy.text);
+        int myRank = int.Parse(BoardRow(screen.league, GameSession.Player.name).txtRank.text);
+        Assert.True(myRank > int.Parse(BoardRow(screen.league, rival.name).txtRank.text));
+
+        // With no stamina left on the server the game cannot start: the server's answer is shown.
+        int stamina = GameSession.Player.Stamina;
+        GameSession.Player.Stamina = 0;
+        GameSession.Tap(screen.controller.buttonPlay);
+        Assert.True(GameSession.Run(() => Messages().Count > 0, 5f));
+        Assert.Contains(new WSError(Errors.NotEnoughStamina).message, Messages());
+        Assert.Null(GameSession.Player.gameId);
+        Object.FindObjectsOfType<PopupMessageController>().ToList().ForEach(m => Object.Destroy(m.gameObject));
+        GameSession.Player.Stamina = stamina;
+
+        PlayScene scene = LoadPlay(() => GameSession.Tap(screen.controller.buttonPlay));
+        Assert.Equal(stamina - 1, GameSession.Player.Stamina);
+        Assert.Equal(GameSession.Player.gameId, DataManager.Instance.gameId);
+        Assert.Equal(stamina - 1, DataManager.Instance.playerData.staminaInfo.stamina);
+
+        // A game that beats the rival: the result moves the player up the league.
+        Assert.True(GameSession.Run(() => scene.Mount.canTouch));
+        Touch(TouchPhase.Began, new Vector2(200, 300));
+        Assert.True(GameSession.Run(() => scene.Collected.score > rival.highScore, 15f));
+        GameSession.Tap(scene.btnPause);
+        GameSession.Tap(scene.btnQuit);
+        Assert.True(GameSession.Run(() => scene.gameOver.gameObject.activeSelf, 10f), "no game over screen");
+        Assert.True(scene.Collected.hasBestScore);
+        Assert.Equal((int)scene.Collected.score, GameSession.Player.highScore);
+        Assert.NotNull(scene.gameOver.rankChanged);
+        int score = scene.Collected.score;
+        Assert.True(scene.gameOver.rankChanged.rankMe < myRank);
+        Assert.Equal(1 + screen.league.leaderboard.leaderboard.Count(r => !r.isMe() && r.score > score), scene.gameOver.rankChanged.rankMe);
+    }
+
+    // ---- Dungeon events ----
+
+    class EventScreen
+    {
+        public EventLeaderboardController controller;
+        public EventLeaderboardTableController board;
+    }
+
+    // The event screen of the main menu (the scene's part): its board, the Play button and the restore-key view it opens.
+    static EventScreen BuildEventScreen()
+    {
+        EventScreen screen = new EventScreen();
+        GameObject root = new GameObject("MainMenuCanvas", typeof(RectTransform), typeof(Canvas));
+        root.SetActive(false);
+        EventLeaderboardController c = Child<EventLeaderboardController>(root, "EventLeaderboard");
+        c.imageBackground = c.gameObject.AddComponent<Image>();
+        Fill(c);
+        c.clock = Child<ClockController>(c.gameObject, "Clock");
+        c.clock.needle = Child<RectTransform>(c.clock.gameObject, "Needle");
+        c.effectConsumeEnergy = Child<Animator>(c.gameObject, "EffectConsumeEnergy");
+        c.effectConsumeEnergy.gameObject.SetActive(false);
+        c.consumeEnergySound = Resources.Load<AudioClip>("Sounds/UI/ConsumeEnergy");
+        c.buttonPlay.onClick.AddListener(c.OnButtonPlayClick);
+        EventLeaderboardTableController board = Child<EventLeaderboardTableController>(c.panelContents.gameObject, "Board");
+        LeaderboardRowController row = BuildRowTemplate(root);
+        board.scrollViewOptimizer = BuildBoardScroll(board.gameObject, row, board.OnScrollRectItemChange);
+        board.txtNoInternet = Child<Text>(board.gameObject, "TxtNoInternet");
+        board.myLoadingView = Child<RectTransform>(board.gameObject, "LoadingView").gameObject;
+        screen.board = c.leaderboardPanel = board;
+        c.restoreFullKeyPrefab = Resources.Load<RestoreEventKeyController>("Prefabs/UI/Events/RestoreEventKey");
+        c.gameObject.SetActive(false);
+        root.SetActive(true);
+        screen.controller = c;
+        return screen;
+    }
+
+    // The home screen's request, as HomePanelController makes it: the running events come with it.
+    static DungeonEventData LoadEvents(string eventId)
+    {
+        bool loaded = false;
+        WebserviceHelper.Instance.GetHomeScreenData((success, error, response) =>
+        {
+            DataManager.Instance.InitEventData(response.listEventData);
+            loaded = success;
+        });
+        Assert.True(GameSession.Run(() => loaded));
+        return DataManager.Instance.listDungeonEventData.Find(e => e.eventId == eventId);
+    }
+
+    [Fact]
+    public void DungeonEvent_KeyPlayScorePostedAndRestoreKey()
+    {
+        Input.SetTouches();
+        GameSession.SignInWithAccount();
+        EventState ev = EventApi.Start("Dodge Rush", keys: 1, restoreDiamond: 60);
+        try
+        {
+            DungeonEventData data = LoadEvents(ev.id);
+            Assert.Equal(1, data.currentKey);
+            EventScreen screen = BuildEventScreen();
+            screen.controller.Show(data);
+            Assert.Equal("Dodge Rush", screen.controller.txtTitle.text);
+            Assert.True(GameSession.Run(() => screen.board.didLoadLeaderboard));
+            Assert.Equal("1/1", screen.controller.txtEnergy.text);
+
+            // Play spends the key: a survival dodging game where the score grows with the time survived.
+            PlayScene scene = LoadPlay(() => GameSession.Tap(screen.controller.buttonPlay));
+            Assert.Equal(GameSetting.GamePlayMode.SurvivalDodging, GameSetting.gamePlayMode);
+            Assert.Equal(0, ev.Keys(GameSession.Player));
+            Assert.True(GameSession.Run(() => scene.Mount.canTouch));
+            Touch(TouchPhase.Began, new Vector2(200, 300));
+            Assert.True(GameSession.Run(() => scene.Collected.score >= 10, 5f));
+            GameSession.Tap(scene.btnPause);
+            GameSession.Tap(scene.btnQuit);
+            Assert.True(GameSession.Run(() => scene.eventGameOver.gameObject.activeSelf, 10f), "no game over screen");
+            Assert.Equal((int)scene.Collected.score, ev.scores[GameSession.Player.userId]);
+
+            // No key left: Play opens the restore view; 60 diamonds are more than the player has.
+            data = LoadEvents(ev.id);
+            Assert.Equal(0, data.currentKey);
+            screen = BuildEventScreen();
+            screen.controller.Show(data);
+            Assert.True(GameSession.Run(() => screen.board.didLoadLeaderboard));
+            Assert.True(GameSession.Run(() => BoardRow(screen.board, GameSession.Player.name) != null, 3f));
+            Assert.Equal(scene.Collected.score.ToString(), BoardRow(screen.board, GameSession.Player.name).txtPoint.text);
+            GameSession.Tap(screen.controller.buttonPlay);
+            RestoreEventKeyController restore = null;
+            Assert.True(GameSession.Run(() => (restore = Object.FindObjectsOfType<RestoreEventKeyController>().FirstOrDefault(r => r.gameObject.activeInHierarchy)) != null, 3f));
+            Assert.Equal("60", restore.txtDiamondCost.text);
+            GameSession.Tap(restore.panelContents.GetComponentInChildren<Button>());
+            Assert.True(GameSession.Run(() => Messages().Count > 0, 5f));
+            Assert.Contains(new WSError(Errors.NotEnoughDiamond).message, Messages());
+            Assert.Equal(0, ev.Keys(GameSession.Player));
+        }
+        finally
+        {
+            lock (EventApi.Running) EventApi.Running.Remove(ev);
+        }
+    }
+
+    // After its last stage the endless run goes on through the stages that may loop, in their order.
+    [Fact]
+    public void WaveRules_StagesLoopThroughTheLoopingOnes()
+    {
+        GamePlayModeInfo mode = ScriptableObject.CreateInstance<GamePlayModeInfo>();
+        mode.pathsOfEndlessStagesInfo = new List<PathOfEndLessStagesInfo>
+        {
+            new PathOfEndLessStagesInfo { path = "A", canLoop = false },
+            new PathOfEndLessStagesInfo { path = "B", canLoop = true },
+            new PathOfEndLessStagesInfo { path = "C", canLoop = true }
+        };
+        string run = string.Concat(Enumerable.Range(0, 8).Select(i => mode.pathsOfEndlessStagesInfo[mode.GetIndexStageFromWaveManager(i)].path));
+        Assert.Equal("ABCBCBCB", run);
+        mode.pathsOfEndlessStagesInfo[2].canLoop = false;
+        run = string.Concat(Enumerable.Range(0, 6).Select(i => mode.pathsOfEndlessStagesInfo[mode.GetIndexStageFromWaveManager(i)].path));
+        Assert.Equal("ABCBBB", run);
+    }
+}
