@@ -667,9 +667,11 @@ public class PlayTests
     {
         Input.SetTouches();
         GameSession.SignInWithAccount();
+        // The rival is just above the player, both above the many players of other tests who have no score.
         Player rival = GameServer.Players.Create();
         rival.name = "Rival" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
         rival.highScore = 5;
+        GameSession.Player.highScore = 4;
         EndlessScreen screen = BuildEndlessScreen();
         screen.controller.Show();
         Assert.True(GameSession.Run(() => screen.league.didLoadLeaderboard));
