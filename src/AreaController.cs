@@ -145,10 +145,20 @@ public class AreaController : MonoBehaviour
     {
         if (DataManager.Instance.playerData.staminaInfo.stamina >= stageInfo.staminaCost)
         {
-            DataManager.selectedStageId = stageInfo.id;
-            DataManager.Instance.playerData.ConsumeStamina(stageInfo.staminaCost);
-            AudioManager.FadeMusic(0.2f, 0);
-            SceneLoader.LoadLevel ("GamePlay", true);
+            WebserviceHelper.Instance.StartGame((success, error, response) =>
+            {
+                if (!success)
+                {
+                    if (error != null) PopupManager.Instance.CreatePopupMessage(Constant.kWarning, error.message, Constant.kOk);
+                    return;
+                }
+                DataManager.Instance.gameId = response.gameId;
+                DataManager.selectedStageId = stageInfo.id;
+                DataManager.Instance.playerData.ConsumeStamina(stageInfo.staminaCost);
+                AudioManager.FadeMusic(0.2f, 0);
+                GameSetting.gamePlayMode = GameSetting.GamePlayMode.Endless;
+                SceneLoader.LoadLevel ("GamePlay", true);
+            });
         }
         else
         {

@@ -13,6 +13,8 @@ internal class EventState
     public int maxKeys, secondsPerKey, restoreDiamond;
     public List<int> reviveDiamonds;
     public DateTime start, expire;
+    // An in-game event's settings (the WSEventInGame_*_Data shape); dungeon events have none.
+    public object data;
     // By player id: keys left and when the last one was counted, best score, the game being played, its revives.
     public readonly Dictionary<string, int> keys = new Dictionary<string, int>();
     public readonly Dictionary<string, DateTime> keysSince = new Dictionary<string, DateTime>();
@@ -57,12 +59,12 @@ internal static class EventApi
 {
     public static readonly List<EventState> Running = new List<EventState>();
 
-    // Starts a survival dodging event (DungeonEvent_00) lasting the given days; returns its id.
-    public static EventState Start(string name, int keys = 3, int secondsPerKey = 1800, int restoreDiamond = 20, int days = 7)
+    // Starts an event lasting the given days, by default a survival dodging one (DungeonEvent_00; 202 is the interchange one).
+    public static EventState Start(string name, int keys = 3, int secondsPerKey = 1800, int restoreDiamond = 20, int days = 7, int type = 201)
     {
         var ev = new EventState
         {
-            id = "event" + (Running.Count + 1) + Players.NewToken().Substring(0, 6), type = 201, name = name, description = name, slogan = name,
+            id = "event" + (Running.Count + 1) + Players.NewToken().Substring(0, 6), type = type, name = name, description = name, slogan = name,
             maxKeys = keys, secondsPerKey = secondsPerKey, restoreDiamond = restoreDiamond, reviveDiamonds = new List<int> { 10, 20, 40 },
             start = DateTime.UtcNow.AddMinutes(-1), expire = DateTime.UtcNow.AddDays(days)
         };
@@ -77,6 +79,7 @@ internal static class EventApi
         router.Add("/event/endGame", EndGame);
         router.Add("/event/revive", Revive);
         router.Add("/event/restore", Restore);
+        router.Add("/event/dungeonprizeboard", PrizeBoard);
     }
 
     static EventState Find(string id)
@@ -91,7 +94,7 @@ internal static class EventApi
             return Running.Where(e => e.expire > DateTime.UtcNow).Select(e => (object)new
             {
                 eventType = e.type, eventId = e.id, timeStart = e.start.ToString("o"), timeExpire = e.expire.ToString("o"),
-                data = Newtonsoft.Json.JsonConvert.SerializeObject(new
+                data = Newtonsoft.Json.JsonConvert.SerializeObject(e.data ?? new
                 {
                     myName = e.name, myDescription = e.description, mySlogan = e.slogan, currentKey = e.Keys(player), maxCurrentKey = e.maxKeys,
                     timeFor1Key = e.secondsPerKey, timeForNextKey = e.SecondsToNextKey(player), diamondNeedToRestoreFullKey = e.restoreDiamond,
@@ -158,6 +161,20 @@ internal static class EventApi
         if (short_ != null) return short_;
         ev.SetKeys(call.player, ev.maxKeys);
         return new { diamond = call.player.diamond };
+    }
+
+    // The plainest board: the first place wins 100 diamonds, any other score 1000 gold.
+    static object PrizeBoard(Call call)
+    {
+        if (Find(call.Str("eventId")) == null) return new { prizeBoard = new object[0] };
+        return new
+        {
+            prizeBoard = new[]
+            {
+                new { prize = 0, absoluteRank = 1, minimumScore = 1, rewards = new[] { Rewards.Stack(Item.Diamond, 100) } },
+                new { prize = 0, absoluteRank = 0, minimumScore = 1, rewards = new[] { Rewards.Stack(Item.Gold, 1000) } }
+            }
+        };
     }
 
     static object Leaderboard(Call call)

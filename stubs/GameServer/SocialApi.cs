@@ -16,8 +16,7 @@ internal static class SocialApi
         router.Add("/mail/claim", ClaimMail);
         router.Add("/leaderboard/global", call => new { leaderboard = Board(call.players.All.Where(p => p.name != null)), timeLeft = SecondsToWeekEnd() });
         router.Add("/leaderboard/friend", call => new { leaderboard = Board(new[] { call.player }) });
-        // Only the events that the host starts run here (EventApi); none has prizes.
-        router.Add("/event/dungeonprizeboard", call => new { prizeBoard = new object[0] });
+        // Only the events that the host starts run here (EventApi).
         EventApi.Register(router);
     }
 

@@ -189,18 +189,6 @@ public class AppServicesTests
 
     // ---- 25. Dialogues ----
 
-    static DialogueController DialoguePanel(string name)
-    {
-        GameObject templates = Root("Templates");
-        DialogueController panel = GameSession.Child<DialogueController>(templates, name);
-        panel.imageAvatar = GameSession.Child<Image>(panel.gameObject, "Avatar");
-        panel.textName = GameSession.Child<Text>(panel.gameObject, "TextName");
-        panel.textMessage = GameSession.Child<Text>(panel.gameObject, "TextMessage");
-        panel.objectCursor = GameSession.Child<Image>(panel.gameObject, "Cursor").gameObject;
-        panel.imageCover = GameSession.Child<Image>(panel.gameObject, "Cover");
-        return panel;
-    }
-
     // A dialogue panel shows a whole line once its cursor shows.
     static bool LineShown(DialogueController panel)
     {
@@ -213,8 +201,8 @@ public class AppServicesTests
         GameObject canvas = Root("DialogueCanvas");
         canvas.AddComponent<Canvas>();
         DialogueManager manager = canvas.AddComponent<DialogueManager>();
-        manager.prefabDialogue = DialoguePanel("DialogueLeft");
-        manager.prefabDialogueRight = DialoguePanel("DialogueRight");
+        manager.prefabDialogue = MainMenuScene.DialoguePanel("DialogueLeft");
+        manager.prefabDialogueRight = MainMenuScene.DialoguePanel("DialogueRight");
         manager.image = GameSession.Child<Image>(canvas, "Overlay");
         canvas.SetActive(true);
         return manager;

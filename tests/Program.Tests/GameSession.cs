@@ -43,6 +43,8 @@ static class GameSession
     // Signs the same player in again (a restart of the game: the engine reset, PlayerPrefs kept).
     public static string SignIn()
     {
+        // A scene that a test left loading finishes first: the loader's flag outlives the engine's reset.
+        Run(() => !SceneLoader.isLoading);
         EngineLoop.Reset();
         if (ServerUrl == null) ServerUrl = GameServer.Start(0);
         return LoginScene.SignIn(ServerUrl, Run);

@@ -6,29 +6,10 @@ using PathologicalGames;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static MainMenuScene;
 
 public class PetAndMountTests
 {
-    static List<string> Popups()
-    {
-        List<string> texts = new List<string>();
-        foreach (PopupToastController toast in UnityEngine.Object.FindObjectsOfType<PopupToastController>()) texts.Add(toast.txtMessage.text);
-        foreach (PopupMessageController message in UnityEngine.Object.FindObjectsOfType<PopupMessageController>()) texts.Add(message.txtMessage.text);
-        return texts;
-    }
-
-    static string Term(string term)
-    {
-        return I2.Loc.LocalizationManager.GetTermTranslation(term);
-    }
-
-    static void ClosePopups()
-    {
-        foreach (PopupMessageController message in UnityEngine.Object.FindObjectsOfType<PopupMessageController>()) UnityEngine.Object.Destroy(message.gameObject);
-        foreach (PopupToastController toast in UnityEngine.Object.FindObjectsOfType<PopupToastController>()) UnityEngine.Object.Destroy(toast.gameObject);
-        GameSession.Step(0.1f);
-    }
-
     static PetState Pet(Player player, int petType, int level = 1, int levelEvolution = 1)
     {
         PetState pet = new PetState { id = Players.NewToken(), petType = petType, level = level, levelEvolution = levelEvolution };
@@ -45,75 +26,6 @@ public class PetAndMountTests
         Assert.Equal("MainMenu", GameSession.SignIn());
     }
 
-    class MainMenu
-    {
-        public GameObject root;
-        public MainMenuScreenController screen;
-        public UIPetListManager petList;
-        public UIPetDetail_Manager petDetail;
-        public Pettodex_Manager pettodex;
-    }
-
-    // The MainMenu scene's part that the pet and Quadevia screens use: the screen controller's cash texts and badges,
-    // the UI and badge pools, and the managers that load the screens' views.
-    static MainMenu BuildMainMenu()
-    {
-        MainMenu scene = new MainMenu();
-        scene.root = new GameObject("MainMenuCanvas", typeof(RectTransform), typeof(Canvas));
-        scene.root.SetActive(false);
-        GameObject root = scene.root;
-
-        GameSession.Child<SpawnPool>(root, "UIPool").poolName = "UI";
-        GameSession.Child<SpawnPool>(root, "NoticeBadgePool").poolName = "NoticeBadge";
-        NoticeBadgeController badge = GameSession.Child<NoticeBadgeController>(root, "NoticeBadge");
-        badge.imgBackground = badge.gameObject.AddComponent<Image>();
-        badge.gameObject.SetActive(false);
-
-        MainMenuScreenController screen = GameSession.Child<MainMenuScreenController>(root, "MainMenu");
-        screen.enabled = false;
-        screen.txtGold = GameSession.Child<Text>(screen.gameObject, "TxtGold");
-        screen.txtDiamond = GameSession.Child<Text>(screen.gameObject, "TxtDiamond");
-        screen.imgVip = GameSession.Child<Image>(screen.gameObject, "ImgVip");
-        screen.vipFrame = GameSession.Child<RectTransform>(screen.gameObject, "VipFrame");
-        screen.btnBuyDiamond = GameSession.Child<RectTransform>(screen.gameObject, "BtnBuyDiamond");
-        screen.vipUiInfo = ScriptableObject.CreateInstance<VipUiInfo>();
-        screen.vipUiInfo.vipLevelSprites = new Sprite[16];
-        screen.noticeBadgeManager = GameSession.Child<NoticeBadgeManager>(screen.gameObject, "NoticeBadges");
-        screen.noticeBadgeManager.prefabSmall = badge.transform;
-        screen.noticeBadgeManager.prefabNormal = badge.transform;
-        TabbarPanelController tabs = GameSession.Child<TabbarPanelController>(screen.gameObject, "Tabbar");
-        GameObject tabItems = GameSession.Child<RectTransform>(tabs.gameObject, "TabItems").gameObject;
-        tabItems.SetActive(false);
-        ShopPanelController shop = GameSession.Child<ShopPanelController>(tabItems, "Shop");
-        shop.controllers = new List<ShopTabController>();
-        tabs.tabItems = new PanelController[]
-        {
-            shop, GameSession.Child<HomePanelController>(tabItems, "Home"), GameSession.Child<TreasureHuntPanelController>(tabItems, "TreasureHunt")
-        };
-        tabs.badgeContainers = new RectTransform[]
-        {
-            GameSession.Child<RectTransform>(tabs.gameObject, "BadgeShop"), GameSession.Child<RectTransform>(tabs.gameObject, "BadgeHome"),
-            GameSession.Child<RectTransform>(tabs.gameObject, "BadgeTreasure")
-        };
-        screen.tabBarPanelController = tabs;
-        scene.screen = screen;
-
-        scene.petList = GameSession.Child<UIPetListManager>(root, "PetList");
-        scene.petList.pathController = new DelayedAsset { assetPath = "Prefabs/UI/Pets/UIPetList", assetType = "UIPetListController" };
-        scene.petDetail = GameSession.Child<UIPetDetail_Manager>(root, "PetDetail");
-        scene.petDetail.pathController = new DelayedAsset { assetPath = "Prefabs/UI/Pets/UIPetDetail", assetType = "UIPetDetail_Controller" };
-
-        OrderedMissionProgressManager missionProgress = GameSession.Child<OrderedMissionProgressManager>(root, "MissionProgress");
-        missionProgress.myCanvasGroup = missionProgress.gameObject.AddComponent<CanvasGroup>();
-        missionProgress.anim = missionProgress.gameObject.AddComponent<Animator>();
-        missionProgress.txtName = GameSession.Child<Text>(missionProgress.gameObject, "TxtName");
-        missionProgress.txtProgress = GameSession.Child<Text>(missionProgress.gameObject, "TxtProgress");
-        missionProgress.sliderProgress = GameSession.Child<Slider>(missionProgress.gameObject, "Progress");
-
-        root.SetActive(true);
-        return scene;
-    }
-
     // ---- Pets ----
 
     [Fact]
@@ -128,7 +40,7 @@ public class PetAndMountTests
             food2 = Pet(player, 3);
             extra = Pet(player, 2);
         });
-        MainMenu scene = BuildMainMenu();
+        MainMenuScene scene = MainMenuScene.Build();
         Assert.Equal(5, DataManager.Instance.petData.listPetDetail.Count);
 
         scene.petList.StartShow();
@@ -255,7 +167,7 @@ public class PetAndMountTests
     }
 
     // Opens the pet list, then the pet's detail.
-    static UIPetDetail_Controller OpenPetDetail(MainMenu scene, string petId)
+    static UIPetDetail_Controller OpenPetDetail(MainMenuScene scene, string petId)
     {
         scene.petList.StartShow();
         Assert.True(GameSession.Run(() => scene.petList.controller != null && scene.petList.controller.scrollviewController != null));
@@ -296,7 +208,7 @@ public class PetAndMountTests
             skillFood2 = Pet(player, 1, 1, 2);
             player.gold = 2000;
         });
-        MainMenu scene = BuildMainMenu();
+        MainMenuScene scene = MainMenuScene.Build();
         UIPetDetail_Controller detail = OpenPetDetail(scene, main.id);
         PetDetail mainPet = detail.petDetail;
         UIPetDetailStatusStats_Controller stats = detail.statusController.statsController;
@@ -393,7 +305,7 @@ public class PetAndMountTests
             lower = Pet(player, 2);
             player.gold = 5000;
         });
-        MainMenu scene = BuildMainMenu();
+        MainMenuScene scene = MainMenuScene.Build();
         UIPetDetail_Controller detail = OpenPetDetail(scene, main.id);
         PetDetail mainPet = detail.petDetail;
         GameSession.Tap(detail.statusController.statsController.buttonEvolve);
@@ -440,7 +352,7 @@ public class PetAndMountTests
             player.petOnLeftId = inTeam.id;
             player.petSlots = 2;
         });
-        MainMenu scene = BuildMainMenu();
+        MainMenuScene scene = MainMenuScene.Build();
         scene.petList.StartShow();
         Assert.True(GameSession.Run(() => scene.petList.controller != null && scene.petList.controller.scrollviewController != null));
         GameSession.Step(1f);
@@ -516,7 +428,7 @@ public class PetAndMountTests
     public void PettodexShowsThePetsMetAndTheirDetails()
     {
         SignInHolding(player => Pet(player, 2));
-        MainMenu scene = BuildMainMenu();
+        MainMenuScene scene = MainMenuScene.Build();
         Pettodex_Manager pettodex = BuildPettodex(scene.root);
         Assert.Equal(3, pettodex.listPetCanShow.Count);
 
@@ -554,7 +466,7 @@ public class PetAndMountTests
 
     const int Quadevia01 = (int)IMountInfo.MountType.Quadevia_01;
 
-    static UIMountDetailController OpenMountDetail(MainMenu scene, IMountInfo.MountType type)
+    static UIMountDetailController OpenMountDetail(MainMenuScene scene, IMountInfo.MountType type)
     {
         UIMountDetailManager manager = GameSession.Child<UIMountDetailManager>(scene.root, "MountDetail");
         manager.pathController = new DelayedAsset { assetPath = "Prefabs/UI/UIMountDetail", assetType = "UIMountDetailController" };
@@ -572,7 +484,7 @@ public class PetAndMountTests
             player.Mount(Quadevia01).soulStone = 100;
             player.gold = 20000;
         });
-        MainMenu scene = BuildMainMenu();
+        MainMenuScene scene = MainMenuScene.Build();
         UIMountDetailController detail = OpenMountDetail(scene, IMountInfo.MountType.Quadevia_01);
         MountDetail mount = detail.mountDetail;
         UIMountDetailStatsController stats = detail.detailsController.statsController;
@@ -686,7 +598,7 @@ public class PetAndMountTests
     public void QuadeviaFeedRefusedByTheServerIsRefreshed()
     {
         SignInHolding(player => { });
-        MainMenu scene = BuildMainMenu();
+        MainMenuScene scene = MainMenuScene.Build();
         UIMountDetailController detail = OpenMountDetail(scene, IMountInfo.MountType.Quadevia_00);
         MountDetail mount = detail.mountDetail;
         UIMountDetailStatsController stats = detail.detailsController.statsController;
@@ -728,7 +640,7 @@ public class PetAndMountTests
             sword = Rewards.NewEquipment(player);
             spare = Rewards.NewEquipment(player);
         });
-        MainMenu scene = BuildMainMenu();
+        MainMenuScene scene = MainMenuScene.Build();
         UIMountDetailController detail = OpenMountDetail(scene, IMountInfo.MountType.Quadevia_00);
         MountDetail mount = detail.mountDetail;
         detail.tabsController.tabEquip.isOn = true;
@@ -820,7 +732,7 @@ public class PetAndMountTests
             player.Mount((int)IMountInfo.MountType.Quadevia_00).weaponId = worn.id;
             player.equipmentSlots = 1;
         });
-        MainMenu scene = BuildMainMenu();
+        MainMenuScene scene = MainMenuScene.Build();
         UIMountDetailController detail = OpenMountDetail(scene, IMountInfo.MountType.Quadevia_00);
         Assert.True(detail.equipmentController.weapon.imageIcon.enabled);
         GameSession.Tap(detail.equipmentController.weapon.GetComponent<Button>());

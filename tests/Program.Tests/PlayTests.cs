@@ -167,6 +167,7 @@ public class PlayTests
         gm.enemyContainer = Child<EnemyContainerController>(root, "Enemies");
         gm.itemGoldContainer = Child<ItemGoldContainerController>(root, "Golds");
         gm.shakeController = Child<ShakeController>(root, "Shake");
+        gm.powerUpContainer = Child<PowerUpContainerController>(root, "PowerUps");
 
         GameObject canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
         canvas.transform.SetParent(root.transform);
@@ -313,6 +314,64 @@ public class PlayTests
         });
     }
 
+    // The main menu's story map (the scene's part): the forest's icon on the world map, and the area view it opens with
+    // the stage detail and its Play button.
+    static WorldController BuildStoryMap()
+    {
+        GameObject root = new GameObject("MainMenuCanvas", typeof(RectTransform), typeof(Canvas));
+        root.SetActive(false);
+        WorldController world = Child<WorldController>(root, "World");
+        WorldIconController icon = Filled<WorldIconController>(world.gameObject, "Forest");
+        icon.prefabStageManager = Resources.Load<StageManager>("Prefabs/UI/StoryMap/Area_Forest");
+        icon.button.onClick.AddListener(icon.OnClick);
+        world.ListArea = new List<WorldIconController> { icon };
+        AreaController area = Filled<AreaController>(root, "Area");
+        area.detail = Filled<AreaDetailController>(area.gameObject, "Detail");
+        area.detail.listImageReward = new List<Image>();
+        area.detail.buttonPlay.onClick.AddListener(area.OnClickButtonPlay);
+        area.map = Filled<AreaMapController>(area.gameObject, "Map");
+        world.areaMapController = area;
+        root.SetActive(true);
+        return world;
+    }
+
+    // Signs in with an account and starts a story stage as a player does: the forest on the world map, a tap on its
+    // first stage, then Play; the game starts the game on the server and opens the GamePlay scene.
+    static PlayScene StartStoryStage()
+    {
+        Input.SetTouches();
+        GameSession.SignInWithAccount();
+        DataManager.Instance.storyModeData.lastClearedStageId = 1;
+        WorldController world = BuildStoryMap();
+        AreaController area = world.areaMapController;
+        GameSession.Tap(world.ListArea[0].button);
+        Assert.True(GameSession.Run(() => area.actionShow != null && area.actionShow.state == AreaController.ActionShow.State.Run, 3f), "the area did not open");
+        Assert.Equal("Forest 2", area.detail.textTitle.text);
+        area.map.stage.listStage[0].toggle.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+        Assert.True(GameSession.Run(() => area.detail.textTitle.text == "Forest 1", 1f), "the stage's detail was not shown");
+        Assert.Equal("1", area.detail.textEnergy.text);
+        Assert.Equal("3 times left\n(3 times a day)", area.detail.textTimesLeft.text);
+
+        // Without stamina the stage does not start: the game says so.
+        int stamina = DataManager.Instance.playerData.staminaInfo.stamina;
+        DataManager.Instance.playerData.staminaInfo.stamina = 0;
+        GameSession.Tap(area.detail.buttonPlay);
+        Assert.True(GameSession.Run(() => Messages().Count > 0, 2f));
+        Assert.Contains("Not enough stamina!", Messages());
+        Assert.Null(GameSession.Player.gameId);
+        Object.FindObjectsOfType<PopupMessageController>().ToList().ForEach(m => Object.Destroy(m.gameObject));
+        DataManager.Instance.playerData.staminaInfo.stamina = stamina;
+
+        int serverStamina = GameSession.Player.Stamina;
+        PlayScene scene = LoadPlay(() => GameSession.Tap(area.detail.buttonPlay));
+        Assert.NotNull(GameSession.Player.gameId);
+        Assert.Equal(GameSession.Player.gameId, DataManager.Instance.gameId);
+        Assert.Equal(serverStamina - 1, GameSession.Player.Stamina);
+        Assert.Equal(stamina - 1, DataManager.Instance.playerData.staminaInfo.stamina);
+        Assert.Equal(1, DataManager.selectedStageId);
+        return scene;
+    }
+
     // Does what opens the GamePlay scene; the host builds the scene's objects when it loads.
     static PlayScene LoadPlay(System.Action open)
     {
@@ -366,7 +425,7 @@ public class PlayTests
     [Fact]
     public void StoryStage_MountShootsMonsterDropCollectedAndScorePosted()
     {
-        PlayScene scene = StartPlay();
+        PlayScene scene = StartStoryStage();
         GameSession.Player.diamond = 5;
         Assert.True(GameSession.Run(() => scene.Mount.canTouch));
         Touch(TouchPhase.Began, new Vector2(200, 300));
@@ -457,6 +516,41 @@ public class PlayTests
         Assert.Equal("2", scene.manager.btnSkill.txtQuantity.text);
         ConsumableItemDetail used = scene.Collected.listConsumableItemUseInGame.Find(c => c.type == ConsumableItemInfo.Type.SpecialSkillPotion);
         Assert.Equal(2, used.quantity);
+    }
+
+    // Drops in front of the mount (as a monster's drop comes, through the item manager) are collected on the way: an egg,
+    // which the game over posts into the player's egg store (on the server and in DataManager), and a power-up.
+    [Fact]
+    public void Drops_EggAndDoubleScorePowerUpCollected()
+    {
+        PlayScene scene = StartPlay();
+        // Before the first touch the game has not begun: the score is the drops' alone.
+        Assert.True(GameSession.Run(() => scene.Mount.canTouch));
+        int eggs = GameSession.Player.eggs.Count(e => e.status == GameServerStandIn.EggStatus.NewEgg);
+        int storeEggs = DataManager.Instance.inventoryData.eggStoreData.numberOfEgg;
+        GameObject egg = Resources.Load<GameObject>("Prefabs/Gameplay/Items/Egg");
+        scene.manager.itemManager.CreateItem(egg, scene.Mount.transform.position, Vector3.zero);
+        Assert.True(GameSession.Run(() => scene.Collected.numberOfEgg == 1, 3f), "the egg was not collected");
+
+        // The double-score power-up: for its time the gold picked up scores twice its 5 points.
+        int score = scene.Collected.score;
+        scene.manager.itemManager.CreateItem(Resources.Load<GameObject>("Prefabs/Gameplay/Items/PowerUp_DoubleScore"), scene.Mount.transform.position, Vector3.zero);
+        Assert.True(GameSession.Run(() => scene.Mount.isUsingDoubleScore, 3f), "the power-up was not collected");
+        Assert.Equal(score + 20, (int)scene.Collected.score);
+        int gold = scene.Collected.gold;
+        scene.manager.itemManager.CreateItem(Resources.Load<GameObject>("Prefabs/Gameplay/Items/Gold_10"), scene.Mount.transform.position + Vector3.up, Vector3.zero);
+        Assert.True(GameSession.Run(() => scene.Collected.gold == gold + 10, 3f), "the gold was not collected");
+        Assert.Equal(score + 30, (int)scene.Collected.score);
+        GameSession.Step(scene.Mount.currentTimeUseDoubleScore + 0.5f);
+        Assert.False(scene.Mount.isUsingDoubleScore);
+
+        Touch(TouchPhase.Began, new Vector2(200, 300));
+        Assert.True(GameSession.Run(() => scene.manager.currentState == GamePlayManager.State.play, 3f));
+        GameSession.Tap(scene.btnPause);
+        GameSession.Tap(scene.btnQuit);
+        Assert.True(GameSession.Run(() => scene.gameOver.gameObject.activeSelf, 10f), "no game over screen");
+        Assert.Equal(eggs + 1, GameSession.Player.eggs.Count(e => e.status == GameServerStandIn.EggStatus.NewEgg));
+        Assert.Equal(storeEggs + 1, DataManager.Instance.inventoryData.eggStoreData.numberOfEgg);
     }
 
     // A monster of the stage's wave, summoned as a wave leader does it, standing still in view.

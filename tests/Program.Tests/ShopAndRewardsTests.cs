@@ -9,6 +9,7 @@ using PathologicalGames;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static MainMenuScene;
 
 public class ShopAndRewardsTests
 {
@@ -638,13 +639,9 @@ public class ShopAndRewardsTests
         public static CashShopManager cashShop;
         public static UIMailBoxManager mailBox;
         public static OrderedMissionProgressManager missionProgress;
-        static GameObject assets;
 
         public static void Build(int firstTab)
         {
-            assets = new GameObject("Assets");
-            assets.SetActive(false);
-
             GameObject pool = new GameObject("NoticeBadgePool");
             pool.AddComponent<SpawnPool>().poolName = "NoticeBadge";
 
@@ -668,14 +665,7 @@ public class ShopAndRewardsTests
 
             home.eggs = Enumerable.Range(0, 4).Select(i => Fill(GameSession.Child<EggController>(home.gameObject, "Egg" + i))).ToList();
             Fill(home);
-            ToggleGroup shopTabs = shop.gameObject.AddComponent<ToggleGroup>();
-            shop.toggles = new[] { "ToggleSoulstone", "TogglePet", "ToggleEquipment" }.Select(n => Tab(shop.gameObject, n, shopTabs, shop.OnToggleValueChanged)).ToArray();
-            shop.bgs = new[] { "BgSoulstone", "BgPet", "BgEquipment" }.Select(n => GameSession.Child<RectTransform>(shop.gameObject, n).gameObject).ToArray();
-            ShopEggTabController petTab = GameSession.Child<ShopEggTabController>(shop.gameObject, "PetShop");
-            ShopEggTabController equipmentTab = GameSession.Child<ShopEggTabController>(shop.gameObject, "EquipmentShop");
-            equipmentTab.eggShopType = ShopEggTabController.EggShopType.EquipmentShop;
-            shop.controllers = new List<ShopTabController> { Fill(GameSession.Child<ShopSoulstoneTabController>(shop.gameObject, "SoulstoneShop")), Fill(petTab), Fill(equipmentTab) };
-            Fill(shop);
+            MainMenuScene.ShopTabs(shop);
             Fill(hunt);
             hunt.backgrounds = Enum.GetValues(typeof(TreasureLandType)).Cast<TreasureLandType>().Select(t => new BackGroundTreasureLand { type = t }).ToList();
             Fill(menu);
@@ -732,62 +722,6 @@ public class ShopAndRewardsTests
         static Text[] Texts(GameObject parent, string name, int count)
         {
             return Enumerable.Range(0, count).Select(i => GameSession.Child<Text>(parent, name + i)).ToArray();
-        }
-
-        static Toggle Tab(GameObject parent, string name, ToggleGroup group, UnityEngine.Events.UnityAction<bool> onChanged)
-        {
-            Toggle toggle = GameSession.Child<Toggle>(parent, name);
-            toggle.group = group;
-            toggle.onValueChanged.AddListener(onChanged);
-            return toggle;
-        }
-
-        // An object for a field: a child of the owner's object, or for a prefab a template that stays out of the scene
-        // (under an inactive holder) until the game instantiates it.
-        static GameObject ObjectFor(Component owner, FieldInfo field)
-        {
-            bool prefab = field.Name.ToLower().Contains("prefab");
-            return GameSession.Child<RectTransform>(prefab ? assets : owner.gameObject, field.Name).gameObject;
-        }
-
-        // Sets the component's serialized fields that are still empty, as an editor-made scene or prefab holds them:
-        // objects and components get a new object each (the game's own components filled in turn, depth levels down),
-        // lists and arrays are empty, [Serializable] classes new.
-        public static T Fill<T>(T c, int depth = 3) where T : Component
-        {
-            Assembly game = typeof(MainMenuScreenController).Assembly;
-            for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    if (f.IsNotSerialized || f.IsInitOnly) continue;
-                    object value = f.GetValue(c);
-                    Type ft = f.FieldType;
-                    if (value is UnityEngine.Object o ? o != null : value != null) continue;
-                    if (ft == typeof(GameObject))
-                    {
-                        f.SetValue(c, ObjectFor(c, f));
-                    }
-                    else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
-                    {
-                        GameObject go = ObjectFor(c, f);
-                        Component child = typeof(Transform).IsAssignableFrom(ft) ? go.transform : go.AddComponent(ft);
-                        if (child is ScrollRect scroll) scroll.content = GameSession.Child<RectTransform>(scroll.gameObject, "Content");
-                        if (ft.Assembly == game && depth > 0) Fill(child, depth - 1);
-                        f.SetValue(c, child);
-                    }
-                    else if (ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)))
-                    {
-                        f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
-                    }
-                    else if (ft.Assembly == game && ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
-                    {
-                        f.SetValue(c, Activator.CreateInstance(ft));
-                    }
-                }
-            }
-            return c;
         }
     }
 }

@@ -10,26 +10,13 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using Xunit;
+using static MainMenuScene;
 
 public class SocialAndSettingsTests
 {
-    // The texts of the toasts and message popups now showing.
-    static List<string> Popups()
-    {
-        List<string> texts = new List<string>();
-        foreach (PopupToastController toast in Object.FindObjectsOfType<PopupToastController>()) texts.Add(toast.txtMessage.text);
-        foreach (PopupMessageController message in Object.FindObjectsOfType<PopupMessageController>()) texts.Add(message.txtMessage.text);
-        return texts;
-    }
-
     static void SignInWithAccount()
     {
         GameSession.SignInWithAccount("Social" + System.Guid.NewGuid().ToString("N").Substring(0, 8));
-    }
-
-    static string Term(string term)
-    {
-        return I2.Loc.LocalizationManager.GetTermTranslation(term);
     }
 
     // Taps OK on every reward popup now showing, once its show animation is over.
@@ -42,50 +29,6 @@ public class SocialAndSettingsTests
     static List<string> RewardTexts()
     {
         return Object.FindObjectsOfType<RewardDetailPanelController>().Where(p => p.gameObject.activeInHierarchy).Select(p => p.txtRewardQuantity.text).ToList();
-    }
-
-    // The MainMenu scene's part that these screens use: the screen controller with its cash texts and notice badges (its
-    // own start, the home screen's work, stays off).
-    static MainMenuScreenController BuildMainMenu()
-    {
-        GameObject root = new GameObject("MainMenuCanvas", typeof(RectTransform), typeof(Canvas));
-        root.SetActive(false);
-        GameSession.Child<SpawnPool>(root, "NoticeBadgePool").poolName = "NoticeBadge";
-        NoticeBadgeController badge = GameSession.Child<NoticeBadgeController>(root, "NoticeBadge");
-        badge.imgBackground = badge.gameObject.AddComponent<Image>();
-        badge.gameObject.SetActive(false);
-
-        MainMenuScreenController screen = GameSession.Child<MainMenuScreenController>(root, "MainMenu");
-        screen.enabled = false;
-        screen.txtGold = GameSession.Child<Text>(screen.gameObject, "TxtGold");
-        screen.txtDiamond = GameSession.Child<Text>(screen.gameObject, "TxtDiamond");
-        screen.txtEnergy = GameSession.Child<Text>(screen.gameObject, "TxtEnergy");
-        screen.txtEnergyCountdown = GameSession.Child<Text>(screen.gameObject, "TxtEnergyCountdown");
-        screen.imgVip = GameSession.Child<Image>(screen.gameObject, "ImgVip");
-        screen.vipFrame = GameSession.Child<RectTransform>(screen.gameObject, "VipFrame");
-        screen.btnBuyDiamond = GameSession.Child<RectTransform>(screen.gameObject, "BtnBuyDiamond");
-        screen.vipUiInfo = ScriptableObject.CreateInstance<VipUiInfo>();
-        screen.vipUiInfo.vipLevelSprites = new Sprite[GameInformation.instance.vipInfo.levels.Count];
-        screen.noticeBadgeManager = GameSession.Child<NoticeBadgeManager>(screen.gameObject, "NoticeBadges");
-        screen.noticeBadgeManager.prefabSmall = badge.transform;
-        screen.noticeBadgeManager.prefabNormal = badge.transform;
-        TabbarPanelController tabs = GameSession.Child<TabbarPanelController>(screen.gameObject, "Tabbar");
-        GameObject tabItems = GameSession.Child<RectTransform>(tabs.gameObject, "TabItems").gameObject;
-        tabItems.SetActive(false);
-        ShopPanelController shop = GameSession.Child<ShopPanelController>(tabItems, "Shop");
-        shop.controllers = new List<ShopTabController>();
-        tabs.tabItems = new PanelController[]
-        {
-            shop, GameSession.Child<HomePanelController>(tabItems, "Home"), GameSession.Child<TreasureHuntPanelController>(tabItems, "TreasureHunt")
-        };
-        tabs.badgeContainers = new RectTransform[]
-        {
-            GameSession.Child<RectTransform>(tabs.gameObject, "BadgeShop"), GameSession.Child<RectTransform>(tabs.gameObject, "BadgeHome"),
-            GameSession.Child<RectTransform>(tabs.gameObject, "BadgeTreasure")
-        };
-        screen.tabBarPanelController = tabs;
-        root.SetActive(true);
-        return screen;
     }
 
     // ---- Gift code ----
@@ -122,7 +65,7 @@ public class SocialAndSettingsTests
     public void GiftCode_EnterAndSubmit()
     {
         SignInWithAccount();
-        MainMenuScreenController menu = BuildMainMenu();
+        MainMenuScreenController menu = MainMenuScene.Build().screen;
         UIGiftCodeController controller = BuildGiftCodeScene();
         int gold = GameSession.Player.gold;
 
@@ -151,7 +94,7 @@ public class SocialAndSettingsTests
     public void GiftCode_IsGoodOncePerPlayerAndUnknownCodesAreRefused()
     {
         SignInWithAccount();
-        MainMenuScreenController menu = BuildMainMenu();
+        MainMenuScreenController menu = MainMenuScene.Build().screen;
         UIGiftCodeController controller = BuildGiftCodeScene();
         UIGiftCodeManager.instance.ShowController();
         GameSession.Step(0.5f);
@@ -229,7 +172,7 @@ public class SocialAndSettingsTests
     public void LuckyWheel_FreeDiamondAndVideoSpins()
     {
         SignInWithAccount();
-        MainMenuScreenController menu = BuildMainMenu();
+        MainMenuScreenController menu = MainMenuScene.Build().screen;
         menu.luckyWheelPrefab = BuildLuckyWheelPrefab();
 
         menu.ShowLuckyWheel();
@@ -271,7 +214,7 @@ public class SocialAndSettingsTests
     public void LuckyWheel_RefusedDiamondSpinGivesTheDiamondsBack()
     {
         SignInWithAccount();
-        MainMenuScreenController menu = BuildMainMenu();
+        MainMenuScreenController menu = MainMenuScene.Build().screen;
         menu.luckyWheelPrefab = BuildLuckyWheelPrefab();
         menu.ShowLuckyWheel();
         LuckyWheelController wheel = ShownWheel();
@@ -534,7 +477,7 @@ public class SocialAndSettingsTests
     {
         // Level 7: five pieces are unlocked, the first page whole and two pieces of the second.
         SignInAtLevel(7);
-        MainMenuScreenController menu = BuildMainMenu();
+        MainMenuScreenController menu = MainMenuScene.Build().screen;
         menu.storyBookPrefab = BuildStoryBookPrefab();
         StoryBookController book = menu.storyBook;
         book.Show(false);
@@ -569,7 +512,7 @@ public class SocialAndSettingsTests
     public void StoryBook_NewestPieceFadesInOnlyWithTheUnlockEffect()
     {
         SignInAtLevel(6);
-        MainMenuScreenController menu = BuildMainMenu();
+        MainMenuScreenController menu = MainMenuScene.Build().screen;
         menu.storyBookPrefab = BuildStoryBookPrefab();
         StoryBookController book = menu.storyBook;
         book.Show(false);

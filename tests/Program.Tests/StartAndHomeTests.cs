@@ -6,29 +6,10 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using GameServerStandIn;
+using static MainMenuScene;
 
 public class StartAndHomeTests
 {
-    static string Term(string term)
-    {
-        return I2.Loc.LocalizationManager.GetTermTranslation(term);
-    }
-
-    static List<string> Popups()
-    {
-        List<string> texts = new List<string>();
-        foreach (PopupToastController toast in UnityEngine.Object.FindObjectsOfType<PopupToastController>()) texts.Add(toast.txtMessage.text);
-        foreach (PopupMessageController message in UnityEngine.Object.FindObjectsOfType<PopupMessageController>()) texts.Add(message.txtMessage.text);
-        return texts;
-    }
-
-    static void ClosePopups()
-    {
-        foreach (PopupMessageController message in UnityEngine.Object.FindObjectsOfType<PopupMessageController>()) UnityEngine.Object.Destroy(message.gameObject);
-        foreach (PopupToastController toast in UnityEngine.Object.FindObjectsOfType<PopupToastController>()) UnityEngine.Object.Destroy(toast.gameObject);
-        GameSession.Step(0.1f);
-    }
-
     // Starts the game again (the Login scene) once the last scene has finished loading.
     static string SignInAgain()
     {
@@ -369,7 +350,7 @@ public class StartAndHomeTests
         for (int i = 0; i < player.petSlots; i++) player.pets.Add(new PetState { id = Players.NewToken(), petType = 1 });
         lock (GameApi.Announcements) GameApi.Announcements.Add(new Announcement { _id = Guid.NewGuid().ToString("N"), message = "Double gold this weekend", repeat = 1 });
         Assert.Equal("MainMenu", SignInAgain());
-        StartAndHomeMainMenu scene = StartAndHomeMainMenu.Build();
+        MainMenuScene scene = MainMenuScene.Build(true);
         MainMenuScreenController screen = scene.screen;
         Assert.True(GameSession.Run(() => screen.txtName.text == "Homer"));
         GameSession.Step(1f);
@@ -388,7 +369,7 @@ public class StartAndHomeTests
         typeof(Player).GetField("staminaSince", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
             .SetValue(player, DateTime.UtcNow.AddSeconds(1 - NewPlayer.SecondsPerStamina));
         Assert.Equal("MainMenu", SignInAgain());
-        scene = StartAndHomeMainMenu.Build();
+        scene = MainMenuScene.Build(true);
         screen = scene.screen;
         Assert.True(GameSession.Run(() => screen.txtName.text == "Homer"));
         Assert.Equal("15/20", screen.txtEnergy.text);
@@ -444,7 +425,7 @@ public class StartAndHomeTests
         player.vipLevel = 2;
         player.vipPoint = 150;
         player.mails.ForEach(m => m.hasSeen = true);
-        StartAndHomeMainMenu scene = StartAndHomeMainMenu.Build();
+        MainMenuScene scene = MainMenuScene.Build(true);
         MainMenuScreenController screen = scene.screen;
         Assert.True(GameSession.Run(() => screen.txtDiamond.text == "999"));
         Assert.Equal("4321", screen.txtGold.text);
@@ -532,205 +513,14 @@ public class StartAndHomeIntro
     }
 }
 
-public class StartAndHomeMainMenu
-{
-    public MainMenuScreenController screen;
-    public HomePanelController home;
-    public Button btnVip;
-    public UIPetListManager petList;
-    public AnnouncementListController announcements;
-
-    static T Template<T>(string name) where T : Component
-    {
-        GameObject go = new GameObject(name, typeof(RectTransform));
-        go.SetActive(false);
-        return go.AddComponent<T>();
-    }
-
-    static Button HomeButton(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)
-    {
-        Button button = GameSession.Child<Button>(parent, name);
-        if (onClick != null) button.onClick.AddListener(onClick);
-        return button;
-    }
-
-    // The MainMenu scene's part: the top bar (cash, stamina, VIP, level), the tab bar with the shop, home and treasure
-    // hunt tabs, the home tab's buttons, farm and eggs, the badge pools, and the views that the buttons open.
-    public static StartAndHomeMainMenu Build(Action<StartAndHomeMainMenu> addParts = null)
-    {
-        StartAndHomeMainMenu scene = new StartAndHomeMainMenu();
-        GameObject root = new GameObject("MainMenuCanvas", typeof(RectTransform), typeof(Canvas));
-        root.SetActive(false);
-
-        GameSession.Child<PathologicalGames.SpawnPool>(root, "UIPool").poolName = "UI";
-        GameSession.Child<PathologicalGames.SpawnPool>(root, "NoticeBadgePool").poolName = "NoticeBadge";
-        NoticeBadgeController badge = Resources.Load<NoticeBadgeController>("Prefabs/UI/NoticeBadge");
-
-        MainMenuScreenController screen = GameSession.Child<MainMenuScreenController>(root, "MainMenu");
-        screen.imgAvatar = GameSession.Child<RawImage>(screen.gameObject, "Avatar");
-        screen.txtName = GameSession.Child<Text>(screen.gameObject, "TxtName");
-        screen.txtGold = GameSession.Child<Text>(screen.gameObject, "TxtGold");
-        screen.txtDiamond = GameSession.Child<Text>(screen.gameObject, "TxtDiamond");
-        screen.txtEnergy = GameSession.Child<Text>(screen.gameObject, "TxtEnergy");
-        screen.txtEnergyCountdown = GameSession.Child<Text>(screen.gameObject, "TxtEnergyCountdown");
-        screen.imgVip = GameSession.Child<Image>(screen.gameObject, "ImgVip");
-        screen.vipFrame = GameSession.Child<RectTransform>(screen.gameObject, "VipFrame");
-        scene.btnVip = HomeButton(screen.vipFrame.gameObject, "BtnVip", screen.OnButtonVipClicked);
-        screen.btnBuyDiamond = GameSession.Child<RectTransform>(screen.gameObject, "BtnBuyDiamond");
-        screen.vipUiInfo = ScriptableObject.CreateInstance<VipUiInfo>();
-        screen.vipUiInfo.vipLevelSprites = Enumerable.Range(0, 16).Select(i => Resources.Load<Sprite>("UI/Vip" + i)).ToArray();
-        screen.levelBar = GameSession.Child<LevelBarController>(screen.gameObject, "LevelBar");
-        screen.levelBar.txtLevel = GameSession.Child<Text>(screen.levelBar.gameObject, "TxtLevel");
-        screen.levelBar.imgExpBar = GameSession.Child<Image>(screen.levelBar.gameObject, "ImgExp");
-        screen.btnStoryAnim = GameSession.Child<Animator>(screen.gameObject, "BtnStory");
-        screen.noticeBadgeManager = GameSession.Child<NoticeBadgeManager>(screen.gameObject, "NoticeBadges");
-        screen.noticeBadgeManager.prefabSmall = badge.transform;
-        screen.noticeBadgeManager.prefabNormal = badge.transform;
-
-        AnnouncementListController announcements = GameSession.Child<AnnouncementListController>(screen.gameObject, "Announcements");
-        announcements.layoutGroup = GameSession.Child<HorizontalLayoutGroup>(announcements.gameObject, "Content");
-        announcements.listAnnouncementController = new List<AnnouncementController>();
-        announcements.prefabController = Template<AnnouncementController>("Announcement");
-        announcements.prefabController.textMessage = announcements.prefabController.gameObject.AddComponent<Text_Extend>();
-        scene.announcements = announcements;
-
-        VipPanelController vip = Template<VipPanelController>("VipPanel");
-        vip.imageBackground = GameSession.Child<Image>(vip.gameObject, "Background");
-        vip.panelContents = GameSession.Child<RectTransform>(vip.gameObject, "Contents");
-        vip.buttonBack = GameSession.Child<Button>(vip.panelContents.gameObject, "BtnBack");
-        vip.txtVipLevel = GameSession.Child<Text>(vip.panelContents.gameObject, "TxtVipLevel");
-        vip.txtVipPoint = GameSession.Child<Text>(vip.panelContents.gameObject, "TxtVipPoint");
-        vip.imgVipProgress = GameSession.Child<Image>(vip.panelContents.gameObject, "ImgVipProgress");
-        screen.vipPanelPrefab = vip;
-
-        TabbarPanelController tabs = GameSession.Child<TabbarPanelController>(screen.gameObject, "Tabbar");
-        GameObject tabItems = GameSession.Child<RectTransform>(tabs.gameObject, "TabItems").gameObject;
-        ShopPanelController shop = GameSession.Child<ShopPanelController>(tabItems, "Shop");
-        shop.gameObject.SetActive(false);
-        shop.controllers = new List<ShopTabController>();
-        TreasureHuntPanelController treasureHunt = GameSession.Child<TreasureHuntPanelController>(tabItems, "TreasureHunt");
-        treasureHunt.gameObject.SetActive(false);
-        HomePanelController home = GameSession.Child<HomePanelController>(tabItems, "Home");
-        home.endlessModeDetailControllerPrefab = Template<EndlessModeDetailController>("EndlessModeDetail");
-        home.btnMount = HomeButton(home.gameObject, "BtnMount", home.OnButtonOkimonsClicked);
-        home.btnPet = HomeButton(home.gameObject, "BtnPet", home.OnButtonPetsClicked);
-        home.btnEquipment = HomeButton(home.gameObject, "BtnEquipment", home.OnButtonEquipmentsClicked);
-        home.btnMissions = HomeButton(home.gameObject, "BtnMissions", home.OnButtonMissionsClicked);
-        home.btnMails = HomeButton(home.gameObject, "BtnMails", home.OnButtonMailsClicked);
-        home.btnSetting = HomeButton(home.gameObject, "BtnSetting", home.OnButtonSettingsClicked);
-        home.btnBattle = HomeButton(home.gameObject, "BtnBattle", home.OnButtonBattleClicked);
-        home.btnEvent = HomeButton(home.gameObject, "BtnEvent", home.OnButtonEventClicked);
-        home.txtEndlessEnergyCost = GameSession.Child<Text>(home.gameObject, "TxtEndlessEnergyCost");
-
-        MonsterFarmController farm = GameSession.Child<MonsterFarmController>(home.gameObject, "MonsterFarm");
-        MonsterFarmControllerMonster monster = Template<MonsterFarmControllerMonster>("FarmMonster");
-        monster.imageMonster = GameSession.Child<Image>(monster.gameObject, "Monster");
-        monster.imageShadow = GameSession.Child<Image>(monster.gameObject, "Shadow");
-        farm.prefabMonster = monster;
-        farm.data = new MonsterFarmController.Data();
-        MonsterFarmControllerHolder[] holders = new MonsterFarmControllerHolder[3];
-        for (int i = 0; i < holders.Length; i++)
-        {
-            holders[i] = GameSession.Child<MonsterFarmControllerHolder>(farm.gameObject, "Holder" + i);
-            holders[i].panelHolder = GameSession.Child<RectTransform>(holders[i].gameObject, "Holder");
-            holders[i].panelStone = GameSession.Child<RectTransform>(holders[i].gameObject, "Stone");
-            holders[i].callbacks = new MonsterFarmControllerHolder.Callbacks();
-        }
-        farm.panelMountHolder = holders[0];
-        farm.panelPet1Holder = holders[1];
-        farm.panelPet2Holder = holders[2];
-        home.monsterFarmController = farm;
-
-        home.eggs = new List<EggController>();
-        for (int i = 0; i < 4; i++)
-        {
-            EggController egg = GameSession.Child<EggController>(home.gameObject, "Egg" + i);
-            egg.anim = egg.gameObject.AddComponent<Animator>();
-            egg.content = GameSession.Child<RectTransform>(egg.gameObject, "Content").gameObject;
-            egg.imgEgg = GameSession.Child<Image>(egg.content, "ImgEgg");
-            egg.chestPiece01 = GameSession.Child<Image>(egg.content, "ChestPiece").gameObject;
-            egg.btnOpen = GameSession.Child<Button>(egg.content, "BtnOpen");
-            egg.btnOpen.onClick.AddListener(egg.OnButtonOpenClick);
-            egg.btnOpenBody = egg.btnOpen.gameObject.AddComponent<Image>();
-            egg.txtCountdown = GameSession.Child<Text>(egg.content, "TxtCountdown");
-            egg.txtDuration = GameSession.Child<Text>(egg.content, "TxtDuration");
-            home.eggs.Add(egg);
-        }
-
-        tabs.tabItems = new PanelController[] { shop, home, treasureHunt };
-        tabs.tabButtons = new RectTransform[]
-        {
-            GameSession.Child<Button>(tabs.gameObject, "TabShop").transform as RectTransform, GameSession.Child<Button>(tabs.gameObject, "TabHome").transform as RectTransform,
-            GameSession.Child<Button>(tabs.gameObject, "TabTreasure").transform as RectTransform
-        };
-        tabs.badgeContainers = new RectTransform[]
-        {
-            GameSession.Child<RectTransform>(tabs.gameObject, "BadgeShop"), GameSession.Child<RectTransform>(tabs.gameObject, "BadgeHome"),
-            GameSession.Child<RectTransform>(tabs.gameObject, "BadgeTreasure")
-        };
-        screen.tabBarPanelController = tabs;
-
-        GameSession.Child<CashShopManager>(root, "CashShop");
-        scene.petList = GameSession.Child<UIPetListManager>(root, "PetList");
-        scene.petList.pathController = new DelayedAsset { assetPath = "Prefabs/UI/Pets/UIPetList", assetType = "UIPetListController" };
-
-        OrderedMissionProgressManager missionProgress = GameSession.Child<OrderedMissionProgressManager>(root, "MissionProgress");
-        missionProgress.myCanvasGroup = missionProgress.gameObject.AddComponent<CanvasGroup>();
-        missionProgress.anim = missionProgress.gameObject.AddComponent<Animator>();
-        missionProgress.txtName = GameSession.Child<Text>(missionProgress.gameObject, "TxtName");
-        missionProgress.txtProgress = GameSession.Child<Text>(missionProgress.gameObject, "TxtProgress");
-        missionProgress.sliderProgress = GameSession.Child<Slider>(missionProgress.gameObject, "Progress");
-
-        scene.screen = screen;
-        scene.home = home;
-        if (addParts != null) addParts(scene);
-        root.SetActive(true);
-        return scene;
-    }
-}
-
-// The MainMenu scene's part for the home tutorial: the home scene above with the shop's tabs, the mission, battle and
+// The MainMenu scene's part for the home tutorial: the home screen's part with the shop's tabs, the mission, battle and
 // Quadevia views, the dialogues, the forced-click focus and the tutorial controller itself.
 public class StartAndHomeTutorial
 {
-    public StartAndHomeMainMenu menu;
+    public MainMenuScene menu;
     public StepByStepTutorialController tutorial;
     public ForcedTutorialController forced;
     public DialogueManager dialogues;
-    static GameObject holder;
-
-    // Templates (prefabs) stay out of the scene under an inactive holder until the game instantiates them.
-    static GameObject assets
-    {
-        get
-        {
-            if (holder == null)
-            {
-                holder = new GameObject("Assets");
-                holder.SetActive(false);
-            }
-            return holder;
-        }
-    }
-
-    public static DialogueController DialoguePanel(string name)
-    {
-        DialogueController panel = GameSession.Child<DialogueController>(assets, name);
-        panel.imageAvatar = GameSession.Child<Image>(panel.gameObject, "Avatar");
-        panel.textName = GameSession.Child<Text>(panel.gameObject, "TextName");
-        panel.textMessage = GameSession.Child<Text>(panel.gameObject, "TextMessage");
-        panel.objectCursor = GameSession.Child<Image>(panel.gameObject, "Cursor").gameObject;
-        panel.imageCover = GameSession.Child<Image>(panel.gameObject, "Cover");
-        return panel;
-    }
-
-    static Toggle Tab(GameObject parent, string name, ToggleGroup group, UnityEngine.Events.UnityAction<bool> onChanged)
-    {
-        Toggle toggle = GameSession.Child<Toggle>(parent, name);
-        toggle.group = group;
-        toggle.onValueChanged.AddListener(onChanged);
-        return toggle;
-    }
 
     public static StartAndHomeTutorial Build()
     {
@@ -738,18 +528,11 @@ public class StartAndHomeTutorial
         GameObject root = new GameObject("TutorialCanvas", typeof(RectTransform), typeof(Canvas));
         root.SetActive(false);
 
-        scene.menu = StartAndHomeMainMenu.Build(menu =>
+        scene.menu = MainMenuScene.Build(true, menu =>
         {
             ShopPanelController shop = (ShopPanelController)menu.screen.tabBarPanelController.tabItems[0];
-            ToggleGroup shopTabs = shop.gameObject.AddComponent<ToggleGroup>();
-            shop.toggles = new[] { "ToggleSoulstone", "TogglePet", "ToggleEquipment" }.Select(n => Tab(shop.gameObject, n, shopTabs, shop.OnToggleValueChanged)).ToArray();
-            shop.bgs = new[] { "BgSoulstone", "BgPet", "BgEquipment" }.Select(n => GameSession.Child<RectTransform>(shop.gameObject, n).gameObject).ToArray();
-            ShopEggTabController petTab = GameSession.Child<ShopEggTabController>(shop.gameObject, "PetShop");
-            ShopEggTabController equipmentTab = GameSession.Child<ShopEggTabController>(shop.gameObject, "EquipmentShop");
-            equipmentTab.eggShopType = ShopEggTabController.EggShopType.EquipmentShop;
-            shop.controllers.AddRange(new ShopTabController[] { Fill(GameSession.Child<ShopSoulstoneTabController>(shop.gameObject, "SoulstoneShop")), Fill(petTab), Fill(equipmentTab) });
-            Fill(shop);
-            menu.home.endlessModeDetailControllerPrefab = Fill(GameSession.Child<EndlessModeDetailController>(assets, "EndlessModeDetail"));
+            MainMenuScene.ShopTabs(shop);
+            menu.home.endlessModeDetailControllerPrefab = Fill(GameSession.Child<EndlessModeDetailController>(MainMenuScene.Assets, "EndlessModeDetail"));
             menu.home.endlessModeDetailControllerPrefab.consumeEnergySound = Resources.Load<AudioClip>("Sounds/ConsumeEnergy");
             Fill(menu.home);
         });
@@ -786,47 +569,6 @@ public class StartAndHomeTutorial
         root.SetActive(true);
         return scene;
     }
-
-    // Sets the component's serialized fields that are still empty, as an editor-made scene or prefab holds them:
-    // objects and components get a new object each (the game's own components filled in turn, depth levels down),
-    // lists and arrays are empty, [Serializable] classes new.
-    public static T Fill<T>(T c, int depth = 3) where T : Component
-    {
-        System.Reflection.Assembly game = typeof(MainMenuScreenController).Assembly;
-        for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
-        {
-            foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
-            {
-                if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
-                if (f.IsNotSerialized || f.IsInitOnly) continue;
-                object value = f.GetValue(c);
-                Type ft = f.FieldType;
-                if (value is UnityEngine.Object o ? o != null : value != null) continue;
-                GameObject owner = f.Name.ToLower().Contains("prefab") ? assets : c.gameObject;
-                if (ft == typeof(GameObject))
-                {
-                    f.SetValue(c, GameSession.Child<RectTransform>(owner, f.Name).gameObject);
-                }
-                else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
-                {
-                    GameObject go = GameSession.Child<RectTransform>(owner, f.Name).gameObject;
-                    Component child = typeof(Transform).IsAssignableFrom(ft) ? go.transform : go.AddComponent(ft);
-                    if (child is ScrollRect scroll) scroll.content = GameSession.Child<RectTransform>(scroll.gameObject, "Content");
-                    if (ft.Assembly == game && depth > 0) Fill(child, depth - 1);
-                    f.SetValue(c, child);
-                }
-                else if (ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)))
-                {
-                    f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
-                }
-                else if (ft.Assembly == game && ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
-                {
-                    f.SetValue(c, Activator.CreateInstance(ft));
-                }
-            }
-        }
-        return c;
-    }
 }
 
 // The GamePlay_Tutorial scene's part: the play scene's objects that TutorialInGameManager and its tutorial controller
@@ -860,7 +602,7 @@ public class StartAndHomeTutorialGame
     // A template the game over panel instantiates: an object with its controller and a first child that it shows.
     static GameObject Template<T>(GameObject parent, string name) where T : Component
     {
-        T item = StartAndHomeTutorial.Fill(Child<T>(parent, name), 0);
+        T item = Fill(Child<T>(parent, name), 0);
         item.transform.SetAsFirstSibling();
         Child<RectTransform>(item.gameObject, "Content").SetAsFirstSibling();
         item.gameObject.SetActive(false);
@@ -927,60 +669,60 @@ public class StartAndHomeTutorialGame
 
         GameObject canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
         canvas.transform.SetParent(root.transform);
-        gm.collectObject = StartAndHomeTutorial.Fill(Panel<CollectInfoController>(canvas, "CollectInfo"));
-        gm.fightBossProgressBar = StartAndHomeTutorial.Fill(Panel<FightBossProgressBarController>(canvas, "FightBossProgress"));
+        gm.collectObject = Fill(Panel<CollectInfoController>(canvas, "CollectInfo"));
+        gm.fightBossProgressBar = Fill(Panel<FightBossProgressBarController>(canvas, "FightBossProgress"));
         ButtonSkillController skill = Panel<ButtonSkillController>(canvas, "BtnSkill");
         skill.myButton = skill.gameObject.AddComponent<Button>();
         skill.myCollider = skill.gameObject.AddComponent<MyCollider2D>();
         skill.timeDelay = 10;
-        gm.btnSkill = StartAndHomeTutorial.Fill(skill);
-        gm.mountHealthBar = StartAndHomeTutorial.Fill(Panel<HealthBarOfPlayerController>(canvas, "MountHealthBar"));
+        gm.btnSkill = Fill(skill);
+        gm.mountHealthBar = Fill(Panel<HealthBarOfPlayerController>(canvas, "MountHealthBar"));
         gm.mountHealthBar.hpPrefab = Template<Image>(canvas, "HpTemplate");
 
         gm.btnPause = Panel<ButtonPauseController>(canvas, "BtnPause");
         scene.btnPause = gm.btnPause.myButton = gm.btnPause.gameObject.AddComponent<Button>();
         scene.btnPause.onClick.AddListener(gm.btnPause.OnButtonPauseClicked);
         gm.btnPause.myCollider = gm.btnPause.gameObject.AddComponent<MyCollider2D>();
-        StartAndHomeTutorial.Fill(gm.btnPause);
+        Fill(gm.btnPause);
         PanelPauseManager pause = Panel<PanelPauseManager>(canvas, "PanelPause");
         pause.panelPause = Panel<PanelPauseController>(pause.gameObject, "Pause");
         pause.panelPause.manager = pause;
         scene.btnQuit = pause.panelPause.btnQuit = Child<Button>(pause.panelPause.gameObject, "BtnQuit");
         scene.btnQuit.onClick.AddListener(pause.OnButtonQuitClicked);
-        StartAndHomeTutorial.Fill(pause.panelPause);
+        Fill(pause.panelPause);
         pause.panelSetting = Panel<PanelSettingInGameController>(pause.gameObject, "Setting");
         pause.panelSetting.manager = pause;
-        StartAndHomeTutorial.Fill(pause.panelSetting);
-        StartAndHomeTutorial.Fill(pause);
+        Fill(pause.panelSetting);
+        Fill(pause);
         gm.panelPause = pause;
 
         ConsumableItemPanelInGameController consumable = Panel<ConsumableItemPanelInGameController>(canvas, "ConsumableItems");
         consumable.myShadow = Child<SpriteRenderer>(root, "ConsumableShadow");
         consumable.myCollider = consumable.gameObject.AddComponent<MyCollider2D>();
-        gm.consumableItemPanel = StartAndHomeTutorial.Fill(consumable, 0);
+        gm.consumableItemPanel = Fill(consumable, 0);
         gm.panelListPartnerController = Panel<PanelListPartnerController>(canvas, "ListPartner");
         gm.panelListPartnerController.myCollider = gm.panelListPartnerController.gameObject.AddComponent<MyCollider2D>();
-        StartAndHomeTutorial.Fill(gm.panelListPartnerController, 0);
-        gm.panelAskForRevive = StartAndHomeTutorial.Fill(Child<PanelAskForReviveController>(canvas, "PanelAskForRevive"), 0);
+        Fill(gm.panelListPartnerController, 0);
+        gm.panelAskForRevive = Fill(Child<PanelAskForReviveController>(canvas, "PanelAskForRevive"), 0);
 
         ControlUIGameOver_EndLessMode gameOver = Child<ControlUIGameOver_EndLessMode>(canvas, "GameOver");
         GameObject over = gameOver.gameObject;
-        gameOver.panelResult = StartAndHomeTutorial.Fill(Child<PanelResultInfo_EndlessMode>(over, "PanelResult"), 0);
-        gameOver.panelGiftBox = StartAndHomeTutorial.Fill(Child<PanelGiftBox>(over, "PanelGiftBox"), 0);
-        gameOver.panelGiftBox.timeLeftController = StartAndHomeTutorial.Fill(Child<PanelGiftBox_TimeLeft_Controller>(gameOver.panelGiftBox.gameObject, "TimeLeft"), 0);
-        gameOver.panelCharacter = StartAndHomeTutorial.Fill(Child<PanelCharacterController>(over, "PanelCharacter"), 0);
-        gameOver.panelReward = StartAndHomeTutorial.Fill(Child<PanelItemCollectedController>(over, "PanelReward"), 0);
+        gameOver.panelResult = Fill(Child<PanelResultInfo_EndlessMode>(over, "PanelResult"), 0);
+        gameOver.panelGiftBox = Fill(Child<PanelGiftBox>(over, "PanelGiftBox"), 0);
+        gameOver.panelGiftBox.timeLeftController = Fill(Child<PanelGiftBox_TimeLeft_Controller>(gameOver.panelGiftBox.gameObject, "TimeLeft"), 0);
+        gameOver.panelCharacter = Fill(Child<PanelCharacterController>(over, "PanelCharacter"), 0);
+        gameOver.panelReward = Fill(Child<PanelItemCollectedController>(over, "PanelReward"), 0);
         gameOver.panelReward.goldCollectedPrefab = Template<GoldCollectedController>(over, "GoldCollected");
         gameOver.panelReward.eggCollectedPrefab = Template<EggCollectedController>(over, "EggCollected");
-        gameOver.panelButton = StartAndHomeTutorial.Fill(Child<PanelButtonGameOver_EndlessMode>(over, "PanelButton"), 0);
-        StartAndHomeTutorial.Fill(gameOver, 1);
+        gameOver.panelButton = Fill(Child<PanelButtonGameOver_EndlessMode>(over, "PanelButton"), 0);
+        Fill(gameOver, 1);
         gm.gameOverScreen_EndlessMode = scene.gameOver = gameOver;
 
         // The scene's dialogue manager: a game resumed from the Login scene uses it; one kept from the MainMenu replaces it.
         GameObject dialogueCanvas = Child<Canvas>(root, "DialogueCanvas").gameObject;
         DialogueManager dialogues = dialogueCanvas.AddComponent<DialogueManager>();
-        dialogues.prefabDialogue = StartAndHomeTutorial.DialoguePanel("DialogueLeft");
-        dialogues.prefabDialogueRight = StartAndHomeTutorial.DialoguePanel("DialogueRight");
+        dialogues.prefabDialogue = DialoguePanel("DialogueLeft");
+        dialogues.prefabDialogueRight = DialoguePanel("DialogueRight");
         dialogues.image = Child<Image>(dialogueCanvas, "Overlay");
 
         TutorialInGameController tutorial = Child<TutorialInGameController>(root, "TutorialController");

@@ -1,0 +1,443 @@
+using System.Linq;
+using GameServerStandIn;
+using MonsterTrainer;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class EventTests
+{
+    // A view's root, inactive until its controller shows it, its own fields' objects one child each.
+    static T View<T>(string name) where T : Component
+    {
+        GameObject go = new GameObject(name, typeof(RectTransform));
+        go.SetActive(false);
+        T c = go.AddComponent<T>();
+        Fill(c);
+        return c;
+    }
+
+    static void Fill(Component c)
+    {
+        foreach (System.Reflection.FieldInfo f in c.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+        {
+            if (f.GetValue(c) as Object != null) continue;
+            System.Type t = f.FieldType;
+            if (t == typeof(GameObject)) f.SetValue(c, GameSession.Child<RectTransform>(c.gameObject, f.Name).gameObject);
+            else if (t == typeof(RectTransform)) f.SetValue(c, GameSession.Child<RectTransform>(c.gameObject, f.Name));
+            else if (t == typeof(CanvasGroup)) f.SetValue(c, c.gameObject.AddComponent<CanvasGroup>());
+            else if (t == typeof(Text) || t == typeof(Image) || t == typeof(RawImage) || t == typeof(Button) || t == typeof(Toggle))
+            {
+                GameObject go = new GameObject(f.Name, typeof(RectTransform));
+                go.transform.SetParent(c.transform, false);
+                f.SetValue(c, go.AddComponent(t));
+            }
+        }
+    }
+
+    static T Shown<T>() where T : Component
+    {
+        return Object.FindObjectsOfType<T>().FirstOrDefault(v => v.gameObject.activeInHierarchy);
+    }
+
+    static T[] Rows<T>(Component view) where T : Component
+    {
+        return view.GetComponentsInChildren<T>().Where(r => r.gameObject.activeSelf && r.transform.parent.name == "Content").OrderBy(r => -((RectTransform)r.transform).anchoredPosition.y).ToArray();
+    }
+
+    // ---- Endless mode: weekly prizes and the week's result ----
+
+    // The endless screen's part that the prize buttons use: its boards (as the server answered them) and the prize views.
+    static EndlessModeDetailController BuildEndlessPrizes()
+    {
+        EndlessModeDetailController detail = View<EndlessModeDetailController>("EndlessModeDetail");
+        detail.leaderboardPanel = GameSession.Child<LeaderboardPanelController>(detail.panelContents.gameObject, "League");
+        detail.leaderboardPanel.gameObject.SetActive(false);
+        detail.leaderboardPanel.txtTimeLeft = GameSession.Child<Text>(detail.leaderboardPanel.gameObject, "TxtTimeLeft");
+        detail.leaderboardPanel.clock = GameSession.Child<ClockController>(detail.leaderboardPanel.gameObject, "Clock");
+        detail.leaderboardPanel.clock.needle = GameSession.Child<RectTransform>(detail.leaderboardPanel.clock.gameObject, "Needle");
+        detail.friendLeaderboardPanel = GameSession.Child<FriendLeaderboardPanelController>(detail.panelContents.gameObject, "Friends");
+        detail.friendLeaderboardPanel.gameObject.SetActive(false);
+        detail.effectConsumeEnergy = GameSession.Child<Animator>(detail.gameObject, "EffectConsumeEnergy");
+        detail.effectConsumeEnergy.gameObject.SetActive(false);
+        detail.consumeEnergySound = Resources.Load<AudioClip>("Sounds/UI/ConsumeEnergy");
+        detail.buttonPlay.onClick.AddListener(detail.OnButtonPlayClick);
+        detail.btnLeaguePrize.onClick.AddListener(detail.OnButtonPrizeClicked);
+        detail.btnFriendPrize.onClick.AddListener(detail.OnButtonFriendPrizeClicked);
+
+        detail.endlessModeWeeklyGlobalPrizePrefab = Resources.Load<EndlessModeWeeklyGlobalPrizeController>("Prefabs/UI/EndlessMode/WeeklyGlobalPrize");
+        detail.endlessModeWeeklyFriendPrizePrefab = Resources.Load<EndlessModeWeeklyFriendPrizeController>("Prefabs/UI/EndlessMode/WeeklyFriendPrize");
+        detail.gameObject.SetActive(true);
+        return detail;
+    }
+
+    static void LoadBoards(EndlessModeDetailController detail)
+    {
+        bool league = false, friends = false;
+        WebserviceHelper.Instance.LoadLeaderboard((success, error, response) => { detail.leaderboardPanel.leaderboard = response; league = success; });
+        WebserviceHelper.Instance.LoadFriendLeaderboard((success, error, response) => { detail.friendLeaderboardPanel.leaderboard = response; friends = success; });
+        Assert.True(GameSession.Run(() => league && friends));
+    }
+
+    [Fact]
+    public void EndlessMode_WeeklyPrizesListedAndResultShown()
+    {
+        GameSession.SignInWithAccount();
+        GameSession.Player.highScore = int.MaxValue / 2;
+        EndlessModeDetailController detail = BuildEndlessPrizes();
+        LoadBoards(detail);
+
+        // First in the league: the first of the three prizes is the player's.
+        GameSession.Tap(detail.btnLeaguePrize);
+        EndlessModeWeeklyGlobalPrizeController global = null;
+        Assert.True(GameSession.Run(() => (global = Shown<EndlessModeWeeklyGlobalPrizeController>()) != null && Rows<EndlessModeWeeklyGlobalPrizeRowController>(global).Length == 3, 3f));
+        Assert.False(detail.gameObject.activeSelf);
+        EndlessModeWeeklyGlobalPrizeRowController[] rows = Rows<EndlessModeWeeklyGlobalPrizeRowController>(global);
+        Assert.Equal(new[] { true, false, false }, rows.Select(r => r.currentRank.activeSelf));
+        Assert.Equal("Top 1", rows[0].txtTop.text);
+        Assert.False(rows[2].topContainer.activeSelf);
+        Assert.Equal(new[] { "100", "1000", "100" }, rows.Select(r => r.rewardCtrls[0].txtQuantity.text));
+        Assert.Equal(GameInformation.instance.GetItemInfo(ItemInfo.ItemID.diamond).myName, rows[0].rewardCtrls[0].infoBox.title);
+
+        // Back on the endless screen; among friends (none below the player) only the plain prize is won.
+        Assert.True(GameSession.Run(() => global.buttonBack.interactable, 2f));
+        GameSession.Tap(global.buttonBack);
+        Assert.True(GameSession.Run(() => detail.gameObject.activeSelf && !global.gameObject.activeSelf, 3f));
+        GameSession.Tap(detail.btnFriendPrize);
+        EndlessModeWeeklyFriendPrizeController friend = null;
+        Assert.True(GameSession.Run(() => (friend = Shown<EndlessModeWeeklyFriendPrizeController>()) != null && Rows<EndlessModeWeeklyFriendPrizeRowController>(friend).Length == 2, 3f));
+        Assert.Equal(new[] { false, true }, Rows<EndlessModeWeeklyFriendPrizeRowController>(friend).Select(r => r.currentRank.activeSelf));
+
+        // The week's result as the home screen gets it: the top three, the player and the prize won.
+        EndlessModeWeeklyResultController result = Object.Instantiate(Resources.Load<EndlessModeWeeklyResultController>("Prefabs/UI/EndlessMode/WeeklyResult"));
+        WSLeaderboardResponse board = detail.leaderboardPanel.leaderboard;
+        WSLastWeekResultGlobal week = new WSLastWeekResultGlobal { top3 = board.leaderboard.Take(3).ToList(), me = board.leaderboard[0], rankMe = 1, prize = global.currentPrize };
+        bool back = false;
+        result.onBack = () => back = true;
+        result.Show(week);
+        Assert.True(result.titleGlobal.activeSelf);
+        Assert.False(result.titleFriend.activeSelf);
+        Assert.Equal(GameSession.Player.name, result.top3Rows[0].txtName.text);
+        Assert.Equal("1", result.myRow.txtRank.text);
+        Assert.True(result.globalPrizeRow.gameObject.activeSelf);
+        Assert.Equal("100", result.globalPrizeRow.rewardCtrls[0].txtQuantity.text);
+        Assert.True(result.rewardTip.activeSelf);
+        Assert.False(result.noRewardRow.activeSelf);
+        Assert.True(GameSession.Run(() => result.buttonBack.interactable, 2f));
+        GameSession.Tap(result.buttonBack);
+        Assert.True(GameSession.Run(() => back, 2f));
+        Assert.False(result.gameObject.activeSelf);
+
+        // With no score this week there is no prize: the result says so.
+        GameSession.Player.highScore = 0;
+        detail.gameObject.SetActive(true);
+        LoadBoards(detail);
+        GameSession.Tap(detail.btnLeaguePrize);
+        Assert.True(GameSession.Run(() => global.gameObject.activeInHierarchy && Rows<EndlessModeWeeklyGlobalPrizeRowController>(global).Length == 3, 3f));
+        GameSession.Step(0.1f);
+        Assert.Equal(GlobalPrize.None, global.currentPrize);
+        week.prize = global.currentPrize;
+        result.Show(week);
+        Assert.True(result.noRewardRow.activeSelf);
+        Assert.False(result.globalPrizeRow.gameObject.activeSelf);
+        Assert.False(result.rewardTip.activeSelf);
+    }
+
+    // ---- Dungeon events: the prize board and the revive ----
+
+    // The event screen of the main menu (the scene's part): its board, the Play and Prize buttons and the prize view it opens.
+    static EventLeaderboardController BuildEventScreen(out Button btnPrize)
+    {
+        EventLeaderboardController c = View<EventLeaderboardController>("EventLeaderboard");
+        c.clock = GameSession.Child<ClockController>(c.gameObject, "Clock");
+        c.clock.needle = GameSession.Child<RectTransform>(c.clock.gameObject, "Needle");
+        c.effectConsumeEnergy = GameSession.Child<Animator>(c.gameObject, "EffectConsumeEnergy");
+        c.effectConsumeEnergy.gameObject.SetActive(false);
+        c.consumeEnergySound = Resources.Load<AudioClip>("Sounds/UI/ConsumeEnergy");
+        c.buttonPlay.onClick.AddListener(c.OnButtonPlayClick);
+        btnPrize = GameSession.Child<Button>(c.panelContents.gameObject, "BtnPrize");
+        btnPrize.onClick.AddListener(c.OnButtonPrizeClicked);
+        EventLeaderboardTableController board = GameSession.Child<EventLeaderboardTableController>(c.panelContents.gameObject, "Board");
+        ScrollRect scroll = GameSession.Child<ScrollRect>(board.gameObject, "ScrollView");
+        scroll.content = GameSession.Child<RectTransform>(scroll.gameObject, "Content");
+        board.scrollViewOptimizer = scroll.gameObject.AddComponent<ScrollViewOptimizer>();
+        board.scrollViewOptimizer.scrollRect = scroll;
+        board.txtNoInternet = GameSession.Child<Text>(board.gameObject, "TxtNoInternet");
+        board.myLoadingView = GameSession.Child<RectTransform>(board.gameObject, "LoadingView").gameObject;
+        c.leaderboardPanel = board;
+        c.eventPrizePrefab = Resources.Load<EventPrizesController>("Prefabs/UI/Events/EventPrizes");
+        return c;
+    }
+
+    // The home screen's request, as HomePanelController makes it: the running events come with it.
+    static DungeonEventData LoadEvents(string eventId)
+    {
+        bool loaded = false;
+        WebserviceHelper.Instance.GetHomeScreenData((success, error, response) =>
+        {
+            DataManager.Instance.InitEventData(response.listEventData);
+            loaded = success;
+        });
+        Assert.True(GameSession.Run(() => loaded));
+        return DataManager.Instance.listDungeonEventData.Find(e => e.eventId == eventId);
+    }
+
+    // The GamePlay scene's revive part: the game manager (not started), the mount it revives and the revive panel.
+    static PanelAskForReviveController BuildRevivePanel()
+    {
+        GamePlayManager gm = new GameObject("GamePlayManager").AddComponent<GamePlayManager>();
+        gm.enabled = false;
+        gm.playerManager = View<PlayerManager>("PlayerManager");
+        gm.playerManager.mountController = View<IMountController>("Mount");
+        PanelAskForReviveController panel = View<PanelAskForReviveController>("PanelAskForRevive");
+        panel.totalTimeLeft = 10;
+        panel.btn_ReviveByDiamond.onClick.AddListener(panel.OnButtonReviveByDiamondClicked);
+        panel.btn_ReviveByVideoAds.onClick.AddListener(panel.OnButtonReviveByShowVideoAdsClicked);
+        panel.gameObject.SetActive(true);
+        return panel;
+    }
+
+    static System.Collections.Generic.List<string> Toasts()
+    {
+        return Object.FindObjectsOfType<PopupToastController>().Select(t => t.txtMessage.text).ToList();
+    }
+
+    [Fact]
+    public void DungeonEvent_PrizeBoardAndReviveByDiamonds()
+    {
+        GameSession.SignInWithAccount();
+        GameSession.Player.diamond = 25;
+        GameSession.SignIn();
+        EventState ev = EventApi.Start("Prize Rush", keys: 2);
+        try
+        {
+            ev.scores[GameSession.Player.userId] = 50;
+            DungeonEventData data = LoadEvents(ev.id);
+            Button btnPrize;
+            EventLeaderboardController screen = BuildEventScreen(out btnPrize);
+            screen.Show(data);
+            Assert.True(GameSession.Run(() => screen.leaderboardPanel.didLoadLeaderboard && screen.buttonBack.interactable));
+
+            // First on the event's board: the server's first prize is the player's.
+            GameSession.Tap(btnPrize);
+            EventPrizesController prizes = null;
+            Assert.True(GameSession.Run(() => (prizes = Shown<EventPrizesController>()) != null && Rows<EventPrizeRowController>(prizes).Length == 2, 3f));
+            Assert.False(screen.gameObject.activeSelf);
+            Assert.Equal("Prize Rush", prizes.txtTitle.text);
+            Assert.Equal(0, prizes.currentPrize);
+            EventPrizeRowController[] rows = Rows<EventPrizeRowController>(prizes);
+            Assert.Equal(new[] { true, false }, rows.Select(r => r.currentRank.activeSelf));
+            Assert.Equal("1", rows[0].txtTop.text);
+            Assert.False(rows[1].topContainer.activeSelf);
+            Assert.Equal(new[] { "100", "1000" }, rows.Select(r => r.rewardCtrls[0].txtQuantity.text));
+            Assert.Equal(GameInformation.instance.GetItemInfo(ItemInfo.ItemID.gold).myName, rows[1].rewardCtrls[0].infoBox.title);
+            Assert.True(GameSession.Run(() => prizes.buttonBack.interactable, 2f));
+            GameSession.Tap(prizes.buttonBack);
+            Assert.True(GameSession.Run(() => screen.gameObject.activeSelf && !prizes.gameObject.activeSelf, 3f));
+
+            // Play spends a key and opens the GamePlay scene; there the mount dies and the revive panel asks for the event's diamonds.
+            GameSession.Tap(screen.buttonPlay);
+            Assert.True(GameSession.Run(() => SceneManager.GetActiveScene().name == "GamePlay" && !SceneLoader.isLoading, 5f));
+            Assert.Equal(1, ev.Keys(GameSession.Player));
+            PanelAskForReviveController panel = BuildRevivePanel();
+            Assert.False(panel.gameObject.activeSelf);
+            panel.Show();
+            Assert.False(panel.btn_ReviveByVideoAds.gameObject.activeSelf);
+            Assert.Equal("10", panel.text_DiamondsNeedToRevive.text);
+            Assert.Equal("25", panel.text_MyDiamonds.text);
+            Assert.True(GameSession.Run(() => panel.myCanvasGroup.blocksRaycasts, 2f));
+            GameSession.Tap(panel.btn_ReviveByDiamond);
+            Assert.True(GameSession.Run(() => !panel.gameObject.activeSelf, 5f));
+            Assert.Equal(15, GameSession.Player.diamond);
+            Assert.Equal(1, ev.revives[GameSession.Player.userId]);
+            Assert.Equal(15, DataManager.Instance.playerData.diamond);
+
+            // The next revive costs 20: with 15 the game says so and asks the server nothing.
+            panel.Show();
+            Assert.Equal("20", panel.text_DiamondsNeedToRevive.text);
+            Assert.True(GameSession.Run(() => panel.myCanvasGroup.blocksRaycasts, 2f));
+            GameSession.Tap(panel.btn_ReviveByDiamond);
+            Assert.Contains(I2.Loc.LocalizationManager.GetTermTranslation("GamePlay/ConsumableItem_NotEnoughDiamond"), Toasts());
+            GameSession.Step(0.5f);
+            Assert.Equal(1, ev.revives[GameSession.Player.userId]);
+            Assert.Equal(15, GameSession.Player.diamond);
+        }
+        finally
+        {
+            lock (EventApi.Running) EventApi.Running.Remove(ev);
+        }
+    }
+
+    // ---- The interchange event ----
+
+    static MountItemPanel ItemPanel(Component item)
+    {
+        MountItemPanel panel = item.gameObject.AddComponent<MountItemPanel>();
+        Fill(panel);
+        panel.starListPanel = Stars(item.gameObject);
+        return panel;
+    }
+
+    static InterchangeEventFormationMonsterPanel MonsterPanel(GameObject parent, string name)
+    {
+        InterchangeEventFormationMonsterPanel panel = GameSession.Child<InterchangeEventFormationMonsterPanel>(parent, name);
+        Fill(panel);
+        panel.startList = Stars(panel.gameObject);
+        return panel;
+    }
+
+    static UIStarList Stars(GameObject parent)
+    {
+        UIStarList stars = GameSession.Child<UIStarList>(parent, "Stars");
+        stars.prefabStarPanel = GameSession.Child<UIStarItem>(parent, "StarTemplate");
+        stars.prefabStarPanel.gameObject.SetActive(false);
+        stars.listStarPanel = new System.Collections.Generic.List<UIStarItem>();
+        return stars;
+    }
+
+    // The main menu's interchange panel (the scene's part): the formation, the list of the player's other mounts and the five chosen.
+    static InterchangeEventPanelController BuildInterchangePanel()
+    {
+        InterchangeEventPanelController c = View<InterchangeEventPanelController>("InterchangeEvent");
+        GameObject go = c.gameObject;
+        c.eventPanel = GameSession.Child<EventPanel>(go, "EventPanel");
+        Fill(c.eventPanel);
+        c.formationController = GameSession.Child<InterchangeEventFormationController>(go, "Formation");
+        c.formationController.mountController = GameSession.Child<InterchangeEventFormationMountController>(c.formationController.gameObject, "Mount");
+        c.formationController.mountController.monsterPanel = MonsterPanel(c.formationController.mountController.gameObject, "Panel");
+        c.formationController.listPetController = Enumerable.Range(0, 2).Select(i =>
+        {
+            InterchangeEventFormationPetController pet = GameSession.Child<InterchangeEventFormationPetController>(c.formationController.gameObject, "Pet" + i);
+            pet.monsterPanel = MonsterPanel(pet.gameObject, "Panel");
+            return pet;
+        }).ToList();
+
+        c.mountListController = GameSession.Child<InterchangeEventMountListController>(go, "MountList");
+        c.mountListController.mountListPanel = GameSession.Child<MountListPanel>(c.mountListController.gameObject, "Panel");
+        c.mountListController.mountListPanel.scrollRect = GameSession.Child<ScrollRect>(c.mountListController.mountListPanel.gameObject, "ScrollView");
+        c.mountListController.mountListPanel.scrollRect.content = GameSession.Child<RectTransform>(c.mountListController.mountListPanel.scrollRect.gameObject, "Content");
+        c.mountListController.listRowController = new System.Collections.Generic.List<InterchangeEventMountRowController>();
+        InterchangeEventMountRowController row = View<InterchangeEventMountRowController>("RowTemplate");
+        row.transform.SetParent(go.transform, false);
+        row.listItemController = new System.Collections.Generic.List<InterchangeEventMountItemController>();
+        row.prefabItemController = View<InterchangeEventMountItemController>("ItemTemplate");
+        row.prefabItemController.transform.SetParent(go.transform, false);
+        row.prefabItemController.itemPanel = ItemPanel(row.prefabItemController);
+        c.mountListController.prefabRowController = row;
+
+        c.mountSelectionController = GameSession.Child<InterchangeEventMountSelectionListController>(go, "Selection");
+        c.mountSelectionController.selectionListPanel = GameSession.Child<MountSelectionListPanel>(c.mountSelectionController.gameObject, "Panel");
+        c.mountSelectionController.listMountDetail = new System.Collections.Generic.List<MountDetail>();
+        c.mountSelectionController.listItemController = new System.Collections.Generic.List<InterchangeEventMountSelectionItemController>();
+        c.mountSelectionController.prefabItemController = View<InterchangeEventMountSelectionItemController>("SelectionTemplate");
+        c.mountSelectionController.prefabItemController.transform.SetParent(go.transform, false);
+        c.mountSelectionController.prefabItemController.itemPanel = ItemPanel(c.mountSelectionController.prefabItemController);
+        go.SetActive(true);
+        return c;
+    }
+
+    static System.Collections.Generic.List<string> Messages()
+    {
+        return Object.FindObjectsOfType<PopupMessageController>().Select(m => m.txtMessage.text).ToList();
+    }
+
+    [Fact]
+    public void InterchangeEvent_FormationShownAndGameStarted()
+    {
+        GameSession.SignInWithAccount();
+        EventState ev = EventApi.Start("Swap Rush", keys: 1, type: (int)IEventData.Type.DungeonEvent_01);
+        try
+        {
+            DungeonEventData data = LoadEvents(ev.id);
+            Assert.IsType<DungeonEvent_01_Data>(data);
+            InterchangeEventPanelController panel = BuildInterchangePanel();
+            Assert.False(panel.eventPanel.gameObject.activeSelf);
+            Button btnPrize;
+            EventLeaderboardController screen = BuildEventScreen(out btnPrize);
+            screen.Show(data);
+            Assert.True(GameSession.Run(() => screen.leaderboardPanel.didLoadLeaderboard && screen.buttonBack.interactable));
+
+            // Play opens the interchange panel: the player's team, and the other mounts to bring (a new player has none).
+            GameSession.Tap(screen.buttonPlay);
+            Assert.True(GameSession.Run(() => panel.mountListController.listMountDetail != null && !screen.gameObject.activeSelf, 3f));
+            MountDetail mount = DataManager.Instance.mountData.currentMountDetail;
+            Assert.Same(mount, panel.formationController.mountController.mountDetail);
+            Assert.EndsWith(" " + mount.level, panel.formationController.mountController.monsterPanel.textLevel.text);
+            Assert.Equal(5, panel.mountSelectionController.listItemController.Count);
+            Assert.Empty(panel.mountListController.listMountDetail);
+            Assert.Equal(2, panel.mountListController.rowAmount);
+            Assert.Equal(1, ev.Keys(GameSession.Player));
+
+            // The event closed on the server meanwhile: its answer is shown and no key is spent.
+            lock (EventApi.Running) EventApi.Running.Remove(ev);
+            Assert.True(GameSession.Run(() => panel.eventPanel.buttonSubmit.interactable, 2f));
+            GameSession.Tap(panel.eventPanel.buttonSubmit);
+            Assert.True(GameSession.Run(() => Messages().Count > 0, 5f));
+            Assert.Contains(new WSError(Errors.EventClosed).message, Messages());
+            Object.FindObjectsOfType<PopupMessageController>().ToList().ForEach(m => Object.Destroy(m.gameObject));
+            lock (EventApi.Running) EventApi.Running.Add(ev);
+
+            // Submitted: the key is spent and the interchange game opens.
+            GameSession.Tap(panel.eventPanel.buttonSubmit);
+            Assert.True(GameSession.Run(() => SceneManager.GetActiveScene().name == "GamePlay" && !SceneLoader.isLoading, 5f));
+            Assert.Equal(GameSetting.GamePlayMode.InterChange, GameSetting.gamePlayMode);
+            Assert.Equal(0, ev.Keys(GameSession.Player));
+            Assert.Equal(ev.games[GameSession.Player.userId], DataManager.Instance.gameId);
+            Assert.Same(data, DataManager.Instance.currentDungeonEventData);
+        }
+        finally
+        {
+            lock (EventApi.Running) EventApi.Running.Remove(ev);
+        }
+    }
+
+    // ---- The in-game events ----
+
+    [Fact]
+    public void EventInGame_WordHuntAppliedToTheNextGame()
+    {
+        GameSession.SignInWithAccount();
+        EventState words = EventApi.Start("Word Hunt", type: (int)IEventData.Type.EventInGame_04);
+        words.data = new { wordEvent = "Quad Hunt", percentDropRateFromMagicChest = 10, percentDropRateFromBoss = 50 };
+        // Not started yet: the game leaves it out until it starts.
+        EventState exp = EventApi.Start("Pet Exp", type: (int)IEventData.Type.EventInGame_03);
+        exp.data = new { percentPetExpBonus = 50 };
+        exp.start = System.DateTime.UtcNow.AddDays(1);
+        try
+        {
+            LoadEvents(words.id);
+            Assert.Equal(2, DataManager.Instance.listEventInGameData.Count);
+            Assert.DoesNotContain(DataManager.Instance.listDungeonEventData, e => e.eventId == words.id || e.eventId == exp.id);
+
+            // Play on the endless screen: the running in-game events go with the game.
+            EndlessModeDetailController detail = BuildEndlessPrizes();
+            LoadBoards(detail);
+            GameSession.Tap(detail.buttonPlay);
+            Assert.True(GameSession.Run(() => SceneManager.GetActiveScene().name == "GamePlay" && !SceneLoader.isLoading, 5f));
+            EventInGameData data = DataManager.Instance.eventInGameData;
+            Assert.Equal("Quad Hunt", data.wordEvent);
+            Assert.True(data.haveEventCollectWord);
+            Assert.Equal(0f, data.percentPetExpBonus);
+            Assert.False(data.haveEventSummonSpecialMonster);
+
+            // The GamePlay scene's event manager takes them: words to collect, no special monsters.
+            EventInGameManager manager = View<EventInGameManager>("EventManager");
+            manager.wordEventManager = GameSession.Child<WordEventManager>(manager.gameObject, "Words");
+            manager.eventSummonSpecialMonsterManager = GameSession.Child<EventSummonSpecialMonsterManager>(manager.gameObject, "SpecialMonsters");
+            manager.gameObject.SetActive(true);
+            manager.Install(data);
+            Assert.True(manager.haveEventCollectWord);
+            Assert.False(manager.haveEventSummonSpecialMonster);
+            Assert.Null(manager.eventSummonSpecialMonsterManager);
+        }
+        finally
+        {
+            lock (EventApi.Running)
+            {
+                EventApi.Running.Remove(words);
+                EventApi.Running.Remove(exp);
+            }
+        }
+    }
+}
