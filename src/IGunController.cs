@@ -41,7 +41,7 @@ public class IGunController : MonoBehaviour
     public bool canSwitchElementBullet;
     public ColorElementBullet colorElementBullet;
 
-    protected ICharacterController.Element _currentElementOfBullet;
+    protected ICharacterController.Element _currentElementOfBullet = ICharacterController.Element.other;
 
     protected bool hasSetCheckCallBackForGun;
 

@@ -46,6 +46,7 @@ static class GameSession
         // A scene that a test left loading finishes first: the loader's flag outlives the engine's reset.
         Run(() => !SceneLoader.isLoading);
         EngineLoop.Reset();
+        Input.SetTouches();
         if (ServerUrl == null) ServerUrl = GameServer.Start(0);
         return LoginScene.SignIn(ServerUrl, Run);
     }

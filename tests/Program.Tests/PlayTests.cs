@@ -11,7 +11,7 @@ using Xunit;
 public class PlayTests
 {
     // The GamePlay scene's objects: what GamePlayManager, WaveManager and PlayerManager reference, their fields set.
-    class PlayScene
+    internal class PlayScene
     {
         public GamePlayManager manager;
         public Camera camera;
@@ -133,6 +133,8 @@ public class PlayTests
         gm.backgroundManager.bannerController = Child<BannerController>(gm.backgroundManager.gameObject, "Banner");
         gm.backgroundManager.styleBackgroundBegin = new List<StyleBackGround> { new StyleBackGround { bgPath = "Textures/Backgrounds/Bg_Begin_01" } };
         gm.backgroundManager.styleBackgroundForDodgingMode = gm.backgroundManager.styleBackgroundBegin;
+        gm.backgroundManager.dimMask = Child<SpriteRenderer>(gm.backgroundManager.gameObject, "DimMask");
+        gm.backgroundManager.dimMask.gameObject.SetActive(false);
         GameObject bg = new GameObject("Bg");
         bg.transform.SetParent(gm.backgroundManager.backgroundController.transform);
         gm.backgroundManager.backgroundController.bgDetails = new List<BackgroundDetail>
@@ -196,6 +198,7 @@ public class PlayTests
         skill.holderMiddleLeft = Child<RectTransform>(canvas, "HolderMiddleLeft");
         skill.holderMiddleRight = Child<RectTransform>(canvas, "HolderMiddleRight");
         skill.myButton = skill.gameObject.AddComponent<Button>();
+        skill.myButton.onClick.AddListener(skill.OnBtnSkillClicked);
         skill.delayBar = Child<Image>(skill.gameObject, "DelayBar");
         skill.imgProgress = Child<Image>(skill.gameObject, "Progress");
         skill.txtQuantity = Child<Text>(skill.gameObject, "TxtQuantity");
@@ -296,10 +299,15 @@ public class PlayTests
     }
 
     // Signs in with an account and opens the GamePlay scene as the game loads it, the host building its objects.
-    static PlayScene StartPlay()
+    static PlayScene StartPlay(System.Action<Player> account = null)
     {
         Input.SetTouches();
         GameSession.SignInWithAccount();
+        if (account != null)
+        {
+            account(GameSession.Player);
+            GameSession.SignIn();
+        }
         return LoadPlay(() =>
         {
             bool started = false;
@@ -373,7 +381,7 @@ public class PlayTests
     }
 
     // Does what opens the GamePlay scene; the host builds the scene's objects when it loads.
-    static PlayScene LoadPlay(System.Action open)
+    internal static PlayScene LoadPlay(System.Action open)
     {
         PlayScene scene = null;
         UnityEngine.Events.UnityAction<Scene, LoadSceneMode> build = (s, mode) =>
@@ -484,6 +492,36 @@ public class PlayTests
         Assert.Equal(goldBefore + scene.Collected.gold, GameSession.Player.gold);
         Assert.True(GameSession.Run(() => scene.gameOver.panelResult.textNewBest.text == score.ToString(), 10f));
         Assert.Null(GameSession.Player.gameId);
+    }
+
+    // The account's team pet flies beside the mount, following it, and its gun's bullets hit the monsters.
+    [Fact]
+    public void Pet_FightsBesideTheMount()
+    {
+        PetState pet = null;
+        PlayScene scene = StartPlay(p => { pet = Rewards.NewPet(p); pet.petType = (int)IPetInfo.PetType.Pet_01; p.petOnLeftId = pet.id; });
+        Assert.Equal(pet.id, DataManager.Instance.petData.currentPetOnLeftDetail.id);
+        IPetController petController = Assert.Single(scene.manager.playerManager.petControllers);
+        Assert.True(petController.gameObject.activeInHierarchy);
+        Assert.Equal(scene.Mount, petController.host);
+
+        List<IBulletInfo> hits = new List<IBulletInfo>();
+        scene.manager.callbackManager.callbackHitEnemy += (kind, enemy, bullet) => { if (bullet.whoShot == petController.gameObject) hits.Add(bullet); };
+        Assert.True(GameSession.Run(() => scene.Mount.canTouch));
+        Vector2 finger = new Vector2(360, 300);
+        Touch(TouchPhase.Began, finger);
+        IMonsterController monster = SummonMonster(scene);
+        // The finger drags the mount until the pet, following it, flies under the monster.
+        Assert.True(GameSession.Run(() =>
+        {
+            float dx = monster.transform.position.x - petController.transform.position.x;
+            finger.x += Mathf.Clamp(dx * 125, -10, 10);
+            Touch(TouchPhase.Moved, finger);
+            return hits.Count > 0;
+        }, 10f), "no bullet of the pet hit the monster");
+        Assert.InRange(Vector3.Distance(petController.transform.position, scene.Mount.slotPetOnLeft.transform.position), 0f, 1f);
+        Assert.Equal(10f, hits[0].valueDetail.damageBasic);
+        Assert.Equal(ICharacterController.Element.water, hits[0].valueDetail.element);
     }
 
     [Fact]

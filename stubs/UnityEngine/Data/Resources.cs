@@ -291,7 +291,10 @@ namespace UnityEngine
             protected override JsonContract CreateContract(Type objectType)
             {
                 if (typeof(Object).IsAssignableFrom(objectType)) return CreateObjectContract(objectType);
-                return base.CreateContract(objectType);
+                JsonContract contract = base.CreateContract(objectType);
+                if (contract is JsonObjectContract o && o.DefaultCreator == null && objectType.IsSerializable && !objectType.IsAbstract)
+                    o.DefaultCreator = () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
+                return contract;
             }
 
             protected override IList<JsonProperty> CreateProperties(Type type, MemberSerialization memberSerialization)

@@ -1,0 +1,112 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class WaveTests
+{
+    static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        return GameSession.Child<T>(parent, name);
+    }
+
+    static void SetPrivate(object target, string field, object value)
+    {
+        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    // The GamePlay scene's boss parts that the story stages' scene leaves out: the boss warning and the boss's health bar.
+    static void AddBossParts(GamePlayManager gm)
+    {
+        GameObject canvas = new GameObject("BossParts", typeof(RectTransform));
+        canvas.SetActive(false);
+        canvas.transform.SetParent(gm.transform.root.GetComponentInChildren<Canvas>().transform, false);
+        BossHealthBarController bar = Child<BossHealthBarController>(canvas, "BossHealthBar");
+        bar.myCanvasGroup = bar.gameObject.AddComponent<CanvasGroup>();
+        bar.myCanvasGroup.alpha = 0;
+        bar.aura = Child<RectTransform>(bar.gameObject, "Aura").gameObject;
+        bar.imgProgress = Child<Image>(bar.gameObject, "Progress");
+        gm.bossHealthBar = bar;
+
+        BossWarning warning = Child<BossWarning>(canvas, "BossWarning");
+        SetPrivate(warning, "canvasGroup", warning.gameObject.AddComponent<CanvasGroup>());
+        SetPrivate(warning, "background", Child<Image>(warning.gameObject, "Background"));
+        warning.iconElement = Child<Image>(warning.gameObject, "IconElement");
+        warning.txtName = Child<Text>(warning.gameObject, "TxtName");
+        warning.txtLevel = Child<Text>(warning.gameObject, "TxtLevel");
+        gm.bossWarning = warning;
+        canvas.SetActive(true);
+    }
+
+    // An endless game whose mode brings a magic chest wave soon and the boss after the first wave of monsters.
+    static PlayTests.PlayScene StartChestAndBossGame()
+    {
+        Input.SetTouches();
+        GameSession.SignInWithAccount();
+        return PlayTests.LoadPlay(() =>
+        {
+            UnityEngine.Events.UnityAction<Scene, LoadSceneMode> parts = null;
+            parts = (s, mode) =>
+            {
+                if (s.name != "GamePlay") return;
+                SceneManager.sceneLoaded -= parts;
+                GamePlayManager gm = Object.FindObjectOfType<GamePlayManager>();
+                gm.endlessModeInfo = Resources.Load<GamePlayModeInfo>("Data/GamePlay/ChestAndBossModeInfo");
+                AddBossParts(gm);
+            };
+            SceneManager.sceneLoaded += parts;
+            bool started = false;
+            WebserviceHelper.Instance.StartGame((success, error, response) =>
+            {
+                DataManager.Instance.gameId = response.gameId;
+                started = success;
+            });
+            Assert.True(GameSession.Run(() => started));
+            GameSetting.gamePlayMode = GameSetting.GamePlayMode.Endless;
+            SceneLoader.LoadLevel("GamePlay", true);
+        });
+    }
+
+    static T Active<T>(string name) where T : Component
+    {
+        return Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy && c.name.StartsWith(name));
+    }
+
+    [Fact]
+    public void Waves_MagicChestDropsWhenShotAndBossLosesHpByTheGun()
+    {
+        PlayTests.PlayScene scene = StartChestAndBossGame();
+        Assert.True(GameSession.Run(() => scene.Mount.canTouch));
+        Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = new Vector2(200, 300) });
+
+        // The chest wave comes half a second into the game; shot open, it drops its three golds, which the mount collects.
+        IMonsterController chest = null;
+        Assert.True(GameSession.Run(() => (chest = Active<IMonsterController>("Monster_MagicChest")) != null, 5f), "no magic chest came");
+        Assert.True(GameSession.Run(() => !chest.gameObject.activeInHierarchy || chest.hp <= 0, 10f), "the chest was not opened");
+        Assert.True(GameSession.Run(() => scene.Collected.gold >= 30, 10f), "the chest's gold was not collected");
+
+        // After the first wave the boss comes (held invincible until it has arrived): its health bar shows it whole.
+        Boss04Controller boss = null;
+        Assert.True(GameSession.Run(() => (boss = Active<Boss04Controller>("Boss04")) != null, 20f), "no boss came");
+        boss.isInvincible = true;
+        float maxHp = boss.hp;
+        BossHealthBarController bar = scene.manager.bossHealthBar;
+        Assert.True(GameSession.Run(() => bar.myCanvasGroup.alpha == 1f, 5f), "no boss health bar");
+        Assert.Equal(1f, bar.imgProgress.fillAmount);
+        Assert.Equal(maxHp, boss.hp);
+
+        // Each bullet takes the gun's damage off its hp, and the bar settles on the hp it has left.
+        boss.isInvincible = false;
+        Assert.True(GameSession.Run(() => boss.hp < maxHp, 5f), "the boss was not hit");
+        float damage = DataManager.Instance.mountData.currentMountDetail.currentAtkPower;
+        Assert.InRange(maxHp - boss.hp, Mathf.Floor(damage * 0.7f), Mathf.Ceil(damage * 1.3f));
+        GameSession.Step(0.3f);
+        boss.isInvincible = true;
+        float hp = boss.hp;
+        GameSession.Step(0.5f);
+        Assert.Equal(hp, boss.hp);
+        Assert.Equal(hp / maxHp, bar.imgProgress.fillAmount, 3);
+        Assert.True(bar.imgProgress.fillAmount < 1f);
+    }
+}
