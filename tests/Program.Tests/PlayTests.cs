@@ -554,6 +554,29 @@ public class PlayTests
         Assert.Equal("2", scene.manager.btnSkill.txtQuantity.text);
         ConsumableItemDetail used = scene.Collected.listConsumableItemUseInGame.Find(c => c.type == ConsumableItemInfo.Type.SpecialSkillPotion);
         Assert.Equal(2, used.quantity);
+
+        // A potion spent on the mount's active skill once the mana is full: the claw strikes the monster in view with
+        // the skill's damage (fire against wood, 30% more), the background dimmed and the aura shown while it lasts.
+        ButtonSkillController skill = scene.manager.btnSkill;
+        QuadeviaSkillDetailWithAura claw = scene.Mount.skillLauncher.blazingClaw;
+        GameSession.Tap(skill.myButton);
+        Assert.Equal("2", skill.txtQuantity.text);
+        Assert.True(GameSession.Run(() => skill.myButton.interactable, 12f), "the mana did not fill");
+        IMonsterController monster = SummonMonster(scene);
+        List<IBulletInfo> hits = new List<IBulletInfo>();
+        scene.manager.callbackManager.callbackHitEnemy += (kind, enemy, bullet) => { if (bullet.whichGun == claw.controller.gameObject) hits.Add(bullet); };
+        GameSession.Tap(skill.myButton);
+        Assert.Equal("1", skill.txtQuantity.text);
+        Assert.Equal(IMountController.State.skill, scene.Mount.currentState);
+        Assert.True(claw.aura.activeSelf);
+        Assert.True(scene.manager.backgroundManager.dimMask.gameObject.activeSelf);
+        Assert.True(GameSession.Run(() => hits.Count > 0, 2f), "the skill did not hit the monster");
+        float damage = DataManager.Instance.mountData.currentMountDetail.activeSkills[0].myInfo.GetMainValueDetail(1).value;
+        Assert.Equal(damage, hits[0].valueDetail.damageBasic);
+        Assert.InRange(((BulletInfo)hits[0]).GetTotalDamage(monster.element), Mathf.Floor(damage * 1.3f * 0.7f), Mathf.Ceil(damage * 1.3f * 1.3f));
+        Assert.True(GameSession.Run(() => scene.Mount.currentState == IMountController.State.fly, 2f));
+        Assert.False(claw.aura.activeSelf);
+        Assert.False(skill.myButton.interactable);
     }
 
     // Drops in front of the mount (as a monster's drop comes, through the item manager) are collected on the way: an egg,
