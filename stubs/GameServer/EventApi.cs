@@ -21,6 +21,8 @@ internal class EventState
     public readonly Dictionary<string, int> scores = new Dictionary<string, int>();
     public readonly Dictionary<string, string> games = new Dictionary<string, string>();
     public readonly Dictionary<string, int> revives = new Dictionary<string, int>();
+    // An in-game word hunt's letters collected, by player id.
+    public readonly Dictionary<string, string> words = new Dictionary<string, string>();
 
     // A key comes back every secondsPerKey up to maxKeys.
     public int Keys(Player player)
@@ -88,6 +90,17 @@ internal static class EventApi
     }
 
     // The home screen's list: each running event with this player's keys.
+    public static void AddWords(Player player, int type, string letters)
+    {
+        lock (Running)
+            foreach (EventState e in Running.Where(e => e.type == type && e.start <= DateTime.UtcNow && e.expire > DateTime.UtcNow))
+            {
+                string have;
+                e.words.TryGetValue(player.userId, out have);
+                e.words[player.userId] = have + letters;
+            }
+    }
+
     public static List<object> List(Player player)
     {
         lock (Running)

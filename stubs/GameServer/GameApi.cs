@@ -66,7 +66,8 @@ internal static class GameApi
         return new { gameId = player.gameId, staminaInfo = player.StaminaInfo(), gold = player.gold, kosa = false };
     }
 
-    // Credits the gold the game collected, takes the consumables it used and gives its pets' exp to the pets riding along.
+    // Credits the gold the game collected, takes the consumables it used, gives its pets' exp to the pets riding along and
+    // counts its in-game events' letters.
     // The answer's high score is the one before this game (the client compares against it). The endless mode's
     // chest (rewardData) is the real server's rule: it answers no progress and no rewards.
     static object PostScore(Call call)
@@ -92,6 +93,9 @@ internal static class GameApi
             PetState pet = player.Pet(id);
             if (pet != null) pet.exp += petExpGain;
         }
+        // The in-game events' counts the game sends: the letters collected go to the player on each running event of that type.
+        foreach (JToken ev in ParseArray(call.Str("eventData")))
+            if (ev["data"].Type == JTokenType.Object) EventApi.AddWords(player, (int)ev["eventType"], (string)ev["data"]["value"]);
         int eggGiven = Item.None;
         EggSlot slot = player.eggs.FirstOrDefault(s => s.status == EggStatus.Invalid);
         if (egg > 0 && slot != null)

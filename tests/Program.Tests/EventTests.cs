@@ -395,7 +395,7 @@ public class EventTests
     // ---- The in-game events ----
 
     [Fact]
-    public void EventInGame_WordHuntAppliedToTheNextGame()
+    public void EventInGame_WordHuntLetterDroppedByTheBossAndPostedWithTheScore()
     {
         GameSession.SignInWithAccount();
         EventState words = EventApi.Start("Word Hunt", type: (int)IEventData.Type.EventInGame_04);
@@ -410,26 +410,48 @@ public class EventTests
             Assert.Equal(2, DataManager.Instance.listEventInGameData.Count);
             Assert.DoesNotContain(DataManager.Instance.listDungeonEventData, e => e.eventId == words.id || e.eventId == exp.id);
 
-            // Play on the endless screen: the running in-game events go with the game.
+            // Play on the endless screen: the running in-game events go with the game, whose event manager takes them.
             EndlessModeDetailController detail = BuildEndlessPrizes();
             LoadBoards(detail);
-            GameSession.Tap(detail.buttonPlay);
-            Assert.True(GameSession.Run(() => SceneManager.GetActiveScene().name == "GamePlay" && !SceneLoader.isLoading, 5f));
+            PlayTests.PlayScene scene = PlayTests.LoadPlay(() =>
+            {
+                WaveTests.BringChestAndBoss();
+                GameSession.Tap(detail.buttonPlay);
+            });
             EventInGameData data = DataManager.Instance.eventInGameData;
             Assert.Equal("Quad Hunt", data.wordEvent);
-            Assert.True(data.haveEventCollectWord);
             Assert.Equal(0f, data.percentPetExpBonus);
-            Assert.False(data.haveEventSummonSpecialMonster);
-
-            // The GamePlay scene's event manager takes them: words to collect, no special monsters.
-            EventInGameManager manager = View<EventInGameManager>("EventManager");
-            manager.wordEventManager = GameSession.Child<WordEventManager>(manager.gameObject, "Words");
-            manager.eventSummonSpecialMonsterManager = GameSession.Child<EventSummonSpecialMonsterManager>(manager.gameObject, "SpecialMonsters");
-            manager.gameObject.SetActive(true);
-            manager.Install(data);
+            EventInGameManager manager = scene.manager.eventManager;
+            Assert.Same(data, manager.myData);
             Assert.True(manager.haveEventCollectWord);
             Assert.False(manager.haveEventSummonSpecialMonster);
-            Assert.Null(manager.eventSummonSpecialMonsterManager);
+
+            // The boss shot down drops one of the word's letters, which the mount collects.
+            Assert.True(GameSession.Run(() => scene.Mount.canTouch));
+            Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = new Vector2(200, 300) });
+            Boss04Controller boss = null;
+            Assert.True(GameSession.Run(() => (boss = WaveTests.Active<Boss04Controller>("Boss04")) != null, 20f), "no boss came");
+            // The finger keeps the mount under the target as a player does.
+            Vector2 finger = new Vector2(200, 300);
+            System.Func<Transform, System.Func<bool>, bool> steer = (target, done) => GameSession.Run(() =>
+            {
+                finger.x += Mathf.Clamp((target.position.x - scene.Mount.transform.position.x) * 125, -10, 10);
+                Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Moved, position = finger });
+                return done();
+            }, 30f);
+            Assert.True(steer(boss.transform, () => scene.Collected.numBossesKilled == 1), "the boss was not shot down");
+            ItemWordEventController letter = null;
+            Assert.True(GameSession.Run(() => (letter = WaveTests.Active<ItemWordEventController>("ItemWordEvent")) != null, 2f), "the boss dropped no letter");
+            Assert.True(steer(letter.transform, () => !string.IsNullOrEmpty(scene.Collected.wordEventCollected)), "no letter was collected");
+            string letters = scene.Collected.wordEventCollected;
+            Assert.All(letters, c => Assert.Contains(c, "QUADHUNT"));
+
+            // The game over posts the letters with the score, to the word hunt only.
+            GameSession.Tap(scene.btnPause);
+            GameSession.Tap(scene.btnQuit);
+            Assert.True(GameSession.Run(() => scene.gameOver.gameObject.activeSelf, 10f), "no game over screen");
+            Assert.Equal(letters, words.words[GameSession.Player.userId]);
+            Assert.Empty(exp.words);
         }
         finally
         {

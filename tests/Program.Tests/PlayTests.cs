@@ -143,6 +143,10 @@ public class PlayTests
         };
         gm.backgroundManager.backgroundController.sizeOfBg = new Vector2(7.68f, 10.24f);
 
+        gm.eventManager = Child<EventInGameManager>(root, "EventManager");
+        gm.eventManager.wordEventManager = Child<WordEventManager>(gm.eventManager.gameObject, "Words");
+        gm.eventManager.wordEventManager.itemWordEventPrefab = Resources.Load<ItemWordEventController>("Prefabs/Gameplay/Items/ItemWordEvent");
+        gm.eventManager.eventSummonSpecialMonsterManager = Child<EventSummonSpecialMonsterManager>(gm.eventManager.gameObject, "SpecialMonsters");
         gm.effectManager = Child<EffectManager>(root, "EffectManager");
         gm.itemManager = Child<ItemManager>(root, "ItemManager");
         gm.floatingTextManager = Child<FloatingTextManager>(root, "FloatingTextManager");

@@ -39,23 +39,29 @@ public class WaveTests
         canvas.SetActive(true);
     }
 
-    // An endless game whose mode brings a magic chest wave soon and the boss after the first wave of monsters.
+    // The next GamePlay scene gets an endless mode that brings a magic chest wave soon and the boss after the first wave
+    // of monsters.
+    internal static void BringChestAndBoss()
+    {
+        UnityEngine.Events.UnityAction<Scene, LoadSceneMode> parts = null;
+        parts = (s, mode) =>
+        {
+            if (s.name != "GamePlay") return;
+            SceneManager.sceneLoaded -= parts;
+            GamePlayManager gm = Object.FindObjectOfType<GamePlayManager>();
+            gm.endlessModeInfo = Resources.Load<GamePlayModeInfo>("Data/GamePlay/ChestAndBossModeInfo");
+            AddBossParts(gm);
+        };
+        SceneManager.sceneLoaded += parts;
+    }
+
     static PlayTests.PlayScene StartChestAndBossGame()
     {
         Input.SetTouches();
         GameSession.SignInWithAccount();
         return PlayTests.LoadPlay(() =>
         {
-            UnityEngine.Events.UnityAction<Scene, LoadSceneMode> parts = null;
-            parts = (s, mode) =>
-            {
-                if (s.name != "GamePlay") return;
-                SceneManager.sceneLoaded -= parts;
-                GamePlayManager gm = Object.FindObjectOfType<GamePlayManager>();
-                gm.endlessModeInfo = Resources.Load<GamePlayModeInfo>("Data/GamePlay/ChestAndBossModeInfo");
-                AddBossParts(gm);
-            };
-            SceneManager.sceneLoaded += parts;
+            BringChestAndBoss();
             bool started = false;
             WebserviceHelper.Instance.StartGame((success, error, response) =>
             {
@@ -68,7 +74,7 @@ public class WaveTests
         });
     }
 
-    static T Active<T>(string name) where T : Component
+    internal static T Active<T>(string name) where T : Component
     {
         return Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy && c.name.StartsWith(name));
     }
