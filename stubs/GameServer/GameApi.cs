@@ -38,7 +38,7 @@ internal static class GameApi
         router.Add("/purchase/mission", ClaimMission);
     }
 
-    // No week has ended yet; the events are those the host started (EventApi).
+    // The league's last week once it has ended; the events are those the host started (EventApi).
     static object Home(Call call)
     {
         Player player = call.player;
@@ -50,6 +50,7 @@ internal static class GameApi
             unSeenEventCount = 0,
             isSpecialPackAvailable = false,
             date = DateTime.UtcNow.ToString("o"),
+            lastWeekResultGlobal = SocialApi.LastWeekResult(call),
             listEventResult = new object[0],
             listEventData = EventApi.List(player),
             resourceData = player.Resources()

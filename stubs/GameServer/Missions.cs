@@ -41,7 +41,7 @@ internal static class Missions
         }).ToList();
     }
 
-    static JObject Read(string path)
+    public static JObject Read(string path)
     {
         return JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json")));
     }

@@ -209,6 +209,8 @@ internal class Player
     public string gameId;
     public int revives;
     public int highScore;
+    // The league's last week, until the home screen has been answered it.
+    public object lastWeekResult;
     public List<SoulStoneOffer> soulStoneShop = new List<SoulStoneOffer>();
     public DateTime soulStoneShopRefresh;
 

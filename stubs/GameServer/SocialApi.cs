@@ -1,7 +1,8 @@
-// A stand-in for the game's server: mailbox, leaderboards and dungeon events.
+// A stand-in for the game's server: mailbox, leaderboards, the league's week and dungeon events.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace GameServerStandIn;
 
@@ -63,12 +64,50 @@ internal static class SocialApi
         }).ToList();
     }
 
-    // The weekly board ends on Monday 00:00 UTC.
+    // The weekly board ends on Monday 00:00 UTC (the host may move the end to end a week sooner).
+    public static DateTime WeekEnd = NextWeekEnd(DateTime.UtcNow);
+
+    static DateTime NextWeekEnd(DateTime now)
+    {
+        int days = ((int)DayOfWeek.Monday - (int)now.DayOfWeek + 7) % 7;
+        return now.Date.AddDays(days == 0 ? 7 : days);
+    }
+
     static int SecondsToWeekEnd()
     {
-        DateTime now = DateTime.UtcNow;
-        int days = ((int)DayOfWeek.Monday - (int)now.DayOfWeek + 7) % 7;
-        if (days == 0) days = 7;
-        return (int)(now.Date.AddDays(days) - now).TotalSeconds;
+        return Math.Max(0, (int)(WeekEnd - DateTime.UtcNow).TotalSeconds);
+    }
+
+    // The first home request after the week's end ranks the league's board, mails each player who scored the prize that
+    // the game's own prize table (GlobalPrizes, shipped with it) gives the rank, as the client reads that table, and
+    // starts the next week from zero; each player is answered the result once.
+    public static object LastWeekResult(Call call)
+    {
+        if (DateTime.UtcNow >= WeekEnd)
+        {
+            WeekEnd = NextWeekEnd(DateTime.UtcNow);
+            List<Player> ranked = call.players.All.Where(p => p.name != null).OrderByDescending(p => p.highScore).Take(LeaderboardSize).ToList();
+            List<object> board = Board(ranked);
+            JToken prizes = Missions.Read("Data/EndlessMode/GlobalPrizes")["prizeInfos"];
+            for (int i = 0; i < ranked.Count && ranked[i].highScore > 0; i++)
+            {
+                JToken prize = prizes.FirstOrDefault(p => Wins(p, i + 1, (i + 1f) / ranked.Count, ranked[i].highScore));
+                if (prize != null)
+                    foreach (JToken reward in prize["rewards"])
+                        ranked[i].mails.Add(new MailState { id = Players.NewToken(), name = "League", kind = 1, rewardItem = Item.Names[(string)Missions.Read((string)reward["reward"]["$asset"])["id"]], rewardQuantity = (int)reward["quantity"] });
+                ranked[i].lastWeekResult = new { top3 = board.Take(3), rankMe = i + 1, me = board[i], prize = prize != null ? (int)prize["prize"] : 0 };
+            }
+            foreach (Player player in call.players.All) player.highScore = 0;
+        }
+        object result = call.player.lastWeekResult;
+        call.player.lastWeekResult = null;
+        return result;
+    }
+
+    static bool Wins(JToken prize, int rank, float percentage, int score)
+    {
+        int absoluteRank = (int?)prize["absoluteRank"] ?? 0;
+        float percentageRank = (float?)prize["percentageRank"] ?? 0;
+        return (absoluteRank <= 0 || rank <= absoluteRank) && (percentageRank <= 0 || percentage <= percentageRank) && score >= ((int?)prize["minimumScore"] ?? 0);
     }
 }

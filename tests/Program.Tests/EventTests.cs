@@ -109,13 +109,24 @@ public class EventTests
         Assert.True(GameSession.Run(() => (friend = Shown<EndlessModeWeeklyFriendPrizeController>()) != null && Rows<EndlessModeWeeklyFriendPrizeRowController>(friend).Length == 2, 3f));
         Assert.Equal(new[] { false, true }, Rows<EndlessModeWeeklyFriendPrizeRowController>(friend).Select(r => r.currentRank.activeSelf));
 
-        // The week's result as the home screen gets it: the top three, the player and the prize won.
-        EndlessModeWeeklyResultController result = Object.Instantiate(Resources.Load<EndlessModeWeeklyResultController>("Prefabs/UI/EndlessMode/WeeklyResult"));
-        WSLeaderboardResponse board = detail.leaderboardPanel.leaderboard;
-        WSLastWeekResultGlobal week = new WSLastWeekResultGlobal { top3 = board.leaderboard.Take(3).ToList(), me = board.leaderboard[0], rankMe = 1, prize = global.currentPrize };
-        bool back = false;
-        result.onBack = () => back = true;
-        result.Show(week);
+        // With no score this week there is no prize.
+        int score = GameSession.Player.highScore;
+        GameSession.Player.highScore = 0;
+        detail.gameObject.SetActive(true);
+        LoadBoards(detail);
+        GameSession.Tap(detail.btnLeaguePrize);
+        Assert.True(GameSession.Run(() => global.gameObject.activeInHierarchy && Rows<EndlessModeWeeklyGlobalPrizeRowController>(global).Length == 3, 3f));
+        GameSession.Step(0.1f);
+        Assert.Equal(GlobalPrize.None, global.currentPrize);
+
+        // The week ends on the server: the next home screen shows the week's result, the top three, the player first
+        // and the prize won, which comes by mail; the new week starts from zero.
+        GameSession.Player.highScore = score;
+        SocialApi.WeekEnd = System.DateTime.UtcNow;
+        int mails = GameSession.Player.mails.Count;
+        MainMenuScene.Build(true);
+        EndlessModeWeeklyResultController result = null;
+        Assert.True(GameSession.Run(() => (result = Shown<EndlessModeWeeklyResultController>()) != null, 5f), "no weekly result");
         Assert.True(result.titleGlobal.activeSelf);
         Assert.False(result.titleFriend.activeSelf);
         Assert.Equal(GameSession.Player.name, result.top3Rows[0].txtName.text);
@@ -124,24 +135,13 @@ public class EventTests
         Assert.Equal("100", result.globalPrizeRow.rewardCtrls[0].txtQuantity.text);
         Assert.True(result.rewardTip.activeSelf);
         Assert.False(result.noRewardRow.activeSelf);
+        Assert.Equal(mails + 1, GameSession.Player.mails.Count);
+        Assert.Equal((int)ItemInfo.ItemID.diamond, GameSession.Player.mails[mails].rewardItem);
+        Assert.Equal(100, GameSession.Player.mails[mails].rewardQuantity);
+        Assert.Equal(0, GameSession.Player.highScore);
         Assert.True(GameSession.Run(() => result.buttonBack.interactable, 2f));
         GameSession.Tap(result.buttonBack);
-        Assert.True(GameSession.Run(() => back, 2f));
-        Assert.False(result.gameObject.activeSelf);
-
-        // With no score this week there is no prize: the result says so.
-        GameSession.Player.highScore = 0;
-        detail.gameObject.SetActive(true);
-        LoadBoards(detail);
-        GameSession.Tap(detail.btnLeaguePrize);
-        Assert.True(GameSession.Run(() => global.gameObject.activeInHierarchy && Rows<EndlessModeWeeklyGlobalPrizeRowController>(global).Length == 3, 3f));
-        GameSession.Step(0.1f);
-        Assert.Equal(GlobalPrize.None, global.currentPrize);
-        week.prize = global.currentPrize;
-        result.Show(week);
-        Assert.True(result.noRewardRow.activeSelf);
-        Assert.False(result.globalPrizeRow.gameObject.activeSelf);
-        Assert.False(result.rewardTip.activeSelf);
+        Assert.True(GameSession.Run(() => !result.gameObject.activeSelf, 2f));
     }
 
     // ---- Dungeon events: the prize board and the revive ----

@@ -112,6 +112,7 @@ public class MainMenuScene
         screen.vipPanelPrefab = vip;
 
         HomePanelController home = scene.home;
+        home.endlessModeWeeklyResultPrefab = Resources.Load<EndlessModeWeeklyResultController>("Prefabs/UI/EndlessMode/WeeklyResult");
         home.endlessModeDetailControllerPrefab = Template<EndlessModeDetailController>("EndlessModeDetail");
         home.btnMount = HomeButton(home.gameObject, "BtnMount", home.OnButtonOkimonsClicked);
         home.btnPet = HomeButton(home.gameObject, "BtnPet", home.OnButtonPetsClicked);
