@@ -13,6 +13,7 @@ public class PlayTests
     // The GamePlay scene's objects: what GamePlayManager, WaveManager and PlayerManager reference, their fields set.
     internal class PlayScene
     {
+        public GameObject root, canvas;
         public GamePlayManager manager;
         public Camera camera;
         public Text txtScore, txtGold;
@@ -103,10 +104,11 @@ public class PlayTests
         return pool;
     }
 
-    static PlayScene BuildPlayScene()
+    // The scene's objects under its root, left inactive for the caller to add its own parts and activate.
+    internal static PlayScene BuildPlayScene<T>(string sceneName) where T : GamePlayManager
     {
         PlayScene scene = new PlayScene();
-        GameObject root = new GameObject("GamePlay");
+        GameObject root = scene.root = new GameObject(sceneName);
         root.SetActive(false);
 
         scene.camera = Child<Camera>(root, "Main Camera");
@@ -116,7 +118,7 @@ public class PlayTests
         scene.camera.transform.position = new Vector3(0, 0, -10);
         Child<LeanTouch>(root, "LeanTouch");
 
-        GamePlayManager gm = Child<GamePlayManager>(root, "GamePlayManager");
+        GamePlayManager gm = Child<T>(root, typeof(T).Name);
         scene.manager = gm;
         gm.endlessModeInfo = Resources.Load<GamePlayModeInfo>("Data/GamePlay/EndlessModeInfo");
         gm.survivalDodgingModeInfo = Resources.Load<GamePlayModeInfo>("Data/GamePlay/SurvivalDodgingModeInfo");
@@ -175,7 +177,7 @@ public class PlayTests
         gm.shakeController = Child<ShakeController>(root, "Shake");
         gm.powerUpContainer = Child<PowerUpContainerController>(root, "PowerUps");
 
-        GameObject canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+        GameObject canvas = scene.canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
         canvas.transform.SetParent(root.transform);
         CanvasGroup group;
 
@@ -289,8 +291,6 @@ public class PlayTests
         eventGameOver.panelReward.itemEventCollectedPrefab = Template<ItemEventCollectedController>(eventGameOver.gameObject, "ItemEventCollected");
         eventGameOver.panelButton = Filled<PanelButtonGameOver_EndlessMode>(eventGameOver.gameObject, "PanelButton");
         scene.eventGameOver = gm.gameOverScreen_DungeonEventMode = eventGameOver;
-
-        root.SetActive(true);
         return scene;
     }
 
@@ -390,7 +390,9 @@ public class PlayTests
         PlayScene scene = null;
         UnityEngine.Events.UnityAction<Scene, LoadSceneMode> build = (s, mode) =>
         {
-            if (s.name == "GamePlay") scene = BuildPlayScene();
+            if (s.name != "GamePlay") return;
+            scene = BuildPlayScene<GamePlayManager>(s.name);
+            scene.root.SetActive(true);
         };
         SceneManager.sceneLoaded += build;
         try

@@ -571,8 +571,8 @@ public class StartAndHomeTutorial
     }
 }
 
-// The GamePlay_Tutorial scene's part: the play scene's objects that TutorialInGameManager and its tutorial controller
-// reference, their fields set, with the scenario the host gives the controller.
+// The GamePlay_Tutorial scene's part: the GamePlay scene's objects under a TutorialInGameManager, with the tutorial
+// controller's own and the scenario the host gives it.
 public class StartAndHomeTutorialGame
 {
     public TutorialInGameManager manager;
@@ -585,138 +585,13 @@ public class StartAndHomeTutorialGame
         return GameSession.Child<T>(parent, name);
     }
 
-    static T Panel<T>(GameObject parent, string name) where T : Component
-    {
-        T panel = Child<T>(parent, name);
-        panel.gameObject.AddComponent<CanvasGroup>();
-        return panel;
-    }
-
-    static PathologicalGames.SpawnPool Pool(GameObject parent, string name)
-    {
-        PathologicalGames.SpawnPool pool = Child<PathologicalGames.SpawnPool>(parent, name);
-        pool.poolName = name;
-        return pool;
-    }
-
-    // A template the game over panel instantiates: an object with its controller and a first child that it shows.
-    static GameObject Template<T>(GameObject parent, string name) where T : Component
-    {
-        T item = Fill(Child<T>(parent, name), 0);
-        item.transform.SetAsFirstSibling();
-        Child<RectTransform>(item.gameObject, "Content").SetAsFirstSibling();
-        item.gameObject.SetActive(false);
-        return item.gameObject;
-    }
-
     public static StartAndHomeTutorialGame Build(params TutorialInGameController.NameScene[] scenario)
     {
-        StartAndHomeTutorialGame scene = new StartAndHomeTutorialGame();
-        GameObject root = new GameObject("GamePlay_Tutorial");
-        root.SetActive(false);
-
-        Camera camera = Child<Camera>(root, "Main Camera");
-        camera.tag = "MainCamera";
-        camera.orthographic = true;
-        camera.orthographicSize = 5.12f;
-        camera.transform.position = new Vector3(0, 0, -10);
-        Child<Lean.LeanTouch>(root, "LeanTouch");
-
-        TutorialInGameManager gm = Child<TutorialInGameManager>(root, "TutorialInGameManager");
-        scene.manager = gm;
+        PlayTests.PlayScene play = PlayTests.BuildPlayScene<TutorialInGameManager>("GamePlay_Tutorial");
+        GameObject root = play.root, canvas = play.canvas;
+        TutorialInGameManager gm = (TutorialInGameManager)play.manager;
         gm.tutorialModeInfo = Resources.Load<GamePlayModeInfo>("Data/GamePlay/TutorialModeInfo");
-        gm.collectionInfo = new CollectionInfo { listConsumableItemUseInGame = new List<ConsumableItemDetail>(), rewards = new List<ItemData>() };
-        gm.waveManager = Child<WaveManager>(root, "WaveManager");
-        gm.waveManager.myUtility = gm.waveManager.gameObject.AddComponent<UtilityForWaveManager>();
-        gm.waveManager.myUtility.waveManager = gm.waveManager;
-        gm.playerManager = Child<PlayerManager>(root, "PlayerManager");
-        gm.playerManager.startPos = new Vector3(0, -6, 0);
-
-        gm.backgroundManager = Child<BackgroundManager>(root, "BackgroundManager");
-        gm.backgroundManager.backgroundController = Child<BackgroundController>(gm.backgroundManager.gameObject, "Background");
-        gm.backgroundManager.bannerController = Child<BannerController>(gm.backgroundManager.gameObject, "Banner");
-        gm.backgroundManager.styleBackgroundBegin = new List<StyleBackGround> { new StyleBackGround { bgPath = "Textures/Backgrounds/Bg_Begin_01" } };
-        GameObject bg = new GameObject("Bg");
-        bg.transform.SetParent(gm.backgroundManager.backgroundController.transform);
-        gm.backgroundManager.backgroundController.bgDetails = new List<BackgroundDetail>
-        {
-            new BackgroundDetail { myObject = bg, bg = Child<SpriteRenderer>(bg, "Sprite"), bannerLeft = Child<SpriteRenderer>(bg, "BannerLeft"), bannerRight = Child<SpriteRenderer>(bg, "BannerRight") }
-        };
-        gm.backgroundManager.backgroundController.sizeOfBg = new Vector2(7.68f, 10.24f);
-
-        gm.effectManager = Child<EffectManager>(root, "EffectManager");
-        gm.itemManager = Child<ItemManager>(root, "ItemManager");
-        gm.floatingTextManager = Child<FloatingTextManager>(root, "FloatingTextManager");
-        MyFloatingText floating = Child<MyFloatingText>(gm.floatingTextManager.gameObject, "FloatingText");
-        floating.tmPro = floating.gameObject.AddComponent<TMPro.TextMeshPro>();
-        floating.gameObject.SetActive(false);
-        gm.floatingTextManager.floatingText = floating;
-
-        GameObject pools = new GameObject("Pools");
-        pools.transform.SetParent(root.transform);
-        gm.poolManager = pools;
-        gm.poolWaves = Pool(pools, "Waves");
-        gm.poolWavesLeader = Pool(pools, "WavesLeader");
-        gm.poolBulletsOfPlayer = Pool(pools, "BulletsOfPlayer");
-        gm.poolBulletsOfEnemy = Pool(pools, "BulletsOfEnemy");
-        gm.poolMonsters = Pool(pools, "Monsters");
-        gm.poolBosses = Pool(pools, "Bosses");
-        gm.poolEffectsOfEnemy = Pool(pools, "EffectsOfEnemy");
-        foreach (string name in new[] { "Items", "Effects", "Explosions", "FloatingText" }) Pool(pools, name);
-        gm.enemyContainer = Child<EnemyContainerController>(root, "Enemies");
-        gm.itemGoldContainer = Child<ItemGoldContainerController>(root, "Golds");
-        gm.shakeController = Child<ShakeController>(root, "Shake");
-
-        GameObject canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
-        canvas.transform.SetParent(root.transform);
-        gm.collectObject = Fill(Panel<CollectInfoController>(canvas, "CollectInfo"));
-        gm.fightBossProgressBar = Fill(Panel<FightBossProgressBarController>(canvas, "FightBossProgress"));
-        ButtonSkillController skill = Panel<ButtonSkillController>(canvas, "BtnSkill");
-        skill.myButton = skill.gameObject.AddComponent<Button>();
-        skill.myCollider = skill.gameObject.AddComponent<MyCollider2D>();
-        skill.timeDelay = 10;
-        gm.btnSkill = Fill(skill);
-        gm.mountHealthBar = Fill(Panel<HealthBarOfPlayerController>(canvas, "MountHealthBar"));
-        gm.mountHealthBar.hpPrefab = Template<Image>(canvas, "HpTemplate");
-
-        gm.btnPause = Panel<ButtonPauseController>(canvas, "BtnPause");
-        scene.btnPause = gm.btnPause.myButton = gm.btnPause.gameObject.AddComponent<Button>();
-        scene.btnPause.onClick.AddListener(gm.btnPause.OnButtonPauseClicked);
-        gm.btnPause.myCollider = gm.btnPause.gameObject.AddComponent<MyCollider2D>();
-        Fill(gm.btnPause);
-        PanelPauseManager pause = Panel<PanelPauseManager>(canvas, "PanelPause");
-        pause.panelPause = Panel<PanelPauseController>(pause.gameObject, "Pause");
-        pause.panelPause.manager = pause;
-        scene.btnQuit = pause.panelPause.btnQuit = Child<Button>(pause.panelPause.gameObject, "BtnQuit");
-        scene.btnQuit.onClick.AddListener(pause.OnButtonQuitClicked);
-        Fill(pause.panelPause);
-        pause.panelSetting = Panel<PanelSettingInGameController>(pause.gameObject, "Setting");
-        pause.panelSetting.manager = pause;
-        Fill(pause.panelSetting);
-        Fill(pause);
-        gm.panelPause = pause;
-
-        ConsumableItemPanelInGameController consumable = Panel<ConsumableItemPanelInGameController>(canvas, "ConsumableItems");
-        consumable.myShadow = Child<SpriteRenderer>(root, "ConsumableShadow");
-        consumable.myCollider = consumable.gameObject.AddComponent<MyCollider2D>();
-        gm.consumableItemPanel = Fill(consumable, 0);
-        gm.panelListPartnerController = Panel<PanelListPartnerController>(canvas, "ListPartner");
-        gm.panelListPartnerController.myCollider = gm.panelListPartnerController.gameObject.AddComponent<MyCollider2D>();
-        Fill(gm.panelListPartnerController, 0);
-        gm.panelAskForRevive = Fill(Child<PanelAskForReviveController>(canvas, "PanelAskForRevive"), 0);
-
-        ControlUIGameOver_EndLessMode gameOver = Child<ControlUIGameOver_EndLessMode>(canvas, "GameOver");
-        GameObject over = gameOver.gameObject;
-        gameOver.panelResult = Fill(Child<PanelResultInfo_EndlessMode>(over, "PanelResult"), 0);
-        gameOver.panelGiftBox = Fill(Child<PanelGiftBox>(over, "PanelGiftBox"), 0);
-        gameOver.panelGiftBox.timeLeftController = Fill(Child<PanelGiftBox_TimeLeft_Controller>(gameOver.panelGiftBox.gameObject, "TimeLeft"), 0);
-        gameOver.panelCharacter = Fill(Child<PanelCharacterController>(over, "PanelCharacter"), 0);
-        gameOver.panelReward = Fill(Child<PanelItemCollectedController>(over, "PanelReward"), 0);
-        gameOver.panelReward.goldCollectedPrefab = Template<GoldCollectedController>(over, "GoldCollected");
-        gameOver.panelReward.eggCollectedPrefab = Template<EggCollectedController>(over, "EggCollected");
-        gameOver.panelButton = Fill(Child<PanelButtonGameOver_EndlessMode>(over, "PanelButton"), 0);
-        Fill(gameOver, 1);
-        gm.gameOverScreen_EndlessMode = scene.gameOver = gameOver;
+        StartAndHomeTutorialGame scene = new StartAndHomeTutorialGame { manager = gm, btnPause = play.btnPause, btnQuit = play.btnQuit, gameOver = play.gameOver };
 
         // The scene's dialogue manager: a game resumed from the Login scene uses it; one kept from the MainMenu replaces it.
         GameObject dialogueCanvas = Child<Canvas>(root, "DialogueCanvas").gameObject;
