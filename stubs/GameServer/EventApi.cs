@@ -89,7 +89,7 @@ internal static class EventApi
         lock (Running) return Running.FirstOrDefault(e => e.id == id && e.expire > DateTime.UtcNow);
     }
 
-    // The home screen's list: each running event with this player's keys.
+    // A game's posted letters go to the player on each running event of that type.
     public static void AddWords(Player player, int type, string letters)
     {
         lock (Running)
@@ -101,6 +101,7 @@ internal static class EventApi
             }
     }
 
+    // The home screen's list: each running event with this player's keys.
     public static List<object> List(Player player)
     {
         lock (Running)

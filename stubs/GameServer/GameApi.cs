@@ -94,7 +94,7 @@ internal static class GameApi
             PetState pet = player.Pet(id);
             if (pet != null) pet.exp += petExpGain;
         }
-        // The in-game events' counts the game sends: the letters collected go to the player on each running event of that type.
+        // The in-game events' counts the game sends: the word hunt's letters collected.
         foreach (JToken ev in ParseArray(call.Str("eventData")))
             if (ev["data"].Type == JTokenType.Object) EventApi.AddWords(player, (int)ev["eventType"], (string)ev["data"]["value"]);
         int eggGiven = Item.None;

@@ -41,6 +41,7 @@ internal static class Missions
         }).ToList();
     }
 
+    // A data file of the game's Resources folder (the league's prize table is read with it too).
     public static JObject Read(string path)
     {
         return JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json")));

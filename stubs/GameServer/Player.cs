@@ -209,7 +209,7 @@ internal class Player
     public string gameId;
     public int revives;
     public int highScore;
-    // The league's last week, until the home screen has been answered it.
+    // The league's last week's result, until a home request has answered it.
     public object lastWeekResult;
     public List<SoulStoneOffer> soulStoneShop = new List<SoulStoneOffer>();
     public DateTime soulStoneShopRefresh;

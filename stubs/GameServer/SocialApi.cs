@@ -94,7 +94,10 @@ internal static class SocialApi
                 JToken prize = prizes.FirstOrDefault(p => Wins(p, i + 1, (i + 1f) / ranked.Count, ranked[i].highScore));
                 if (prize != null)
                     foreach (JToken reward in prize["rewards"])
-                        ranked[i].mails.Add(new MailState { id = Players.NewToken(), name = "League", kind = 1, rewardItem = Item.Names[(string)Missions.Read((string)reward["reward"]["$asset"])["id"]], rewardQuantity = (int)reward["quantity"] });
+                    {
+                        int item = Item.Names[(string)Missions.Read((string)reward["reward"]["$asset"])["id"]];
+                        ranked[i].mails.Add(new MailState { id = Players.NewToken(), name = "League", kind = 1, rewardItem = item, rewardQuantity = (int)reward["quantity"] });
+                    }
                 ranked[i].lastWeekResult = new { top3 = board.Take(3), rankMe = i + 1, me = board[i], prize = prize != null ? (int)prize["prize"] : 0 };
             }
             foreach (Player player in call.players.All) player.highScore = 0;
