@@ -1,4 +1,4 @@
 public enum LoginMode
 {
-    Normal = 0
+    Normal = 1
 }

@@ -323,6 +323,33 @@ public class SocialAndSettingsTests
         Assert.Null(player.fbId);
         Assert.Equal(Term("Setting/Setting_Link"), settings.buttonFacebook.textValue.text);
 
+        // The cancelled log-in forgot the sign-in: the next start shows the buttons and "Play as guest" finds the player.
+        // Then the player logs in on Facebook's page (the test's own call, before the answer comes): linking merges the
+        // account and moves to the Login scene; the next start signs the linked player in through Facebook.
+        Assert.Equal("MainMenu", GameSession.SignIn());
+        Assert.Same(player, GameSession.Player);
+        BuildCashShopAndDialogues();
+        settings = ShowHomeSettings();
+        string fbToken = "fb" + player.userId;
+        try
+        {
+            GameSession.Tap(settings.buttonFacebook);
+            Facebook.Unity.AccessToken.CurrentAccessToken = new Facebook.Unity.AccessToken(fbToken, fbToken, System.DateTime.Now.AddDays(1), null);
+            Assert.True(GameSession.Run(() => Popups().Contains(Term("Setting/YouWillMove"))));
+            Assert.Equal(fbToken, player.fbId);
+            TapOk();
+            Assert.True(GameSession.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Login"));
+            Assert.Equal("MainMenu", GameSession.SignIn());
+            Assert.Same(player, GameSession.Player);
+            BuildCashShopAndDialogues();
+            settings = ShowHomeSettings();
+            Assert.Equal(Term("Setting/Setting_LogOut"), settings.buttonFacebook.textValue.text);
+        }
+        finally
+        {
+            Facebook.Unity.FB.LogOut();
+        }
+
         GameSession.Tap(SettingsButton(settings, "BtnDeleteAccount"));
         UIDeleteAccountController delete = settings.deleteAccountController;
         Assert.True(GameSession.Run(() => delete.gameObject.activeSelf && !settings.panelContents.gameObject.activeSelf));
