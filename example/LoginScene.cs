@@ -36,7 +36,7 @@ public static class LoginScene
             run(() => false, showAnimationSeconds);
             EngineLoop.SendMessage(panel, "OnFinishShowAnimation");
             run(() => nextScene != null || Mathf.Approximately(panel.panelButtons.localScale.y, 1f), timeoutSeconds);
-            if (nextScene == null)
+            if (nextScene == null && Mathf.Approximately(panel.panelButtons.localScale.y, 1f))
             {
                 Debug.Log("Tap: Play as guest");
                 buttonPlayAsGuest.OnPointerClick(new PointerEventData(EventSystem.current));

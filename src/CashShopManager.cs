@@ -56,6 +56,8 @@ public class CashShopManager : MonoBehaviour, IStoreListener
 
     public static void ClearData()
     {
+        if (_instance == null)
+            return;
         _instance.response = null;
         _instance.RefreshData();
         _instance.lastLoadTime = new DateTime(1970, 1, 1);

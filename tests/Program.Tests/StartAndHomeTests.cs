@@ -47,10 +47,13 @@ public class StartAndHomeTests
         Assert.False(DataManager.Instance.playerData.hasCreatedAccount);
 
         // The next start signs the same guest in by itself; a guest token the server does not know shows the login
-        // error and forgets the token: "Play as guest" then finds the guest made on this device.
+        // error, forgets the token and shows the buttons (the sign-in taps only shown ones): "Play as guest" then finds
+        // the guest made on this device.
         Assert.Equal("Intro", SignInAgain());
         Assert.Same(player, GameSession.Player);
         GuestManager.accessToken = "unknown-guest";
+        // As on a first start, no cash shop has been made (the one another test's MainMenu made is forgotten).
+        typeof(CashShopManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         Assert.Equal("Intro", SignInAgain());
         Assert.Contains(new WSError(1101).message, Popups());
         Assert.Same(player, GameSession.Player);
