@@ -167,13 +167,14 @@ public class ShopAndRewardsTests
         Assert.Equal(ShopApi.SoulStonesPerOffer - 1, row.itemData.quantity);
     }
 
-    // The mailbox from the home screen: the welcome mail and a friend's gift are listed and marked seen; a double tap on
-    // the first one claims it once (the second tap is told the mail is gone), then the second one is claimed too.
+    // The mailbox from the home screen: the welcome mail and a friend's gift of social points are listed and marked seen;
+    // a double tap on the first one claims it once (the second tap is told the mail is gone), then the second one is
+    // claimed too, its reward shown.
     [Fact]
     public void Mailbox_ListsMailsMarksThemSeenAndClaimsEachOnce()
     {
         GameSession.SignInWithAccount("Postie");
-        GameSession.Player.mails.Add(new MailState { id = "gift", name = "Friend", kind = (int)MailDetail.MailType.Person, rewardItem = (int)ItemInfo.ItemID.gold, rewardQuantity = 300 });
+        GameSession.Player.mails.Add(new MailState { id = "gift", name = "Friend", kind = (int)MailDetail.MailType.Person, rewardItem = (int)ItemInfo.ItemID.socialPoint, rewardQuantity = 300 });
         DataManager.Instance.luckyWheelData.dontShowAgainToday = true;
         Menu.Build(1);
         GameSession.Step(1f);
@@ -185,6 +186,7 @@ public class ShopAndRewardsTests
         Assert.Equal(new[] { "Welcome", "Friend" }, items.Select(i => i.messageView.textUserName.text));
         Assert.Equal("50", items[0].messageView.textQuantity.text);
         Assert.Equal("Friend", items[1].messageView.textMessage.text);
+        Assert.Equal("300", items[1].messageView.textQuantity.text);
         Assert.All(GameSession.Player.mails, m => Assert.True(m.hasSeen));
 
         GameSession.Tap(AcceptButton(items[0]));
@@ -193,15 +195,16 @@ public class ShopAndRewardsTests
         Assert.Equal("This mail is no longer available.", Toast().txtMessage.text);
         Assert.Equal(100, DataManager.Instance.playerData.diamond);
         Assert.Equal(100, GameSession.Player.diamond);
+        Assert.Equal("100", Menu.menu.txtDiamond.text);
         Assert.True(GameSession.Run(() => MailItems().Length == 1));
 
         GameSession.Tap(AcceptButton(MailItems()[0]));
         Assert.True(GameSession.Run(() => box.panelEmpty.gameObject.activeSelf), "the empty mailbox did not show");
-        Assert.Equal(1300, DataManager.Instance.playerData.gold);
-        Assert.Equal(1300, GameSession.Player.gold);
+        Assert.Equal("300", Reward().txtRewardQuantity.text);
+        Assert.Equal(300, DataManager.Instance.playerData.socialPoint);
+        Assert.Equal(300, GameSession.Player.socialPoint);
         Assert.Empty(GameSession.Player.mails);
         Assert.Empty(DataManager.Instance.mailBoxData.listMails);
-        Assert.Equal("1300", Menu.menu.txtGold.text);
     }
 
     // Three silver eggs that earlier games brought, and 8 diamonds: the first egg hatches, the second opens now for
