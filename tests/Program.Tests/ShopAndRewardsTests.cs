@@ -300,10 +300,17 @@ public class ShopAndRewardsTests
         Assert.Equal(10, GameSession.Player.diamond);
         Assert.Equal("10", Menu.menu.txtDiamond.text);
 
+        // The first visit to a land tells how the treasure hunt goes; once the player has tapped through it, the red
+        // notice is gone.
+        Assert.Equal(1, hunt.NumberOfRedNotice());
         TreasureLandData first = hunt.rows[0].data;
         hunt.rows[0].OnStartClicked();
         TreasureHuntDetailController detail = hunt.treasureHuntDetail;
         Assert.True(detail.gameObject.activeSelf);
+        List<string> lines = StartAndHomeTests.PlayTutorial(null, () => DataManager.Instance.didShowTreasureHuntTutorial);
+        Assert.Equal(3, lines.Count);
+        Assert.Equal("Professor: " + Term("Dialogue/TreasureHuntTut_1"), lines[0]);
+        Assert.Equal(0, hunt.NumberOfRedNotice());
         detail.OnStartClicked();
         Assert.Equal("Please select a Quadevia.", Popup().txtMessage.text);
         GameSession.Tap(Popup().btnOk);
@@ -630,7 +637,7 @@ public class ShopAndRewardsTests
     }
 
     // The MainMenu scene's part (the host's): the menu with its shop, home and treasure hunt tabs, the cash shop, the
-    // mission progress bar, the mailbox and the notice badges' pool. Fields that the scene sets and a test does not name
+    // mission progress bar, the mailbox, the dialogues and the notice badges' pool. Fields that the scene sets and a test does not name
     // get plain objects, as an editor-made scene holds them: a child with the field's component, an inactive template for
     // a prefab, an empty list.
     static class Menu
@@ -670,6 +677,7 @@ public class ShopAndRewardsTests
             Fill(home);
             MainMenuScene.ShopTabs(shop);
             Fill(hunt);
+            hunt.treasureHuntDetail.treasureHuntTut = Resources.Load<DataDialogueList>("Data/Dialogues/TreasureHuntTut");
             hunt.backgrounds = Enum.GetValues(typeof(TreasureLandType)).Cast<TreasureLandType>().Select(t => new BackGroundTreasureLand { type = t }).ToList();
             Fill(menu);
             Fill(menu.noticeBadgeManager.prefabNormal.gameObject.AddComponent<NoticeBadgeController>());
@@ -715,10 +723,18 @@ public class ShopAndRewardsTests
             mailBox = mail.AddComponent<UIMailBoxManager>();
             mailBox.pathController = new DelayedAsset { assetPath = "Prefabs/UI/MailBox/UIMailBox", assetType = "UIMailBoxController" };
 
+            GameObject dialogues = new GameObject("DialogueCanvas", typeof(RectTransform), typeof(Canvas));
+            dialogues.SetActive(false);
+            DialogueManager dialogueManager = dialogues.AddComponent<DialogueManager>();
+            dialogueManager.prefabDialogue = DialoguePanel("DialogueLeft");
+            dialogueManager.prefabDialogueRight = DialoguePanel("DialogueRight");
+            dialogueManager.image = GameSession.Child<Image>(dialogues, "Overlay");
+
             pool.SetActive(true);
             cash.SetActive(true);
             progress.SetActive(true);
             mail.SetActive(true);
+            dialogues.SetActive(true);
             root.SetActive(true);
         }
 

@@ -166,7 +166,7 @@ public class StartAndHomeTests
 
     // Taps through a tutorial as a player does: each dialogue line once it shows, each focused button, each reward once
     // shown; until done. Returns the dialogue lines shown.
-    static List<string> PlayTutorial(ForcedTutorialController forced, Func<bool> done)
+    internal static List<string> PlayTutorial(ForcedTutorialController forced, Func<bool> done)
     {
         List<string> seen = new List<string>();
         bool pressed = false;
