@@ -14,6 +14,11 @@ internal static class UserApi
     const int TutorialGamePlay = 17;
     const int TutorialSecond = 18;
     const int TutorialEnd = 23;
+    // The tutorials' gifts: IPetInfo.PetType Pet_00 and Pet_01, a jewel's EquipmentItemStatId.IncreaseMountCriticalRate.
+    const int TutorialEggPet = 1;
+    const int TutorialShopPet = 2;
+    const int CriticalRateStat = 4;
+    const float CriticalRateValue = 5;
 
     public static void Register(Router router)
     {
@@ -119,8 +124,9 @@ internal static class UserApi
     }
 
     // Records the stage as done and stores the one the client goes on to: _01 -> GamePlay -> _18 -> None (skipping all
-    // goes one by one, End -> None). The tutorial's game gives a silver egg, as the client adds one. The real server's
-    // tutorial gifts (an equipment id, a pet) are not known here, so the answer carries neither.
+    // goes one by one, End -> None). The tutorials' gifts are what the client shows: _01 the shop's pet (Pet_01) on the
+    // left; the tutorial's game a silver egg; _18 that egg opened into a Pet_00 on the right and the equipment egg's jewel
+    // (common, +5 mount critical rate) on the ridden mount. The answer carries the pet and the jewel's id.
     static object FinishTutorial(Call call)
     {
         int stage = call.Int("sbsStage");
@@ -136,7 +142,32 @@ internal static class UserApi
             slot.egg = Item.SilverEgg;
             slot.mountType = player.currentMount;
         }
-        return new { };
+        PetState pet = null;
+        EquipmentState jewel = null;
+        if (stage == TutorialFirst)
+        {
+            pet = TutorialPet(player, TutorialShopPet);
+            player.petOnLeftId = pet.id;
+        }
+        else if (stage == TutorialSecond)
+        {
+            player.eggs[0] = new EggSlot();
+            pet = TutorialPet(player, TutorialEggPet);
+            player.petOnRightId = pet.id;
+            jewel = new EquipmentState { id = Players.NewToken(), infoId = Item.FirstJewel };
+            jewel.primaryStat = new StatState { id = CriticalRateStat, value = CriticalRateValue };
+            player.equipments.Add(jewel);
+            player.Mount(player.currentMount).jewelId = jewel.id;
+        }
+        return new { id = jewel == null ? null : jewel.id, pet };
+    }
+
+    static PetState TutorialPet(Player player, int petType)
+    {
+        PetState pet = new PetState { id = Players.NewToken(), petType = petType };
+        player.pets.Add(pet);
+        player.petTypesSeen.Add(petType);
+        return pet;
     }
 
     // Facebook is not reachable from here: the access token itself names the account.

@@ -271,17 +271,48 @@ public class StartAndHomeTests
         Assert.False(LoadingCanvas.Instance.IsShowing());
         Assert.False(game.manager.collectObject.gameObject.activeSelf);
 
-        // The next sign-in brings both back.
+        // The next sign-in brings both back (no free spin: the lucky wheel is not part of this scene).
+        player.freeRolls = 0;
         Assert.Equal("MainMenu", SignInAgain());
         Assert.Equal(StepByStepTutorialStage._18, DataManager.Instance.stepByStepTutorialStage);
         Assert.Equal(ItemInfo.ItemID.silverEgg, DataManager.Instance.inventoryData.eggStoreData.slot1.egg);
         Assert.Equal(EggStatus.NewEgg, DataManager.Instance.inventoryData.eggStoreData.slot1.status);
 
-        // The second home tutorial's FinishTutorial sends _18: the tutorials are over.
-        Assert.Null(FinishTutorial(StepByStepTutorialStage._18));
-        Assert.Equal((int)StepByStepTutorialStage.None, player.tutorialStage);
+        // The second home tutorial (_18) runs on the MainMenu, nothing failing on the way: the egg's detail speeds it up
+        // into a pet for the right, the shop's equipment egg gives a jewel that the Quadevia's equipment view puts on;
+        // its FinishTutorial sends _18, and the server's answer names the pet and the jewel it gave.
+        scene = StartAndHomeTutorial.Build();
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        System.IO.TextWriter console = Console.Out;
+        Console.SetOut(log);
+        try
+        {
+            lines = PlayTutorial(scene.forced, () => player.tutorialStage == (int)StepByStepTutorialStage.None && !StepByStepTutorialController.isPlaying);
+        }
+        finally
+        {
+            Console.SetOut(console);
+            Console.Write(log.ToString());
+        }
+        Assert.DoesNotContain("Exception", log.ToString());
+        Assert.Equal(9, lines.Count);
+        Assert.Equal(StepByStepTutorialStage.None, DataManager.Instance.stepByStepTutorialStage);
+        PetState right = player.Pet(player.petOnRightId);
+        Assert.Equal((int)IPetInfo.PetType.Pet_00, right.petType);
+        Assert.Equal(right.id, DataManager.Instance.petData.currentPetOnRightDetail.id);
+        Assert.Equal(player.petOnLeftId, DataManager.Instance.petData.currentPetOnLeftDetail.id);
+        EquipmentState jewel = player.Equipment(player.Mount(player.currentMount).jewelId);
+        Assert.Equal((int)ItemInfo.ItemID.Equipment_Jewelry_00, jewel.infoId);
+        Assert.Equal(jewel.id, DataManager.Instance.mountData.currentMountDetail.jewelryData.id);
+        Assert.Equal(GameServerStandIn.EggStatus.Invalid, player.eggs[0].status);
+
+        // The next sign-in finds the tutorials over, with the pets and the jewel where the tutorial put them.
         Assert.Equal("MainMenu", SignInAgain());
         Assert.Equal(StepByStepTutorialStage.None, DataManager.Instance.stepByStepTutorialStage);
+        Assert.Equal(IPetInfo.PetType.Pet_00, DataManager.Instance.petData.currentPetOnRightDetail.petType);
+        Assert.Equal(IPetInfo.PetType.Pet_01, DataManager.Instance.petData.currentPetOnLeftDetail.petType);
+        Assert.Equal(ItemInfo.ItemID.Equipment_Jewelry_00, DataManager.Instance.mountData.currentMountDetail.jewelryData.infoId);
+        Assert.Equal(EggStatus.Empty, DataManager.Instance.inventoryData.eggStoreData.slot1.status);
 
         // Once they are over there is nothing left to finish.
         Assert.NotNull(FinishTutorial(StepByStepTutorialStage.None));
