@@ -637,9 +637,9 @@ public class ShopAndRewardsTests
     }
 
     // The MainMenu scene's part (the host's): the menu with its shop, home and treasure hunt tabs, the cash shop, the
-    // mission progress bar, the mailbox, the dialogues and the notice badges' pool. Fields that the scene sets and a test does not name
-    // get plain objects, as an editor-made scene holds them: a child with the field's component, an inactive template for
-    // a prefab, an empty list.
+    // mission progress bar, the mailbox, the dialogues and the notice badges' pool. Fields that the scene sets and a test
+    // does not name get plain objects, as an editor-made scene holds them: a child with the field's component, an
+    // inactive template for a prefab, an empty list.
     static class Menu
     {
         public static MainMenuScreenController menu;
