@@ -29,6 +29,7 @@ namespace UnityEngine
         internal static List<AsyncOperation> pendingSceneOps = new List<AsyncOperation>();
 
         static partial void PhysicsStep();
+        static partial void ParticleStep();
 
         class InvokeEntry { public MonoBehaviour owner; public string method; public float time; public float repeat; }
 
@@ -49,6 +50,7 @@ namespace UnityEngine
             Broadcast("Update");
             ResumeCoroutines(Phase.Update);
             RunInvokes();
+            ParticleStep();
             Broadcast("LateUpdate");
             ResumeCoroutines(Phase.EndOfFrame);
             RunDestroyQueue();

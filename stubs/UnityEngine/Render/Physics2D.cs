@@ -196,7 +196,7 @@ namespace UnityEngine
             Rigidbody2D rb = self.attachedRigidbody;
             if (rb != null && rb.gameObject != go) SendToObject(rb.gameObject, message, arg);
         }
-        static void SendToObject(GameObject go, string message, object arg)
+        internal static void SendToObject(GameObject go, string message, object arg)
         {
             if (go == null || !go.activeInHierarchy) return;
             foreach (Component c in go.components.ToArray())
