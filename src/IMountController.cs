@@ -457,12 +457,12 @@ public class IMountController : ICharacterController
 
         onBeginUseSuperGun += () =>
         {
-            (gunController as GunParticleController)?.SetUpShotWithNumGun(2);
+            ((GunParticleController)gunController).SetUpShotWithNumGun(2);
         };
 
         onFinishUseSuperGun += () =>
         {
-            (gunController as GunParticleController)?.SetUpShotWithNumGun(1);
+            ((GunParticleController)gunController).SetUpShotWithNumGun(1);
         };
 
         onBeginSilent += () =>
@@ -490,7 +490,7 @@ public class IMountController : ICharacterController
 
         onHideAndWaitToRevive += () =>
         {            
-            (gunController as GunParticleController)?.SetUpShotWithNumGun(1);            
+            ((GunParticleController)gunController).SetUpShotWithNumGun(1);            
             gunController.SetTempoShotNormal();
             gunController.SetSpeedScaleOfBulletNormal();
             gunController.SetUpStopShot();            

@@ -446,11 +446,32 @@ public class PlayTests
         GameSession.Step(0.1f);
         Assert.Equal(IMountController.State.fly, scene.Mount.currentState);
 
+        // The Quadevia's gun shoots particles. Before the monsters come, the gun held, each flies up within its range
+        // and dies at the end of its lifetime, having hit nothing.
+        GunParticleController gun = Assert.IsType<GunParticleController>(scene.Mount.gunController);
+        ParticleSystem shots = gun.guns[0].gunDetail;
+        List<IBulletInfo> hits = new List<IBulletInfo>();
+        scene.manager.callbackManager.callbackHitEnemy += (kind, enemy, bullet) => hits.Add(bullet);
+        Assert.True(GameSession.Run(() => shots.particleCount > 0, 1f), "the gun did not shoot");
+        gun.PauseShot();
+        GameSession.Step(shots.startLifetime - 0.25f);
+        ParticleSystem.Particle[] flying = new ParticleSystem.Particle[shots.particleCount];
+        Assert.NotEmpty(flying);
+        shots.GetParticles(flying);
+        Assert.All(flying, p => Assert.InRange(p.position.y - shots.transform.position.y, 0f, gun.currentRangeShot));
+        GameSession.Step(0.3f);
+        Assert.Equal(0, shots.particleCount);
+        Assert.Empty(hits);
+        gun.ResumeShot();
+
         Assert.True(GameSession.Run(() => scene.Monsters().Count > 0, 10f), "no monster came");
         IMonsterController monster = scene.Monsters()[0];
         float maxHp = monster.maxHp;
         Assert.True(GameSession.Run(() => monster.hp < maxHp, 5f), "the monster was not hit");
-        // One bullet of the fire gun against the wood monster: the gun's damage, 30% more by element, 70%-130% roll.
+        // One particle of the fire gun met the wood monster (IEnemyController.OnParticleCollision, with the gun's
+        // bullet info): the gun's damage, 30% more by element, 70%-130% roll.
+        Assert.NotEmpty(hits);
+        Assert.All(hits, h => Assert.Same(gun.guns[0].bulletInfo, h));
         float damage = DataManager.Instance.mountData.currentMountDetail.currentAtkPower * 1.3f;
         Assert.InRange(maxHp - monster.hp, Mathf.Floor(damage * 0.7f), Mathf.Ceil(damage * 1.3f));
         Assert.True(GameSession.Run(() => scene.Collected.numEnemiesKilled == 1, 10f), "the monster did not die");
@@ -640,10 +661,10 @@ public class PlayTests
         done();
     }
 
-    // One bullet of the mount's kind, its values set, flying into the monster.
+    // One bullet of a pet's gun, its values set, flying into the monster.
     static void Shoot(IMonsterController monster, System.Action<BulletValueDetail> set)
     {
-        GameObject prefab = Resources.Load<GameObject>("Prefabs/Gameplay/Bullets/Bullet_Quadevia_00");
+        GameObject prefab = Resources.Load<GameObject>("Prefabs/Gameplay/Bullets/Bullet_Pet_01");
         Transform bullet = PoolManager.Pools["BulletsOfPlayer"].Spawn(prefab.transform, monster.transform.position, Quaternion.identity);
         BulletInfo info = bullet.GetComponent<BulletInfo>();
         info.valueDetail = new BulletValueDetail { knockBackInfo = new KnockBackInfo() };
