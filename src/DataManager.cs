@@ -554,10 +554,6 @@ public class DataManager
 		{
 			Debug.Log("Already loaded");
 		}
-		else if (!File.Exists(filePath))
-		{
-			ResetToDefault();
-		}
 		else
 		{
 			FileStream file = null;

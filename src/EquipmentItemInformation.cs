@@ -37,7 +37,12 @@ public enum EquipmentItemStatId
 	IncreasePercentTimeUseDoubleScore, // (Add 10 % - 15%  time to Giant score)
 	IncreasePercentTimeUseDoubleGun,// (Add 10 % - 15%  Time to Double Gun)
 	IncreasePercentDamageBonusWhenUseSpecialSkill, // (Add 10% - 20% Damage of Special Skill)
-	IncreaseMiningPowerOnEveryLand, IncreaseMiningPowerOnFireLand, IncreaseMiningPowerOnWaterLand, IncreaseMiningPowerOnWoodLand, DecreaseMiningTimeByMinune, DecreaseMiningTimeByPercent,
+	IncreaseMiningPowerOnEveryLand,
+	IncreaseMiningPowerOnFireLand,
+	IncreaseMiningPowerOnWaterLand,
+	IncreaseMiningPowerOnWoodLand,
+	DecreaseMiningTimeByMinune,
+	DecreaseMiningTimeByPercent,
 	#endregion
 
 }
