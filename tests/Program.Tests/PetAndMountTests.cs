@@ -623,6 +623,180 @@ public class PetAndMountTests
         Assert.Equal(0, mount.exp);
     }
 
+    // What went wrong in a part: its failed check and the first exception the game logged while it ran; null if nothing.
+    static string FailureOf(Action part)
+    {
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        System.IO.TextWriter console = Console.Out;
+        Console.SetOut(log);
+        string failure = null;
+        try
+        {
+            part();
+        }
+        catch (Exception e)
+        {
+            failure = e.Message;
+        }
+        finally
+        {
+            Console.SetOut(console);
+            Console.Write(log.ToString());
+        }
+        string logged = log.ToString().Split('\n').FirstOrDefault(line => line.Contains("Exception"));
+        return failure != null && logged != null ? failure + "; " + logged : failure ?? logged;
+    }
+
+    // The mount, once it appears, flies (a touch starts it when it waits for one), its own controller's particle gun
+    // shoots with its attack power, and its active skill is installed.
+    static void AssertFlies(IMountController mount, IMountInfo.MountType type)
+    {
+        if (mount.currentState != IMountController.State.fly)
+        {
+            Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = new Vector2(200, 300) });
+            GameSession.Step(0.2f);
+            Input.SetTouches();
+        }
+        Assert.True(GameSession.Run(() => mount.currentState == IMountController.State.fly, 3f), "it does not fly");
+        string controller = "Mount" + type.ToString().Substring("Quadevia_".Length) + "Controller";
+        Assert.True(mount.GetType().Name == controller, "its view carries " + mount.GetType().Name);
+        ParticleSystem shots = ((GunParticleController)mount.gunController).guns[0].gunDetail;
+        Assert.True(GameSession.Run(() => shots.particleCount > 0, 2f), "it does not shoot");
+        float power = DataManager.Instance.mountData.currentMountDetail.currentAtkPower;
+        Assert.True(power > 0 && mount.gunController.basicDamage == power, "its gun does not shoot with its attack power");
+        Assert.True(mount.GetComponentInChildren<IQuadeviaSkillController>() != null, "its active skill is not installed");
+    }
+
+    // Each Quadevia that the register screen offers is chosen and flies in the tutorial's game; another, summoned, fed
+    // past level 2 and evolved to two stars, shows its detail panels' texts and flies in a stage beside each pet (one at
+    // level 10).
+    [Fact]
+    public void EveryQuadeviaAndPetOfTheShippedDataFlies()
+    {
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.Equal("Intro", GameSession.SignInAsNewGuest());
+            StartAndHomeIntro intro = StartAndHomeIntro.Build();
+            IMountInfo.MountType type = intro.chooseQuadevia.chooseQuadeviaSelectionController.listItemController[i].mountType;
+            Assert.True(GameSession.Run(() => intro.chooseQuadevia.chooseQuadeviaPanel.gameObject.activeSelf));
+            GameSession.Tap(intro.quadevias[i]);
+            GameSession.Step(0.5f);
+            GameSession.Tap(intro.chooseQuadevia.chooseQuadeviaPanel.buttonSubmit);
+            PanelInputNickName namePanel = intro.inputNickName.inputNickNamePanel;
+            Assert.True(GameSession.Run(() => namePanel.gameObject.activeSelf));
+            namePanel.inputFieldName.text = "Rider" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            GameSession.Tap(namePanel.buttonSubmit);
+            Assert.True(GameSession.Run(() => GameSession.Player.name != null && !SceneLoader.isLoading));
+            Assert.Equal((int)type, GameSession.Player.currentMount);
+
+            // The home tutorial's end, as StepByStepTutorialController sends it: the next start goes into its game.
+            bool finished = false;
+            WebserviceHelper.Instance.FinishTutorial(StepByStepTutorialStage._01, (success, error, response) => finished = success);
+            Assert.True(GameSession.Run(() => finished));
+            StartAndHomeTutorialGame game = null;
+            UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> build = (s, mode) =>
+            {
+                if (s.name == "GamePlay_Tutorial") game = StartAndHomeTutorialGame.Build(TutorialInGameController.NameScene.TurnOnTheLight,
+                    TutorialInGameController.NameScene.PlayerAppear, TutorialInGameController.NameScene.ShowColliderOfMount,
+                    TutorialInGameController.NameScene.PlayNormal);
+            };
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += build;
+            string failure = FailureOf(() =>
+            {
+                try
+                {
+                    Assert.Equal("GamePlay_Tutorial", GameSession.SignIn());
+                }
+                finally
+                {
+                    UnityEngine.SceneManagement.SceneManager.sceneLoaded -= build;
+                }
+                Assert.True(GameSession.Run(() => game.tutorial.focusColliderOfMount.activeSelf, 10f), "it does not appear");
+                AssertFlies(game.manager.playerManager.mountController, type);
+            });
+            Assert.True(failure == null, type + " in the tutorial's game: " + failure);
+        }
+
+        const IMountInfo.MountType summoned = IMountInfo.MountType.Quadevia_07;
+        PetState[] pets = null;
+        SignInHolding(player =>
+        {
+            player.Mount((int)summoned).soulStone = 40;
+            player.gold = 20000;
+            pets = new[] { Pet(player, (int)IPetInfo.PetType.Pet_00), Pet(player, (int)IPetInfo.PetType.Pet_01, 10),
+                Pet(player, (int)IPetInfo.PetType.Pet_02) };
+        });
+        MainMenuScene scene = MainMenuScene.Build();
+        string failed = FailureOf(() =>
+        {
+            UIMountDetailController detail = OpenMountDetail(scene, summoned);
+            MountDetail mount = detail.mountDetail;
+            UIMountDetailStatsController stats = detail.detailsController.statsController;
+            GameSession.Tap(stats.buttonSummon);
+            Assert.True(GameSession.Run(() => mount.hasSummoned && stats.buttonSelect.gameObject.activeInHierarchy), "not summoned");
+            GameSession.Tap(stats.buttonSelect);
+            Assert.True(GameSession.Run(() => GameSession.Player.currentMount == (int)summoned), "not selected");
+            GameSession.Step(0.5f);
+            ClosePopups();
+            for (int i = 0; i < 8; i++)
+            {
+                GameSession.Tap(stats.buttonFeed);
+                GameSession.Step(0.5f);
+            }
+            Assert.True(GameSession.Run(() => GameSession.Player.Mount((int)summoned).level == 3), "not fed to level 3");
+            GameSession.Step(2f);
+            Assert.Equal(new[] { " 3/50", mount.currentAtkPower.ToString(), "5" },
+                new[] { stats.progressLeveling.textQuantity.text, stats.textDamage.text, stats.textSpeed.text });
+
+            GameSession.Tap(stats.buttonEvolve);
+            Assert.True(GameSession.Run(() => detail.evolutionController != null), "no evolution panel");
+            GameSession.Step(1f);
+            Assert.Equal(new[] { "10000", Term("PassiveSkillInfo/PassiveSkill_Leadership_Name") },
+                new[] { detail.evolutionController.textCost.text, detail.evolutionController.skillsController.textLabel.text });
+            GameSession.Tap(detail.evolutionController.buttonEvolve);
+            Assert.True(GameSession.Run(() => GameSession.Player.Mount((int)summoned).levelEvolution == 2), "not evolved");
+            GameSession.Step(3f);
+            Assert.Equal(2, detail.mainController.starsController.listStarPanel.Count(s => s.gameObject.activeSelf));
+
+            detail.tabsController.tabSkills.isOn = true;
+            detail.tabsController.OnChangeTabSkill(true);
+            GameSession.Step(1f);
+            Assert.Equal(new[] { Term("ActiveSkillInfo/ActiveSkill_FireWhale_Name"), Term("PassiveSkillInfo/PassiveSkill_Leadership_Name") },
+                detail.detailsController.skillsController.listItem.Take(2).Select(s => s.textName.text));
+        });
+        Assert.True(failed == null, summoned + " in its detail panels: " + failed);
+
+        // Two stages: the first two pets in the team, then the third.
+        foreach (PetState[] team in new[] { new[] { pets[0], pets[1] }, new[] { pets[2] } })
+        {
+            GameSession.Player.petOnLeftId = team[0].id;
+            GameSession.Player.petOnRightId = team.Length > 1 ? team[1].id : "-1";
+            failed = FailureOf(() =>
+            {
+                Assert.Equal("MainMenu", GameSession.SignIn());
+                PlayTests.PlayScene play = PlayTests.LoadPlay(() =>
+                {
+                    bool started = false;
+                    WebserviceHelper.Instance.StartGame((success, error, response) =>
+                    {
+                        DataManager.Instance.gameId = response.gameId;
+                        started = success;
+                    });
+                    Assert.True(GameSession.Run(() => started));
+                    GameSetting.gamePlayMode = GameSetting.GamePlayMode.Endless;
+                    SceneLoader.LoadLevel("GamePlay", true);
+                });
+                Assert.True(GameSession.Run(() => play.Mount.canTouch), "it does not appear");
+                AssertFlies(play.Mount, summoned);
+                Assert.Equal(team.Select(p => (IPetInfo.PetType)p.petType), play.manager.playerManager.petControllers.Select(p => p.petDetail.petType));
+                Assert.All(play.manager.playerManager.petControllers, p => Assert.True(p.gameObject.activeInHierarchy));
+                GameSession.Step(1f);
+            });
+            string names = string.Join(", ", team.Select(p => (IPetInfo.PetType)p.petType));
+            Assert.True(failed == null, summoned + " at two stars with " + names + ": " + failed);
+        }
+    }
+
     // ---- Equipment ----
 
     static EquipmentScrollviewItemController EquipmentCell(UIMountDetailController detail, string id)
