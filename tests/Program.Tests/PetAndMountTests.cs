@@ -689,10 +689,8 @@ public class PetAndMountTests
             Assert.True(GameSession.Run(() => GameSession.Player.name != null && !SceneLoader.isLoading));
             Assert.Equal((int)type, GameSession.Player.currentMount);
 
-            // The home tutorial's end, as StepByStepTutorialController sends it: the next start goes into its game.
-            bool finished = false;
-            WebserviceHelper.Instance.FinishTutorial(StepByStepTutorialStage._01, (success, error, response) => finished = success);
-            Assert.True(GameSession.Run(() => finished));
+            // An account past the home tutorial (played through in StartAndHomeTests): the next start goes into its game.
+            GameSession.Player.tutorialStage = (int)StepByStepTutorialStage.GamePlay;
             StartAndHomeTutorialGame game = null;
             UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> build = (s, mode) =>
             {
