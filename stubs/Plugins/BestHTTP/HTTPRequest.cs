@@ -160,7 +160,6 @@ namespace BestHTTP
         public string Message { get; private set; }
         public byte[] Data { get; private set; }
         public bool IsFromCache { get { return false; } }
-        public bool IsSuccess { get { return StatusCode >= 200 && StatusCode < 300; } }
 
         string dataAsText;
         Texture2D texture;

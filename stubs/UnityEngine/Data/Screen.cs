@@ -5,6 +5,5 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 720;
         public static int height { get; set; } = 1280;
-        public static float dpi { get; set; } = 320f;
     }
 }

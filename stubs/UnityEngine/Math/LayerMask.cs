@@ -1,4 +1,4 @@
-// A stand-in for the Unity engine: LayerMask (a bit per layer) and the layer names.
+// A stand-in for the Unity engine: LayerMask (a bit per layer).
 using System;
 
 namespace UnityEngine
@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         [SerializeField] int m_Mask;
 
-        static readonly string[] layerNames = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-
         public int value { get { return m_Mask; } set { m_Mask = value; } }
 
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
@@ -17,26 +15,6 @@ namespace UnityEngine
         {
             LayerMask mask;
             mask.m_Mask = intVal;
-            return mask;
-        }
-
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < layerNames.Length ? layerNames[layer] : "";
-        }
-        public static int NameToLayer(string layerName)
-        {
-            if (string.IsNullOrEmpty(layerName)) return -1;
-            return Array.IndexOf(layerNames, layerName);
-        }
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1) mask |= 1 << layer;
-            }
             return mask;
         }
     }

@@ -8,10 +8,6 @@ namespace UnityEngine
         static System.Random generator = new System.Random();
         static readonly object gate = new object();
 
-        public static void InitState(int seed)
-        {
-            lock (gate) generator = new System.Random(seed);
-        }
 
         public static float value
         {
@@ -43,20 +39,6 @@ namespace UnityEngine
             }
         }
 
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                float z = Range(-1f, 1f);
-                float angle = Range(0f, Mathf.PI * 2f);
-                float r = Mathf.Sqrt(1f - z * z);
-                return new Vector3(r * Mathf.Cos(angle), r * Mathf.Sin(angle), z);
-            }
-        }
 
-        public static Vector3 insideUnitSphere
-        {
-            get { return onUnitSphere * Mathf.Pow(value, 1f / 3f); }
-        }
     }
 }

@@ -6,10 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class RuntimeAnimatorController : Object
-    {
-    }
-
     public struct AnimatorStateInfo
     {
         internal string stateName;
@@ -19,8 +15,6 @@ namespace UnityEngine
         public float length { get { return 1f; } }
         public bool loop { get { return false; } }
         public float speed { get { return 1f; } }
-        public int shortNameHash { get { return Animator.StringToHash(stateName ?? ""); } }
-        public int fullPathHash { get { return Animator.StringToHash("Base Layer." + (stateName ?? "")); } }
         public bool IsName(string name)
         {
             return stateName != null && (name == stateName || name == "Base Layer." + stateName);
@@ -29,15 +23,12 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public RuntimeAnimatorController runtimeAnimatorController;
-        public bool applyRootMotion;
         [NonSerialized] float speedValue = 1f;
         [NonSerialized] string stateName;
         [NonSerialized] float stateTime;
         [NonSerialized] float sampledAt;
         [NonSerialized] readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         [NonSerialized] readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        [NonSerialized] readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         [NonSerialized] readonly HashSet<string> triggers = new HashSet<string>();
 
         void OnEnable() { sampledAt = Time.time; }
@@ -47,18 +38,13 @@ namespace UnityEngine
         public float speed { get { return speedValue; } set { Sample(); speedValue = value; } }
 
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
-        public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) { int v; return ints.TryGetValue(name, out v) ? v : 0; }
         public void SetTrigger(string name)
         {
             triggers.Add(name);
             Play(name, 0, 0f);
         }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
-        public bool IsTrigger(string name) { return triggers.Contains(name); }
 
         public void Play(string stateName) { Play(stateName, -1, 0f); }
         public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
@@ -76,7 +62,6 @@ namespace UnityEngine
             Sample();
             stateTime += deltaTime * speedValue;
         }
-        public void Rebind() { stateName = null; stateTime = 0f; bools.Clear(); floats.Clear(); ints.Clear(); triggers.Clear(); }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
@@ -84,7 +69,6 @@ namespace UnityEngine
             return new AnimatorStateInfo { stateName = stateName, time = stateTime };
         }
 
-        public static int StringToHash(string name) { return name.GetHashCode(); }
 
         void Sample()
         {

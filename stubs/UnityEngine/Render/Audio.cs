@@ -6,9 +6,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length;
-        public int samples;
-        public int channels = 1;
-        public int frequency = 44100;
 
         // A blank clip, as placeholders use.
         public AudioClip() { }
@@ -20,7 +17,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
         public float time;
         [NonSerialized] bool playing;
@@ -41,7 +37,6 @@ namespace UnityEngine
         public void Play() { playing = true; startedAt = Time.time; time = 0f; }
         public void Play(ulong delay) { Play(); }
         public void Pause() { playing = false; }
-        public void UnPause() { if (clip != null) playing = true; }
         public void Stop() { playing = false; time = 0f; }
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }

@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         public bool isTrigger;
         public Vector2 offset;
-        public bool usedByEffector;
 
         void OnDisable() { Physics2D.Forget(this); }
 
@@ -31,14 +30,6 @@ namespace UnityEngine
             }
         }
 
-        public bool OverlapPoint(Vector2 point)
-        {
-            var shapes = new List<Physics2D.Shape>();
-            AddWorldShapes(shapes);
-            Physics2D.Shape p = Physics2D.Shape.Circle(point, 0f);
-            foreach (Physics2D.Shape s in shapes) if (Physics2D.Overlap(s, p)) return true;
-            return false;
-        }
 
         internal virtual void AddWorldShapes(List<Physics2D.Shape> shapes) { }
 
@@ -90,8 +81,6 @@ namespace UnityEngine
         public Vector2[] points = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
         public float edgeRadius;
 
-        public int pointCount { get { return points != null ? points.Length : 0; } }
-        public int edgeCount { get { return Math.Max(0, pointCount - 1); } }
 
         internal override void AddWorldShapes(List<Physics2D.Shape> shapes)
         {
@@ -105,17 +94,14 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
-        public float gravityScale = 1f;
         public float mass = 1f;
         public float drag;
-        public float angularDrag = 0.05f;
         public bool simulated = true;
         public bool freezeRotation;
         [NonSerialized] Vector2 velocityValue;
         [NonSerialized] float angularVelocityValue;
         [NonSerialized] bool sleeping;
 
-        public bool isKinematic { get { return bodyType == RigidbodyType2D.Kinematic; } set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
         public Vector2 velocity { get { return velocityValue; } set { velocityValue = value; sleeping = false; } }
         public float angularVelocity { get { return angularVelocityValue; } set { angularVelocityValue = value; sleeping = false; } }
 
@@ -133,9 +119,6 @@ namespace UnityEngine
         public void MovePosition(Vector2 position) { this.position = position; sleeping = false; }
         public void MoveRotation(float angle) { rotation = angle; sleeping = false; }
         public void Sleep() { sleeping = true; }
-        public void WakeUp() { sleeping = false; }
-        public bool IsSleeping() { return sleeping; }
-        public bool IsAwake() { return !sleeping; }
 
         // Moves by velocity and angularVelocity; gravity, forces and collision response are not simulated.
         internal void Integrate(float dt)
@@ -151,7 +134,6 @@ namespace UnityEngine
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
         public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-        public Rigidbody2D otherRigidbody { get { return otherCollider != null ? otherCollider.attachedRigidbody : null; } }
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
         public Vector2 relativeVelocity { get; internal set; }

@@ -15,14 +15,11 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
         public TouchType type { get; set; }
         public float pressure { get; set; }
-        public float maximumPossiblePressure { get; set; }
         public float radius { get; set; }
     }
 
@@ -50,11 +47,7 @@ namespace UnityEngine
         static readonly Dictionary<KeyCode, int> keysChangedAt = new Dictionary<KeyCode, int>();
 
         public static bool touchPressureSupported { get; set; }
-        public static bool touchSupported { get; set; } = true;
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool mousePresent { get; set; }
         public static bool simulateMouseWithTouches { get; set; } = true;
-        public static Vector2 mouseScrollDelta { get; set; }
 
         // ---- the host's API ----
         public static void SetTouches(params Touch[] touches)
@@ -73,12 +66,6 @@ namespace UnityEngine
             if (GetKey(key) == held) return;
             keys[key] = held;
             keysChangedAt[key] = Time.frameCount;
-        }
-        public static void ResetInputAxes()
-        {
-            touchList = new Touch[0];
-            for (int i = 0; i < mouseHeld.Length; i++) { mouseHeld[i] = false; mouseChangedAt[i] = int.MinValue; }
-            keys.Clear(); keysChangedAt.Clear();
         }
 
         // ---- touches ----
@@ -126,13 +113,6 @@ namespace UnityEngine
             Touch[] t = touches;
             return t.Length > 0 && t[0].phase == TouchPhase.Began;
         }
-        public static bool GetMouseButtonUp(int button)
-        {
-            if (!mouseHeld[button] && Time.frameCount == mouseChangedAt[button] + 1) return true;
-            if (button != 0 || !simulateMouseWithTouches) return false;
-            Touch[] t = touches;
-            return t.Length > 0 && (t[0].phase == TouchPhase.Ended || t[0].phase == TouchPhase.Canceled);
-        }
 
         // ---- keys and buttons ----
         public static bool GetKey(KeyCode key)
@@ -145,16 +125,9 @@ namespace UnityEngine
             if (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2) return GetMouseButtonDown(key - KeyCode.Mouse0);
             int at; return GetKey(key) && keysChangedAt.TryGetValue(key, out at) && Time.frameCount == at + 1;
         }
-        public static bool GetKeyUp(KeyCode key)
-        {
-            if (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2) return GetMouseButtonUp(key - KeyCode.Mouse0);
-            int at; return !GetKey(key) && keysChangedAt.TryGetValue(key, out at) && Time.frameCount == at + 1;
-        }
 
         // The default virtual buttons: Fire1/2/3 are the mouse buttons, Submit is Return, Cancel is Escape, Jump is Space.
-        public static bool GetButton(string buttonName) { KeyCode k = ButtonKey(buttonName); return k != KeyCode.None && GetKey(k); }
         public static bool GetButtonDown(string buttonName) { KeyCode k = ButtonKey(buttonName); return k != KeyCode.None && GetKeyDown(k); }
-        public static bool GetButtonUp(string buttonName) { KeyCode k = ButtonKey(buttonName); return k != KeyCode.None && GetKeyUp(k); }
         static KeyCode ButtonKey(string name)
         {
             switch (name)

@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
         public static bool queriesHitTriggers = true;
         public static bool queriesStartInColliders = true;
         public static Vector2 gravity = new Vector2(0f, -9.81f);

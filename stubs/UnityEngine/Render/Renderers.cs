@@ -57,7 +57,6 @@ namespace UnityEngine
         public float endWidth = 1f;
         public Color startColor = Color.white;
         public Color endColor = Color.white;
-        public bool useWorldSpace = true;
 
         public int positionCount
         {
@@ -107,7 +106,6 @@ namespace UnityEngine
         public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
         public void SetColor(string name, Color value) { colors[name] = value; }
         public Color GetColor(string name) { Color v; return colors.TryGetValue(name, out v) ? v : Color.white; }
-        public bool HasProperty(string name) { return floats.ContainsKey(name) || colors.ContainsKey(name); }
     }
 
     public class MaterialPropertyBlock

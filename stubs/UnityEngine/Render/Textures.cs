@@ -100,7 +100,6 @@ namespace UnityEngine
             };
         }
 
-        public Rect textureRect { get { return rect; } }
         public Bounds bounds
         {
             get

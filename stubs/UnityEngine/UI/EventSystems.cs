@@ -23,7 +23,6 @@ namespace UnityEngine.EventSystems
 
         GameObject m_CurrentSelected;
 
-        public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
 
         public void SetSelectedGameObject(GameObject selected) { m_CurrentSelected = selected; }
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { m_CurrentSelected = selected; }

@@ -28,7 +28,6 @@ namespace UnityEngine.UI
         public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 
-        public void StopMovement() { m_Velocity = Vector2.zero; }
 
         public Vector2 normalizedPosition
         {
