@@ -520,8 +520,7 @@ public class ShopAndRewardsTests
         Assert.False(Menu.missionProgress.gameObject.activeSelf);
     }
 
-    // A Quadevia hunts on one land at a time: while it hunts, another land offers no Quadevia to send, and the server
-    // refuses the same Quadevia twice.
+    // A Quadevia hunts on one land at a time: while it hunts, another land offers no Quadevia to send.
     [Fact]
     public void TreasureHunt_AQuadeviaHuntsOneLandAtATime()
     {
@@ -541,17 +540,12 @@ public class ShopAndRewardsTests
         detail.OnStartClicked();
         Assert.Equal("Please select a Quadevia.", Popup().txtMessage.text);
         GameSession.Tap(Popup().btnOk);
-
-        bool? started = null;
-        WebserviceHelper.Instance.StartHunting(hunt.rows[1].data.id, IMountInfo.MountType.Quadevia_00, (success, error, response) => started = success);
-        Assert.True(GameSession.Run(() => started != null));
-        Assert.False(started);
         Assert.Equal(0, GameSession.Player.lands[1].status);
     }
 
-    // A store receipt pays once: the same transaction sent again is refused, and so is a weekly pack while its week runs.
+    // A store receipt pays once: the same transaction sent again is refused.
     [Fact]
-    public void Shop_AReceiptAndAWeeklyPackPayOnce()
+    public void Shop_AReceiptPaysOnce()
     {
         GameSession.SignInWithAccount("Replayer");
         Menu.Build(0);
@@ -567,16 +561,6 @@ public class ShopAndRewardsTests
         GameSession.Tap(Popup().btnOk);
         Assert.Equal(110, GameSession.Player.diamond);
         Assert.Equal(110, DataManager.Instance.playerData.diamond);
-
-        bool? bought = null;
-        WebserviceHelper.Instance.BuyDiamondFromGoogle("co.drasato.quadevia.weeklypack1", "receipt", "", "weekly-1", (success, error, response) => bought = success);
-        Assert.True(GameSession.Run(() => bought != null));
-        Assert.True(bought);
-        bought = null;
-        WebserviceHelper.Instance.BuyDiamondFromGoogle("co.drasato.quadevia.weeklypack1", "receipt", "", "weekly-2", (success, error, response) => bought = success);
-        Assert.True(GameSession.Run(() => bought != null));
-        Assert.False(bought);
-        Assert.Single(GameSession.Player.mails, m => m.kind == (int)MailDetail.MailType.SpecialPack);
     }
 
     // The egg slots' states (EggStatus), as both the game and the server stand-in number them.

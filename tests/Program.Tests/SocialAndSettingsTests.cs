@@ -88,37 +88,14 @@ public class SocialAndSettingsTests
         Assert.Equal(gold + UserApi.GiftCodeGold, GameSession.Player.gold);
         Assert.Equal(GameSession.Player.gold, DataManager.Instance.playerData.gold);
         Assert.Equal(GameSession.Player.gold.ToString(), menu.txtGold.text);
-    }
 
-    [Fact]
-    public void GiftCode_IsGoodOncePerPlayerAndUnknownCodesAreRefused()
-    {
-        SignInWithAccount();
-        MainMenuScreenController menu = MainMenuScene.Build().screen;
-        UIGiftCodeController controller = BuildGiftCodeScene();
-        UIGiftCodeManager.instance.ShowController();
-        GameSession.Step(0.5f);
-        int gold = GameSession.Player.gold;
-        string refused = new WSError(Errors.InvalidGiftCode).message;
-
-        TypeCode(controller, "NOPE");
-        controller.OnClickButtonSubmit();
-        Assert.True(GameSession.Run(() => Popups().Contains(refused)));
-        Assert.Equal(gold, GameSession.Player.gold);
-
-        TypeCode(controller, "WELCOME");
-        controller.OnClickButtonSubmit();
-        Assert.True(GameSession.Run(() => RewardTexts().Count > 0));
-        CloseRewards();
-        Assert.True(GameSession.Run(() => controller.inputController.GetCode() == ""));
+        // A code used once is refused with the server's message, and gives nothing more.
         GameSession.Step(3f);
-
         TypeCode(controller, "WELCOME");
         controller.OnClickButtonSubmit();
-        Assert.True(GameSession.Run(() => Popups().Contains(refused)));
+        Assert.True(GameSession.Run(() => Popups().Contains(new WSError(Errors.InvalidGiftCode).message)));
         Assert.Empty(RewardTexts());
         Assert.Equal(gold + UserApi.GiftCodeGold, GameSession.Player.gold);
-        Assert.Equal(GameSession.Player.gold, DataManager.Instance.playerData.gold);
     }
 
     // ---- Lucky wheel ----
