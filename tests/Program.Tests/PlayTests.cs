@@ -36,6 +36,11 @@ public class PlayTests
         return GameSession.Child<T>(parent, name);
     }
 
+    static void SetPrivate(object target, string field, object value)
+    {
+        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+    }
+
     static T Panel<T>(GameObject parent, string name, out CanvasGroup group) where T : Component
     {
         T panel = Child<T>(parent, name);
@@ -144,6 +149,10 @@ public class PlayTests
             new BackgroundDetail { myObject = bg, bg = Child<SpriteRenderer>(bg, "Sprite"), bannerLeft = Child<SpriteRenderer>(bg, "BannerLeft"), bannerRight = Child<SpriteRenderer>(bg, "BannerRight") }
         };
         gm.backgroundManager.backgroundController.sizeOfBg = new Vector2(7.68f, 10.24f);
+        // The cloud the mount flies through from a boss's stage to the next.
+        gm.cloudController = Child<CloudController>(root, "Cloud");
+        SetPrivate(gm.cloudController, "cloud", Child<ParticleSystem>(gm.cloudController.gameObject, "Particles"));
+        SetPrivate(gm.cloudController, "fog", Child<SpriteRenderer>(gm.cloudController.gameObject, "Fog"));
 
         gm.eventManager = Child<EventInGameManager>(root, "EventManager");
         gm.eventManager.wordEventManager = Child<WordEventManager>(gm.eventManager.gameObject, "Words");
@@ -196,6 +205,19 @@ public class PlayTests
         gm.fightBossProgressBar.aura = new GameObject("Aura");
         gm.fightBossProgressBar.aura.transform.SetParent(gm.fightBossProgressBar.transform);
         gm.fightBossProgressBar.imgProgress = Child<Image>(gm.fightBossProgressBar.gameObject, "Progress");
+        BossHealthBarController bar = Panel<BossHealthBarController>(canvas, "BossHealthBar", out group);
+        bar.myCanvasGroup = group;
+        group.alpha = 0;
+        bar.aura = Child<RectTransform>(bar.gameObject, "Aura").gameObject;
+        bar.imgProgress = Child<Image>(bar.gameObject, "Progress");
+        gm.bossHealthBar = bar;
+        BossWarning warning = Panel<BossWarning>(canvas, "BossWarning", out group);
+        SetPrivate(warning, "canvasGroup", group);
+        SetPrivate(warning, "background", Child<Image>(warning.gameObject, "Background"));
+        warning.iconElement = Child<Image>(warning.gameObject, "IconElement");
+        warning.txtName = Child<Text>(warning.gameObject, "TxtName");
+        warning.txtLevel = Child<Text>(warning.gameObject, "TxtLevel");
+        gm.bossWarning = warning;
 
         ButtonSkillController skill = Panel<ButtonSkillController>(canvas, "BtnSkill", out group);
         skill.myCanvasGroup = group;
@@ -375,7 +397,14 @@ public class PlayTests
         DataManager.Instance.playerData.staminaInfo.stamina = stamina;
 
         int serverStamina = GameSession.Player.Stamina;
-        PlayScene scene = LoadPlay(() => GameSession.Tap(area.detail.buttonPlay));
+        PlayScene scene = LoadPlay(() =>
+        {
+            WaveTests.BringChestAndBoss();
+            GameSession.Tap(area.detail.buttonPlay);
+        });
+        // A stage whose boss comes after its first wave; its magic chest is put off (the waves test has it), so the
+        // first monster is the wave's.
+        scene.manager.waveManager.timeToSummonWaveMagicChest = new RandomValue(600, 600);
         Assert.NotNull(GameSession.Player.gameId);
         Assert.Equal(GameSession.Player.gameId, DataManager.Instance.gameId);
         Assert.Equal(serverStamina - 1, GameSession.Player.Stamina);
@@ -412,7 +441,7 @@ public class PlayTests
         Input.SetTouches(new UnityEngine.Touch { fingerId = 0, phase = phase, position = position });
     }
 
-    // Drags the finger up and down through where the monsters come, until the mount has died.
+    // Drags the finger up and down through where the monsters come, under a monster or the boss, until the mount has died.
     static bool FlyIntoMonsters(PlayScene scene)
     {
         Vector2 finger = new Vector2(200, 300);
@@ -422,13 +451,32 @@ public class PlayTests
         return GameSession.Run(() =>
         {
             if (scene.Mount.currentState == IMountController.State.waitToRevive || scene.Mount.currentState == IMountController.State.die) return true;
-            float y = scene.Mount.transform.position.y;
-            if (y >= 2.2f) step = -25;
+            float y = scene.Mount.transform.position.y, top = 2.2f;
+            Component enemy = (Component)scene.Monsters().FirstOrDefault() ?? WaveTests.Active<Boss04Controller>("Boss04");
+            if (enemy != null)
+            {
+                finger.x += Mathf.Clamp((enemy.transform.position.x - scene.Mount.transform.position.x) * 125, -10, 10);
+                top = enemy.transform.position.y;
+            }
+            if (y >= top) step = -25;
             else if (y <= 0f) step = 25;
             finger.y += step;
             Touch(TouchPhase.Moved, finger);
             return false;
         }, 30f);
+    }
+
+    // Drags the finger sideways, as a player steers, keeping the mount under the target until done.
+    static bool SteerUnder(PlayScene scene, Transform target, System.Func<bool> done, float seconds)
+    {
+        Vector2 finger = new Vector2(200, 300);
+        Touch(TouchPhase.Began, finger);
+        return GameSession.Run(() =>
+        {
+            finger.x += Mathf.Clamp((target.position.x - scene.Mount.transform.position.x) * 125, -10, 10);
+            Touch(TouchPhase.Moved, finger);
+            return done();
+        }, seconds);
     }
 
     static List<string> Toasts()
@@ -479,6 +527,17 @@ public class PlayTests
         Assert.Equal("10", scene.txtGold.text);
         Assert.True(scene.Collected.score > 0);
         Assert.Equal(scene.Collected.score.ToString(), scene.txtScore.text);
+
+        // The boss comes after the first wave; steered under it, the mount shoots it down and flies through the cloud
+        // to the next stage, where monsters come again.
+        Boss04Controller boss = null;
+        Assert.True(GameSession.Run(() => (boss = WaveTests.Active<Boss04Controller>("Boss04")) != null, 20f), "no boss came");
+        Assert.True(SteerUnder(scene, boss.transform, () => scene.Collected.numBossesKilled == 1, 40f), "the boss was not shot down");
+        CloudController cloud = scene.manager.cloudController;
+        Assert.True(GameSession.Run(() => cloud != null && cloud.gameObject.activeSelf, 5f), "no cloud after the boss");
+        Assert.True(GameSession.Run(() => scene.Monsters().Count > 0, 20f), "no monster came after the boss");
+        Assert.Equal(1, scene.manager.waveManager.indexStage);
+        Assert.False(cloud.gameObject.activeSelf);
 
         // Pause, resume, then pause and quit: the game is over and the score earned is posted.
         GameSession.Tap(scene.btnPause);

@@ -1,44 +1,10 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 public class WaveTests
 {
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        return GameSession.Child<T>(parent, name);
-    }
-
-    static void SetPrivate(object target, string field, object value)
-    {
-        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
-    }
-
-    // The GamePlay scene's boss parts that the story stages' scene leaves out: the boss warning and the boss's health bar.
-    static void AddBossParts(GamePlayManager gm)
-    {
-        GameObject canvas = new GameObject("BossParts", typeof(RectTransform));
-        canvas.SetActive(false);
-        canvas.transform.SetParent(gm.transform.root.GetComponentInChildren<Canvas>().transform, false);
-        BossHealthBarController bar = Child<BossHealthBarController>(canvas, "BossHealthBar");
-        bar.myCanvasGroup = bar.gameObject.AddComponent<CanvasGroup>();
-        bar.myCanvasGroup.alpha = 0;
-        bar.aura = Child<RectTransform>(bar.gameObject, "Aura").gameObject;
-        bar.imgProgress = Child<Image>(bar.gameObject, "Progress");
-        gm.bossHealthBar = bar;
-
-        BossWarning warning = Child<BossWarning>(canvas, "BossWarning");
-        SetPrivate(warning, "canvasGroup", warning.gameObject.AddComponent<CanvasGroup>());
-        SetPrivate(warning, "background", Child<Image>(warning.gameObject, "Background"));
-        warning.iconElement = Child<Image>(warning.gameObject, "IconElement");
-        warning.txtName = Child<Text>(warning.gameObject, "TxtName");
-        warning.txtLevel = Child<Text>(warning.gameObject, "TxtLevel");
-        gm.bossWarning = warning;
-        canvas.SetActive(true);
-    }
-
     // The next GamePlay scene gets an endless mode that brings a magic chest wave soon and the boss after the first wave
     // of monsters.
     internal static void BringChestAndBoss()
@@ -50,7 +16,6 @@ public class WaveTests
             SceneManager.sceneLoaded -= parts;
             GamePlayManager gm = Object.FindObjectOfType<GamePlayManager>();
             gm.endlessModeInfo = Resources.Load<GamePlayModeInfo>("Data/GamePlay/ChestAndBossModeInfo");
-            AddBossParts(gm);
         };
         SceneManager.sceneLoaded += parts;
     }
