@@ -378,13 +378,22 @@ public class EventTests
             Object.FindObjectsOfType<PopupMessageController>().ToList().ForEach(m => Object.Destroy(m.gameObject));
             lock (EventApi.Running) EventApi.Running.Add(ev);
 
-            // Submitted: the key is spent and the interchange game opens.
-            GameSession.Tap(panel.eventPanel.buttonSubmit);
-            Assert.True(GameSession.Run(() => SceneManager.GetActiveScene().name == "GamePlay" && !SceneLoader.isLoading, 5f));
+            // Submitted: the key is spent and the interchange game runs: a wave comes and is shot down, and the game over
+            // posts the score to the event.
+            PlayTests.PlayScene scene = PlayTests.LoadPlay(() => GameSession.Tap(panel.eventPanel.buttonSubmit));
             Assert.Equal(GameSetting.GamePlayMode.InterChange, GameSetting.gamePlayMode);
             Assert.Equal(0, ev.Keys(GameSession.Player));
             Assert.Equal(ev.games[GameSession.Player.userId], DataManager.Instance.gameId);
             Assert.Same(data, DataManager.Instance.currentDungeonEventData);
+            Assert.True(GameSession.Run(() => scene.Mount.canTouch));
+            Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = new Vector2(200, 300) });
+            Assert.True(GameSession.Run(() => scene.Monsters().Count > 0, 10f), "no wave came");
+            Assert.True(GameSession.Run(() => scene.Collected.numEnemiesKilled > 0, 10f), "no monster was shot down");
+            Assert.True(scene.Collected.score > 0);
+            GameSession.Tap(scene.btnPause);
+            GameSession.Tap(scene.btnQuit);
+            Assert.True(GameSession.Run(() => scene.eventGameOver.gameObject.activeSelf, 10f), "no game over screen");
+            Assert.Equal((int)scene.Collected.score, ev.scores[GameSession.Player.userId]);
         }
         finally
         {

@@ -127,6 +127,7 @@ public class PlayTests
         scene.manager = gm;
         gm.endlessModeInfo = Resources.Load<GamePlayModeInfo>("Data/GamePlay/EndlessModeInfo");
         gm.survivalDodgingModeInfo = Resources.Load<GamePlayModeInfo>("Data/GamePlay/SurvivalDodgingModeInfo");
+        gm.interChangeModeInfo = Resources.Load<GamePlayModeInfo>("Data/GamePlay/InterChangeModeInfo");
         gm.collectionInfo = new CollectionInfo { listConsumableItemUseInGame = new List<ConsumableItemDetail>(), rewards = new List<ItemData>() };
 
         gm.waveManager = Child<WaveManager>(root, "WaveManager");
