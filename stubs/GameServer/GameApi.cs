@@ -13,7 +13,6 @@ internal static class GameApi
     public const int StaminaPerGame = 1;
     public const int FreeRevivesPerGame = 1;
     public const int ReviveDiamond = 10;
-    public const int ConsumableGold = 500;
     public const int WheelGold = 100;
     public const int WheelDiamond = 10;
     public const int SocialPointPerStamina = 1;
@@ -69,6 +68,9 @@ internal static class GameApi
 
     // Credits the gold the game collected, takes the consumables it used, gives its pets' exp to the pets riding along and
     // counts its in-game events' letters.
+    // The used consumables come from the stock first; the units beyond it were bought in play, where the client took
+    // their price, and are charged at that price (the real server's order is not known here). A post that cannot pay
+    // for them is refused as a purchase is.
     // The answer's high score is the one before this game (the client compares against it). The endless mode's
     // chest (rewardData) is the real server's rule: it answers no progress and no rewards.
     static object PostScore(Call call)
@@ -80,15 +82,19 @@ internal static class GameApi
         int egg = call.Int("egg", 0), petExpGain = call.Int("petExpGain", 0);
         string sum = Md5(gameId + score + egg + gold + monster + petExpGain + "MonsterTrainer");
         if (call.Str("checksum") != sum || score < 0 || gold < 0) return Errors.Missing();
-        player.gameId = null;
-        player.gold += gold;
-        JArray used = ParseArray(call.Str("consumableItems"));
+        List<JToken> used = ParseArray(call.Str("consumableItems")).Where(i => player.consumables.ContainsKey((int)i["type"])).ToList();
+        int[] bought = new int[Currencies.Length];
         foreach (JToken item in used)
         {
-            int type = (int)item["type"];
-            int have;
-            if (player.consumables.TryGetValue(type, out have)) player.consumables[type] = Math.Max(0, have - (int)item["quantity"]);
+            Price price = ConsumablePrice((int)item["type"]);
+            bought[price.currency] += Math.Max(0, (int)item["quantity"] - player.consumables[(int)item["type"]]) * price.price;
         }
+        for (int currency = 0; currency < bought.Length; currency++)
+            if (player.Balance(currency) < bought[currency]) return player.Pay(currency, bought[currency]);
+        for (int currency = 0; currency < bought.Length; currency++) player.Pay(currency, bought[currency]);
+        foreach (JToken item in used) player.consumables[(int)item["type"]] = Math.Max(0, player.consumables[(int)item["type"]] - (int)item["quantity"]);
+        player.gameId = null;
+        player.gold += gold;
         foreach (string id in new[] { player.petOnLeftId, player.petOnRightId })
         {
             PetState pet = player.Pet(id);
@@ -190,17 +196,29 @@ internal static class GameApi
         return new { };
     }
 
-    // Every consumable costs ConsumableGold gold here (the client's own price table is not the server's).
     static object BuyConsumable(Call call)
     {
         Player player = call.player;
         int type = call.Int("type"), quantity = call.Int("quantity");
         if (!player.consumables.ContainsKey(type)) return Errors.Unknown();
         if (quantity <= 0) return Errors.Missing();
-        Failure short_ = player.Pay(Currency.Gold, ConsumableGold * quantity);
+        Price price = ConsumablePrice(type);
+        Failure short_ = player.Pay(price.currency, price.price * quantity);
         if (short_ != null) return short_;
         player.consumables[type] += quantity;
         return new { gold = player.gold, consumableItem = new { type, quantity = player.consumables[type] } };
+    }
+
+    // A consumable's price is the one the client shows: GameInformation's consumableItemInfos, found by the item's type
+    // (ConsumableItemInfo.Type) and priced in the currency it names (PriceInfo.Currency).
+    static readonly string[] ConsumableTypes = { "SpecialSkillPotion", "EnergyDrink", "SwiftAttack", "PettomonExpBoost" };
+    static readonly string[] Currencies = { "gold", "diamond", "socialPoint" };
+    static readonly Lazy<JToken> consumableInfos = new Lazy<JToken>(() => Missions.Read("GameInformation.prefab").SelectToken("$..consumableItemInfos"));
+
+    static Price ConsumablePrice(int type)
+    {
+        JToken price = consumableInfos.Value.First(i => (string)i["myType"] == ConsumableTypes[type])["priceInfo"];
+        return new Price(Array.IndexOf(Currencies, (string)price["currency"]), (int)price["price"]);
     }
 
     // The ordered missions come one after another: the current one is the first not claimed, its progress starting over

@@ -664,6 +664,13 @@ public class PlayTests
         Assert.True(GameSession.Run(() => scene.Mount.currentState == IMountController.State.fly, 2f));
         Assert.False(claw.aura.activeSelf);
         Assert.False(skill.myButton.interactable);
+
+        // The game over posts the potions used; bought in play, beyond the player's stock, they are charged on the
+        // server too, so it keeps the gold the client has.
+        GameSession.Tap(scene.btnPause);
+        GameSession.Tap(scene.btnQuit);
+        Assert.True(GameSession.Run(() => scene.gameOver.gameObject.activeSelf, 10f), "no game over screen");
+        Assert.Equal(DataManager.Instance.playerData.gold, GameSession.Player.gold);
     }
 
     // Drops in front of the mount (as a monster's drop comes, through the item manager) are collected on the way: an egg,
