@@ -23,6 +23,10 @@ internal class EventState
     public readonly Dictionary<string, int> revives = new Dictionary<string, int>();
     // An in-game word hunt's letters collected, by player id.
     public readonly Dictionary<string, string> words = new Dictionary<string, string>();
+    // The players who have opened the event's board, and once it has ended and been ranked, each scorer's result.
+    public readonly HashSet<string> seen = new HashSet<string>();
+    public readonly Dictionary<string, object> results = new Dictionary<string, object>();
+    public bool ranked;
 
     // A key comes back every secondsPerKey up to maxKeys.
     public int Keys(Player player)
@@ -60,6 +64,19 @@ internal class EventState
 internal static class EventApi
 {
     public static readonly List<EventState> Running = new List<EventState>();
+    const int FirstDungeonEvent = 201;
+
+    // The plainest prize board: the first place wins 100 diamonds, any other score 1000 gold.
+    class Prize
+    {
+        public int absoluteRank, minimumScore, item, quantity;
+    }
+
+    static readonly Prize[] prizes =
+    {
+        new Prize { absoluteRank = 1, minimumScore = 1, item = Item.Diamond, quantity = 100 },
+        new Prize { absoluteRank = 0, minimumScore = 1, item = Item.Gold, quantity = 1000 }
+    };
 
     // Starts an event lasting the given days, by default a survival dodging one (DungeonEvent_00; 202 is the interchange one).
     public static EventState Start(string name, int keys = 3, int secondsPerKey = 1800, int restoreDiamond = 20, int days = 7, int type = 201)
@@ -177,32 +194,75 @@ internal static class EventApi
         return new { diamond = call.player.diamond };
     }
 
-    // The plainest board: the first place wins 100 diamonds, any other score 1000 gold.
+    static object PrizeRow(Prize prize)
+    {
+        return new { prize = 0, prize.absoluteRank, prize.minimumScore, rewards = new[] { Rewards.Stack(prize.item, prize.quantity) } };
+    }
+
     static object PrizeBoard(Call call)
     {
         if (Find(call.Str("eventId")) == null) return new { prizeBoard = new object[0] };
-        return new
-        {
-            prizeBoard = new[]
-            {
-                new { prize = 0, absoluteRank = 1, minimumScore = 1, rewards = new[] { Rewards.Stack(Item.Diamond, 100) } },
-                new { prize = 0, absoluteRank = 0, minimumScore = 1, rewards = new[] { Rewards.Stack(Item.Gold, 1000) } }
-            }
-        };
+        return new { prizeBoard = prizes.Select(PrizeRow).ToList() };
     }
 
+    // Opening an event's board marks it seen.
     static object Leaderboard(Call call)
     {
         EventState ev = Find(call.Str("eventId"));
         if (ev == null) return new { leaderboard = new object[0] };
-        List<Player> players = call.players.All.Where(p => ev.scores.ContainsKey(p.userId)).OrderByDescending(p => ev.scores[p.userId]).Take(SocialApi.LeaderboardSize).ToList();
-        return new
+        ev.seen.Add(call.player.userId);
+        return new { leaderboard = Board(ev, Ranked(ev, call.players).Take(SocialApi.LeaderboardSize)) };
+    }
+
+    static IEnumerable<Player> Ranked(EventState ev, Players players)
+    {
+        return players.All.Where(p => ev.scores.ContainsKey(p.userId)).OrderByDescending(p => ev.scores[p.userId]);
+    }
+
+    static List<object> Board(EventState ev, IEnumerable<Player> players)
+    {
+        return players.Select((p, i) => (object)new
         {
-            leaderboard = players.Select((p, i) => (object)new
+            playerId = p.userId, name = p.name ?? "", avatar = "", score = ev.scores[p.userId], level = p.level, vipLevel = p.vipLevel,
+            fbId = p.fbId, rank = i + 1, canReceiveStamina = false, canRequestHelp = false
+        }).ToList();
+    }
+
+    // The home screen's red notice: the running dungeon events whose board the player has not opened (the real server's
+    // rule for what is seen is not known here).
+    public static int Unseen(Player player)
+    {
+        lock (Running)
+            return Running.Count(e => e.type >= FirstDungeonEvent && e.start <= DateTime.UtcNow && e.expire > DateTime.UtcNow && !e.seen.Contains(player.userId));
+    }
+
+    // The first home request after an event's end ranks its board and mails each player who scored the prize the board
+    // gives the rank, as the league's week does (SocialApi); each player is answered the result once.
+    public static List<object> Results(Call call)
+    {
+        var answered = new List<object>();
+        lock (Running)
+            foreach (EventState ev in Running.Where(e => e.expire <= DateTime.UtcNow))
             {
-                playerId = p.userId, name = p.name ?? "", avatar = "", score = ev.scores[p.userId], level = p.level, vipLevel = p.vipLevel,
-                fbId = p.fbId, rank = i + 1, canReceiveStamina = false, canRequestHelp = false
-            }).ToList()
-        };
+                if (!ev.ranked) Rank(ev, call.players);
+                object result;
+                if (ev.results.Remove(call.player.userId, out result)) answered.Add(result);
+            }
+        return answered;
+    }
+
+    static void Rank(EventState ev, Players players)
+    {
+        ev.ranked = true;
+        List<Player> ranked = Ranked(ev, players).ToList();
+        List<object> board = Board(ev, ranked);
+        for (int i = 0; i < ranked.Count; i++)
+        {
+            Prize prize = prizes.FirstOrDefault(p => (p.absoluteRank <= 0 || i + 1 <= p.absoluteRank) && ev.scores[ranked[i].userId] >= p.minimumScore);
+            if (prize == null) continue;
+            // MailDetail.MailType.Event
+            ranked[i].mails.Add(new MailState { id = Players.NewToken(), name = ev.name, kind = 1, rewardItem = prize.item, rewardQuantity = prize.quantity });
+            ev.results[ranked[i].userId] = new { eventId = ev.id, name = ev.name, top3 = board.Take(3), rankMe = i + 1, me = board[i], prize = 0, prizeInfo = PrizeRow(prize) };
+        }
     }
 }

@@ -37,20 +37,21 @@ internal static class GameApi
         router.Add("/purchase/mission", ClaimMission);
     }
 
-    // The league's last week once it has ended; the events are those the host started (EventApi).
+    // The league's last week and the events' results once they have ended (the mail counts include the prizes they
+    // mail); the events are those the host started (EventApi).
     static object Home(Call call)
     {
         Player player = call.player;
         return new
         {
-            mailBoxCount = player.mails.Count,
-            newMailCount = player.mails.Count(m => !m.hasSeen),
             eventCount = EventApi.List(player).Count,
-            unSeenEventCount = 0,
-            isSpecialPackAvailable = false,
+            unSeenEventCount = EventApi.Unseen(player),
+            isSpecialPackAvailable = ShopApi.SpecialPackAvailable(player),
             date = DateTime.UtcNow.ToString("o"),
             lastWeekResultGlobal = SocialApi.LastWeekResult(call),
-            listEventResult = new object[0],
+            listEventResult = EventApi.Results(call),
+            mailBoxCount = player.mails.Count,
+            newMailCount = player.mails.Count(m => !m.hasSeen),
             listEventData = EventApi.List(player),
             resourceData = player.Resources()
         };

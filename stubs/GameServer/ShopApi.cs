@@ -164,6 +164,12 @@ internal static class ShopApi
         };
     }
 
+    // As the client has it (SpecialPackController.IsSpecialPackAvailable): a starter pack is still on offer.
+    public static bool SpecialPackAvailable(Player player)
+    {
+        return offerPacks.Keys.Any(p => !IsWeekly(p) && OfferTimeLeft(player, p) > 0);
+    }
+
     static bool IsWeekly(string package)
     {
         return package.Contains("weeklypack");

@@ -95,7 +95,7 @@ internal static class UserApi
             inventoryData = player.InventoryData(),
             consumableItemData = player.ConsumableItemData(),
             treasureHuntData = TreasureHuntApi.Data(player),
-            listEventData = new object[0],
+            listEventData = EventApi.List(player),
             gameInfo = new
             {
                 eggInfos = new[] { new { eggId = Item.SilverEgg, hatchTime = EggHatchSeconds } },

@@ -204,14 +204,19 @@ public class EventTests
     }
 
     [Fact]
-    public void DungeonEvent_PrizeBoardAndReviveByDiamonds()
+    public void DungeonEvent_PrizeBoardReviveAndResult()
     {
         GameSession.SignInWithAccount();
         GameSession.Player.diamond = 25;
-        GameSession.SignIn();
+        GameSession.Player.mails.ForEach(m => m.hasSeen = true);
         EventState ev = EventApi.Start("Prize Rush", keys: 2);
         try
         {
+            // The running event comes with the sign-in, and the home screen counts it among its red notices.
+            GameSession.SignIn();
+            Assert.Contains(DataManager.Instance.listDungeonEventData, e => e.eventId == ev.id);
+            MainMenuScene home = MainMenuScene.Build(true);
+            Assert.True(GameSession.Run(() => home.home.NumberOfRedNotice() == 1, 5f), "the new event is no red notice");
             ev.scores[GameSession.Player.userId] = 50;
             DungeonEventData data = LoadEvents(ev.id);
             Button btnPrize;
@@ -262,6 +267,25 @@ public class EventTests
             GameSession.Step(0.5f);
             Assert.Equal(1, ev.revives[GameSession.Player.userId]);
             Assert.Equal(15, GameSession.Player.diamond);
+
+            // The event ends: the next home screen shows its result, the player first with the first prize, which comes
+            // by mail.
+            ev.expire = System.DateTime.UtcNow;
+            int mails = GameSession.Player.mails.Count;
+            MainMenuScene.Build(true);
+            EventResultController result = null;
+            Assert.True(GameSession.Run(() => (result = Shown<EventResultController>()) != null, 5f), "no event result");
+            Assert.Equal("Prize Rush", result.txtName.text);
+            Assert.Equal(GameSession.Player.name, result.top3Rows[0].txtName.text);
+            Assert.Equal("1", result.myRow.txtRank.text);
+            Assert.True(result.prizeRow.gameObject.activeSelf);
+            Assert.Equal("100", result.prizeRow.rewardCtrls[0].txtQuantity.text);
+            Assert.Equal(mails + 1, GameSession.Player.mails.Count);
+            Assert.Equal((int)ItemInfo.ItemID.diamond, GameSession.Player.mails[mails].rewardItem);
+            Assert.Equal(100, GameSession.Player.mails[mails].rewardQuantity);
+            Assert.True(GameSession.Run(() => result.buttonBack.interactable, 2f));
+            GameSession.Tap(result.buttonBack);
+            Assert.True(GameSession.Run(() => !result.gameObject.activeSelf, 2f));
         }
         finally
         {

@@ -113,6 +113,7 @@ public class MainMenuScene
 
         HomePanelController home = scene.home;
         home.endlessModeWeeklyResultPrefab = Resources.Load<EndlessModeWeeklyResultController>("Prefabs/UI/EndlessMode/WeeklyResult");
+        home.eventResultPrefab = Resources.Load<EventResultController>("Prefabs/UI/Events/EventResult");
         home.endlessModeDetailControllerPrefab = Template<EndlessModeDetailController>("EndlessModeDetail");
         home.btnMount = HomeButton(home.gameObject, "BtnMount", home.OnButtonOkimonsClicked);
         home.btnPet = HomeButton(home.gameObject, "BtnPet", home.OnButtonPetsClicked);

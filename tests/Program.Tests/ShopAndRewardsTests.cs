@@ -77,8 +77,9 @@ public class ShopAndRewardsTests
     public void Shop_StarterAndWeeklyPacksAreBoughtFromTheStore()
     {
         GameSession.SignInWithAccount("Collector");
-        Menu.Build(0);
-        GameSession.Step(1f);
+        // While starter packs are on offer, the home screen marks the diamond button.
+        Menu.Build(1);
+        Assert.True(GameSession.Run(() => Menu.menu.noticeBadgeManager.IsShowingBadgeForPanel(Menu.menu.btnBuyDiamond), 3f), "no special pack mark");
         Menu.menu.OnButtonBuyDiamondClicked();
         SpecialPackController packs = Menu.cashShop.specialPackController;
         Assert.True(GameSession.Run(() => PacksShown(packs) == 6), "the special packs did not show");
