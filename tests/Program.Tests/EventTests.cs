@@ -171,7 +171,7 @@ public class EventTests
     }
 
     // The home screen's request, as HomePanelController makes it: the running events come with it.
-    static DungeonEventData LoadEvents(string eventId)
+    internal static DungeonEventData LoadEvents(string eventId)
     {
         bool loaded = false;
         WebserviceHelper.Instance.GetHomeScreenData((success, error, response) =>

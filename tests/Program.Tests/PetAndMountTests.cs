@@ -772,18 +772,7 @@ public class PetAndMountTests
             failed = FailureOf(() =>
             {
                 Assert.Equal("MainMenu", GameSession.SignIn());
-                PlayTests.PlayScene play = PlayTests.LoadPlay(() =>
-                {
-                    bool started = false;
-                    WebserviceHelper.Instance.StartGame((success, error, response) =>
-                    {
-                        DataManager.Instance.gameId = response.gameId;
-                        started = success;
-                    });
-                    Assert.True(GameSession.Run(() => started));
-                    GameSetting.gamePlayMode = GameSetting.GamePlayMode.Endless;
-                    SceneLoader.LoadLevel("GamePlay", true);
-                });
+                PlayTests.PlayScene play = PlayTests.StartEndless();
                 Assert.True(GameSession.Run(() => play.Mount.canTouch), "it does not appear");
                 AssertFlies(play.Mount, summoned);
                 Assert.Equal(team.Select(p => (IPetInfo.PetType)p.petType), play.manager.playerManager.petControllers.Select(p => p.petDetail.petType));

@@ -326,7 +326,7 @@ public class PlayTests
     }
 
     // Signs in with an account and opens the GamePlay scene as the game loads it, the host building its objects.
-    static PlayScene StartPlay(System.Action<Player> account = null)
+    internal static PlayScene StartPlay(System.Action<Player> account = null, System.Action beforeLoad = null)
     {
         Input.SetTouches();
         GameSession.SignInWithAccount();
@@ -335,8 +335,15 @@ public class PlayTests
             account(GameSession.Player);
             GameSession.SignIn();
         }
+        return StartEndless(beforeLoad);
+    }
+
+    // Starts an endless game for the signed-in player and opens the GamePlay scene.
+    internal static PlayScene StartEndless(System.Action beforeLoad = null)
+    {
         return LoadPlay(() =>
         {
+            if (beforeLoad != null) beforeLoad();
             bool started = false;
             WebserviceHelper.Instance.StartGame((success, error, response) =>
             {
@@ -996,19 +1003,6 @@ public class PlayTests
         return screen;
     }
 
-    // The home screen's request, as HomePanelController makes it: the running events come with it.
-    static DungeonEventData LoadEvents(string eventId)
-    {
-        bool loaded = false;
-        WebserviceHelper.Instance.GetHomeScreenData((success, error, response) =>
-        {
-            DataManager.Instance.InitEventData(response.listEventData);
-            loaded = success;
-        });
-        Assert.True(GameSession.Run(() => loaded));
-        return DataManager.Instance.listDungeonEventData.Find(e => e.eventId == eventId);
-    }
-
     [Fact]
     public void DungeonEvent_KeyPlayScorePostedAndRestoreKey()
     {
@@ -1017,7 +1011,7 @@ public class PlayTests
         EventState ev = EventApi.Start("Dodge Rush", keys: 1, restoreDiamond: 60);
         try
         {
-            DungeonEventData data = LoadEvents(ev.id);
+            DungeonEventData data = EventTests.LoadEvents(ev.id);
             Assert.Equal(1, data.currentKey);
             EventScreen screen = BuildEventScreen();
             screen.controller.Show(data);
@@ -1038,7 +1032,7 @@ public class PlayTests
             Assert.Equal((int)scene.Collected.score, ev.scores[GameSession.Player.userId]);
 
             // No key left: Play opens the restore view; 60 diamonds are more than the player has.
-            data = LoadEvents(ev.id);
+            data = EventTests.LoadEvents(ev.id);
             Assert.Equal(0, data.currentKey);
             screen = BuildEventScreen();
             screen.controller.Show(data);

@@ -20,25 +20,6 @@ public class WaveTests
         SceneManager.sceneLoaded += parts;
     }
 
-    static PlayTests.PlayScene StartChestAndBossGame()
-    {
-        Input.SetTouches();
-        GameSession.SignInWithAccount();
-        return PlayTests.LoadPlay(() =>
-        {
-            BringChestAndBoss();
-            bool started = false;
-            WebserviceHelper.Instance.StartGame((success, error, response) =>
-            {
-                DataManager.Instance.gameId = response.gameId;
-                started = success;
-            });
-            Assert.True(GameSession.Run(() => started));
-            GameSetting.gamePlayMode = GameSetting.GamePlayMode.Endless;
-            SceneLoader.LoadLevel("GamePlay", true);
-        });
-    }
-
     internal static T Active<T>(string name) where T : Component
     {
         return Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy && c.name.StartsWith(name));
@@ -47,7 +28,7 @@ public class WaveTests
     [Fact]
     public void Waves_MagicChestDropsWhenShotAndBossLosesHpByTheGun()
     {
-        PlayTests.PlayScene scene = StartChestAndBossGame();
+        PlayTests.PlayScene scene = PlayTests.StartPlay(beforeLoad: BringChestAndBoss);
         Assert.True(GameSession.Run(() => scene.Mount.canTouch));
         Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = new Vector2(200, 300) });
 
