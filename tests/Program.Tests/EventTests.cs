@@ -14,26 +14,8 @@ public class EventTests
         GameObject go = new GameObject(name, typeof(RectTransform));
         go.SetActive(false);
         T c = go.AddComponent<T>();
-        Fill(c);
+        PlayTests.Fill(c);
         return c;
-    }
-
-    static void Fill(Component c)
-    {
-        foreach (System.Reflection.FieldInfo f in c.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
-        {
-            if (f.GetValue(c) as Object != null) continue;
-            System.Type t = f.FieldType;
-            if (t == typeof(GameObject)) f.SetValue(c, GameSession.Child<RectTransform>(c.gameObject, f.Name).gameObject);
-            else if (t == typeof(RectTransform)) f.SetValue(c, GameSession.Child<RectTransform>(c.gameObject, f.Name));
-            else if (t == typeof(CanvasGroup)) f.SetValue(c, c.gameObject.AddComponent<CanvasGroup>());
-            else if (t == typeof(Text) || t == typeof(Image) || t == typeof(RawImage) || t == typeof(Button) || t == typeof(Toggle))
-            {
-                GameObject go = new GameObject(f.Name, typeof(RectTransform));
-                go.transform.SetParent(c.transform, false);
-                f.SetValue(c, go.AddComponent(t));
-            }
-        }
     }
 
     static T Shown<T>() where T : Component
@@ -298,7 +280,7 @@ public class EventTests
     static MountItemPanel ItemPanel(Component item)
     {
         MountItemPanel panel = item.gameObject.AddComponent<MountItemPanel>();
-        Fill(panel);
+        PlayTests.Fill(panel);
         panel.starListPanel = Stars(item.gameObject);
         return panel;
     }
@@ -306,7 +288,7 @@ public class EventTests
     static InterchangeEventFormationMonsterPanel MonsterPanel(GameObject parent, string name)
     {
         InterchangeEventFormationMonsterPanel panel = GameSession.Child<InterchangeEventFormationMonsterPanel>(parent, name);
-        Fill(panel);
+        PlayTests.Fill(panel);
         panel.startList = Stars(panel.gameObject);
         return panel;
     }
@@ -326,7 +308,7 @@ public class EventTests
         InterchangeEventPanelController c = View<InterchangeEventPanelController>("InterchangeEvent");
         GameObject go = c.gameObject;
         c.eventPanel = GameSession.Child<EventPanel>(go, "EventPanel");
-        Fill(c.eventPanel);
+        PlayTests.Fill(c.eventPanel);
         c.formationController = GameSession.Child<InterchangeEventFormationController>(go, "Formation");
         c.formationController.mountController = GameSession.Child<InterchangeEventFormationMountController>(c.formationController.gameObject, "Mount");
         c.formationController.mountController.monsterPanel = MonsterPanel(c.formationController.mountController.gameObject, "Panel");

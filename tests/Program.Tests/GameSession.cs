@@ -61,6 +61,24 @@ static class GameSession
         }, (int)(seconds / EngineLoop.step));
     }
 
+    // Runs a part of a test and answers what the game logged meanwhile (written on to the console as well).
+    public static string Logged(Action part)
+    {
+        StringWriter log = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(log);
+        try
+        {
+            part();
+        }
+        finally
+        {
+            Console.SetOut(console);
+            Console.Write(log.ToString());
+        }
+        return log.ToString();
+    }
+
     public static void Step(float seconds)
     {
         Run(() => false, seconds);

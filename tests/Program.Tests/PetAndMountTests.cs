@@ -626,24 +626,19 @@ public class PetAndMountTests
     // What went wrong in a part: its failed check and the first exception the game logged while it ran; null if nothing.
     static string FailureOf(Action part)
     {
-        System.IO.StringWriter log = new System.IO.StringWriter();
-        System.IO.TextWriter console = Console.Out;
-        Console.SetOut(log);
         string failure = null;
-        try
+        string log = GameSession.Logged(() =>
         {
-            part();
-        }
-        catch (Exception e)
-        {
-            failure = e.Message;
-        }
-        finally
-        {
-            Console.SetOut(console);
-            Console.Write(log.ToString());
-        }
-        string logged = log.ToString().Split('\n').FirstOrDefault(line => line.Contains("Exception"));
+            try
+            {
+                part();
+            }
+            catch (Exception e)
+            {
+                failure = e.Message;
+            }
+        });
+        string logged = log.Split('\n').FirstOrDefault(line => line.Contains("Exception"));
         return failure != null && logged != null ? failure + "; " + logged : failure ?? logged;
     }
 

@@ -56,7 +56,7 @@ public class PlayTests
         return panel;
     }
 
-    static void Fill(Component c)
+    internal static void Fill(Component c)
     {
         foreach (System.Reflection.FieldInfo f in c.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
         {
@@ -841,7 +841,7 @@ public class PlayTests
         return row;
     }
 
-    static ScrollViewOptimizer BuildBoardScroll(GameObject parent, LeaderboardRowController row, UnityEngine.Events.UnityAction<RectTransform, int> onItemChange)
+    internal static ScrollViewOptimizer BuildBoardScroll(GameObject parent, LeaderboardRowController row, UnityEngine.Events.UnityAction<RectTransform, int> onItemChange)
     {
         ScrollRect scroll = Child<ScrollRect>(parent, "ScrollView");
         ((RectTransform)scroll.transform).sizeDelta = new Vector2(600f, 3000f);

@@ -131,8 +131,14 @@ public class SocialAndSettingsTests
         return wheel;
     }
 
-    static LuckyWheelController ShownWheel()
+    // Signs in with an account and shows the main menu's lucky wheel.
+    static LuckyWheelController OpenWheel(out MainMenuScreenController menu)
     {
+        SignInWithAccount();
+        menu = MainMenuScene.Build().screen;
+        menu.luckyWheelPrefab = BuildLuckyWheelPrefab();
+        menu.ShowLuckyWheel();
+        GameSession.Step(0.5f);
         return Object.FindObjectsOfType<LuckyWheelController>().FirstOrDefault(w => w.gameObject.activeInHierarchy);
     }
 
@@ -148,13 +154,8 @@ public class SocialAndSettingsTests
     [Fact]
     public void LuckyWheel_FreeDiamondAndVideoSpins()
     {
-        SignInWithAccount();
-        MainMenuScreenController menu = MainMenuScene.Build().screen;
-        menu.luckyWheelPrefab = BuildLuckyWheelPrefab();
-
-        menu.ShowLuckyWheel();
-        LuckyWheelController wheel = ShownWheel();
-        GameSession.Step(0.5f);
+        MainMenuScreenController menu;
+        LuckyWheelController wheel = OpenWheel(out menu);
         Assert.Equal(Term("UI/Free"), wheel.txtSpinDiamond.text);
         Assert.Equal("100", wheel.rewardCells[0].txtQuantity.text);
         // No video ad is ever ready: the video spin stays off.
@@ -190,12 +191,8 @@ public class SocialAndSettingsTests
     [Fact]
     public void LuckyWheel_RefusedDiamondSpinGivesTheDiamondsBack()
     {
-        SignInWithAccount();
-        MainMenuScreenController menu = MainMenuScene.Build().screen;
-        menu.luckyWheelPrefab = BuildLuckyWheelPrefab();
-        menu.ShowLuckyWheel();
-        LuckyWheelController wheel = ShownWheel();
-        GameSession.Step(0.5f);
+        MainMenuScreenController menu;
+        LuckyWheelController wheel = OpenWheel(out menu);
         Spin(wheel);
 
         // The server knows the player spent diamonds elsewhere; the client still counts the old sum.
@@ -564,18 +561,6 @@ public class SocialAndSettingsTests
         return row;
     }
 
-    static ScrollViewOptimizer BuildBoardScroll(GameObject parent, LeaderboardRowController row, UnityEngine.Events.UnityAction<RectTransform, int> onItemChange)
-    {
-        ScrollRect scroll = GameSession.Child<ScrollRect>(parent, "ScrollView");
-        ((RectTransform)scroll.transform).sizeDelta = new Vector2(600f, 3000f);
-        scroll.content = GameSession.Child<RectTransform>(scroll.gameObject, "Content");
-        ScrollViewOptimizer optimizer = scroll.gameObject.AddComponent<ScrollViewOptimizer>();
-        optimizer.scrollRect = scroll;
-        optimizer.itemPrefab = (RectTransform)row.transform;
-        optimizer.onItemChange.AddListener(onItemChange);
-        return optimizer;
-    }
-
     // The endless mode screen's league board (the scene's part).
     static LeaderboardPanelController BuildLeagueBoard()
     {
@@ -583,7 +568,7 @@ public class SocialAndSettingsTests
         root.SetActive(false);
         LeaderboardPanelController league = GameSession.Child<LeaderboardPanelController>(root, "League");
         league.rowPrefab = BuildRowTemplate(root);
-        league.scrollViewOptimizer = BuildBoardScroll(league.gameObject, league.rowPrefab, league.OnScrollRectItemChange);
+        league.scrollViewOptimizer = PlayTests.BuildBoardScroll(league.gameObject, league.rowPrefab, league.OnScrollRectItemChange);
         league.rowContainer = league.scrollViewOptimizer.scrollRect.content;
         league.clock = GameSession.Child<ClockController>(league.gameObject, "Clock");
         league.clock.needle = GameSession.Child<RectTransform>(league.clock.gameObject, "Needle");
@@ -740,7 +725,7 @@ public class SocialAndSettingsTests
         GameObject go = friends.gameObject;
         friends.rowPrefab = BuildRowTemplate(root);
         friends.panelLeaderboard = GameSession.Child<RectTransform>(go, "PanelLeaderboard").gameObject;
-        friends.scrollViewOptimizer = BuildBoardScroll(friends.panelLeaderboard, friends.rowPrefab, friends.OnScrollRectItemChange);
+        friends.scrollViewOptimizer = PlayTests.BuildBoardScroll(friends.panelLeaderboard, friends.rowPrefab, friends.OnScrollRectItemChange);
         friends.rowContainer = friends.scrollViewOptimizer.scrollRect.content;
         friends.panelLoginWithFB = GameSession.Child<RectTransform>(go, "PanelLoginWithFB").gameObject;
         friends.panelLoginWithFBXCT = GameSession.Child<RectTransform>(go, "PanelLoginWithFBXCT").gameObject;

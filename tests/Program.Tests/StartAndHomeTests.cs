@@ -282,19 +282,9 @@ public class StartAndHomeTests
         // into a pet for the right, the shop's equipment egg gives a jewel that the Quadevia's equipment view puts on;
         // its FinishTutorial sends _18, and the server's answer names the pet and the jewel it gave.
         scene = StartAndHomeTutorial.Build();
-        System.IO.StringWriter log = new System.IO.StringWriter();
-        System.IO.TextWriter console = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            lines = PlayTutorial(scene.forced, () => player.tutorialStage == (int)StepByStepTutorialStage.None && !StepByStepTutorialController.isPlaying);
-        }
-        finally
-        {
-            Console.SetOut(console);
-            Console.Write(log.ToString());
-        }
-        Assert.DoesNotContain("Exception", log.ToString());
+        string log = GameSession.Logged(() =>
+            lines = PlayTutorial(scene.forced, () => player.tutorialStage == (int)StepByStepTutorialStage.None && !StepByStepTutorialController.isPlaying));
+        Assert.DoesNotContain("Exception", log);
         Assert.Equal(9, lines.Count);
         Assert.Equal(StepByStepTutorialStage.None, DataManager.Instance.stepByStepTutorialStage);
         PetState right = player.Pet(player.petOnRightId);
