@@ -660,7 +660,8 @@ public class PlayTests
         List<IBulletInfo> hits = new List<IBulletInfo>();
         scene.manager.callbackManager.callbackHitEnemy += (kind, enemy, bullet) => { if (bullet.whichGun == claw.controller.gameObject) hits.Add(bullet); };
         GameSession.Tap(skill.myButton);
-        Assert.Equal("1", skill.txtQuantity.text);
+        // One left, and one more for each special skill item that the wave leader dropped and the mount picked up meanwhile.
+        Assert.Equal((1 + scene.Collected.specialSkillCollectedCount).ToString(), skill.txtQuantity.text);
         Assert.Equal(IMountController.State.skill, scene.Mount.currentState);
         Assert.True(claw.aura.activeSelf);
         Assert.True(scene.manager.backgroundManager.dimMask.gameObject.activeSelf);
@@ -680,13 +681,15 @@ public class PlayTests
         Assert.Equal(DataManager.Instance.playerData.gold, GameSession.Player.gold);
     }
 
-    // Drops in front of the mount (as a monster's drop comes, through the item manager) are collected on the way: an egg,
-    // which the game over posts into the player's egg store (on the server and in DataManager), and a power-up.
+    // Drops are collected on the way: an egg in front of the mount (as a monster's drop comes, through the item manager),
+    // which the game over posts into the player's egg store (on the server and in DataManager), and the power-ups that
+    // the wave leader drops after each wave, the mount steered to them until each of the four has been collected and
+    // has taken effect.
     [Fact]
-    public void Drops_EggAndDoubleScorePowerUpCollected()
+    public void Drops_EggAndPowerUpsOfTheWaveLeaderCollected()
     {
-        PlayScene scene = StartPlay();
-        // Before the first touch the game has not begun: the score is the drops' alone.
+        PlayScene scene = StartPlay(p => { PetState pet = Rewards.NewPet(p); pet.petType = (int)IPetInfo.PetType.Pet_01; p.petOnLeftId = pet.id; });
+        // Before the first touch the game has not begun.
         Assert.True(GameSession.Run(() => scene.Mount.canTouch));
         int eggs = GameSession.Player.eggs.Count(e => e.status == GameServerStandIn.EggStatus.NewEgg);
         int storeEggs = DataManager.Instance.inventoryData.eggStoreData.numberOfEgg;
@@ -694,20 +697,96 @@ public class PlayTests
         scene.manager.itemManager.CreateItem(egg, scene.Mount.transform.position, Vector3.zero);
         Assert.True(GameSession.Run(() => scene.Collected.numberOfEgg == 1, 3f), "the egg was not collected");
 
-        // The double-score power-up: for its time the gold picked up scores twice its 5 points.
-        int score = scene.Collected.score;
-        scene.manager.itemManager.CreateItem(Resources.Load<GameObject>("Prefabs/Gameplay/Items/PowerUp_DoubleScore"), scene.Mount.transform.position, Vector3.zero);
-        Assert.True(GameSession.Run(() => scene.Mount.isUsingDoubleScore, 3f), "the power-up was not collected");
-        Assert.Equal(score + 20, (int)scene.Collected.score);
-        int gold = scene.Collected.gold;
-        scene.manager.itemManager.CreateItem(Resources.Load<GameObject>("Prefabs/Gameplay/Items/Gold_10"), scene.Mount.transform.position + Vector3.up, Vector3.zero);
-        Assert.True(GameSession.Run(() => scene.Collected.gold == gold + 10, 3f), "the gold was not collected");
-        Assert.Equal(score + 30, (int)scene.Collected.score);
-        GameSession.Step(scene.Mount.currentTimeUseDoubleScore + 0.5f);
-        Assert.False(scene.Mount.isUsingDoubleScore);
+        IMountController mount = scene.Mount;
+        GunParticleController gun = Assert.IsType<GunParticleController>(mount.gunController);
+        Pet03Controller pet1 = Assert.IsType<Pet03Controller>(Assert.Single(scene.manager.playerManager.petControllers));
+        MountDetail detail = DataManager.Instance.mountData.currentMountDetail;
+        int mountLevel = mount.currentLvOfMount, petLevel = pet1.currentLevel, petBulletLevel = pet1.gunController.currentLevelOfBullet;
+        float damage = gun.currentDamageOfBullet;
+        CollectionInfo got = scene.Collected;
+        Dictionary<PowerUpController.TypePowerUp, System.Func<int>> collected = new Dictionary<PowerUpController.TypePowerUp, System.Func<int>>
+        {
+            { PowerUpController.TypePowerUp.SuperShot, () => got.dualShotCollectedCount },
+            { PowerUpController.TypePowerUp.DoubleScore, () => got.doubleScoreCollectedCount },
+            { PowerUpController.TypePowerUp.TeamLevelUp, () => got.teamPowerUpCollectedCount },
+            { PowerUpController.TypePowerUp.QuadeviaSpecialSkill, () => got.specialSkillCollectedCount }
+        };
+        HashSet<PowerUpController.TypePowerUp> seen = new HashSet<PowerUpController.TypePowerUp>();
+        System.Func<PowerUpController.TypePowerUp, bool> fresh = t => !seen.Contains(t) && collected[t]() > 0;
+        bool superShotEnded = false;
+        Vector2 finger = new Vector2(360, 300);
+        Touch(TouchPhase.Began, finger);
+        while (seen.Count < 4 || !superShotEnded)
+        {
+            // The finger keeps the mount low, away from the monsters, and steers it under the lowest power-up of a kind not
+            // collected yet; while the super shot lasts, to the side away from the next super shot; or else under a monster
+            // to shoot it.
+            Assert.True(GameSession.Run(() =>
+            {
+                List<PowerUpController> falling = scene.manager.powerUpContainer.listPowerUp.Where(p => p.canBeCollected).OrderBy(p => p.transform.position.y).ToList();
+                PowerUpController next = falling.FirstOrDefault(p => !seen.Contains(p.typePowerUp));
+                PowerUpController superShot = falling.FirstOrDefault(p => p.typePowerUp == PowerUpController.TypePowerUp.SuperShot);
+                Component monster = (Component)scene.Monsters().FirstOrDefault();
+                float x = mount.transform.position.x;
+                if (next != null) x = next.transform.position.x;
+                else if (mount.isUsingSuperGun) x = superShot == null ? x : superShot.transform.position.x > 0 ? -2.2f : 2.2f;
+                else if (monster != null) x = monster.transform.position.x;
+                finger += new Vector2(Mathf.Clamp((x - mount.transform.position.x) * 125, -10, 10), Mathf.Clamp((-3 - mount.transform.position.y) * 125, -10, 10));
+                Touch(TouchPhase.Moved, finger);
+                return collected.Keys.Any(fresh) || (seen.Contains(PowerUpController.TypePowerUp.SuperShot) && !superShotEnded && !mount.isUsingSuperGun);
+            }, 60f), "no power-up of a new kind was collected, nor did the super shot end");
 
-        Touch(TouchPhase.Began, new Vector2(200, 300));
-        Assert.True(GameSession.Run(() => scene.manager.currentState == GamePlayManager.State.play, 3f));
+            // The super shot fires the gun's second stream beside the first, and in its time goes back to one.
+            if (fresh(PowerUpController.TypePowerUp.SuperShot))
+            {
+                seen.Add(PowerUpController.TypePowerUp.SuperShot);
+                Assert.True(mount.isUsingSuperGun);
+                Assert.Equal(2, gun.numGunActive);
+                Assert.True(GameSession.Run(() => gun.guns[0].gunDetail.particleCount > 0 && gun.guns[1].gunDetail.particleCount > 0, 1f), "the super shot did not fire two streams");
+            }
+            else if (seen.Contains(PowerUpController.TypePowerUp.SuperShot) && !superShotEnded && !mount.isUsingSuperGun)
+            {
+                superShotEnded = true;
+                Assert.Equal(1, gun.numGunActive);
+            }
+            // The double score: a gold picked up meanwhile scores twice its 5 points (picked up again where a monster killed
+            // or a power-up collected meanwhile scored too).
+            if (fresh(PowerUpController.TypePowerUp.DoubleScore))
+            {
+                seen.Add(PowerUpController.TypePowerUp.DoubleScore);
+                System.Func<int> others = () => got.numEnemiesKilled + collected.Values.Sum(c => c());
+                int score, gold, before;
+                do
+                {
+                    score = got.score;
+                    gold = got.gold;
+                    before = others();
+                    scene.manager.itemManager.CreateItem(Resources.Load<GameObject>("Prefabs/Gameplay/Items/Gold_10"), mount.transform.position + Vector3.up, Vector3.zero);
+                    Assert.True(GameSession.Run(() => got.gold >= gold + 10, 3f), "the gold was not collected");
+                } while (others() != before);
+                Assert.True(mount.isUsingDoubleScore);
+                Assert.Equal(got.gold - gold, got.score - score);
+            }
+            // The team level-up: a level more in flight for the mount, its gun's damage with it, and for the pet.
+            if (fresh(PowerUpController.TypePowerUp.TeamLevelUp))
+            {
+                seen.Add(PowerUpController.TypePowerUp.TeamLevelUp);
+                int levels = collected[PowerUpController.TypePowerUp.TeamLevelUp]();
+                Assert.Equal(mountLevel + levels, mount.currentLvOfMount);
+                Assert.Equal(MountData.GetAtkPowerOfMountAtLevel(detail, mount.currentLvOfMount, detail.levelEvolution), gun.basicDamage);
+                Assert.True(gun.currentDamageOfBullet > damage);
+                Assert.Equal(petLevel + levels, pet1.currentLevel);
+                Assert.Equal(petBulletLevel + levels, pet1.gunController.currentLevelOfBullet);
+            }
+            // The special skill item: a charge of the skill button.
+            if (fresh(PowerUpController.TypePowerUp.QuadeviaSpecialSkill))
+            {
+                seen.Add(PowerUpController.TypePowerUp.QuadeviaSpecialSkill);
+                Assert.Equal((int)got.specialSkillCollectedCount, scene.manager.btnSkill.totalQuantitySpecialSkillPotion);
+                Assert.Equal(got.specialSkillCollectedCount.ToString(), scene.manager.btnSkill.txtQuantity.text);
+            }
+        }
+
         GameSession.Tap(scene.btnPause);
         GameSession.Tap(scene.btnQuit);
         Assert.True(GameSession.Run(() => scene.gameOver.gameObject.activeSelf, 10f), "no game over screen");
