@@ -23,6 +23,8 @@ internal class EventState
     public readonly Dictionary<string, int> revives = new Dictionary<string, int>();
     // An in-game word hunt's letters collected, by player id.
     public readonly Dictionary<string, string> words = new Dictionary<string, string>();
+    // A dungeon event's items collected in its games, by player id.
+    public readonly Dictionary<string, int> items = new Dictionary<string, int>();
     // The players who have opened the event's board, and once it has ended and been ranked, each scorer's result.
     public readonly HashSet<string> seen = new HashSet<string>();
     public readonly Dictionary<string, object> results = new Dictionary<string, object>();
@@ -167,6 +169,9 @@ internal static class EventApi
         int highScore;
         ev.scores.TryGetValue(call.player.userId, out highScore);
         ev.scores[call.player.userId] = Math.Max(highScore, score);
+        int items;
+        ev.items.TryGetValue(call.player.userId, out items);
+        ev.items[call.player.userId] = items + call.Int("itemEvent", 0);
         return new { highScore };
     }
 

@@ -1105,10 +1105,16 @@ public class PlayTests
             Assert.True(GameSession.Run(() => scene.Mount.canTouch));
             Touch(TouchPhase.Began, new Vector2(200, 300));
             Assert.True(GameSession.Run(() => scene.Collected.score >= 10, 5f));
+            // The wave leader drops the event's bubble; the mount, steered under it, stays in it until it is collected.
+            ItemEventController bubble = null;
+            Assert.True(GameSession.Run(() => (bubble = Object.FindObjectsOfType<ItemEventController>().FirstOrDefault(b => b.canBeCollected)) != null, 10f), "no event item came");
+            Assert.True(SteerUnder(scene, bubble.transform, () => scene.Collected.totalEventItemCollected == 1, 20f), "the event item was not collected");
             GameSession.Tap(scene.btnPause);
             GameSession.Tap(scene.btnQuit);
             Assert.True(GameSession.Run(() => scene.eventGameOver.gameObject.activeSelf, 10f), "no game over screen");
             Assert.Equal((int)scene.Collected.score, ev.scores[GameSession.Player.userId]);
+            Assert.Equal("1", scene.eventGameOver.panelReward.content.GetComponentInChildren<ItemEventCollectedController>(true).txtQuantity.text);
+            Assert.Equal(1, ev.items[GameSession.Player.userId]);
 
             // No key left: Play opens the restore view; 60 diamonds are more than the player has.
             data = EventTests.LoadEvents(ev.id);
