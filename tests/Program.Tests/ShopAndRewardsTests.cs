@@ -387,8 +387,8 @@ public class ShopAndRewardsTests
 
         missions.OnButtonCollectClick();
         missions.OnButtonCollectClick();
-        Assert.True(GameSession.Run(() => Popup() != null), "the second claim was not answered");
-        Assert.Equal("This cannot be done now.", Popup().txtMessage.text);
+        // The answer to the second claim (the home screen's rating reminder may come up beside it).
+        Assert.True(GameSession.Run(() => PopupManager.Instance.GetComponentsInChildren<PopupMessageController>().Any(p => p.txtMessage.text == "This cannot be done now.")), "the second claim was not refused");
         Assert.Equal(1100, DataManager.Instance.playerData.gold);
         Assert.Equal(55, DataManager.Instance.playerData.diamond);
         Assert.Equal("1100", Menu.menu.txtGold.text);
