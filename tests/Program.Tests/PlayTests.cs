@@ -656,6 +656,9 @@ public class PlayTests
         GameSession.Tap(skill.myButton);
         Assert.Equal("2", skill.txtQuantity.text);
         Assert.True(GameSession.Run(() => skill.myButton.interactable, 12f), "the mana did not fill");
+        // The mount flies aside, so that its gun leaves the monster coming for the skill.
+        Touch(TouchPhase.Moved, new Vector2(450, 300));
+        GameSession.Step(0.1f);
         IMonsterController monster = SummonMonster(scene);
         List<IBulletInfo> hits = new List<IBulletInfo>();
         scene.manager.callbackManager.callbackHitEnemy += (kind, enemy, bullet) => { if (bullet.whichGun == claw.controller.gameObject) hits.Add(bullet); };
@@ -805,6 +808,9 @@ public class PlayTests
         spawned.Run();
         IMonsterController monster = null;
         Assert.True(GameSession.Run(() => (monster = scene.Monsters().FirstOrDefault(m => m.canBeDamaged)) != null, 2f));
+        // It comes in along its move path and stands at the path's end.
+        Vector3 end = ((MonsterWithCustomPathController)monster).movePath.waypoints.Last().position;
+        Assert.True(GameSession.Run(() => monster.transform.position == end, 3f), "the monster did not come to its place");
         return monster;
     }
 
@@ -1105,16 +1111,29 @@ public class PlayTests
             Assert.True(GameSession.Run(() => scene.Mount.canTouch));
             Touch(TouchPhase.Began, new Vector2(200, 300));
             Assert.True(GameSession.Run(() => scene.Collected.score >= 10, 5f));
+            IMonsterController monster = null;
+            Assert.True(GameSession.Run(() => (monster = scene.Monsters().FirstOrDefault()) != null && monster.canBeDamaged, 5f), "no monster came into view");
             // The wave leader drops the event's bubble; the mount, steered under it, stays in it until it is collected.
-            ItemEventController bubble = null;
-            Assert.True(GameSession.Run(() => (bubble = Object.FindObjectsOfType<ItemEventController>().FirstOrDefault(b => b.canBeCollected)) != null, 10f), "no event item came");
-            Assert.True(SteerUnder(scene, bubble.transform, () => scene.Collected.totalEventItemCollected == 1, 20f), "the event item was not collected");
+            // Meanwhile the wave's monster, which the mount can't shoot, leaves off the top of the screen, and the next
+            // wave leader comes and drops another bubble.
+            bool left = false;
+            float top = monster.transform.position.y;
+            System.Action watch = () => { if (!left && !(left = !monster.gameObject.activeInHierarchy)) top = monster.transform.position.y; };
+            for (int n = 1; n <= 2; n++)
+            {
+                ItemEventController bubble = null;
+                Assert.True(GameSession.Run(() => { watch(); return (bubble = Object.FindObjectsOfType<ItemEventController>().FirstOrDefault(b => b.canBeCollected)) != null; }, 20f), "no event item came");
+                Assert.True(SteerUnder(scene, bubble.transform, () => { watch(); return scene.Collected.totalEventItemCollected == n; }, 20f), "the event item was not collected");
+            }
+            Assert.True(left, "the monster did not leave");
+            Assert.True(top > scene.camera.transform.position.y + scene.camera.orthographicSize, "the monster left in view");
+            Assert.Equal(0, (int)scene.Collected.numEnemiesKilled);
             GameSession.Tap(scene.btnPause);
             GameSession.Tap(scene.btnQuit);
             Assert.True(GameSession.Run(() => scene.eventGameOver.gameObject.activeSelf, 10f), "no game over screen");
             Assert.Equal((int)scene.Collected.score, ev.scores[GameSession.Player.userId]);
-            Assert.Equal("1", scene.eventGameOver.panelReward.content.GetComponentInChildren<ItemEventCollectedController>(true).txtQuantity.text);
-            Assert.Equal(1, ev.items[GameSession.Player.userId]);
+            Assert.Equal("2", scene.eventGameOver.panelReward.content.GetComponentInChildren<ItemEventCollectedController>(true).txtQuantity.text);
+            Assert.Equal(2, ev.items[GameSession.Player.userId]);
 
             // No key left: Play opens the restore view; 60 diamonds are more than the player has.
             data = EventTests.LoadEvents(ev.id);

@@ -48,11 +48,14 @@ public class WaveTests
         Assert.Equal(1f, bar.imgProgress.fillAmount);
         Assert.Equal(maxHp, boss.hp);
 
-        // Each bullet takes the gun's damage off its hp, and the bar settles on the hp it has left.
+        // Each bullet takes the gun's damage off its hp (with a power-up picked up on the way, a team level-up raises that
+        // damage and the super shot's two streams may meet the boss at once), and the bar settles on the hp it has left.
+        int hits = 0;
+        scene.manager.callbackManager.callbackHitEnemy += (kind, enemy, bullet) => { if (enemy == boss.gameObject && !boss.isInvincible) hits++; };
         boss.isInvincible = false;
         Assert.True(GameSession.Run(() => boss.hp < maxHp, 5f), "the boss was not hit");
-        float damage = DataManager.Instance.mountData.currentMountDetail.currentAtkPower;
-        Assert.InRange(maxHp - boss.hp, Mathf.Floor(damage * 0.7f), Mathf.Ceil(damage * 1.3f));
+        float damage = scene.Mount.gunController.currentDamageOfBullet;
+        Assert.InRange(maxHp - boss.hp, hits * Mathf.Floor(damage * 0.7f), hits * Mathf.Ceil(damage * 1.3f));
         GameSession.Step(0.3f);
         boss.isInvincible = true;
         float hp = boss.hp;
