@@ -656,7 +656,7 @@ public class PlayTests
         GameSession.Tap(skill.myButton);
         Assert.Equal("2", skill.txtQuantity.text);
         Assert.True(GameSession.Run(() => skill.myButton.interactable, 12f), "the mana did not fill");
-        // The mount flies aside, so that its gun leaves the monster coming for the skill.
+        // The mount flies aside, so that its gun spares the monster that comes for the skill.
         Touch(TouchPhase.Moved, new Vector2(450, 300));
         GameSession.Step(0.1f);
         IMonsterController monster = SummonMonster(scene);
@@ -1118,7 +1118,12 @@ public class PlayTests
             // wave leader comes and drops another bubble.
             bool left = false;
             float top = monster.transform.position.y;
-            System.Action watch = () => { if (!left && !(left = !monster.gameObject.activeInHierarchy)) top = monster.transform.position.y; };
+            System.Action watch = () =>
+            {
+                if (left) return;
+                left = !monster.gameObject.activeInHierarchy;
+                if (!left) top = monster.transform.position.y;
+            };
             for (int n = 1; n <= 2; n++)
             {
                 ItemEventController bubble = null;
