@@ -219,6 +219,8 @@ public class Boss02Controller : IBossController
 
         public int amount = 5;
 
+        private int currentAmount;
+
         public float speed = 3f;
 
         public IEnumerator GetRoutine(Boss02Controller target)
@@ -232,13 +234,12 @@ public class Boss02Controller : IBossController
             Animator animator = target.myAnimator;
 
             int side = Random.value > 0.5f ? 1 : -1;
-            int amount = 0;
             target.callbackOnShoot += OnShoot;
 
             for (int i = 0; i < times; ++i)
             {
                 float percent = 1 + (1 - target.hp / target.hpMax) * 0.5f;
-                amount = (int)(percent * commands.shootFeatherAll.amount);
+                currentAmount = (int)(percent * commands.shootFeatherAll.amount);
 
                 Vector3 destination = transform.position;
                 destination.x = (Constant.SizeOfCamera().x / 2f) * Random.Range(0.2f, 0.8f) * side;
@@ -274,7 +275,7 @@ public class Boss02Controller : IBossController
             {
                 shootFeathers.transformSource = transformWing;
                 shootFeathers.direction = direction.normalized;
-                shootFeathers.amount = amount;
+                shootFeathers.amount = currentAmount;
                 shootFeathers.angle = 15;
                 shootFeathers.speed = speed;
                 shootFeathers.rotation = 0.5f;
