@@ -70,8 +70,8 @@ public class Boss02ControllerHat : IBossUnderlingController {
             float t = 0;
             while (t < 1) {
                 t += Time.fixedDeltaTime / duration;
-                cosX = Mathf.Lerp (-1f, 1f, t / duration);
-                position.x = Mathf.SmoothStep (posBegin.x, destX, t / duration);
+                cosX = Mathf.Lerp (-1f, 1f, t);
+                position.x = Mathf.SmoothStep (posBegin.x, destX, t);
                 position.y = posBegin.y + sign * Mathf.Sqrt (1 - cosX * cosX) * height;
                 transform.position = position;
                 yield return new WaitForFixedUpdate ();
