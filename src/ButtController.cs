@@ -197,7 +197,7 @@ public class ButtController : IGunController
                     yield return StartCoroutine(DoActionPush());
                     yield return StartCoroutine(DoActionComeBack());
                 }
-                if (numButtLoop >= 0)
+                if (_hasAction && numButtLoop >= 0)
                 {
                     countTimeButt++;
                     if (countTimeButt >= numButtLoop)
@@ -259,7 +259,7 @@ public class ButtController : IGunController
                     myCompass.rotation = Quaternion.Euler(0, 0, zAngle);
                     Vector3 _des = transform.position; // Vị trí mục tiêu = pos của nó
                     Vector3 velocity = new Vector3(0, Vector2.Distance(targetLocked.transform.position, transform.position), 0);
-                    _des += transform.rotation * velocity;
+                    _des += myCompass.rotation * velocity;
                     float _timeToMove = Vector2.Distance(transform.position, _des) / speedPush;
                     LeanTween.move(gameObject, _des, _timeToMove) // Di chuyển di chuyển đến nó
                     .setOnComplete(() =>
