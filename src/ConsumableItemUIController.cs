@@ -137,6 +137,7 @@ public class ConsumableItemUIController : MonoBehaviour
             {
                 if (myDetail.type != response.consumableItem.type) { Debug.LogError("Sever trả về Type của Item sai!"); return; }
                 DataManager.Instance.playerData.gold = response.gold;
+                if (myInfo.priceInfo.currency == PriceInfo.Currency.diamond) DataManager.Instance.playerData.diamond -= myInfo.priceInfo.price;
 
                 myDetail.quantity = response.consumableItem.quantity;
                 this.RefreshItemQuantity();
