@@ -30,6 +30,7 @@ public class EggController : MonoBehaviour
         public void SetData(EggSlotData data)
         {
             this.data = data;
+            StopAllCoroutines();
             StartCoroutine(SetDataCoroutine(data));
         }
 
