@@ -130,6 +130,8 @@ public class EggDetailController : MonoBehaviour
 		EggInfo info = (EggInfo)GameInformation.instance.GetItemInfo(data.egg);
 		timeLeft = (int)Math.Floor((data.endTime - DateTime.Now).TotalSeconds);
 		UpdateTextCountdown(timeLeft);
+		if (timeLeft <= 0)
+			yield return Yielders.Get(1f);
 		while (timeLeft > 0) {
 			yield return Yielders.Get(1f);
 			timeLeft = (int)Math.Floor((data.endTime - DateTime.Now).TotalSeconds);

@@ -266,6 +266,12 @@ public class ShopAndRewardsTests
         // An hour goes by (on the player's clock and the server's).
         GameSession.Player.eggs[0].end = DateTime.UtcNow;
         eggs[0].data.endTime = DateTime.Now;
+        // Its detail, opened while it still reads hatching, waits for it to hatch.
+        eggs[0].OnClick();
+        Assert.True(detail.hatchingInProgressContainer.activeSelf);
+        Assert.True(GameSession.Run(() => detail.hatchedContainer.activeSelf, 3f), "the detail did not show the egg hatched");
+        detail.OnButtonBackClicked();
+        Assert.True(GameSession.Run(() => !detail.gameObject.activeSelf));
         Assert.True(GameSession.Run(() => (int)eggs[0].data.status == Egg.Hatched && eggs[0].btnOpen.gameObject.activeSelf), "the egg did not hatch");
         eggs[0].OnClick();
         Assert.True(GameSession.Run(() => (int)eggs[0].data.status == Egg.Empty), "the egg did not open");
