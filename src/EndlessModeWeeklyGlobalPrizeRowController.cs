@@ -25,8 +25,10 @@ public class EndlessModeWeeklyGlobalPrizeRowController : MonoBehaviour {
 
 		for (int i = 0; i < rewardCtrls.Length; i++) {
 			if (i >= data.rewards.Count) {
-				break;
+				rewardCtrls[i].gameObject.SetActive(false);
+				continue;
 			}
+			rewardCtrls[i].gameObject.SetActive(true);
 			rewardCtrls[i].SetData(data.rewards[i].reward.icon, data.rewards[i].reward.myName, data.rewards[i].reward.description, data.rewards[i].quantity);
 		}
 
