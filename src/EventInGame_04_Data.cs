@@ -26,7 +26,7 @@ public class EventInGame_04_Data : IEventData
 	{
 		WSEventInGame_04_Data wsEventInGame_04_Data = LitJson.JsonMapper.ToObject<WSEventInGame_04_Data> (jSonData);
 		wordEvent = wsEventInGame_04_Data.wordEvent;
-		percentDropRateFromMagicChest = Mathf.Clamp (wsEventInGame_04_Data.percentDropRateFromMagicChest, 1000f, 1000f);
-		percentDropRateFromBoss = Mathf.Clamp (wsEventInGame_04_Data.percentDropRateFromBoss, 1000f, 1000f);
+		percentDropRateFromMagicChest = wsEventInGame_04_Data.percentDropRateFromMagicChest;
+		percentDropRateFromBoss = wsEventInGame_04_Data.percentDropRateFromBoss;
 	}
 }

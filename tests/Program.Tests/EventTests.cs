@@ -414,7 +414,7 @@ public class EventTests
     {
         GameSession.SignInWithAccount();
         EventState words = EventApi.Start("Word Hunt", type: (int)IEventData.Type.EventInGame_04);
-        words.data = new { wordEvent = "Quad Hunt", percentDropRateFromMagicChest = 10, percentDropRateFromBoss = 50 };
+        words.data = new { wordEvent = "Quad Hunt", percentDropRateFromMagicChest = 10, percentDropRateFromBoss = 100 };
         // Not started yet: the game leaves it out until it starts.
         EventState exp = EventApi.Start("Pet Exp", type: (int)IEventData.Type.EventInGame_03);
         exp.data = new { percentPetExpBonus = 50 };
