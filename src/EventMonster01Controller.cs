@@ -221,7 +221,7 @@ public class EventMonster01Controller : MonsterWithCustomPathController {
     }
 
     public override void Retreat () {
-        if (currentState == MyState.Idle) {
+        if (currentState == MyState.Idle || currentState == MyState.Intro) {
             base.Retreat();
         }
         currentState = MyState.Retreat;
