@@ -89,6 +89,12 @@ public class EventPrizesController : MonoBehaviour
 				this.prizes = response.prizeBoard;
 				RefreshData();
 			}
+			else
+			{
+				this.prizes = null;
+				this.eventId = null;
+				scrollViewOptimizer.BeginUpdate(0);
+			}
 		});
 	}
 
