@@ -433,7 +433,10 @@ public class FriendLeaderboardPanelController : MonoBehaviour
         }
         if (FacebookAPI.IsLoggedIn)
         {
-            Debug.Log("Access Token:" + FacebookAPI.AccessTokenString);
+            if (GameSetting.gameMode == GameSetting.GameMode.test)
+            {
+                Debug.Log("Access Token:" + FacebookAPI.AccessTokenString);
+            }
             CallMergeAccountService();
             if (isCanceledFBLogin)
             {
