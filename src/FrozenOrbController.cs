@@ -99,7 +99,12 @@ public class FrozenOrbController : BulletController
                 LeanTween.move(gameObject, destination, timeToMove).
                         setEase(_leanTweenType).
                         setOnComplete(
-                            SelfDestruction);
+                            delegate()
+                            {
+                                finalGun.SetUpShot();
+
+                                SelfDestruction();
+                            });
             }
 
             StartCoroutine(EnableSprite());
