@@ -58,7 +58,7 @@ public static class GameObjectExtension
 			GameObject newObj = new GameObject(child.name);
 			newObj.transform.SetParent(obj.transform, false);
 
-			CopyAsImage(newObj, child.transform);
+			CopyAsImage(newObj, child.transform, color);
 		}
 
 		var parentRect = obj.AddComponent<RectTransform>();
