@@ -86,6 +86,7 @@ public class GunParticleController : IGunController
 					if (guns[_i] != null) 
 					{
 						guns[_i].gunDetail.startLifetime = _v / guns[_i].gunDetail.startSpeed;
+						guns[_i].BackUpGunDetail();
 						break;
 					}
 				}
