@@ -44,7 +44,7 @@ public class GunParticlePenetratedController : GunParticleController
 
 		for (int i = 0; i < numGunActive; i++) 
 		{
-			ParticleSystem.Particle[] systemParticles = new ParticleSystem.Particle[bulletsVirtualInfo.Count];
+			ParticleSystem.Particle[] systemParticles = new ParticleSystem.Particle[bulletsVirtualInfo[i].bulletsInfo.Count];
 			int deadParticleCounter = guns[i].gunDetail.GetParticles(systemParticles);
 			int tempoIdxBullet = 0;
 			for (int j = 0; j < deadParticleCounter; j++) 
