@@ -24,7 +24,7 @@ public class GunSpiralController : GunController
     {
         if (!isInstalled)
             return;
-        dDegree = angleZ / (numBulletPerShot - 1);
+        dDegree = numBulletPerShot > 1 ? angleZ / (numBulletPerShot - 1) : 0f;
         if (styteRotate == StyteRotate.clockwise)
         {
             dDegree = -dDegree;
