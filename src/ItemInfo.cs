@@ -263,6 +263,9 @@ public class ItemInfo : DataObject<ItemInfo>
             case ItemInfo.ItemID.SoulStone_Quadevia_09:
                 _tmp = IMountInfo.MountType.Quadevia_09;
                 break;
+            case ItemInfo.ItemID.mountLegendary00SoulStone:
+                _tmp = IMountInfo.MountType.QuadeviaLegendary_06;
+                break;
         }
         return _tmp;
     }
