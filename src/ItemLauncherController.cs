@@ -70,7 +70,7 @@ public class ItemLauncherController : MonoBehaviour
             {
                 if (listItemCanDrop != null && listItemCanDrop.Count > 0)
                 {
-                    if (numItemCanDrop.min >= numItemCanDrop.max)
+                    if (numItemCanDrop.min <= numItemCanDrop.max)
                     {
                         var _numItemDrop = Random.Range((int)numItemCanDrop.min, (int)numItemCanDrop.max);
                         if (_numItemDrop == 1)
