@@ -15,6 +15,8 @@ public class LevelBarController : MonoBehaviour
     private int level;
     private int exp;
     private Coroutine effectRoutine;
+    private int pendingExp;
+    private Action pendingFinished;
 
     public void SetLevel(int newLevel, int newExp, bool showEffect = false)
     {
@@ -26,7 +28,7 @@ public class LevelBarController : MonoBehaviour
                 gain += GameInformation.instance.GetExpForLevel(l);
             }
             gain += newExp - exp;
-            StartEffect(Mathf.Max(0, gain), null);
+            StartEffect(Mathf.Max(0, gain) - pendingExp, null);
             return;
         }
         level = newLevel;
@@ -53,6 +55,8 @@ public class LevelBarController : MonoBehaviour
         if (effectRoutine != null)
         {
             StopCoroutine(effectRoutine);
+            gainExp += pendingExp;
+            onFinished = pendingFinished + onFinished;
         }
         effectRoutine = StartCoroutine(GainExp(gainExp, onFinished));
     }
@@ -76,6 +80,8 @@ public class LevelBarController : MonoBehaviour
     IEnumerator GainExp(int gainExp, Action onFinished)
     {
         int remaining = gainExp;
+        pendingExp = gainExp;
+        pendingFinished = onFinished;
         while (remaining > 0 && !GameInformation.instance.isLevelMaxed(level))
         {
             int expForLevel = GameInformation.instance.GetExpForLevel(level);
@@ -95,6 +101,7 @@ public class LevelBarController : MonoBehaviour
                 yield return null;
             }
             remaining -= step;
+            pendingExp = remaining;
             exp += step;
             if (exp >= expForLevel)
             {
@@ -103,6 +110,8 @@ public class LevelBarController : MonoBehaviour
             Refresh();
         }
         effectRoutine = null;
+        pendingExp = 0;
+        pendingFinished = null;
         if (onFinished != null)
         {
             onFinished();
