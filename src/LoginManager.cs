@@ -403,7 +403,8 @@ public class LoginManager : MonoBehaviour
                         }
                         else if (error1 != null)
                         {
-
+                            PopupManager.Instance.CreatePopupMessage(Constant.kError, error1.message, Constant.kClose, null);
+                            loginPanel.StartShowButtons();
                         }
                     });
                 }
@@ -588,7 +589,8 @@ public class LoginManager : MonoBehaviour
                         }
                         else if (error1 != null)
                         {
-
+                            PopupManager.Instance.CreatePopupMessage(Constant.kError, error1.message, Constant.kClose, null);
+                            loginPanel.StartShowButtons();
                         }
                     });
                 }

@@ -319,6 +319,14 @@ public class StartAndHomeTests
         Player player = GameSession.Player;
         player.tutorialStage = (int)StepByStepTutorialStage.GamePlay;
         Assert.True(GameSession.Run(() => !SceneLoader.isLoading));
+        // With no stamina left the game is refused: the server's message shows and the sign-in buttons come back.
+        player.Stamina = 0;
+        EngineLoop.Reset();
+        Assert.Null(LoginScene.SignIn(GameSession.ServerUrl, GameSession.Run));
+        Assert.Contains(new WSError(Errors.NotEnoughStamina).message, Popups());
+        Assert.Equal(1f, UnityEngine.Object.FindObjectOfType<LoginPanel>().panelButtons.localScale.y);
+        ClosePopups();
+        player.Stamina = NewPlayer.Stamina;
         StartAndHomeTutorialGame game = null;
         UnityEngine.Events.UnityAction<Scene, LoadSceneMode> build = (s, mode) =>
         {
