@@ -159,12 +159,14 @@ public class Monster07Controller : IMonsterController
     public void SetUpFollow()
     {
         if(!isInstalled) return;
-        if (targetLocked == null || !targetLocked.activeSelf) return;
         currentSpeed  = speed;
-        Vector3 dir = targetLocked.transform.position - compass.position;
-        dir.Normalize();
-        zAngle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg - 90f;
-        compass.rotation = Quaternion.Euler(0, 0, zAngle);
+        if (targetLocked != null && targetLocked.activeSelf)
+        {
+            Vector3 dir = targetLocked.transform.position - compass.position;
+            dir.Normalize();
+            zAngle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg - 90f;
+            compass.rotation = Quaternion.Euler(0, 0, zAngle);
+        }
         if (actionFollow == null)
         {
             actionFollow = DoActionFollow();
@@ -182,8 +184,7 @@ public class Monster07Controller : IMonsterController
         if (timeFollowTarget == -1f) yield break;
         if (targetLocked == null || !targetLocked.activeSelf) yield break;
         yield return new WaitForSeconds(timeFollowTarget);
-        if (actionFollow != null) StopCoroutine(actionFollow);
-        actionFollow = null;
+        targetLocked = null;
         actionStopFollow = null;
         yield break;
     }
