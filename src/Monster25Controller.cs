@@ -187,7 +187,7 @@ public class Monster25Controller : IMonsterController
     {
         while (true)
         {
-            yield return null;
+            yield return Yielders.FixedUpdate;
             if (!isFreeze && !isGravitated && !isKnockBack) //Do Not Move
             {
                 
