@@ -74,6 +74,7 @@ public class Monster27Controller : MonsterWithCustomPathController
                     {
                         myAnimator.SetTrigger("Normal");
                         splineMove.Resume();
+                        angryGun.SetUpStopShot();
 
                         isAngry = false;
                     }
