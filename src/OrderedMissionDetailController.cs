@@ -338,11 +338,13 @@ public class OrderedMissionDetailController : MonoBehaviour
 		MissionInfomation info = GameInformation.instance.missionInfos.Find(x=>DataManager.Instance.missionData.currentMission.missionId == x.id);
 		List<StackableItemData> rewards = new List<StackableItemData>();
 		info.rewards.ForEach(x=>{rewards.Add(new StackableItemData(x.rewardItem.id, x.numberOfRewardItem));});
+		bool hasExp = false;
 		for(int i=0; i<rewards.Count; i++)
 		{
 			DataManager.Instance.inventoryData.AddStackableItem(rewards[i].infoId, rewards[i].quantity);
 			if(rewards[i].infoId == ItemInfo.ItemID.exp)
 			{
+				hasExp = true;
 				MainMenuScreenController.instance.ShowEffectAndGainExp(rewards[i].quantity, rewardCells[i].transform.position, null);
 				MainMenuScreenController.instance.onShowGainExpEffectFinished = ()=>{
 					onFinished();
@@ -359,7 +361,20 @@ public class OrderedMissionDetailController : MonoBehaviour
 		{
 			onCollectMissionReward();
 		}
-		StartCoroutine(HideMission());
+		if(hasExp)
+		{
+			StartCoroutine(HideMission());
+		}
+		else
+		{
+			StartCoroutine(HideMissionThen(onFinished));
+		}
+	}
+
+	private IEnumerator HideMissionThen(System.Action onFinished)
+	{
+		yield return StartCoroutine(HideMission());
+		onFinished();
 	}
 
 	IEnumerator HideAndShow()
