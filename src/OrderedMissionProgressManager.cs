@@ -45,7 +45,7 @@ public class OrderedMissionProgressManager : MonoBehaviour
 				displayingMissionId = progress.missionId;
 				displayingValue = progress.startValue;
 			}
-			endValue = progress.endValue;
+			endValue = progresses.FindLast(x => x.missionId == progress.missionId).endValue;
 
 			myCanvasGroup.alpha = 1;
 			this.gameObject.SetActive(true);
