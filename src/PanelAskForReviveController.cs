@@ -53,11 +53,7 @@ public class PanelAskForReviveController : MonoBehaviour {
         }
 		if (btn_ReviveByVideoAds.gameObject.activeSelf)
 		{
-			bool _couldInitialized = AdsManager.instance.RewardedVideoIsInitialized ();
-			if (_couldInitialized == false)
-			{
-				limitNumberOfVideoAdsRevive = GameInformation.instance.endlessModeInfo.limitNumberOfVideoAdsRevive;
-			}
+			limitNumberOfVideoAdsRevive = GameInformation.instance.endlessModeInfo.limitNumberOfVideoAdsRevive;
 		}
         if (btn_ReviveByDiamond.gameObject.activeSelf)
         {
