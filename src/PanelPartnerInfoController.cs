@@ -44,8 +44,8 @@ public class PanelPartnerInfoController : MonoBehaviour {
                 break;
         }
 
-		for (int i = partnerInfo.mountDetail.levelEvolution; i < stars.Count; i++) {
-			stars [i].gameObject.SetActive (false);
+		for (int i = 0; i < stars.Count; i++) {
+			stars [i].gameObject.SetActive (i < partnerInfo.mountDetail.levelEvolution);
 		}
 
         imgSelected.gameObject.SetActive(false);
@@ -53,6 +53,9 @@ public class PanelPartnerInfoController : MonoBehaviour {
         if(partnerInfo.canUseInGame == false) {
             myButton.interactable = false;
             shadow.gameObject.SetActive(true);
+        } else {
+            myButton.interactable = true;
+            shadow.gameObject.SetActive(false);
         }
 	}
 
