@@ -143,7 +143,7 @@ public class Pet20Controller : IPetController
 
     IEnumerator DoActionCheckFindPowerUp()
     {
-        while(true)
+        while(currentState == State.fly)
         {
             yield return Yielders.FixedUpdate;
 
@@ -274,7 +274,10 @@ public class Pet20Controller : IPetController
                 transform.position = objFollow.transform.position;
 
                 canFollow = true;    //allow pet follow
-                idleGun.ResumeShot();
+                if (currentSubState != SubState.silent)
+                {
+                    idleGun.ResumeShot();
+                }
                 break;
             }
         }
