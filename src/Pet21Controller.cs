@@ -34,6 +34,7 @@ public class Pet21Controller : IPetController
     public FindTargetController findTargetController;
 
     GameObject powerUpLocked;
+    Coroutine checkFindPowerUpCoroutine;
     public System.Action<PowerUpController> onCollectPowerUp;
 
     public override void ResetData()
@@ -148,8 +149,16 @@ public class Pet21Controller : IPetController
             currentState = State.fly;
 
             idleGun.SetUpShot();
+            if (currentSubState == SubState.silent)
+            {
+                idleGun.PauseShot();
+            }
 
-            StartCoroutine(DoActionCheckFindPowerUp());
+            if (checkFindPowerUpCoroutine != null)
+            {
+                StopCoroutine(checkFindPowerUpCoroutine);
+            }
+            checkFindPowerUpCoroutine = StartCoroutine(DoActionCheckFindPowerUp());
         }
     }
 
@@ -297,7 +306,10 @@ public class Pet21Controller : IPetController
                 transform.position = objFollow.transform.position;
                 canFollow = true;
 
-                idleGun.ResumeShot();
+                if (currentSubState != SubState.silent)
+                {
+                    idleGun.ResumeShot();
+                }
                 break;
             }
         }
@@ -443,7 +455,11 @@ public class Pet21Controller : IPetController
 
 		currentState = State.fly;
         idleGun.SetUpShot();
-        StartCoroutine(DoActionCheckFindPowerUp());
+        if (checkFindPowerUpCoroutine != null)
+        {
+            StopCoroutine(checkFindPowerUpCoroutine);
+        }
+        checkFindPowerUpCoroutine = StartCoroutine(DoActionCheckFindPowerUp());
     }
 	#endregion
 
