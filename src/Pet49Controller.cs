@@ -233,6 +233,7 @@ public class Pet49Controller : IPetController
 			
 			gunController.basicDamage = gunController.gunValueDetail.gunsLevelDetail[currentLevel - 1].damage;
 			gunController.SetInfoAgain();
+			_saveDamageOfGun = gunController.basicDamage;
 		}
 		else
 		{
