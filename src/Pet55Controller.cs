@@ -146,7 +146,7 @@ public class Pet55Controller : IPetController
 
             yield return null;
             //kiểm tra xem còn là mục tiêu hay lọt ra khỏi màn hình
-            if (!IsTargetAvailable())
+            if (currentSubState == SubState.silent || !IsTargetAvailable())
                 currentAtkState = AttackState.comeback;
             else
                 currentAtkState = AttackState.moveToTarget;
