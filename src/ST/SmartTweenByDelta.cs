@@ -30,6 +30,7 @@ namespace ST{
                 var clone = (T)MemberwiseClone();
                 clone.fromValue = toValue;
                 clone.toValue = fromValue;
+                clone.ClearRoutine();
                 return clone;
             }
         }
