@@ -76,6 +76,7 @@ public class ScrollViewOptimizer : MonoBehaviour
     void UpdateRows()
     {
         int activeCount = Mathf.Min(rows.Count, data.listSize);
+        while (activeCount > 0 && !rows[activeCount - 1].gameObject.activeSelf) activeCount--;
         float rowHeight = cellHeight + spacing;
         int first = Mathf.Clamp(Mathf.FloorToInt(scrollRect.content.anchoredPosition.y / rowHeight), 0, Mathf.Max(0, data.listSize - activeCount));
         for (int i = 0; i < activeCount; i++)
