@@ -46,6 +46,8 @@ public class ShopPanelController : PanelController {
 				DataManager.Instance.shopData = response.shopData;
 				RefreshList ();
 				InitCountdownData ();
+			} else {
+				isFirstLoad = true;
 			}
 		});
 	}
