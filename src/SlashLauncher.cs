@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class SlashLauncher : IGunController {
 
-    public virtual TypeGun typeGun {
+    public override TypeGun typeGun {
         get {
             return TypeGun.slash;
         }
