@@ -153,6 +153,7 @@ public class TreasureHuntDetailController : MonoBehaviour {
         for (int i = numberOfSlotAvailable; i < idleQuadeviaCells.Count; i++) {
             Destroy(idleQuadeviaCells[i].gameObject);
         }
+        if (idleQuadeviaCells.Count > numberOfSlotAvailable) idleQuadeviaCells.RemoveRange(numberOfSlotAvailable, idleQuadeviaCells.Count - numberOfSlotAvailable);
         for (int i = idleQuadeviaCells.Count; i < numberOfSlotAvailable; i++) {
             IdleQuadeviaCell cell = Instantiate(idleQuadeviaCellPrefab);
             cell.transform.SetParent(idleQuadeviaCellContainer, false);
