@@ -248,7 +248,6 @@ public class UIMountDetailMainPanelController : MonoBehaviour
         var moveButtonB = SmartTween.TweenDistanceX(buttonSwitchB.transform);
         moveButtonB.toValue = 200;
         moveButtonB.duration = 0.4f;
-        var fadeBackground = SmartTween.Run(backgrounds.StartShow(mountDetail));
         var moveAvatar = SmartTween.TweenDistanceY(imageMount.transform);
         moveAvatar.toValue = 200;
         moveAvatar.duration = 0.4f;
@@ -265,7 +264,7 @@ public class UIMountDetailMainPanelController : MonoBehaviour
         fadeName.toValue = 0;
         fadeName.duration = 0.4f;
         var hideBackground = SmartTween.Run(backgrounds.StartHide());
-        yield return SmartTween.RunParallel(moveButtonA, moveButtonB, fadeBackground, moveAvatar, scaleAvatar, fadeAvatar, hideBackground, moveName, fadeName).StartCoroutine(this);
+        yield return SmartTween.RunParallel(moveButtonA, moveButtonB, moveAvatar, scaleAvatar, fadeAvatar, hideBackground, moveName, fadeName).StartCoroutine(this);
     }
 
     public Coroutine StartSwitch(MountDetail mountDetailNew, int direction)
