@@ -281,7 +281,7 @@ public class UIMountDetailSkillupController : MonoBehaviour
             target.mountDetail = mountDetail != null ? mountDetail : target.mountDetail;
             target.activeSkill = skillDetail != null ? skillDetail : target.activeSkill;
 
-            target.mountDetail.CheckUpgradeActiveSkill(skillDetail, OnFinish);
+            target.mountDetail.CheckUpgradeActiveSkill(target.activeSkill, OnFinish);
 
             yield return new WaitUntil(() => skillUpgradeResult != null);
 
@@ -314,7 +314,7 @@ public class UIMountDetailSkillupController : MonoBehaviour
             target.mountDetail = mountDetail != null ? mountDetail : target.mountDetail;
             target.passiveSkill = skillDetail != null ? skillDetail : target.passiveSkill;
 
-            target.mountDetail.CheckUpgradePassiveSkill(skillDetail, OnFinishCheck);
+            target.mountDetail.CheckUpgradePassiveSkill(target.passiveSkill, OnFinishCheck);
 
             yield return new WaitUntil(() => skillUpgradeResult != null);
 
