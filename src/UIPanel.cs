@@ -20,6 +20,7 @@ public class UIPanel : MonoBehaviour
         {
             this.StopAllCoroutines();
             this.behaviorZoomOut = null;
+            this.behaviorZoomIn = null;
         }
     }
 
