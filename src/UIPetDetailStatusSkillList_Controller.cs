@@ -63,9 +63,8 @@ public class UIPetDetailStatusSkillList_Controller : MonoBehaviour
 		this.petDetail = newPetDetail;
 		gameObject.SetActive (true);
 		transform.SetAsLastSibling ();
-		if (behaviorZoomIn == null) {
-			behaviorZoomIn = Show (newPetDetail);
-		}
+		StopShow ();
+		behaviorZoomIn = Show (newPetDetail);
 		return StartCoroutine (behaviorZoomIn);
 	}
 
