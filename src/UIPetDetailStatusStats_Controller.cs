@@ -129,6 +129,7 @@ public class UIPetDetailStatusStats_Controller : MonoBehaviour
 		if (behaviorZoomIn == null) {
 			behaviorZoomIn = new CoroutineController (Show (newPetDetail));
 		} else {
+			petDetail = newPetDetail;
 			Refresh ();
 		}
 		return StartCoroutine (behaviorZoomIn);
