@@ -161,8 +161,6 @@ public class UIPetListController : MonoBehaviour
 
     public void OnClickButtonClose()
     {
-        PressBackKeyController.instance.RemoveCurrentCallback();
-
         if (behaviorChangePet != null)
         {
             StopFlash();
@@ -170,6 +168,7 @@ public class UIPetListController : MonoBehaviour
         }
         else
         {
+            PressBackKeyController.instance.RemoveCurrentCallback();
             StartHide();
 
             if (callbackOnClose != null)
@@ -485,6 +484,7 @@ public class UIPetListController : MonoBehaviour
     //[1] Behavior Controller
     public Coroutine StartShowPettodex()
     {
+        PressBackKeyController.instance.RemoveCurrentCallback();
         StartHide(true);
         Pettodex_Manager.instance.controller.StartShow(() =>
         {
@@ -603,6 +603,7 @@ public class UIPetListController : MonoBehaviour
 
     public IEnumerator ShowPet(PetDetail petDetail)
     {
+        PressBackKeyController.instance.RemoveCurrentCallback();
         UIPetDetail_Manager.Instance.StartShow(petDetail, OnClosePetDetail);
         yield return StartHide(true);
 
