@@ -212,7 +212,7 @@ public class UISettingControllerHome : UISettingController
 
 	public void OnClickButtonFacebook()
 	{
-		if (FacebookAPI.IsLoggedIn) {
+		if (PlayerPrefs.GetInt("LogedIn") == 1 && FacebookAPI.IsLoggedIn) {
 			CommandLogoutFacebook command = new CommandLogoutFacebook ();
 			StartCoroutine (command.GetRoutine (this));
 		} else {
