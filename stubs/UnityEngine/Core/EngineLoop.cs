@@ -68,7 +68,9 @@ namespace UnityEngine
         public static void Post(Action action) { posted.Enqueue(action); }
         public static void Reset()
         {
-            foreach (GameObject go in sceneObjects.ToArray()) if (go.transform.parentValue == null) DestroyNow(go);
+            // What the objects' OnDisable or OnDestroy make meanwhile (a singleton asked for again) goes too.
+            while (sceneObjects.Any(go => go.transform.parentValue == null))
+                foreach (GameObject go in sceneObjects.ToArray()) if (go.transform.parentValue == null) DestroyNow(go);
             sceneObjects.Clear(); pendingStart.Clear(); awoken.Clear(); started.Clear(); enabledNow.Clear();
             coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); pendingScene = null; pendingSceneOps.Clear();
             while (posted.TryDequeue(out _)) { }
