@@ -191,10 +191,10 @@ public class UIPetDetail_Controller : MonoBehaviour {
 		float duration = 0.4f;
 
 		listCallbackOnBack.Insert(0,()=> {
+			StartClose();
 			if (newCallbackOnClose != null) {
 				newCallbackOnClose.Invoke();
 			}
-			StartClose();
 		});
 
 		statusController.tabsController.tabBasic.isOn = true;

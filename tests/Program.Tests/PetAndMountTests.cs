@@ -164,6 +164,13 @@ public class PetAndMountTests
         Assert.Equal(gold + 100, GameSession.Player.gold);
         Assert.Equal((gold + 100).ToString(), scene.screen.txtGold.text);
         Assert.False(detail.gameObject.activeSelf);
+
+        // Back on the list, the back key closes it.
+        Assert.Equal(1f, list.canvasGroup.alpha);
+        Input.SetKey(KeyCode.Escape, true);
+        GameSession.Step(0.1f);
+        Input.SetKey(KeyCode.Escape, false);
+        Assert.True(GameSession.Run(() => list.canvasGroup.alpha == 0f), "the back key did not close the list");
     }
 
     // Opens the pet list, then the pet's detail.
