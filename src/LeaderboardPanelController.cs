@@ -259,17 +259,17 @@ public class LeaderboardPanelController : MonoBehaviour
 		{
 			if (leaderboard.leaderboard[i].isMe())
 			{
-				position = (float)(i + 0.5f);
+				position = i + 0.5f;
 				break;
 			}
 		}
 		float contentHeight = scrollViewOptimizer.contentHeight;
-		float scrollOneCellPercent = (float)((RectTransform)scrollViewOptimizer.scrollRect.transform).GetHeight() / (float)contentHeight;
-		float totalCellsInScreen = (float)scrollOneCellPercent * (float)leaderboard.leaderboard.Count / 2;
+		float scrollOneCellPercent = scrollViewOptimizer.scrollRect.transform.GetHeight() / contentHeight;
+		float totalCellsInScreen = scrollOneCellPercent * leaderboard.leaderboard.Count / 2;
 
 		float topCells = totalCellsInScreen;
 		float bottomCells = scrollViewOptimizer.data.listSize - totalCellsInScreen;
-		float value = 1f - (float)((float)position - (float)topCells * 2 + (float)1.5) / ((float)bottomCells - (float)topCells);
+		float value = 1f - (position - topCells * 2 + 1.5f) / (bottomCells - topCells);
 		scrollViewOptimizer.scrollRect.verticalNormalizedPosition = Mathf.Clamp01(value);
 	}
 }
