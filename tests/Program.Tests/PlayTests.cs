@@ -415,8 +415,8 @@ public class PlayTests
         scene.manager.waveManager.timeToSummonWaveMagicChest = new RandomValue(600, 600);
         Assert.NotNull(GameSession.Player.gameId);
         Assert.Equal(GameSession.Player.gameId, DataManager.Instance.gameId);
-        Assert.Equal(serverStamina - 1, GameSession.Player.Stamina);
-        Assert.Equal(stamina - 1, DataManager.Instance.playerData.staminaInfo.stamina);
+        Assert.Equal(serverStamina - GameApi.StaminaPerGame, GameSession.Player.Stamina);
+        Assert.Equal(stamina - GameApi.StaminaPerGame, DataManager.Instance.playerData.staminaInfo.stamina);
         Assert.Equal(1, DataManager.selectedStageId);
         return scene;
     }
@@ -1033,7 +1033,7 @@ public class PlayTests
         GameSession.Player.Stamina = stamina;
 
         PlayScene scene = LoadPlay(() => GameSession.Tap(screen.controller.buttonPlay));
-        Assert.Equal(stamina - 1, GameSession.Player.Stamina);
+        Assert.Equal(stamina - GameApi.StaminaPerGame, GameSession.Player.Stamina);
         Assert.Equal(GameSession.Player.gameId, DataManager.Instance.gameId);
         Assert.Equal(stamina - 1, DataManager.Instance.playerData.staminaInfo.stamina);
 

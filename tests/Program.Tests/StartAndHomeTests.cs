@@ -55,7 +55,7 @@ public class StartAndHomeTests
         // As on a first start, no cash shop has been made (the one another test's MainMenu made is forgotten).
         typeof(CashShopManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         Assert.Equal("Intro", SignInAgain());
-        Assert.Contains(new WSError(1101).message, Popups());
+        Assert.Contains(new WSError(Errors.LoginFailed).message, Popups());
         Assert.Same(player, GameSession.Player);
         Assert.Equal(player.guestToken, GuestManager.accessToken);
     }
@@ -130,7 +130,7 @@ public class StartAndHomeTests
         namePanel.inputFieldName.text = "Taken";
         GameSession.Tap(namePanel.buttonSubmit);
         Assert.True(GameSession.Run(() => Popups().Count > 0));
-        Assert.Contains(new WSError(3006).message, Popups());
+        Assert.Contains(new WSError(Errors.NameTaken).message, Popups());
         Assert.Null(nextScene);
         Assert.Null(GameSession.Player.name);
         Assert.Equal(0, GameSession.Player.originalMount);
@@ -355,7 +355,7 @@ public class StartAndHomeTests
         GameSession.Tap(game.btnPause);
         GameSession.Tap(game.btnQuit);
         Assert.True(GameSession.Run(() => Popups().Count > 0, 10f), "no message");
-        Assert.Contains(new WSError(1001).message, Popups());
+        Assert.Contains(new WSError(Errors.BadToken).message, Popups());
         Assert.Equal((int)StepByStepTutorialStage.GamePlay, player.tutorialStage);
         Assert.Equal(GameServerStandIn.EggStatus.Invalid, player.eggs[0].status);
         Assert.Equal(StepByStepTutorialStage.GamePlay, DataManager.Instance.stepByStepTutorialStage);
